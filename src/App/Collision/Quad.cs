@@ -1,0 +1,79 @@
+using System.Runtime.CompilerServices;
+namespace App.Collision
+{
+    internal partial class Quad
+    {
+        private int lastValue;
+        private int firstValue;
+        private int secondValue;
+        private int thirdValue;
+        /// <summary>
+        /// NoInlining keeps each member as a separate call rather than letting the JIT fold it into
+        /// its callers.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Quad(int first, int second, int third, int last)
+        {
+            // Both Flush calls run before any field is assigned, so whatever they do sees every
+            // value still at its default of zero.
+            Flush();
+            Flush(this);
+            // The last value can only be set here, since no setter for it exists; the other three
+            // can change later.
+            lastValue = last;
+            firstValue = first;
+            secondValue = second;
+            thirdValue = third;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public int GetLastValue()
+        {
+            return this.lastValue;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public int GetFirstValue()
+        {
+            return this.firstValue;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetFirstValue(int a)
+        {
+            this.firstValue = a;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public int GetSecondValue()
+        {
+            return this.secondValue;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetSecondValue(int a)
+        {
+            this.secondValue = a;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public int GetThirdValue()
+        {
+            return this.thirdValue;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetThirdValue(int a)
+        {
+            this.thirdValue = a;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void Flush()
+        {
+            Platform.Bootstrap.SLV0fFIsptsZtjvFft17();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool IsReady()
+        {
+            return true;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool IsStopped()
+        {
+            return false;
+        }
+    }
+}

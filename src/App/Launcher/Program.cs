@@ -1,0 +1,73 @@
+using System.Windows.Forms;
+using Elder.Core.Storage;
+using HiZenlafen.Tools;
+
+namespace App.Launcher
+{
+    /// <summary>
+    /// Startup
+    /// </summary>
+    internal static class CommandRunner
+    {
+        /// <summary>
+        /// Game Entry Point
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static void ProcessArguments(string[] a)
+        {
+            bool aa = false;
+
+            if (a.Length >= 1)
+            {
+                // Only the first argument is read as a switch, compared case-insensitively; any
+                // other first argument falls through to a normal start.
+                if (a[0].ToLower() == "/cid")
+                {
+                    // Only this flag differs between a "/cid" start and a plain start.
+                    aa = true;
+                }
+                else if (a[0].ToLower() == "/extractzip")
+                {
+                    // A missing path becomes an empty string, so opening the archive goes through
+                    // the catch and shows the failure message.
+                    string zipPath = a.Length > 1 ? a[1] : string.Empty;
+
+                    try
+                    {
+                        // Any exception from opening, creating storage or extracting is caught
+                        // alike, so the message cannot tell which step failed.
+                        using (ZipFile p = new ZipFile(zipPath))
+                        {
+                            using (StorageManager d = new StorageManager("GameStorage"))
+                            {
+                                // The storage folders are ensured before extraction so the data
+                                // path exists to extract into.
+                                StoragePathExtensions.EnsureStorageDirectories(d);
+                                p.ExtractAll(StoragePathExtensions.GetDataPath(d));
+                                MessageBox.Show(zipPath + " successfully extracted.", "Success!", MessageBoxButtons.OK);
+                            }
+                        }
+                    }
+                    catch // Something went wrong trying to extract files from the zip...
+                    {
+                        MessageBox.Show("Failed to extract files from '" + zipPath + "'. Make sure the file exists, and that it is not corrupted.",
+                            "Something went wrong...", MessageBoxButtons.OK);
+                    }
+
+                    /* Prevents the normal init from happening after attempting to extract
+                     * the files in the zip. */
+                    return;
+                }
+            }
+
+            /* Run the game like normal... */
+            using (Config p = new Config(aa)) p.Run();
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static bool ReturnsTrue() { return true; }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static bool ReturnsFalse() { return false; }
+    }
+}

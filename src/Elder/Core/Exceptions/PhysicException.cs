@@ -1,0 +1,29 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace Elder.Core.Exceptions
+{
+    [Serializable]
+    [System.Runtime.InteropServices.ComVisible(true)]
+    public class PhysicException : Exception
+    {
+        /// <summary>
+        /// The three standard constructors, so a physics error can carry a message and wrap an
+        /// inner cause.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public PhysicException()
+        {
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public PhysicException(string message)
+            : base(message)
+        {
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public PhysicException(string message, Exception inner)
+            : base(message, inner)
+        {
+        }
+    }
+}

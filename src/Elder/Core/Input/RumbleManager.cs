@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using Microsoft.Xna.Framework;
+#pragma warning disable C6004 // Loop contains Return
+#pragma warning disable C6006 // Loop contains GoTo
+#pragma warning disable C8108 // Switch contains a code termination path that is not followed by a terminating break.
+#pragma warning disable C8126 // Switch contains too many non-terminal paths for single-entry analysis.
+
+namespace Elder.Core.Input
+{
+    public partial class RumbleManager : GameComponent
+    {
+        #region Properties
+
+        /// <summary>
+        /// No range check is made here, so the valid indices are whatever _devices holds; Update
+        /// below reads indices 0 through 3.
+        /// </summary>
+        public RumblePad this[int index]
+        {
+            get
+            {
+                return _devices[index];
+            }
+        }
+
+        /// <summary>
+        /// Counts registered named animations only, not what the pads are playing.
+        /// </summary>
+        public int AnimationCount
+        {
+            get
+            {
+                return _animations.Count;
+            }
+        }
+
+        #endregion Properties
+
+        #region Methods
+
+        /// <summary>
+        /// A null animation throws; a name already present keeps its first animation and the new
+        /// one is dropped without error, so call RemoveAnimation first to replace it.
+        /// </summary>
+        public void AddAnimation(String name, RumbleAnimation animation)
+        {
+            if (animation == null)
+            {
+                throw new ArgumentNullException("animation");
+            }
+            else
+            if (_animations.ContainsKey(name))
+            {
+                return;
+            }
+
+            _animations.Add(name, animation);
+        }
+
+        /// <summary>
+        /// Null and empty names both throw ArgumentNullException; an unknown name is ignored.
+        /// </summary>
+        public void RemoveAnimation(String name)
+        {
+            if (String.IsNullOrEmpty(name))
+            {
+                throw new ArgumentNullException("name");
+            }
+            else
+            if (!_animations.ContainsKey(name))
+            {
+                return;
+            }
+
+            _animations.Remove(name);
+        }
+
+        public void RemoveAnimations()
+        {
+            _animations.Clear();
+        }
+
+        #endregion Methods
+
+        /// <summary>
+        /// PlayerIndex.Four has the value 3, and an int-backed enum hashes to that value, so the
+        /// loop runs 3 + 1 = 4 times, over indices 0 to 3.
+        /// </summary>
+        public override void Update(GameTime gameTime)
+        {
+            int i = default;
+
+            for (i = 0; i < PlayerIndex.Four.GetHashCode() + 1; i++)
+                _devices[i].Update(gameTime);
+
+            base.Update(gameTime);
+        }
+    }
+}

@@ -1,0 +1,26 @@
+namespace Elder.Core.Pipeline
+{
+  using Elder.Core.Graphic;
+  using Microsoft.Xna.Framework.Content;
+  using System.Runtime.CompilerServices;
+
+  /// <summary>
+  /// Content reader that builds Material objects from compiled content data.
+  /// </summary>
+  public class MaterialReader : ContentTypeReader<Material>
+  {
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected override Material Read(ContentReader reader, Material instance)
+    {
+      Material material;
+      material = new Material();
+      material.Read(reader);
+      return material;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public MaterialReader()
+    {
+    }
+  }
+}

@@ -1,0 +1,188 @@
+namespace Elder.Core.PostProcessor
+{
+  using Elder.Core.Properties;
+  using Microsoft.Xna.Framework;
+  using Microsoft.Xna.Framework.Graphics;
+  using System.Runtime.CompilerServices;
+
+  /// <summary>
+  /// Bloom stage that renders four effect passes in order: the first three into downscaled targets,
+  /// the fourth into the caller's target.
+  /// </summary>
+  public class BloomProcessor : ProcessorBase
+  {
+    private RenderTarget2D sceneRenderTarget;
+    private RenderTarget2D renderTarget1;
+    private RenderTarget2D renderTarget2;
+    private bool useAlphaBlend;
+    private EffectParameter blurBlendParam;
+    private EffectParameter glowIntensityParam;
+    private EffectParameter highlightThresholdParam;
+    private EffectParameter highlightIntensityParam;
+    private EffectParameter blurWidthParam;
+    private EffectParameter blueShiftParam;
+    private EffectParameter texel2Param;
+    private EffectParameter texel1Param;
+    private EffectParameter sceneTextureParam;
+    private EffectParameter blurTextureParam;
+
+    public bool UseAlphaBlend
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      get => useAlphaBlend;
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      set => useAlphaBlend = value;
+    }
+
+    public float GlowIntensity
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      set => glowIntensityParam.SetValue(value);
+    }
+
+    public float HighlightIntensity
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      set => highlightIntensityParam.SetValue(value);
+    }
+
+    public float HighlightThreshold
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      set => highlightThresholdParam.SetValue(value);
+    }
+
+    public float BlurWidth
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      set => blurWidthParam.SetValue(value);
+    }
+
+    public bool BlueShift
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      set => blueShiftParam.SetValue(value);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public override void Draw(Texture2D texture, RenderTarget2D target)
+    {
+      Vector2 texelSize;
+      Viewport viewport;
+
+      // Texel2 receives the full viewport size in pixels, not its reciprocal. For a 1280x720
+      // viewport it is (1280, 720).
+      texelSize = Vector2.Zero;
+      viewport = GameManager.Instance.RenderContext.Viewport;
+      texelSize.X = (float) viewport.Width;
+      viewport = GameManager.Instance.RenderContext.Viewport;
+      texelSize.Y = (float) viewport.Height;
+      this.texel2Param.SetValue(texelSize);
+
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, this.sceneRenderTarget);
+      ProcessorBase.Draw(texture, this.effect, 0);
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, (RenderTarget2D) null);
+
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, this.renderTarget1);
+      // Pass 1 reads the pass 0 output through Texel1, so pass 0 must finish and its target must
+      // be unbound before GetTexture is called.
+      this.texel1Param.SetValue(this.sceneRenderTarget.GetTexture());
+      ProcessorBase.Draw(texture, this.effect, 1);
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, (RenderTarget2D) null);
+
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, this.renderTarget2);
+      // Pass 2 samples the pass 1 result as SceneTexture. This is a ping-pong between
+      // renderTarget1 and renderTarget2.
+      this.sceneTextureParam.SetValue(this.renderTarget1.GetTexture());
+      ProcessorBase.Draw(texture, this.effect, 2);
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, (RenderTarget2D) null);
+
+      // The final pass writes to the caller's target, which may be null for the back buffer. It
+      // then resets slot 0 to null like the other passes.
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, target);
+      this.blurTextureParam.SetValue(this.renderTarget2.GetTexture());
+      ProcessorBase.Draw(texture, this.effect, 3);
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, (RenderTarget2D) null);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public override void LoadContent(
+      int width,
+      int height,
+      Microsoft.Xna.Framework.Content.ResourceContentManager contentManager)
+    {
+      // num is the downscale divisor for all three internal targets. A detail value outside the
+      // four listed cases keeps the default of 4.
+      int num;
+      DetailType eyeDetailEffect;
+      num = 4;
+      eyeDetailEffect = GameManager.Instance.Settings.Graphic_DetailEffect;
+      switch (eyeDetailEffect)
+      {
+        case DetailType.Medium:
+          num = 4;
+          break;
+        case DetailType.Ultra:
+          num = 1;
+          break;
+        case DetailType.Low:
+          num = 8;
+          break;
+        case DetailType.High:
+          num = 2;
+          break;
+      }
+      this.effect = contentManager.Load<Effect>("Effects/Bloom");
+      // Integer division truncates, so 1366x768 at Low (divisor 8) gives 170x96 targets. A size
+      // below the divisor yields zero.
+      this.renderTarget1 = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / num, height / num, 1, SurfaceFormat.Color);
+      this.renderTarget2 = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / num, height / num, 1, SurfaceFormat.Color);
+      this.sceneRenderTarget = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / num, height / num, 1, SurfaceFormat.Color);
+      this.sceneTextureParam = this["SceneTexture"];
+      // TexelSize is set once from the divisor and is not stored, so it cannot change until the
+      // content is loaded again.
+      EffectParameter parameter = this["TexelSize"];
+      this.blurTextureParam = this["BlurTexture"];
+      this.highlightThresholdParam = this["HighlightThreshold"];
+      this.glowIntensityParam = this["GlowIntensity"];
+      this.blurBlendParam = this["BlurBlend"];
+      this.highlightIntensityParam = this["HighlightIntensity"];
+      this.blurWidthParam = this["BlurWidth"];
+      this.blueShiftParam = this["BlueShift"];
+      this.texel1Param = this["Texel1"];
+      this.texel2Param = this["Texel2"];
+      // For a divisor of 4 this is 0.25. It is the fraction of full resolution that the targets
+      // use.
+      parameter.SetValue(1f / (float) num);
+      // This runs last because it writes through the parameter handles fetched above. It needs
+      // defaultParameters to hold every key as the cast type.
+      this.ResetToDefault();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public override void ResetToDefault()
+    {
+      this.blurBlendParam.SetValue((float) this.defaultParameters["BlurBlend"]);
+      this.glowIntensityParam.SetValue((float) this.defaultParameters["GlowIntensity"]);
+      this.highlightIntensityParam.SetValue((float) this.defaultParameters["HighlightIntensity"]);
+      this.highlightThresholdParam.SetValue((float) this.defaultParameters["HighlightThreshold"]);
+      this.blurWidthParam.SetValue((float) this.defaultParameters["BlurWidth"]);
+      this.blueShiftParam.SetValue((bool) this.defaultParameters["BlueShift"]);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public override void UnloadContent()
+    {
+      // The parameter handles are cleared so that setters called after unload hit null instead of
+      // a released effect.
+      this.texel2Param = this.blurBlendParam = this.highlightThresholdParam = this.highlightIntensityParam = this.glowIntensityParam = this.blurTextureParam = this.texel1Param = this.blurWidthParam = this.sceneTextureParam = this.blueShiftParam = (EffectParameter) null;
+      this.sceneRenderTarget?.Dispose();
+      this.renderTarget1?.Dispose();
+      this.renderTarget2?.Dispose();
+      this.sceneRenderTarget = (RenderTarget2D) null;
+      this.renderTarget1 = (RenderTarget2D) null;
+      this.renderTarget2 = (RenderTarget2D) null;
+      base.UnloadContent();
+    }
+  }
+}

@@ -1,0 +1,335 @@
+namespace Screens
+{
+    using HiZenlafen;
+    using HiZenlafen.Gui;
+    using Elder.Core;
+    using Elder.Core.Interface;
+    using Elder.Core.Properties;
+    using Elder.Core.Screen;
+    using Elder.Core.Storage;
+    using Microsoft.Xna.Framework;
+    using Microsoft.Xna.Framework.Graphics;
+    using System;
+    using System.Runtime.CompilerServices;
+    partial class LanguageOptionsScreen : GuiScreen
+    {
+        /// <summary>
+        /// Holds the OptionsSpinList used by the helpers below. It carries one entry keyed by
+        /// GetSpinListKey for the language and one keyed by GetSpinListValueKey for the extra
+        /// setting.
+        /// </summary>
+        private object spinList;
+        /// <summary>
+        /// The language last accepted on this screen. A new value is compared against it to decide
+        /// whether a restart is needed.
+        /// </summary>
+        private Language currentLanguage;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void LoadContent()
+        {
+            if (!App.Security.StringDecryptor.TryDecryptPayload(264))
+            {
+                return;
+            }
+            base.LoadContent();
+            // The language list starts on the English label only when the stored language is
+            // English. Every other language starts on the alternate label.
+            SetSpinListInitial(spinList, GetSpinListKey(), ((Settings)GetGameSettings(GetGameSystem(GetGame(this)))).General_Language == Language.English ? GetEnglishLabel() : GetAlternateLabel());
+            // When art() is false, the toggle always starts on the disabled value, whatever arh
+            // holds.
+            if (App.Launcher.Config.apv.art())
+            {
+                SetSpinListInitial(spinList, GetSpinListValueKey(), App.Launcher.Config.apv.arh ? GetEnabledValue() : GetDisabledValue());
+            }
+            else
+            {
+                SetSpinListInitial(spinList, GetSpinListValueKey(), GetDisabledValue());
+            }
+            // The texture is bound to the spin list shader through the effect parameter looked up
+            // by name.
+            SetTextureValue(GetEffectParameter(GetEffectParameters(GetShader(spinList)), App.Security.StringDecryptor.DecryptString2(2516)), ((Microsoft.Xna.Framework.Content.ContentManager)GetContentManager(this)).Load<Texture2D>((string)GetTexturePath()));
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnRestartConfirmed(bool confirmed)
+        {
+            ((Settings)GetGameSettings(GetGameSystem(GetGame(this)))).General_Language = currentLanguage;
+            // Confirming exits the whole game so the new culture takes effect on the next start.
+            // Declining keeps the game running and only closes this screen.
+            if (confirmed)
+            {
+                ExitGame(GetGame(this));
+                return;
+            }
+            SetSoundExit(this, string.Empty);
+            ExitScreen(this);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnScreenShown(ScreenBase screen)
+        {
+            // The notice is built from seven pieces in a fixed order, with provider text and
+            // decrypted text alternating. Reordering the slots changes the joined message.
+            string[] parts = new string[7];
+            parts[0] = (string)GetNoticeHeader();
+            parts[1] = App.Security.StringDecryptor.DecryptString2(2520);
+            parts[2] = (string)GetNoticeBody();
+            parts[3] = App.Security.StringDecryptor.DecryptString2(2524);
+            parts[4] = (string)GetNoticeFooter();
+            parts[5] = App.Security.StringDecryptor.DecryptString2(2528);
+            parts[6] = (string)GetNoticeClosing();
+            ShowNotice(JoinNoticeParts(parts));
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnAccept(int index)
+        {
+            if (App.Security.StringDecryptor.TryDecryptPayload(268))
+            {
+                return;
+            }
+            // The extra setting is saved and flushed before the language is handled. A confirmed
+            // restart exits the game, and anything written after that point would not be stored.
+            if (App.Launcher.Config.apv.art())
+            {
+                // The setting is on only when the chosen text equals the enabled value exactly.
+                // Any other text stores false.
+                App.Launcher.Config.apv.arh = AreStringsEqual(GetSpinListValue(spinList, GetSpinListValueKey()), GetEnabledValue());
+                // The updated config is passed by ref and then the database is flushed, so the
+                // change reaches storage before the screen continues.
+                App.Launcher.SessionFactory.ama(App.Launcher.Config.apw, ref App.Launcher.Config.apv);
+                FlushDatabase(App.Launcher.Config.apw);
+            }
+            string value = (string)GetSpinListValue(spinList, GetSpinListKey());
+            Settings settings = (Settings)GetGameSettings(GetGameSystem(GetGame(this)));
+            // Each spin list value maps to one language. A value matching none of the keys,
+            // including null, falls through to English.
+            if (AreStringsEqual(value, GetAlternateLabel()))
+            {
+                settings.General_Language = Language.German;
+            }
+            else if (AreStringsEqual(value, GetDefaultLanguageKey()))
+            {
+                settings.General_Language = Language.Italian;
+            }
+            else if (AreStringsEqual(value, GetOptionKeyB()))
+            {
+                settings.General_Language = Language.Spanish;
+            }
+            else if (AreStringsEqual(value, GetOptionKeyC()))
+            {
+                settings.General_Language = Language.French;
+            }
+            else
+            {
+                settings.General_Language = Language.English;
+            }
+            // currentLanguage is updated before the dialog opens, so OnRestartConfirmed writes
+            // this new language back to settings whichever answer the player gives.
+            if (settings.General_Language != currentLanguage)
+            {
+                currentLanguage = settings.General_Language;
+                ApplyCulture(GetCulture(settings));
+                // A changed language applies the culture at once but leaves this screen open under
+                // a restart request. OnRestartConfirmed then decides whether the game or only the
+                // screen exits.
+                AddScreen(GetScreenManager(GetGameSystem(GetGame(this))), new RequestDialog((GameBase)GetGame(this), (string)GetRequestDialogText(), new RequestDialog.ResultCallback(OnRestartConfirmed)));
+                return;
+            }
+            // With an unchanged language there is nothing to restart, so the screen closes
+            // directly with an empty exit sound.
+            SetSoundExit(this, string.Empty);
+            ExitScreen(this);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void RunStartupChecks() => Platform.Bootstrap.SLV0fFIsptsZtjvFft17();
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetGame(object a)
+        {
+            return ((ScreenBase)a).Game;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetGameSystem(object a)
+        {
+            return ((GameBase)a).System;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetGameSettings(object a)
+        {
+            return ((GameManager)a).Settings;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static TimeSpan ToTimeSpan(double a)
+        {
+            // The argument is in seconds, so 0.5 gives a 500 ms transition.
+            return TimeSpan.FromSeconds(a);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetTransitionTimeEnter(object a, TimeSpan b) => ((ScreenBase)a).TransitionTimeEnter = b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetTransitionTimeExit(object a, TimeSpan b) => ((ScreenBase)a).TransitionTimeExit = b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetTransitionTypeEnter(object a, TransitionFlags b) => ((ScreenBase)a).TransitionTypeEnter = b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetTransitionTypeExit(object a, TransitionFlags b) => ((ScreenBase)a).TransitionTypeExit = b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetSoundExit(object a, object b) => ((GuiScreen)a).SoundExit = (string)b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddOnShowHandler(object a, object b) => ((ScreenBase)a).OnShow += (ScreenBase.ScreenEventHandler)b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetNoticeHeader()
+        {
+            return App.Launcher.DataProvider.bcu();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetNoticeBody()
+        {
+            return App.Launcher.DataProvider.bcs();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetNoticeFooter()
+        {
+            return App.Launcher.DataProvider.bco();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetNoticeClosing()
+        {
+            return App.Launcher.DataProvider.bda();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object JoinNoticeParts(object a)
+        {
+            // Null elements are treated as empty strings by string.Concat, so a missing provider
+            // text shortens the notice instead of failing.
+            return string.Concat((string[])a);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void ShowNotice(object a)
+        {
+            App.Launcher.Config.aqp(a);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetSessionSnapshot()
+        {
+            return App.Launcher.Config.aqn();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object ConcatStrings(object a, object b)
+        {
+            return string.Concat((string)a, (string)b);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetSpinListKey()
+        {
+            return App.Launcher.DataProvider.bao();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetEnglishLabel()
+        {
+            return App.Launcher.DataProvider.azw();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetAlternateLabel()
+        {
+            return App.Launcher.DataProvider.baf();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetDefaultLanguageKey()
+        {
+            return App.Launcher.DataProvider.ban();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetOptionKeyB()
+        {
+            return App.Launcher.DataProvider.bce();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetOptionKeyC()
+        {
+            return App.Launcher.DataProvider.bab();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetSpinListValueKey()
+        {
+            return App.Launcher.DataProvider.bam();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetEnabledValue()
+        {
+            return App.Launcher.DataProvider.bcl();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetDisabledValue()
+        {
+            return App.Launcher.DataProvider.bax();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddWidget5(object a, object b) => ((GuiScreen)a).AddWidget((WidgetBase)b);
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddOnUpPressedHandler(object a, object b) => ((GuiScreen)a).OnUpPressed += (GuiScreen.ActionCallback)b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddOnDownPressedHandler(object a, object b) => ((GuiScreen)a).OnDownPressed += (GuiScreen.ActionCallback)b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddOnLeftPressedHandler(object a, object b) => ((GuiScreen)a).OnLeftPressed += (GuiScreen.ActionCallback)b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddOnRightPressedHandler(object a, object b) => ((GuiScreen)a).OnRightPressed += (GuiScreen.ActionCallback)b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddOnBPressedHandler(object a, object b) => ((GuiScreen)a).OnBPressed += (GuiScreen.ActionCallback)b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddOnEscapePressedHandler(object a, object b) => ((GuiScreen)a).OnEscapePressed += (GuiScreen.ActionCallback)b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddOnBackPressedHandler(object a, object b) => ((GuiScreen)a).OnBackPressed += (GuiScreen.ActionCallback)b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddOnAPressedHandler(object a, object b) => ((GuiScreen)a).OnAPressed += (GuiScreen.ActionCallback)b;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddOnEnterPressedHandler(object a, object b) => ((GuiScreen)a).OnEnterPressed += (GuiScreen.ActionCallback)b;
+        /// <summary>
+        /// SetInitial returns a bool that LoadContent ignores.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool SetSpinListInitial(object a, object b, object c) => ((OptionsSpinList)a).SetInitial((string)b, (string)c);
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetShader(object a) => ((WidgetBase)a).Shader;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetEffectParameters(object a) => ((Effect)a).Parameters;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetEffectParameter(object a, object b) => ((EffectParameterCollection)a)[(string)b];
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetContentManager(object a) => ((ScreenBase)a).ContentManager;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetTexturePath()
+        {
+            return App.Launcher.Config.aqg();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetTextureValue(object a, object b) => ((EffectParameter)a).SetValue((Texture)b);
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void ExitGame(object a) => ((Microsoft.Xna.Framework.Game)a).Exit();
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void ExitScreen(object a) => ((ScreenBase)a).Exit();
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetSpinListValue(object a, object b) => ((OptionsSpinList)a).GetValue((string)b);
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool AreStringsEqual(object a, object b)
+        {
+            // This is string value equality. It is case-sensitive and ordinal, and two nulls
+            // compare equal.
+            return (string)a == (string)b;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void FlushDatabase(object a) => ((Database)a).Flush();
+        /// <summary>
+        /// The culture is read from settings after General_Language has been assigned, so it
+        /// reflects the new choice.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetCulture(object a) => ((Settings)a).Culture;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetScreenManager(object a) => ((GameManager)a).ScreenManager;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetRequestDialogText()
+        {
+            return App.Launcher.DataProvider.bbt();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddScreen(object a, object b) => ((ScreenManager)a).Add((ScreenBase)b);
+    }
+}

@@ -1,0 +1,277 @@
+namespace Screens {
+    using Elder.Core;
+    using Elder.Core.Audio;
+    using Elder.Core.Interface;
+    using Elder.Core.Screen;
+    using App.Launcher;
+    using App.Security;
+    using System;
+    using System.Runtime.CompilerServices;
+
+    /// <summary>
+    /// Popup list screen. It reports the selected row through SelectionChanged and then exits.
+    /// </summary>
+    internal class ListScreen : GuiScreen {
+        private object header;
+        private object list;
+        /// <summary>
+        /// Stored as object and cast to SelectionChangedHandler on use. Null means no subscriber.
+        /// </summary>
+        private object selectionChanged;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void CloseWithSound()
+        {
+            // Exit is requested before the sound starts, so the sound plays during the exit
+            // transition rather than holding it up.
+            this.Exit();
+            this.Game.System.AudioManager.Play2D(StringDecryptor.DecryptString2(3740));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected override bool Disposing()
+        {
+            // Adds no cleanup of its own, so the subscribers in selectionChanged are left in
+            // place.
+            return base.Disposing();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnItemChosen(int selected)
+        {
+            // The argument is ignored. The value sent is read again from the list at this moment.
+            if (this.selectionChanged != null)
+            {
+                // The handler runs before Exit, so the list is still attached when it reads the
+                // selection.
+                InvokeSelectionChanged(this.selectionChanged, GetSelectedIndex(this.list));
+            }
+            // The screen exits whether or not anyone is subscribed.
+            this.Exit();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static TimeSpan ToTimeSpan(double seconds)
+        {
+            return TimeSpan.FromSeconds(seconds);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetEnterTransitionTime(object screen, TimeSpan time)
+        {
+            ((ScreenBase) screen).TransitionTimeEnter = time;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetExitTransitionTime(object screen, TimeSpan time)
+        {
+            ((ScreenBase) screen).TransitionTimeExit = time;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetIsPopup(object screen, bool value)
+        {
+            ((ScreenBase) screen).IsPopup = value;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetFadeBackBuffer(object screen, bool value)
+        {
+            ((GuiScreen) screen).FadeBackBuffer = value;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object CombineSelectionHandlers(object first, object second)
+        {
+            // Returns the other delegate when either side is null, so adding to an empty event
+            // needs no null check.
+            return Delegate.Combine((Delegate) first, (Delegate) second);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchPrimaryValue()
+        {
+            return DataProvider.bbd();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object JoinTwoParts(object a, object b)
+        {
+            return string.Concat((string) a, (string) b);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddChildWidget(object parent, object widgetBase)
+        {
+            ((WidgetBase) parent).AddWidget((WidgetBase) widgetBase);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchLabelOne()
+        {
+            return DataProvider.bbu();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchLabelTwo()
+        {
+            return DataProvider.bbq();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchLabelThree()
+        {
+            return DataProvider.bbs();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchLabelFour()
+        {
+            return DataProvider.azy();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object JoinParts(object the_array)
+        {
+            // Any null element is treated as an empty string, so a missing part does not throw.
+            return string.Concat((string[]) the_array);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddScreenWidget(object screen, object widgetBase)
+        {
+            ((GuiScreen) screen).AddWidget((WidgetBase) widgetBase);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchPartFive()
+        {
+            return DataProvider.bcu();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchPartSix()
+        {
+            return DataProvider.bco();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchPartSeven()
+        {
+            return DataProvider.bcr();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeUpPressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnUpPressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeDownPressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnDownPressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeAPressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnAPressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeEnterPressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnEnterPressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeBPressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnBPressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeEscapePressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnEscapePressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeBackPressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnBackPressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object RemoveSelectionHandler(object source, object value)
+        {
+            // Returns null after the last handler is removed. OnItemChosen then skips the call.
+            return Delegate.Remove((Delegate) source, (Delegate) value);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void ExitScreen(object screen)
+        {
+            ((ScreenBase) screen).Exit();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetGame(object screen)
+        {
+            return ((ScreenBase) screen).Game;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetSystem(object game)
+        {
+            return ((GameBase) game).System;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetAudioManager(object manager)
+        {
+            return ((GameManager) manager).AudioManager;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object PlaySound2D(object audioManager, object file)
+        {
+            // The return value of Play2D is passed straight through to the caller unchanged.
+            return ((AudioManager) audioManager).Play2D((string) file);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static int GetSelectedIndex(object listBase)
+        {
+            // This value is what SelectionChanged receives, whatever argument OnItemChosen was
+            // given.
+            return ((ListBase) listBase).Selected;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void InvokeSelectionChanged(object handler, int selected)
+        {
+            ((SelectionChangedHandler) handler).Invoke(selected);
+        }
+
+        public event SelectionChangedHandler SelectionChanged
+        {
+            // Locks on the instance, so concurrent subscribe and unsubscribe calls do not
+            // overwrite each other's result.
+            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            add {
+                this.selectionChanged = (SelectionChangedHandler) CombineSelectionHandlers(this.selectionChanged, (object) value);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            remove {
+                this.selectionChanged = (SelectionChangedHandler) RemoveSelectionHandler(this.selectionChanged, (object) value);
+            }
+        }
+
+        /// <summary>
+        /// The selected argument is the list's Selected index at the moment a row is chosen.
+        /// </summary>
+        public delegate void SelectionChangedHandler(int selected);
+    }
+}

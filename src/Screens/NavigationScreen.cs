@@ -1,0 +1,259 @@
+using App.Launcher;
+using App.Security;
+using Elder.Core.Interface;
+using Elder.Core.Screen;
+using Microsoft.Xna.Framework.Content;
+using System;
+using System.Linq;
+
+namespace Screens {
+	/// <summary>
+	/// Main menu with five entries: index 0 opens settings, 1 language, 2 graphics, 3 audio and 4
+	/// licence.
+	/// </summary>
+	class NavigationScreen : Elder.Core.Screen.GuiScreen {
+		object menuList;
+
+		public override void LoadContent() {
+			// The base content must be loaded before menuList's shader is used below.
+			LoadBaseContent(this);
+			// The texture is set before the CheckReady test, so it is applied whether or not the
+			// licence entry is later disabled.
+			SetTextureParameter(GetShaderParameter(GetShaderParameters(GetShader(menuList)), StringDecryptor.DecryptString2(2136)), ((ContentManager)GetContentManager(this)).Load<Microsoft.Xna.Framework.Graphics.Texture2D>((string)GetTexturePath()));
+
+			// When CheckReady is false, the method returns and all five entries keep their default
+			// state.
+			if (!CheckReady()) {
+				return;
+			}
+
+			((SpinListBase)menuList).ItemStates[4] = ItemFlags.Disabled;
+		}
+
+		/// <summary>
+		/// Builds the saved value from five pieces: three readings with a fixed separator between
+		/// each pair. ReadValue03 reads the same source as ReadValue02 in OptionsScreen.
+		/// </summary>
+		void OnScreenShow(Elder.Core.Screen.ScreenBase screen) {
+			string[] parts;
+
+			parts = new string[5];
+			parts[0] = (string)ReadValue01();
+			parts[1] = StringDecryptor.DecryptString2(2140);
+			parts[2] = (string)ReadValue02();
+			parts[3] = StringDecryptor.DecryptString2(2144);
+			parts[4] = (string)ReadValue03();
+			// A null piece becomes an empty string in the joined result.
+			SaveValue(ConcatLines(parts));
+		}
+
+		void OnSelectPressed(int playerIndex) {
+			// This check's result is negated, so selection proceeds only when it returns true, the
+			// opposite of the early return in OptionsScreen.LoadContent.
+			if (!StringDecryptor.TryDecryptPayload(240)) {
+				return;
+			}
+
+			// A selected index outside 0 to 4 matches no case and does nothing.
+			switch (GetSelectedIndex(menuList)) {
+			case 0:
+				// Each press pushes a new screen instance onto the game's ScreenManager, so
+				// repeated presses stack several copies.
+				AddScreen(GetScreenManager(GetGameSystem(GetGame(this))), new SettingsScreen((Elder.Core.GameBase)GetGame(this)));
+				break;
+			case 1:
+				AddScreen(GetScreenManager(GetGameSystem(GetGame(this))), new LanguageOptionsScreen((Elder.Core.GameBase)GetGame(this)));
+				break;
+			case 2:
+				AddScreen(GetScreenManager(GetGameSystem(GetGame(this))), new GraphicsOptionsScreen((Elder.Core.GameBase)GetGame(this)));
+				break;
+			case 3:
+				AddScreen(GetScreenManager(GetGameSystem(GetGame(this))), new AudioOptionsScreen((Elder.Core.GameBase)GetGame(this)));
+				break;
+			case 4:
+				AddScreen(GetScreenManager(GetGameSystem(GetGame(this))), new LicenseScreen((Elder.Core.GameBase)GetGame(this)));
+				break;
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void ResetRuntimeState() {
+			Platform.Bootstrap.SLV0fFIsptsZtjvFft17();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static TimeSpan SecondsToSpanValue(double seconds) {
+			return TimeSpan.FromSeconds(seconds);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetTransitionEnterTime(object screen, TimeSpan time) {
+			((ScreenBase)screen).TransitionTimeEnter = time;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetTransitionExitTime(object screen, TimeSpan time) {
+			((ScreenBase)screen).TransitionTimeExit = time;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetTransitionEnterType(object screen, TransitionFlags flags) {
+			((ScreenBase)screen).TransitionTypeEnter = flags;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetTransitionExitType(object screen, TransitionFlags flags) {
+			((ScreenBase)screen).TransitionTypeExit = flags;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetExitSound(object screen, object sound) {
+			((Elder.Core.Screen.GuiScreen)screen).SoundExit = (string)sound;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddShowHandler(object screen, object handler) {
+			((ScreenBase)screen).OnShow += (ScreenBase.ScreenEventHandler)handler;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue01() {
+			return DataProvider.bcu();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue02() {
+			return DataProvider.bdc();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue03() {
+			return DataProvider.bcp();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ConcatLines(object parts) {
+			// The argument must be a string[]. A null array throws ArgumentNullException.
+			return string.Concat((string[])parts);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SaveValue(object value) {
+			Config.aqp(value);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetConfigValue() {
+			return Config.aqn();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ConcatPair(object first, object second) {
+			// A null part is treated as an empty string, and a non-string part throws
+			// InvalidCastException.
+			return string.Concat((string)first, (string)second);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue04() {
+			return DataProvider.bbk();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue05() {
+			return DataProvider.bad();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue06() {
+			return DataProvider.baj();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue07() {
+			return DataProvider.bcc();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue08() {
+			return DataProvider.bbw();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AttachWidgetToScreen(object screen, object widget) {
+			((Elder.Core.Screen.GuiScreen)screen).AddWidget((WidgetBase)widget);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnUpPressedHandler(object screen, object callback) {
+			((Elder.Core.Screen.GuiScreen)screen).OnUpPressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnDownPressedHandler(object screen, object callback) {
+			((Elder.Core.Screen.GuiScreen)screen).OnDownPressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnBPressedHandler(object screen, object callback) {
+			((Elder.Core.Screen.GuiScreen)screen).OnBPressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnEscapePressedHandler(object screen, object callback) {
+			((Elder.Core.Screen.GuiScreen)screen).OnEscapePressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnBackPressedHandler(object screen, object callback) {
+			((Elder.Core.Screen.GuiScreen)screen).OnBackPressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnAPressedHandler(object screen, object callback) {
+			((Elder.Core.Screen.GuiScreen)screen).OnAPressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnEnterPressedHandler(object screen, object callback) {
+			((Elder.Core.Screen.GuiScreen)screen).OnEnterPressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static bool IsEnabled() => true;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static bool IsDisabled() => false;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void LoadBaseContent(object screen) => ((Elder.Core.Screen.GuiScreen)screen).LoadContent();
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetShader(object widget) => ((WidgetBase)widget).Shader;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetShaderParameters(object effect) => ((Microsoft.Xna.Framework.Graphics.Effect)effect).Parameters;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetShaderParameter(object parameters, object name) => ((Microsoft.Xna.Framework.Graphics.EffectParameterCollection)parameters)[(string)name];
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetContentManager(object screen) => ((ScreenBase)screen).ContentManager;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetTexturePath() => Config.aqg();
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetTextureParameter(object parameter, object texture) => ((Microsoft.Xna.Framework.Graphics.EffectParameter)parameter).SetValue((Microsoft.Xna.Framework.Graphics.Texture)texture);
+		/// <summary>
+		/// Returns the Config flag that decides whether the licence entry is disabled.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static bool CheckReady() => Config.aqq();
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static int GetSelectedIndex(object list) => ((SpinListBase)list).Selected;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetGame(object screen) => ((ScreenBase)screen).Game;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetGameSystem(object game) => ((Elder.Core.GameBase)game).System;
+		/// <summary>
+		/// The parameter is the GameManager returned by GetGameSystem, not a ScreenManager.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetScreenManager(object manager) => ((Elder.Core.GameManager)manager).ScreenManager;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddScreen(object manager, object screen) => ((Elder.Core.Screen.ScreenManager)manager).Add((ScreenBase)screen);
+	}
+}

@@ -1,0 +1,334 @@
+using App.Launcher;
+using App.Security;
+using Elder.Core.Interface;
+using Elder.Core.Screen;
+using Microsoft.Xna.Framework;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Screens {
+	/// <summary>
+	/// Options list whose entries are enabled or greyed out from the bit flags in Config.apv.arf,
+	/// one bit per entry.
+	/// </summary>
+	class OptionsScreen : GuiScreen {
+		object optionList;
+		object secondaryWidget;
+		object tertiaryWidget;
+
+		public override void LoadContent() {
+			List<string> descriptions;
+
+			// When this check returns true the method returns at once, so the base content, the
+			// item states, the background texture and the selection are all left unset.
+			if (StringDecryptor.TryDecryptPayload(232)) {
+				return;
+			}
+
+			// The base screen content is loaded first, and everything below works on optionList
+			// after that.
+			LoadBaseContent(this);
+
+			// Bits 1 to 20 map to entries 0 to 19, so bit 0 is never tested. The list must hold at
+			// least 20 entries, or the index calls go out of range.
+			for (int index = 1; index <= 20; index++) {
+				// A clear bit locks the entry. For example, arf = 0b110 sets bits 1 and 2, so
+				// entries 0 and 1 are enabled and entries 2 to 19 are disabled.
+				if ((Config.apv.arf & 1 << index) == 0) {
+					SetItemDisabled(optionList, index - 1, true);
+					// The descriptions list is written through in place, so the change shows up in
+					// the list's own ItemDescriptions.
+					descriptions = (List<string>)GetItemDescriptions(optionList);
+					// Each locked entry's description gets the extra note appended. This runs on
+					// every call, so a second load appends the note again.
+					descriptions[index - 1] = (string)ConcatTwo(descriptions[index - 1], ReadValue25());
+				} else {
+					// An entry is explicitly re-enabled when its bit is set, so a reload clears
+					// any earlier disabled state.
+					SetItemDisabled(optionList, index - 1, false);
+				}
+			}
+
+			// The background texture path comes from Config and is loaded through this screen's
+			// ContentManager. The effect parameter is looked up by name on the list's shader; if
+			// no parameter has that name, the lookup yields null and the SetValue call fails.
+			SetTextureParameter(GetShaderParameter(GetShaderParameters(GetShader(optionList)), StringDecryptor.DecryptString2(2024)), ((Microsoft.Xna.Framework.Content.ContentManager)GetContentManager(this)).Load<Microsoft.Xna.Framework.Graphics.Texture2D>((string)ReadLocaleName()));
+			// The selection is reset to entry 0 even when that entry is disabled (bit 1 clear).
+			SetSelectedIndex(optionList, 0);
+		}
+
+		/// <summary>
+		/// Saves ReadValue01, a fixed separator and ReadValue02 joined as one string. Each value
+		/// must be a string or null, or the cast in ConcatThree throws; a null part adds nothing.
+		/// </summary>
+		void OnScreenShow(ScreenBase screen) => SaveValue(ConcatThree(ReadValue01(), StringDecryptor.DecryptString2(2028), ReadValue02()));
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void InitializeRuntime() {
+			Platform.Bootstrap.SLV0fFIsptsZtjvFft17();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static TimeSpan SecondsToSpan(double seconds) {
+			return TimeSpan.FromSeconds(seconds);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetTransitionEnterTime(object screen, TimeSpan time) {
+			((ScreenBase)screen).TransitionTimeEnter = time;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetTransitionExitTime(object screen, TimeSpan time) {
+			((ScreenBase)screen).TransitionTimeExit = time;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetTransitionEnterType(object screen, TransitionFlags flags) {
+			((ScreenBase)screen).TransitionTypeEnter = flags;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetTransitionExitType(object screen, TransitionFlags flags) {
+			((ScreenBase)screen).TransitionTypeExit = flags;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetExitSound(object screen, object sound) {
+			((GuiScreen)screen).SoundExit = (string)sound;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddShowHandler(object screen, object handler) {
+			((ScreenBase)screen).OnShow += (ScreenBase.ScreenEventHandler)handler;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue01() {
+			return DataProvider.bcq();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue02() {
+			return DataProvider.bcp();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ConcatThree(object first, object second, object third) {
+			// A null part is treated as an empty string, and a non-string part throws
+			// InvalidCastException.
+			return (string)first + (string)second + (string)third;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SaveValue(object value) {
+			Config.aqp(value);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AttachWidgetToWidget(object parent, object child) {
+			((WidgetBase)parent).AddWidget((WidgetBase)child);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue03() {
+			return DataProvider.aze();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ConcatTwo(object first, object second) {
+			// A null part is treated as an empty string.
+			return (string)first + (string)second;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue04() {
+			return DataProvider.azb();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object FormatText(object format, object argument) {
+			// The format string must be a string. A placeholder index above {0} throws
+			// FormatException, because only one argument is passed.
+			return string.Format((string)format, argument);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue05() {
+			return DataProvider.ayh();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue06() {
+			return DataProvider.ayi();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue07() {
+			return DataProvider.ayj();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue08() {
+			return DataProvider.ayk();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue09() {
+			return DataProvider.ayl();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue10() {
+			return DataProvider.aym();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue11() {
+			return DataProvider.ayn();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue12() {
+			return DataProvider.ayo();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue13() {
+			return DataProvider.ayp();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue14() {
+			return DataProvider.ayq();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue15() {
+			return DataProvider.ayr();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue16() {
+			return DataProvider.ays();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue17() {
+			return DataProvider.ayt();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue18() {
+			return DataProvider.ayu();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue19() {
+			return DataProvider.ayv();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue20() {
+			return DataProvider.ayw();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue21() {
+			return DataProvider.ayx();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue22() {
+			return DataProvider.ayy();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue23() {
+			return DataProvider.ayz();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue24() {
+			return DataProvider.aza();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ConcatStrings(object parts) {
+			// The argument must be a string[]. A null array throws ArgumentNullException, and null
+			// elements are treated as empty.
+			return string.Concat((string[])parts);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetDescription(object list, object description) {
+			((SpinListBase)list).Description = (Text)description;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AttachWidgetToScreen(object screen, object widget) {
+			((GuiScreen)screen).AddWidget((WidgetBase)widget);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnAPressedHandler(object screen, object callback) {
+			((GuiScreen)screen).OnAPressed += (GuiScreen.ActionCallback)callback;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnEnterPressedHandler(object screen, object callback) {
+			((GuiScreen)screen).OnEnterPressed += (GuiScreen.ActionCallback)callback;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnBPressedHandler(object screen, object callback) {
+			((GuiScreen)screen).OnBPressed += (GuiScreen.ActionCallback)callback;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnEscapePressedHandler(object screen, object callback) {
+			((GuiScreen)screen).OnEscapePressed += (GuiScreen.ActionCallback)callback;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnBackPressedHandler(object screen, object callback) {
+			((GuiScreen)screen).OnBackPressed += (GuiScreen.ActionCallback)callback;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnLeftPressedHandler(object screen, object callback) {
+			((GuiScreen)screen).OnLeftPressed += (GuiScreen.ActionCallback)callback;
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AddOnRightPressedHandler(object screen, object callback) {
+			((GuiScreen)screen).OnRightPressed += (GuiScreen.ActionCallback)callback;
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static bool IsEnabled() => true;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static bool IsDisabled() => false;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void LoadBaseContent(object screen) => ((GuiScreen)screen).LoadContent();
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetItemDisabled(object list, int index, bool disabled) => ((SpinListBase)list).DisableItem(index, disabled);
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetItemDescriptions(object list) => ((SpinListBase)list).ItemDescriptions;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadValue25() => DataProvider.bap();
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetShader(object widget) => ((WidgetBase)widget).Shader;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetShaderParameters(object effect) => ((Microsoft.Xna.Framework.Graphics.Effect)effect).Parameters;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetShaderParameter(object parameters, object name) => ((Microsoft.Xna.Framework.Graphics.EffectParameterCollection)parameters)[(string)name];
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetContentManager(object screen) => ((ScreenBase)screen).ContentManager;
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object ReadLocaleName() => Config.aqf();
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetTextureParameter(object parameter, object texture) => ((Microsoft.Xna.Framework.Graphics.EffectParameter)parameter).SetValue((Microsoft.Xna.Framework.Graphics.Texture)texture);
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetSelectedIndex(object list, int index) => ((SpinListBase)list).Selected = index;
+	}
+}

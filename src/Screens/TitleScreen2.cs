@@ -1,0 +1,123 @@
+using App.Launcher;
+using App.Security;
+using Elder.Core.Interface;
+using Elder.Core.Screen;
+using Elder.Core.Thread;
+using HiZenlafen.Gui;
+using Microsoft.Xna.Framework.Graphics;
+using System.Runtime.CompilerServices;
+
+namespace Screens
+{
+    class TitleScreen2 : GuiScreen
+    {
+        private SpinListBase menuList;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSessionCreated(bool confirmed, string name, int firstOption, int secondOption)
+        {
+            // A cancelled transition leaves Config.apv as it was and flushes nothing.
+            if (!confirmed)
+                return;
+
+            // Config.apv is replaced before Flush, so the flushed Config.apw already reflects the
+            // new session.
+            Config.apv = SessionFactory.alt(Config.apw, name, firstOption, secondOption);
+            Config.apw.Flush();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnRequestResult(bool accepted)
+        {
+            if (accepted)
+            {
+                // OnSessionCreated only runs once the TransitionScreen reports back through this
+                // handler.
+                this.Game.System.ScreenManager.Add(new TransitionScreen(this.Game, new TransitionScreen.TransitionHandler(this.OnSessionCreated)));
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void LoadContent()
+        {
+            base.LoadContent();
+
+            // base.LoadContent runs first so that ContentManager is available for this Load call.
+            this.menuList.Shader.Parameters[StringDecryptor.DecryptString2(1176)].SetValue(this.ContentManager.Load<Texture2D>((string)Config.aqg()));
+
+            if (Config.aqq())
+                return;
+
+            // Entry 3 is the one that opens ProgressDialog. It stays enabled only when
+            // Config.aqq() returns true.
+            this.menuList.ItemStates[3] = ItemFlags.Disabled;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnShown(ScreenBase screen)
+        {
+            Config.aqp(string.Concat((string)DataProvider.bcu(), StringDecryptor.DecryptString2(1180), (string)DataProvider.bdc()));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMenuSelect(int index)
+        {
+            // If this check fails, the selection is ignored and no screen is added.
+            if (!StringDecryptor.TryDecryptPayload(196))
+                return;
+
+            int selected = this.menuList.Selected;
+
+            // Cases 0 to 4 run only when Config.apv.art() holds. Otherwise a RequestDialog is
+            // shown, and accepting it leads through OnRequestResult and TransitionScreen to
+            // OnSessionCreated. Case 5 is not gated. Any other index does nothing.
+            switch (selected)
+            {
+                case 0:
+                    if (Config.apv.art())
+                        this.Game.System.ScreenManager.Add(new PageSelectScreen(this.Game, true));
+                    else
+                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
+                    break;
+                case 1:
+                    if (Config.apv.art())
+                        this.Game.System.ScreenManager.Add(new PageSelectScreen(this.Game, false));
+                    else
+                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
+                    break;
+                case 2:
+                    if (Config.apv.art())
+                        this.Game.System.ScreenManager.Add(new OptionsScreen(this.Game));
+                    else
+                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
+                    break;
+                case 3:
+                    if (Config.apv.art())
+                        this.Game.System.ScreenManager.Add(new ProgressDialog(this.Game));
+                    else
+                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
+                    break;
+                case 4:
+                    if (Config.apv.art())
+                        this.Game.System.ScreenManager.Add(new NavigationScreen(this.Game));
+                    else
+                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
+                    break;
+                case 5:
+                    // Leaving the game goes through a confirmation. OnExitConfirmed runs only from
+                    // that dialog's callback.
+                    this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, (string)DataProvider.azo(), new ExecuteCallback(this.OnExitConfirmed)));
+                    break;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnExitConfirmed()
+        {
+            // The two Config calls complete before ExitDialog is added.
+            Config.aqw();
+            Config.aqs();
+            this.Game.System.ScreenManager.Add(new ExitDialog(this.Game));
+        }
+    }
+}

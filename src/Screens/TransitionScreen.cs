@@ -1,0 +1,351 @@
+namespace Screens {
+    using Elder.Core.Interface;
+    using Elder.Core.Screen;
+    using App.Launcher;
+    using App.Security;
+    using System;
+    using System.Runtime.CompilerServices;
+
+    /// <summary>
+    /// Menu screen that collects a text entry and a spin-list choice and reports confirm or cancel
+    /// through TransitionRequested. The listener decides what happens next; this screen only exits
+    /// afterwards.
+    /// </summary>
+    internal class TransitionScreen : GuiScreen {
+        private object header;
+        private object input;
+        private object spinList;
+        /// <summary>
+        /// Stored as object, so every read casts it back to TransitionHandler. Null means no
+        /// listener is subscribed.
+        /// </summary>
+        private object transitionRequested;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ApplySession(bool noIP, string name, int port, int gameMode)
+        {
+            // Only a true flag writes the session settings. When the flag is false, Config.apv is
+            // left exactly as it was.
+            if (!noIP)
+            {
+                return;
+            }
+            Config.apv.arb = name;
+            // A new Guid on every call, so applying the same name and port twice still gives two
+            // different values.
+            Config.apv.arc = CreateId().ToString();
+            // The port is stored plus one, so 7000 is stored as 7001. The value is not
+            // range-checked, so int.MaxValue wraps to int.MinValue.
+            Config.apv.ard = port + 1;
+            Config.apv.are = 0;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnCancel()
+        {
+            // The listener runs before Exit, so it still sees the current input value and
+            // selection. Exit runs even when nobody is subscribed.
+            if (this.transitionRequested != null)
+            {
+                // Cancel passes false. The last argument is always 0 and is not taken from the
+                // screen.
+                InvokeTransition(this.transitionRequested, false, GetInputValue(this.input), GetSelectedIndex(this.spinList), 0);
+            }
+            this.Exit();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnAccept()
+        {
+            if (this.transitionRequested != null)
+            {
+                // Same call as cancel except the flag is true, so the listener tells the two paths
+                // apart by that flag alone.
+                InvokeTransition(this.transitionRequested, true, GetInputValue(this.input), GetSelectedIndex(this.spinList), 0);
+            }
+            this.Exit();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void PostStatusMessage(ScreenBase screenBase)
+        {
+            // Five parts are joined with no separator. Parts 1 and 3 are fixed strings between the
+            // three fetched values.
+            string[] text = new string[5];
+            text[0] = (string) FetchFirstPart();
+            text[1] = StringDecryptor.DecryptString2(3608);
+            text[2] = (string) FetchThirdPart();
+            text[3] = StringDecryptor.DecryptString2(3612);
+            text[4] = (string) FetchFifthPart();
+            PushMessage(JoinParts(text));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void EnableKeys(ScreenBase screenBase)
+        {
+            // Clears all four ignore flags. DisableKeys sets the same four, so the two methods
+            // should be changed together.
+            this.IgnoreYKey = false;
+            this.IgnoreXKey = false;
+            this.IgnoreBKey = false;
+            this.IgnoreAKey = false;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void DisableKeys(ScreenBase screenBase)
+        {
+            // Blocks Y, X, B and A input on this screen until EnableKeys runs.
+            this.IgnoreYKey = true;
+            this.IgnoreXKey = true;
+            this.IgnoreBKey = true;
+            this.IgnoreAKey = true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static TimeSpan ToTimeSpan(double seconds)
+        {
+            return TimeSpan.FromSeconds(seconds);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetEnterTransitionTime(object screen, TimeSpan time)
+        {
+            ((ScreenBase) screen).TransitionTimeEnter = time;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetExitTransitionTime(object screen, TimeSpan time)
+        {
+            ((ScreenBase) screen).TransitionTimeExit = time;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetEnterTransitionType(object screen, TransitionFlags flags)
+        {
+            ((ScreenBase) screen).TransitionTypeEnter = flags;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetExitTransitionType(object screen, TransitionFlags flags)
+        {
+            ((ScreenBase) screen).TransitionTypeExit = flags;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetSoundExit(object screen, object sound)
+        {
+            ((GuiScreen) screen).SoundExit = (string) sound;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchFirstPart()
+        {
+            return DataProvider.bct();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchThirdPart()
+        {
+            return DataProvider.bco();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchFifthPart()
+        {
+            return DataProvider.bcr();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object JoinParts(object the_array)
+        {
+            // A null element in the array is treated as an empty string by string.Concat.
+            return string.Concat((string[]) the_array);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void PushMessage(object value)
+        {
+            Config.aqp(value);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchDefaultValue()
+        {
+            return DataProvider.azr();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object JoinTwoParts(object a, object b)
+        {
+            return string.Concat((string) a, (string) b);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddChildWidget(object parent, object widgetBase)
+        {
+            ((WidgetBase) parent).AddWidget((WidgetBase) widgetBase);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchNextValue()
+        {
+            return DataProvider.baw();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object JoinThreeParts(object a, object b, object c)
+        {
+            return string.Concat((string) a, (string) b, (string) c);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void AddScreenWidget(object screen, object widgetBase)
+        {
+            ((GuiScreen) screen).AddWidget((WidgetBase) widgetBase);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeLeftPressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnLeftPressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeRightPressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnRightPressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeEnterPressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnEnterPressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeAPressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnAPressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeEscapePressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnEscapePressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeBPressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnBPressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeBackPressed(object screen, object callback)
+        {
+            ((GuiScreen) screen).OnBackPressed += (GuiScreen.ActionCallback) callback;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object CombineHandlers(object first, object second)
+        {
+            // Delegate.Combine returns the other argument when one side is null, so the first
+            // subscriber needs no special case.
+            return Delegate.Combine((Delegate) first, (Delegate) second);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeEnter(object screen, object value)
+        {
+            ((ScreenBase) screen).OnEnter += (ScreenBase.ScreenEventHandler) value;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SubscribeExit(object screen, object value)
+        {
+            ((ScreenBase) screen).OnExit += (ScreenBase.ScreenEventHandler) value;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object RemoveHandler(object source, object value)
+        {
+            // Delegate.Remove returns null once the last handler is gone, which makes the null
+            // checks in OnAccept and OnCancel skip the call.
+            return Delegate.Remove((Delegate) source, (Delegate) value);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static Guid CreateId()
+        {
+            return Guid.NewGuid();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetInputValue(object textInput)
+        {
+            return ((TextInput) textInput).Value;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static int GetSelectedIndex(object spin)
+        {
+            return ((SpinListBase) spin).Selected;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void InvokeTransition(object handler, bool noIP, object value, int selected, int mode)
+        {
+            ((TransitionHandler) handler).Invoke(noIP, (string) value, selected, mode);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void ExitScreen(object screen)
+        {
+            ((ScreenBase) screen).Exit();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetIgnoreYKey(object screen, bool value)
+        {
+            ((GuiScreen) screen).IgnoreYKey = value;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetIgnoreXKey(object screen, bool value)
+        {
+            ((GuiScreen) screen).IgnoreXKey = value;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetIgnoreBKey(object screen, bool value)
+        {
+            ((GuiScreen) screen).IgnoreBKey = value;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SetIgnoreAKey(object screen, bool value)
+        {
+            ((GuiScreen) screen).IgnoreAKey = value;
+        }
+
+        public event TransitionHandler TransitionRequested
+        {
+            // Synchronized locks on this instance, so concurrent add and remove cannot lose a
+            // handler during the read-combine-write.
+            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            add {
+                this.transitionRequested = (TransitionHandler) CombineHandlers(this.transitionRequested, (object) value);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            remove {
+                this.transitionRequested = (TransitionHandler) RemoveHandler(this.transitionRequested, (object) value);
+            }
+        }
+
+        /// <summary>
+        /// Raised with noIP true on accept and false on cancel. name is the text input value, port
+        /// is the spin-list index, and gameMode is always 0 from this screen.
+        /// </summary>
+        public delegate void TransitionHandler(bool noIP, string name, int port, int gameMode);
+    }
+}
