@@ -5,6 +5,18 @@ using HiZenlafen.Tools;
 namespace App.Launcher
 {
     /// <summary>
+    /// Holds the entry point
+    /// </summary>
+    internal static class Program
+    {
+        [System.STAThread]
+        static void Main(string[] args)
+        {
+            CommandRunner.ProcessArguments(args);
+        }
+    }
+
+    /// <summary>
     /// Startup
     /// </summary>
     internal static class CommandRunner

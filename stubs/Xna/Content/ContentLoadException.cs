@@ -1,0 +1,15 @@
+// Part of the XNA 3.1 stand-in (stubs/Xna): ContentLoadException.
+using System;
+using System.Runtime.Serialization;
+
+namespace Microsoft.Xna.Framework.Content
+{
+    [Serializable]
+    public class ContentLoadException : Exception
+    {
+        public ContentLoadException() { }
+        public ContentLoadException(string message) : base(message) { }
+        public ContentLoadException(string message, Exception innerException) : base(message, innerException) { }
+        protected ContentLoadException(SerializationInfo info, StreamingContext context) : base(info, context) { }
+    }
+}

@@ -1,0 +1,100 @@
+// Part of the XNA 3.1 stand-in (stubs/Xna): Matrix (row vectors, right-handed), computed through System.Numerics.Matrix4x4.
+using System;
+using System.Globalization;
+using N = System.Numerics;
+
+namespace Microsoft.Xna.Framework
+{
+    [Serializable]
+    public struct Matrix : IEquatable<Matrix>
+    {
+        public float M11, M12, M13, M14;
+        public float M21, M22, M23, M24;
+        public float M31, M32, M33, M34;
+        public float M41, M42, M43, M44;
+
+        public Matrix(float m11, float m12, float m13, float m14, float m21, float m22, float m23, float m24,
+                      float m31, float m32, float m33, float m34, float m41, float m42, float m43, float m44)
+        {
+            M11 = m11; M12 = m12; M13 = m13; M14 = m14;
+            M21 = m21; M22 = m22; M23 = m23; M24 = m24;
+            M31 = m31; M32 = m32; M33 = m33; M34 = m34;
+            M41 = m41; M42 = m42; M43 = m43; M44 = m44;
+        }
+
+        internal N.Matrix4x4 ToNumerics() => new N.Matrix4x4(M11, M12, M13, M14, M21, M22, M23, M24, M31, M32, M33, M34, M41, M42, M43, M44);
+        internal static Matrix From(N.Matrix4x4 m) => new Matrix(m.M11, m.M12, m.M13, m.M14, m.M21, m.M22, m.M23, m.M24,
+                                                              m.M31, m.M32, m.M33, m.M34, m.M41, m.M42, m.M43, m.M44);
+
+        public static Matrix Identity => new Matrix(1f, 0f, 0f, 0f, 0f, 1f, 0f, 0f, 0f, 0f, 1f, 0f, 0f, 0f, 0f, 1f);
+
+        public Vector3 Translation { get => new Vector3(M41, M42, M43); set { M41 = value.X; M42 = value.Y; M43 = value.Z; } }
+        public Vector3 Right { get => new Vector3(M11, M12, M13); set { M11 = value.X; M12 = value.Y; M13 = value.Z; } }
+        public Vector3 Left { get => -Right; set => Right = -value; }
+        public Vector3 Up { get => new Vector3(M21, M22, M23); set { M21 = value.X; M22 = value.Y; M23 = value.Z; } }
+        public Vector3 Down { get => -Up; set => Up = -value; }
+        public Vector3 Backward { get => new Vector3(M31, M32, M33); set { M31 = value.X; M32 = value.Y; M33 = value.Z; } }
+        public Vector3 Forward { get => -Backward; set => Backward = -value; }
+
+        public float Determinant() => ToNumerics().GetDeterminant();
+
+        public bool Decompose(out Vector3 scale, out Quaternion rotation, out Vector3 translation)
+        {
+            bool ok = N.Matrix4x4.Decompose(ToNumerics(), out var s, out var r, out var t);
+            scale = Vector3.From(s); rotation = Quaternion.From(r); translation = Vector3.From(t);
+            return ok;
+        }
+
+        public static Matrix CreateTranslation(Vector3 position) => From(N.Matrix4x4.CreateTranslation(position.ToNumerics()));
+        public static void CreateTranslation(ref Vector3 position, out Matrix result) { result = CreateTranslation(position); }
+        public static Matrix CreateTranslation(float xPosition, float yPosition, float zPosition) => From(N.Matrix4x4.CreateTranslation(xPosition, yPosition, zPosition));
+        public static Matrix CreateScale(float scale) => From(N.Matrix4x4.CreateScale(scale));
+        public static Matrix CreateScale(float xScale, float yScale, float zScale) => From(N.Matrix4x4.CreateScale(xScale, yScale, zScale));
+        public static Matrix CreateScale(Vector3 scales) => From(N.Matrix4x4.CreateScale(scales.ToNumerics()));
+        public static void CreateScale(ref Vector3 scales, out Matrix result) { result = CreateScale(scales); }
+        public static Matrix CreateRotationX(float radians) => From(N.Matrix4x4.CreateRotationX(radians));
+        public static Matrix CreateRotationY(float radians) => From(N.Matrix4x4.CreateRotationY(radians));
+        public static Matrix CreateRotationZ(float radians) => From(N.Matrix4x4.CreateRotationZ(radians));
+        public static Matrix CreateFromAxisAngle(Vector3 axis, float angle) => From(N.Matrix4x4.CreateFromAxisAngle(axis.ToNumerics(), angle));
+        public static Matrix CreateFromQuaternion(Quaternion quaternion) => From(N.Matrix4x4.CreateFromQuaternion(quaternion.ToNumerics()));
+        public static void CreateFromQuaternion(ref Quaternion quaternion, out Matrix result) { result = CreateFromQuaternion(quaternion); }
+        public static Matrix CreateFromYawPitchRoll(float yaw, float pitch, float roll) => From(N.Matrix4x4.CreateFromYawPitchRoll(yaw, pitch, roll));
+        public static Matrix CreateLookAt(Vector3 cameraPosition, Vector3 cameraTarget, Vector3 cameraUpVector) =>
+            From(N.Matrix4x4.CreateLookAt(cameraPosition.ToNumerics(), cameraTarget.ToNumerics(), cameraUpVector.ToNumerics()));
+        public static void CreateLookAt(ref Vector3 cameraPosition, ref Vector3 cameraTarget, ref Vector3 cameraUpVector, out Matrix result) { result = CreateLookAt(cameraPosition, cameraTarget, cameraUpVector); }
+        public static Matrix CreateWorld(Vector3 position, Vector3 forward, Vector3 up) => From(N.Matrix4x4.CreateWorld(position.ToNumerics(), forward.ToNumerics(), up.ToNumerics()));
+        public static Matrix CreatePerspectiveFieldOfView(float fieldOfView, float aspectRatio, float nearPlaneDistance, float farPlaneDistance) =>
+            From(N.Matrix4x4.CreatePerspectiveFieldOfView(fieldOfView, aspectRatio, nearPlaneDistance, farPlaneDistance));
+        public static void CreatePerspectiveFieldOfView(float fieldOfView, float aspectRatio, float nearPlaneDistance, float farPlaneDistance, out Matrix result) { result = CreatePerspectiveFieldOfView(fieldOfView, aspectRatio, nearPlaneDistance, farPlaneDistance); }
+        public static Matrix CreatePerspective(float width, float height, float nearPlaneDistance, float farPlaneDistance) =>
+            From(N.Matrix4x4.CreatePerspective(width, height, nearPlaneDistance, farPlaneDistance));
+        public static Matrix CreateOrthographic(float width, float height, float zNearPlane, float zFarPlane) =>
+            From(N.Matrix4x4.CreateOrthographic(width, height, zNearPlane, zFarPlane));
+        public static Matrix CreateOrthographicOffCenter(float left, float right, float bottom, float top, float zNearPlane, float zFarPlane) =>
+            From(N.Matrix4x4.CreateOrthographicOffCenter(left, right, bottom, top, zNearPlane, zFarPlane));
+
+        public static Matrix Invert(Matrix matrix) { N.Matrix4x4.Invert(matrix.ToNumerics(), out var r); return From(r); }
+        public static void Invert(ref Matrix matrix, out Matrix result) { result = Invert(matrix); }
+        public static Matrix Transpose(Matrix matrix) => From(N.Matrix4x4.Transpose(matrix.ToNumerics()));
+        public static Matrix Multiply(Matrix matrix1, Matrix matrix2) => matrix1 * matrix2;
+        public static void Multiply(ref Matrix matrix1, ref Matrix matrix2, out Matrix result) { result = matrix1 * matrix2; }
+        public static Matrix Multiply(Matrix matrix1, float scaleFactor) => matrix1 * scaleFactor;
+        public static Matrix Lerp(Matrix matrix1, Matrix matrix2, float amount) => From(N.Matrix4x4.Lerp(matrix1.ToNumerics(), matrix2.ToNumerics(), amount));
+
+        public static Matrix operator *(Matrix matrix1, Matrix matrix2) => From(matrix1.ToNumerics() * matrix2.ToNumerics());
+        public static Matrix operator *(Matrix matrix, float scaleFactor) => From(matrix.ToNumerics() * scaleFactor);
+        public static Matrix operator *(float scaleFactor, Matrix matrix) => From(matrix.ToNumerics() * scaleFactor);
+        public static Matrix operator +(Matrix matrix1, Matrix matrix2) => From(matrix1.ToNumerics() + matrix2.ToNumerics());
+        public static Matrix operator -(Matrix matrix1, Matrix matrix2) => From(matrix1.ToNumerics() - matrix2.ToNumerics());
+        public static Matrix operator -(Matrix matrix1) => From(-matrix1.ToNumerics());
+        public static bool operator ==(Matrix matrix1, Matrix matrix2) => matrix1.ToNumerics() == matrix2.ToNumerics();
+        public static bool operator !=(Matrix matrix1, Matrix matrix2) => !(matrix1 == matrix2);
+
+        public bool Equals(Matrix other) => this == other;
+        public override bool Equals(object obj) => obj is Matrix m && this == m;
+        public override int GetHashCode() => ToNumerics().GetHashCode();
+        public override string ToString() => string.Format(CultureInfo.CurrentCulture,
+            "{{ {{M11:{0} M12:{1} M13:{2} M14:{3}}} {{M21:{4} M22:{5} M23:{6} M24:{7}}} {{M31:{8} M32:{9} M33:{10} M34:{11}}} {{M41:{12} M42:{13} M43:{14} M44:{15}}} }}",
+            M11, M12, M13, M14, M21, M22, M23, M24, M31, M32, M33, M34, M41, M42, M43, M44);
+    }
+}

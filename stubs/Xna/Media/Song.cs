@@ -1,0 +1,90 @@
+// Part of the XNA 3.1 stand-in (stubs/Xna): Song, Artist, Album, Genre, Playlist.
+using System;
+
+namespace Microsoft.Xna.Framework.Media
+{
+    // A song of the media library: one audio file (silent here; Duration is not known without decoding).
+    public sealed class Song : IEquatable<Song>, IDisposable
+    {
+        internal Song(string filePath, string name, Artist artist, Album album)
+        {
+            FilePath = filePath;
+            Name = name;
+            Artist = artist;
+            Album = album;
+        }
+
+        internal string FilePath { get; }
+        public string Name { get; }
+        public Artist Artist { get; }
+        public Album Album { get; }
+        public Genre Genre => null;  // no tags are read, so no song has a genre
+        public TimeSpan Duration => TimeSpan.Zero;
+        public int TrackNumber => 0;
+        public int PlayCount { get; internal set; }
+        public int Rating => 0;
+        public bool IsRated => false;
+        public bool IsProtected => false;
+        public bool IsDisposed { get; private set; }
+
+        public void Dispose() => IsDisposed = true;
+
+        public bool Equals(Song other) => !(other is null) && string.Equals(FilePath, other.FilePath, StringComparison.Ordinal);
+        public override bool Equals(object obj) => Equals(obj as Song);
+        public override int GetHashCode() => FilePath.GetHashCode();
+        public override string ToString() => Name;
+        public static bool operator ==(Song song1, Song song2) => song1 is null ? song2 is null : song1.Equals(song2);
+        public static bool operator !=(Song song1, Song song2) => !(song1 == song2);
+    }
+
+    public sealed class Artist : IDisposable
+    {
+        internal Artist(string name) { Name = name; }
+
+        public string Name { get; }
+        public SongCollection Songs { get; internal set; } = new SongCollection(null);
+        public AlbumCollection Albums { get; internal set; } = new AlbumCollection(null);
+        public bool IsDisposed { get; private set; }
+        public void Dispose() => IsDisposed = true;
+        public override string ToString() => Name;
+    }
+
+    public sealed class Album : IDisposable
+    {
+        internal Album(string name, Artist artist) { Name = name; Artist = artist; }
+
+        public string Name { get; }
+        public Artist Artist { get; }
+        public Genre Genre => null;
+        public SongCollection Songs { get; internal set; } = new SongCollection(null);
+        public TimeSpan Duration => TimeSpan.Zero;
+        public bool HasArt => false;
+        public bool IsDisposed { get; private set; }
+        public void Dispose() => IsDisposed = true;
+        public override string ToString() => Name;
+    }
+
+    public sealed class Genre : IDisposable
+    {
+        internal Genre(string name) { Name = name; }
+
+        public string Name { get; }
+        public SongCollection Songs { get; internal set; } = new SongCollection(null);
+        public AlbumCollection Albums { get; internal set; } = new AlbumCollection(null);
+        public bool IsDisposed { get; private set; }
+        public void Dispose() => IsDisposed = true;
+        public override string ToString() => Name;
+    }
+
+    public sealed class Playlist : IDisposable
+    {
+        internal Playlist(string name, SongCollection songs) { Name = name; Songs = songs; }
+
+        public string Name { get; }
+        public SongCollection Songs { get; }
+        public TimeSpan Duration => TimeSpan.Zero;
+        public bool IsDisposed { get; private set; }
+        public void Dispose() => IsDisposed = true;
+        public override string ToString() => Name;
+    }
+}
