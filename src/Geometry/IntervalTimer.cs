@@ -28,6 +28,11 @@ namespace Geometry
             }
         }
 
+        /// <summary>
+        /// The obfuscator's hook; it does nothing.
+        /// </summary>
+        static partial void Initialize(IntervalTimer timer);
+
         public TimeSpan Interval
         {
             get { return this._StepSize; }

@@ -1,6 +1,7 @@
 using System;
 using App.Launcher;
 using App.Security;
+using Elder.Core;
 using Elder.Core.Audio;
 using Elder.Core.Helper;
 using Elder.Core.Interface;
@@ -16,11 +17,32 @@ namespace Screens
         private OptionsSpinList m_listOptions;
         private bool m_usingMediaLibraryToggle;
 
+        public AudioOptionsScreen(GameBase game) : base(game)
+        {
+            string onOff = GetOnKey() + ";" + GetOffKey();
+            string volumes = "0;10;20;30;40;50;60;70;80;90;100";
+            this.TransitionTimeEnter = this.TransitionTimeExit = TimeSpan.FromSeconds(0.5);
+            this.TransitionTypeEnter = this.TransitionTypeExit = TransitionFlags.AlphaFade;
+            this.m_listOptions = new OptionsSpinList("options", new string[] { "Position=10% 20%", "Size=80% 60%", "Orientation=Vertical", "font=Content/Fonts/Default", "Shader=Content/Shaders/List",
+                StringDecryptor.DecryptString2(12092) + "=" + GetVolumeSoundKey() + ":" + volumes + "|" + GetVolumeMusicKey() + ":" + volumes + "|"
+                + GetSettingKey() + ":" + string.Join(";", new string[] { GetOffKey(), GetUnfilteredKey(), GetArtistKey(), GetAlbumKey(), GetGenreKey(), GetPlaylistKey() }) + "|"
+                + GetMediaSourceKey() + ":" + GetOffKey() + "|" + GetRepeatKey() + ":" + onOff + "|" + GetShuffleKey() + ":" + onOff }, this.ApplySettings, null, this.OnOptionChanged);
+            this.AddWidget(this.m_listOptions);
+            this.OnUpPressed += this.m_listOptions.Decrement;
+            this.OnDownPressed += this.m_listOptions.Increment;
+            this.OnLeftPressed += this.m_listOptions.DecrementOption;
+            this.OnRightPressed += this.m_listOptions.IncrementOption;
+            this.OnAPressed += this.m_listOptions.Select;
+            this.OnEnterPressed += this.m_listOptions.Select;
+            this.OnBPressed += this.Exit;
+            this.OnEscapePressed += this.Exit;
+            this.OnBackPressed += this.Exit;
+            this.OnShow += this.ShowHelp;
+            this.OnShow += this.RefreshMediaOptions;
+        }
+
         private void OnOptionChanged(int option, int value)
         {
-            // Returns before touching settings when this check is true.
-            if (StringDecryptor.TryDecryptPayload(288))
-                return;
             Settings settings = this.Game.System.Settings;
             switch (option)
             {
@@ -68,17 +90,13 @@ namespace Screens
 
         public override void LoadContent()
         {
-            // Loading continues only when this check returns true. Otherwise base content and
-            // initial values are never set.
-            if (!StringDecryptor.TryDecryptPayload(292))
-                return;
             base.LoadContent();
             Settings settings = this.Game.System.Settings;
             // ApplySettings and OnOptionChanged only strip trailing '%' before parsing. The text
             // built here must therefore be the number followed only by such characters, or the
             // round trip fails.
-            this.m_listOptions.SetInitial(GetVolumeSoundKey(), settings.Audio_VolumeSound.ToString() + StringDecryptor.DecryptString2(2952));
-            this.m_listOptions.SetInitial(GetVolumeMusicKey(), settings.Audio_VolumeMusic.ToString() + StringDecryptor.DecryptString2(2956));
+            this.m_listOptions.SetInitial(GetVolumeSoundKey(), settings.Audio_VolumeSound.ToString());
+            this.m_listOptions.SetInitial(GetVolumeMusicKey(), settings.Audio_VolumeMusic.ToString());
             this.m_listOptions.SetInitial(GetRepeatKey(), settings.Audio_UseMediaLibraryRepeat ? GetOnKey() : GetOffKey());
             this.m_listOptions.SetInitial(GetShuffleKey(), settings.Audio_UseMediaLibraryShuffle ? GetOnKey() : GetOffKey());
             // The texture is bound to the list's shader after base content is loaded, because it
@@ -88,8 +106,6 @@ namespace Screens
 
         private void RefreshMediaOptions(ScreenBase screen)
         {
-            if (StringDecryptor.TryDecryptPayload(296))
-                return;
             // The refresh runs only while the toggle flag is set. It clears the flag at the end,
             // so each set of the flag yields a single refresh.
             if (!this.m_usingMediaLibraryToggle)
@@ -122,6 +138,36 @@ namespace Screens
             this.m_usingMediaLibraryToggle = false;
         }
 
+        private void abw()
+        {
+            this.FillMediaSource(MediaLibraryType.Artist);
+        }
+
+        private void abx()
+        {
+            this.FillMediaSource(MediaLibraryType.Album);
+        }
+
+        private void aby()
+        {
+            this.FillMediaSource(MediaLibraryType.Genre);
+        }
+
+        private void abz()
+        {
+            this.FillMediaSource(MediaLibraryType.Playlist);
+        }
+
+        /// <summary>
+        /// Fills the source row with the library's entries of the given type.
+        /// </summary>
+        private void FillMediaSource(MediaLibraryType type)
+        {
+            string sources;
+            this.Game.System.MediaManager.PopulateList(type, ";", out sources);
+            this.m_listOptions.SetOptions(GetMediaSourceKey(), sources);
+        }
+
         private void ShowHelp(ScreenBase screen)
         {
             string[] lines = new string[7];
@@ -143,8 +189,6 @@ namespace Screens
         /// </summary>
         private void ApplySettings(int button)
         {
-            if (!StringDecryptor.TryDecryptPayload(300))
-                return;
             Settings settings = this.Game.System.Settings;
             settings.Audio_VolumeMusic = StringUtils.ToInt32(this.m_listOptions.GetValue(GetVolumeMusicKey()).TrimEnd('%'));
             settings.Audio_VolumeSound = StringUtils.ToInt32(this.m_listOptions.GetValue(GetVolumeSoundKey()).TrimEnd('%'));

@@ -1,3 +1,4 @@
+using Elder.Core;
 using Elder.Core.Interface;
 using Elder.Core.Screen;
 using System.Runtime.CompilerServices;
@@ -9,6 +10,14 @@ internal class CaptionScreen : GuiScreen {
   /// Cast to Text whenever it is used.
   /// </summary>
   private object _captionText;
+
+  public CaptionScreen(GameBase game) : base(game) {
+    // Stays shown under the menus that cover it.
+    NeverCovered = true;
+    Text caption = new Text("caption", new string[] { "Position=5% 90%", "Size=90% 5%", "Font=Content/Fonts/Default" });
+    AddWidget(caption);
+    _captionText = caption;
+  }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   internal void SetCaption(string caption) {

@@ -24,6 +24,29 @@ namespace Screens
         /// </summary>
         private OptionsSpinList m_optionsList;
 
+        public GraphicsOptionsScreen(GameBase game) : base(game)
+        {
+            string onOff = GetOnValue() + ";" + GetOffValue();
+            string details = string.Join(";", Enum.GetNames(typeof(DetailType)));
+            TransitionTimeEnter = TransitionTimeExit = TimeSpan.FromSeconds(0.5);
+            TransitionTypeEnter = TransitionTypeExit = TransitionFlags.AlphaFade;
+            m_optionsList = new OptionsSpinList("options", new string[] { "Position=10% 20%", "Size=80% 60%", "Orientation=Vertical", "font=Content/Fonts/Default", "Shader=Content/Shaders/List",
+                StringDecryptor.DecryptString2(12092) + "=" + GetResolutionKey() + ":800x600;1024x768;1280x720;1280x1024;1600x900;1920x1080|"
+                + GetFullscreenKey() + ":" + GetFullscreenOnValue() + ";" + GetFullscreenOffValue() + "|" + GetVSyncKey() + ":" + onOff + "|" + GetMultiSampleKey() + ":" + onOff + "|"
+                + GetDetailGlobalKey() + ":" + details + "|" + GetShadowsKey() + ":" + onOff + "|" + GetDetailShadowKey() + ":" + details + "|" + GetHighDynamicRangeKey() + ":" + onOff }, ApplySettings);
+            AddWidget(m_optionsList);
+            OnUpPressed += m_optionsList.Decrement;
+            OnDownPressed += m_optionsList.Increment;
+            OnLeftPressed += m_optionsList.DecrementOption;
+            OnRightPressed += m_optionsList.IncrementOption;
+            OnAPressed += m_optionsList.Select;
+            OnEnterPressed += m_optionsList.Select;
+            OnBPressed += Exit;
+            OnEscapePressed += Exit;
+            OnBackPressed += Exit;
+            OnShow += LogReport;
+        }
+
         public override void LoadContent()
         {
             base.LoadContent();

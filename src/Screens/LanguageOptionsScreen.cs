@@ -25,13 +25,30 @@ namespace Screens
         /// </summary>
         private Language currentLanguage;
 
+        public LanguageOptionsScreen(GameBase game) : base(game)
+        {
+            SetTransitionTimeEnter(this, ToTimeSpan(0.5));
+            SetTransitionTimeExit(this, ToTimeSpan(0.5));
+            SetTransitionTypeEnter(this, TransitionFlags.AlphaFade);
+            SetTransitionTypeExit(this, TransitionFlags.AlphaFade);
+            currentLanguage = ((Settings)GetGameSettings(GetGameSystem(game))).General_Language;
+            spinList = new OptionsSpinList("options", new string[] { "Position=10% 30%", "Size=80% 40%", "Orientation=Vertical", "font=Content/Fonts/Default", "Shader=Content/Shaders/List", App.Security.StringDecryptor.DecryptString2(12092) + "=" + GetSpinListKey() + ":" + string.Join(";", new string[] { (string)GetEnglishLabel(), (string)GetAlternateLabel(), (string)GetDefaultLanguageKey(), (string)GetOptionKeyB(), (string)GetOptionKeyC() }) + "|" + GetSpinListValueKey() + ":" + GetEnabledValue() + ";" + GetDisabledValue() }, OnAccept);
+            AddWidget5(this, spinList);
+            AddOnUpPressedHandler(this, new GuiScreen.ActionCallback(((OptionsSpinList)spinList).Decrement));
+            AddOnDownPressedHandler(this, new GuiScreen.ActionCallback(((OptionsSpinList)spinList).Increment));
+            AddOnLeftPressedHandler(this, new GuiScreen.ActionCallback(((OptionsSpinList)spinList).DecrementOption));
+            AddOnRightPressedHandler(this, new GuiScreen.ActionCallback(((OptionsSpinList)spinList).IncrementOption));
+            AddOnAPressedHandler(this, new GuiScreen.ActionCallback(((OptionsSpinList)spinList).Select));
+            AddOnEnterPressedHandler(this, new GuiScreen.ActionCallback(((OptionsSpinList)spinList).Select));
+            AddOnBPressedHandler(this, new GuiScreen.ActionCallback(Exit));
+            AddOnEscapePressedHandler(this, new GuiScreen.ActionCallback(Exit));
+            AddOnBackPressedHandler(this, new GuiScreen.ActionCallback(Exit));
+            AddOnShowHandler(this, new ScreenBase.ScreenEventHandler(OnScreenShown));
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void LoadContent()
         {
-            if (!App.Security.StringDecryptor.TryDecryptPayload(264))
-            {
-                return;
-            }
             base.LoadContent();
             // The language list starts on the English label only when the stored language is
             // English. Every other language starts on the alternate label.
@@ -49,6 +66,13 @@ namespace Screens
             // The texture is bound to the spin list shader through the effect parameter looked up
             // by name.
             SetTextureValue(GetEffectParameter(GetEffectParameters(GetShader(spinList)), App.Security.StringDecryptor.DecryptString2(2516)), ((Microsoft.Xna.Framework.Content.ContentManager)GetContentManager(this)).Load<Texture2D>((string)GetTexturePath()));
+        }
+        /// <summary>
+        /// Switches the user-interface culture of the game thread.
+        /// </summary>
+        private static void ApplyCulture(object culture)
+        {
+            System.Threading.Thread.CurrentThread.CurrentUICulture = (System.Globalization.CultureInfo)culture;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnRestartConfirmed(bool confirmed)
@@ -82,10 +106,6 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnAccept(int index)
         {
-            if (App.Security.StringDecryptor.TryDecryptPayload(268))
-            {
-                return;
-            }
             // The extra setting is saved and flushed before the language is handled. A confirmed
             // restart exits the game, and anything written after that point would not be stored.
             if (App.Launcher.Config.apv.art())

@@ -16,6 +16,21 @@ namespace Screens
         object caption;
         TextInput keyInput;
 
+        public LicenseScreen(GameBase game) : base(game)
+        {
+            TransitionTimeEnter = TransitionTimeExit = System.TimeSpan.FromSeconds(0.5);
+            TransitionTypeEnter = TransitionTypeExit = TransitionFlags.AlphaFade;
+            keyInput = new TextInput("key", new string[] { "Position=10% 40%", "Size=80% 10%", "Font=Content/Fonts/Default", "IsSelected=true" });
+            AddWidget(keyInput);
+            OnAPressed += SubmitKey;
+            OnEnterPressed += SubmitKey;
+            OnBPressed += Exit;
+            OnEscapePressed += Exit;
+            OnBackPressed += Exit;
+            OnEnter += DisableKeys;
+            OnExit += EnableKeys;
+        }
+
         void ContinueToTitle()
         {
             // This screen exits first; the caption screen is added before the title screen.

@@ -14,9 +14,26 @@ namespace Screens {
 	class NavigationScreen : Elder.Core.Screen.GuiScreen {
 		object menuList;
 
+		public NavigationScreen(Elder.Core.GameBase game) : base(game) {
+			SetTransitionEnterTime(this, SecondsToSpanValue(0.5));
+			SetTransitionExitTime(this, SecondsToSpanValue(0.5));
+			SetTransitionEnterType(this, TransitionFlags.AlphaFade | TransitionFlags.SlideLeft);
+			SetTransitionExitType(this, TransitionFlags.AlphaFade | TransitionFlags.SlideLeft);
+			menuList = new TextSpinList("menu", new string[] { "Position=10% 30%", "Size=40% 50%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", new string[] { (string)ReadValue04(), (string)ReadValue05(), (string)ReadValue06(), (string)ReadValue07(), (string)ReadValue08() }) }, OnSelectPressed);
+			AttachWidgetToScreen(this, menuList);
+			AddOnUpPressedHandler(this, new Elder.Core.Screen.GuiScreen.ActionCallback(((SpinListBase)menuList).Decrement));
+			AddOnDownPressedHandler(this, new Elder.Core.Screen.GuiScreen.ActionCallback(((SpinListBase)menuList).Increment));
+			AddOnAPressedHandler(this, new Elder.Core.Screen.GuiScreen.ActionCallback(((SpinListBase)menuList).Select));
+			AddOnEnterPressedHandler(this, new Elder.Core.Screen.GuiScreen.ActionCallback(((SpinListBase)menuList).Select));
+			AddOnBPressedHandler(this, new Elder.Core.Screen.GuiScreen.ActionCallback(Exit));
+			AddOnEscapePressedHandler(this, new Elder.Core.Screen.GuiScreen.ActionCallback(Exit));
+			AddOnBackPressedHandler(this, new Elder.Core.Screen.GuiScreen.ActionCallback(Exit));
+			AddShowHandler(this, new ScreenBase.ScreenEventHandler(OnScreenShow));
+		}
+
 		public override void LoadContent() {
 			// The base content must be loaded before menuList's shader is used below.
-			LoadBaseContent(this);
+			base.LoadContent();
 			// The texture is set before the CheckReady test, so it is applied whether or not the
 			// licence entry is later disabled.
 			SetTextureParameter(GetShaderParameter(GetShaderParameters(GetShader(menuList)), StringDecryptor.DecryptString2(2136)), ((ContentManager)GetContentManager(this)).Load<Microsoft.Xna.Framework.Graphics.Texture2D>((string)GetTexturePath()));
@@ -48,12 +65,6 @@ namespace Screens {
 		}
 
 		void OnSelectPressed(int playerIndex) {
-			// This check's result is negated, so selection proceeds only when it returns true, the
-			// opposite of the early return in OptionsScreen.LoadContent.
-			if (!StringDecryptor.TryDecryptPayload(240)) {
-				return;
-			}
-
 			// A selected index outside 0 to 4 matches no case and does nothing.
 			switch (GetSelectedIndex(menuList)) {
 			case 0:

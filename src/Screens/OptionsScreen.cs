@@ -17,18 +17,39 @@ namespace Screens {
 		object secondaryWidget;
 		object tertiaryWidget;
 
+		public OptionsScreen(Elder.Core.GameBase game) : base(game) {
+			string[] names = new string[20];
+			string[] descriptions = new string[] { (string)ReadValue05(), (string)ReadValue06(), (string)ReadValue07(), (string)ReadValue08(), (string)ReadValue09(), (string)ReadValue10(), (string)ReadValue11(), (string)ReadValue12(), (string)ReadValue13(), (string)ReadValue14(), (string)ReadValue15(), (string)ReadValue16(), (string)ReadValue17(), (string)ReadValue18(), (string)ReadValue19(), (string)ReadValue20(), (string)ReadValue21(), (string)ReadValue22(), (string)ReadValue23(), (string)ReadValue24() };
+			for (int i = 0; i < 20; i++) {
+				names[i] = (string)FormatText(ReadValue04(), i + 1);
+			}
+			SetTransitionEnterTime(this, SecondsToSpan(0.5));
+			SetTransitionExitTime(this, SecondsToSpan(0.5));
+			SetTransitionEnterType(this, TransitionFlags.AlphaFade);
+			SetTransitionExitType(this, TransitionFlags.AlphaFade);
+			secondaryWidget = new Text("header", new string[] { "Position=10% 10%", "Size=80% 10%", "Font=Content/Fonts/Default", "Caption=" + (string)ReadValue03() });
+			optionList = new TextSpinList("achievements", new string[] { "Position=10% 30%", "Size=80% 30%", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", names), "Descriptions=" + string.Join("|", descriptions) });
+			tertiaryWidget = new Text("description", new string[] { "Position=0% 120%", "Size=100% 50%", "Font=Content/Fonts/Default" });
+			AttachWidgetToWidget(optionList, tertiaryWidget);
+			SetDescription(optionList, tertiaryWidget);
+			AttachWidgetToScreen(this, secondaryWidget);
+			AttachWidgetToScreen(this, optionList);
+			AddOnLeftPressedHandler(this, new GuiScreen.ActionCallback(((SpinListBase)optionList).Decrement));
+			AddOnRightPressedHandler(this, new GuiScreen.ActionCallback(((SpinListBase)optionList).Increment));
+			AddOnAPressedHandler(this, new GuiScreen.ActionCallback(Exit));
+			AddOnEnterPressedHandler(this, new GuiScreen.ActionCallback(Exit));
+			AddOnBPressedHandler(this, new GuiScreen.ActionCallback(Exit));
+			AddOnEscapePressedHandler(this, new GuiScreen.ActionCallback(Exit));
+			AddOnBackPressedHandler(this, new GuiScreen.ActionCallback(Exit));
+			AddShowHandler(this, new ScreenBase.ScreenEventHandler(OnScreenShow));
+		}
+
 		public override void LoadContent() {
 			List<string> descriptions;
 
-			// When this check returns true the method returns at once, so the base content, the
-			// item states, the background texture and the selection are all left unset.
-			if (StringDecryptor.TryDecryptPayload(232)) {
-				return;
-			}
-
 			// The base screen content is loaded first, and everything below works on optionList
 			// after that.
-			LoadBaseContent(this);
+			base.LoadContent();
 
 			// Bits 1 to 20 map to entries 0 to 19, so bit 0 is never tested. The list must hold at
 			// least 20 entries, or the index calls go out of range.

@@ -1,3 +1,5 @@
+using Elder.Core;
+using Elder.Core.Interface;
 using Elder.Core.Screen;
 
 namespace Screens
@@ -21,6 +23,30 @@ namespace Screens
 		private object thirdOption;
 
 		private object backOption;
+
+		public OptionsScreen2(GameBase game, int state, ref ScoreTier level, SelectionCallback selectionCallback, bool isActive, bool lockPages) : base(game)
+		{
+			IsPopup = true;
+			TransitionTimeEnter = TransitionTimeExit = System.TimeSpan.FromSeconds(0.25);
+			TransitionTypeEnter = TransitionTypeExit = TransitionFlags.AlphaFade;
+			this.state = state;
+			this.isActive = isActive;
+			this.selectionCallback = selectionCallback;
+			firstOption = new Text("title", new string[] { "Position=20% 30%", "Size=60% 10%", "Font=Content/Fonts/Default", "Caption=" + level.Title });
+			secondOption = new Text("author", new string[] { "Position=20% 40%", "Size=60% 10%", "Font=Content/Fonts/Default", "Caption=" + level.Category });
+			thirdOption = new Text("summary", new string[] { "Position=20% 50%", "Size=60% 10%", "Font=Content/Fonts/Default", "Caption=" + level.Summary });
+			backOption = new Image("background", new string[] { "Position=15% 25%", "Size=70% 40%", "Texture=Content/Textures/Dialog" });
+			AddWidget((WidgetBase)backOption);
+			AddWidget((WidgetBase)firstOption);
+			AddWidget((WidgetBase)secondOption);
+			AddWidget((WidgetBase)thirdOption);
+			OnAPressed += HandleOption0A;
+			OnEnterPressed += HandleOption0B;
+			OnBPressed += HandleOption1A;
+			OnEscapePressed += HandleOption1B;
+			OnBackPressed += HandleOption1C;
+			OnSpacePressed += HandleOption2;
+		}
 
 		private void HandleOption0A()
 		{

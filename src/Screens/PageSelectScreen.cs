@@ -18,6 +18,41 @@ namespace Screens
         Image previewImage, rankImage;
         bool lockPages;
 
+        public PageSelectScreen(GameBase game, bool lockPages) : base(game)
+        {
+            string[] files = Directory.GetFiles(Config.LevelDirectory);
+            string[] titles = new string[files.Length];
+            this.lockPages = lockPages;
+            TransitionTimeEnter = TransitionTimeExit = System.TimeSpan.FromSeconds(0.5);
+            TransitionTypeEnter = TransitionTypeExit = TransitionFlags.AlphaFade;
+            for (int i = 0; i < files.Length; i++)
+            {
+                titles[i] = Path.GetFileNameWithoutExtension(files[i]);
+            }
+            pageList = new TextSpinList("pages", new string[] { "Position=5% 20%", "Size=40% 60%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", titles) }, null, OnSelectionChanged);
+            for (int i = 0; i < files.Length; i++)
+            {
+                pageList.ItemObjects.Add(new ScoreTier(files[i], titles[i], string.Empty, string.Empty, string.Empty, string.Empty, 0d));
+            }
+            previewImage = new Image("preview", new string[] { "Position=55% 20%", "Size=40% 30%" });
+            rankImage = new Image("rank", new string[] { "Position=55% 55%", "Size=64 64" });
+            titleText = new Text("author", new string[] { "Position=55% 65%", "Size=40% 5%", "Font=Content/Fonts/Default" });
+            scoreText = new Text("time", new string[] { "Position=55% 70%", "Size=40% 5%", "Font=Content/Fonts/Default" });
+            AddWidget(pageList);
+            AddWidget(previewImage);
+            AddWidget(rankImage);
+            AddWidget(titleText);
+            AddWidget(scoreText);
+            OnUpPressed += pageList.Decrement;
+            OnDownPressed += pageList.Increment;
+            OnAPressed += OpenOptions;
+            OnEnterPressed += OpenOptions;
+            OnBPressed += Exit;
+            OnEscapePressed += Exit;
+            OnBackPressed += Exit;
+            OnShow += OnScreenShown;
+        }
+
         /// <summary>
         /// Reports a finished page. Progress is saved but nothing is unlocked or started when the
         /// index is 5 or more and Config.IsPageLoaded() is false, or when it equals the page count.
@@ -69,7 +104,10 @@ namespace Screens
             // Assumes ItemObjects is a List<object> of ScoreTier values indexed like the visible
             // items. Any other type makes the cast throw.
             instglevel = (ScoreTier)((List<object>)pageList.ItemObjects)[pageList.Selected];
-            Game.System.ScreenManager.Add(new OptionsScreen2(Game, 0, ref instglevel, null, false, lockPages));
+            ScreenNavigator navigator = new ScreenNavigator();
+            navigator.screen = this;
+            navigator.isFirstCall = lockPages;
+            Game.System.ScreenManager.Add(new OptionsScreen2(Game, 0, ref instglevel, new OptionsScreen2.SelectionCallback(navigator.Navigate), false, lockPages));
         }
 
         /// <summary>
@@ -147,6 +185,12 @@ namespace Screens
 
             public void Navigate(int a)
             {
+                // Only the first choice plays the level; the others close the popup.
+                if (a != 0)
+                {
+                    return;
+                }
+
                 // isFirstCall chooses between starting the page after the selected index, with
                 // result tracking, and replaying the selected level by name with no callback.
                 if (isFirstCall)

@@ -18,13 +18,26 @@ internal class TitleScreen : GuiScreen {
 
   private object _logo;
 
+  public TitleScreen(GameBase game) : base(game) {
+    TransitionTimeEnter = TimeSpan.FromSeconds(0.5);
+    TransitionTypeEnter = TransitionFlags.AlphaFade;
+    TransitionTimeExit = TimeSpan.FromSeconds(0.5);
+    TransitionTypeExit = TransitionFlags.AlphaFade;
+    Image logo = new Image("logo", new string[] { "Position=25% 25%", "Size=50% 50%", "Texture=Content/Textures/Logo" });
+    FadeAnimation glow = new FadeAnimation();
+    glow.TimeIn = TimeSpan.FromSeconds(1.0);
+    glow.TimeHold = TimeSpan.FromSeconds(1.0);
+    glow.TimeOut = TimeSpan.FromSeconds(1.0);
+    glow.LoopCount = -1;
+    glow.IsActive = false;
+    logo.AddAnimation("glow", glow);
+    AddWidget(logo);
+    _logo = logo;
+    OnEnter += delegate { SetUpScreen(); };
+  }
+
   [MethodImpl(MethodImplOptions.NoInlining)]
   private void SetUpScreen() {
-    // A true result skips everything below, so no sound, timer or key handler is set up.
-    if (StringDecryptor.TryDecryptPayload(184)) {
-      return;
-    }
-
     Config.ResetProfile();
     ((WidgetBase)_logo).Animations[0].IsActive = true;
     GameManager system = ((GameBase)Game).System;
@@ -39,14 +52,12 @@ internal class TitleScreen : GuiScreen {
     OnBPressed += Advance;
     OnEscapePressed += Advance;
     OnAPressed += Advance;
-    // Enter is subscribed twice, so one press runs Advance twice.
-    OnEnterPressed += Advance;
     OnSpacePressed += Advance;
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   private void Advance() {
-    ((GameBase)Game).System.Scheduler.Clear((string)StringDecryptor.DecryptString2(1028));
+    ((GameBase)Game).System.Scheduler.Clear((string)StringDecryptor.DecryptString2(1024));
     Exit();
     ((GameBase)Game).System.ScreenManager.Add(new CaptionScreen((GameBase)Game));
     ((GameBase)Game).System.ScreenManager.Add(new TitleScreen2((GameBase)Game));

@@ -1,10 +1,12 @@
 using App.Launcher;
 using App.Security;
+using Elder.Core;
 using Elder.Core.Interface;
 using Elder.Core.Screen;
 using Elder.Core.Thread;
 using HiZenlafen.Gui;
 using Microsoft.Xna.Framework.Graphics;
+using System;
 using System.Runtime.CompilerServices;
 
 namespace Screens
@@ -12,6 +14,22 @@ namespace Screens
     class TitleScreen2 : GuiScreen
     {
         private SpinListBase menuList;
+
+        public TitleScreen2(GameBase game)
+            : base(game)
+        {
+            this.TransitionTimeEnter = TimeSpan.FromSeconds(0.5);
+            this.TransitionTypeEnter = TransitionFlags.AlphaFade | TransitionFlags.SlideLeft;
+            this.TransitionTimeExit = TimeSpan.FromSeconds(0.5);
+            this.TransitionTypeExit = TransitionFlags.AlphaFade | TransitionFlags.SlideLeft;
+            this.menuList = new TextSpinList("menu", new string[] { "Position=10% 30%", "Size=40% 50%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=Campaign|Free play|Achievements|Progress|Settings|Exit" }, new SpinListBase.ActionCallback(this.OnMenuSelect));
+            this.AddWidget(this.menuList);
+            this.OnUpPressed += this.menuList.Decrement;
+            this.OnDownPressed += this.menuList.Increment;
+            this.OnAPressed += this.menuList.Select;
+            this.OnEnterPressed += this.menuList.Select;
+            this.OnShow += this.OnShown;
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnSessionCreated(bool confirmed, string name, int firstOption, int secondOption)
@@ -62,10 +80,6 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnMenuSelect(int index)
         {
-            // If this check fails, the selection is ignored and no screen is added.
-            if (!StringDecryptor.TryDecryptPayload(196))
-                return;
-
             int selected = this.menuList.Selected;
 
             // Cases 0 to 4 run only when Config.apv.art() holds. Otherwise a RequestDialog is

@@ -1,4 +1,5 @@
 namespace Screens {
+    using Elder.Core;
     using Elder.Core.Interface;
     using Elder.Core.Screen;
     using App.Launcher;
@@ -20,6 +21,32 @@ namespace Screens {
         /// listener is subscribed.
         /// </summary>
         private object transitionRequested;
+
+        public TransitionScreen(GameBase game, TransitionHandler handler)
+            : base(game)
+        {
+            SetEnterTransitionTime(this, ToTimeSpan(0.5));
+            SetExitTransitionTime(this, ToTimeSpan(0.5));
+            SetEnterTransitionType(this, TransitionFlags.AlphaFade);
+            SetExitTransitionType(this, TransitionFlags.AlphaFade);
+            this.TransitionRequested += handler;
+            this.header = new Text("header", new string[] { "Position=10% 20%", "Size=80% 10%", "Font=Content/Fonts/Default", "Caption=" + (string) FetchDefaultValue() });
+            this.input = new TextInput("input", new string[] { "Position=10% 40%", "Size=80% 10%", "Font=Content/Fonts/Default", "IsSelected=true", "PreInput=" + (string) FetchNextValue() });
+            this.spinList = new TextSpinList("choice", new string[] { "Position=10% 60%", "Size=80% 10%", "Font=Content/Fonts/Default", "Items=1|2|3" });
+            AddScreenWidget(this, this.header);
+            AddScreenWidget(this, this.input);
+            AddScreenWidget(this, this.spinList);
+            SubscribeLeftPressed(this, new GuiScreen.ActionCallback(((SpinListBase) this.spinList).Decrement));
+            SubscribeRightPressed(this, new GuiScreen.ActionCallback(((SpinListBase) this.spinList).Increment));
+            SubscribeEnterPressed(this, new GuiScreen.ActionCallback(this.OnAccept));
+            SubscribeAPressed(this, new GuiScreen.ActionCallback(this.OnAccept));
+            SubscribeEscapePressed(this, new GuiScreen.ActionCallback(this.OnCancel));
+            SubscribeBPressed(this, new GuiScreen.ActionCallback(this.OnCancel));
+            SubscribeBackPressed(this, new GuiScreen.ActionCallback(this.OnCancel));
+            SubscribeEnter(this, new ScreenBase.ScreenEventHandler(this.DisableKeys));
+            SubscribeEnter(this, new ScreenBase.ScreenEventHandler(this.PostStatusMessage));
+            SubscribeExit(this, new ScreenBase.ScreenEventHandler(this.EnableKeys));
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ApplySession(bool noIP, string name, int port, int gameMode)

@@ -1,5 +1,11 @@
+using System.IO;
 using Elder.Core;
+using Elder.Core.Properties;
+using Elder.Core.Screen;
+using Elder.Core.Storage;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Screens;
 
 namespace App.Launcher
 {
@@ -10,12 +16,220 @@ namespace App.Launcher
 	{
 		private GraphicsDeviceManager graphics;
 		private bool showLocalId;
+		private string settingsPath;
 
+		/// <summary>
+		/// Loads the settings from the storage folder, applies the graphics settings and creates
+		/// the GameManager with its managers.
+		/// </summary>
 		/// <param name="showLocalId">true for a "/cid" start</param>
 		public Config(bool showLocalId)
 		{
 			this.showLocalId = showLocalId;
 			this.graphics = new GraphicsDeviceManager(this);
+
+			StorageManager storage = new StorageManager("GameStorage");
+			StoragePathExtensions.EnsureStorageDirectories(storage);
+			this.settingsPath = Path.Combine(storage.Path, "Settings.xml");
+			Settings settings = Settings.Load(this.settingsPath);
+
+			this.graphics.PreferredBackBufferWidth = settings.Graphic_Width;
+			this.graphics.PreferredBackBufferHeight = settings.Graphic_Height;
+			this.graphics.IsFullScreen = settings.Graphic_UseFullscreen;
+			this.graphics.SynchronizeWithVerticalRetrace = settings.Graphic_UseVSync;
+			this.graphics.PreferMultiSampling = settings.Graphic_MultiSampleType != MultiSampleType.None;
+			this.Content.RootDirectory = "Content";
+
+			this.System = new GameManager(this, this.graphics, settings, storage.Path);
 		}
+
+		/// <summary>
+		/// Loads the shared content, then shows the logo screen.
+		/// </summary>
+		protected override void LoadContent()
+		{
+			this.System.RenderContext.LoadContent();
+			this.System.ScreenManager.LoadContent();
+			this.System.GuideManager.LoadContent();
+			this.System.ScreenManager.Add(new TitleScreen(this));
+		}
+
+		/// <summary>
+		/// Unloads the content and saves the settings.
+		/// </summary>
+		protected override void UnloadContent()
+		{
+			this.System.GuideManager.UnloadContent();
+			this.System.ScreenManager.UnloadContent();
+			this.System.RenderContext.UnloadContent();
+			this.System.Settings.Save(this.settingsPath);
+		}
+
+		/// <summary>
+		/// Updates the components (input first), then the scheduler and the screens.
+		/// </summary>
+		protected override void Update(GameTime gameTime)
+		{
+			this.System.Time = gameTime;
+			base.Update(gameTime);
+			this.System.Scheduler.Update(gameTime);
+			this.System.ScreenManager.Update(gameTime);
+		}
+
+		/// <summary>
+		/// Draws the screens and after them the notifications.
+		/// </summary>
+		protected override void Draw(GameTime gameTime)
+		{
+			this.System.FrameCount++;
+			this.GraphicsDevice.Clear(Color.Black);
+			this.System.ScreenManager.Draw(gameTime);
+			this.System.GuideManager.Draw();
+			base.Draw(gameTime);
+		}
+
+		#region Statics
+
+		/// <summary>
+		/// The profile database in the storage folder.
+		/// </summary>
+		public static Database apw = new Database(Path.Combine(new StorageManager("GameStorage").Path, "Profile.db"));
+
+		/// <summary>
+		/// The player's profile, loaded from the profile database.
+		/// </summary>
+		public static Session apv = SessionFactory.Load(apw);
+
+		/// <summary>
+		/// The stored licence.
+		/// </summary>
+		public static Elder.License.LicenseInfo License = new Elder.License.LicenseInfo();
+
+		/// <summary>
+		/// The level folder of the storage.
+		/// </summary>
+		public static string LevelDirectory = StoragePathExtensions.GetLevelPath(new StorageManager("GameStorage"));
+
+		/// <summary>
+		/// Set when the unlocked pages changed, so the page list refreshes.
+		/// </summary>
+		public static bool ProgressChanged;
+
+		public static ref Session Progress
+		{
+			get { return ref apv; }
+		}
+
+		public static Database Database
+		{
+			get { return apw; }
+		}
+
+		/// <summary>
+		/// Shows text in the hint line of the caption strip.
+		/// </summary>
+		public static void aqp(object text)
+		{
+			foreach (ScreenBase screen in GameManager.Instance.ScreenManager.GetScreens())
+			{
+				if (screen is CaptionScreen)
+					((CaptionScreen)screen).SetCaption((string)text);
+			}
+		}
+
+		public static void ShowNotice(string text)
+		{
+			aqp(text);
+		}
+
+		public static void ShowMessage(string text)
+		{
+			aqp(text);
+		}
+
+		/// <summary>
+		/// The asset of the lists' background texture.
+		/// </summary>
+		public static string aqg()
+		{
+			return "aqg";
+		}
+
+		public static string GetTexturePath()
+		{
+			return aqg();
+		}
+
+		/// <summary>
+		/// The asset of the achievement list's background texture.
+		/// </summary>
+		public static string aqf()
+		{
+			return "aqf";
+		}
+
+		public static string aqh()
+		{
+			return "aqh";
+		}
+
+		public static string aqk()
+		{
+			return "aqk";
+		}
+
+		public static string aqn()
+		{
+			return "aqn";
+		}
+
+		/// <summary>
+		/// True when the game is licensed.
+		/// </summary>
+		public static bool aqq()
+		{
+			return License.IsLicensed;
+		}
+
+		/// <summary>
+		/// True when the pages past the trial may be played.
+		/// </summary>
+		public static bool IsPageLoaded()
+		{
+			return aqq();
+		}
+
+		/// <summary>
+		/// Saves the settings.
+		/// </summary>
+		public static void aqs()
+		{
+			Config game = (Config)GameManager.Instance.Game;
+			game.System.Settings.Save(game.settingsPath);
+		}
+
+		/// <summary>
+		/// Saves the profile.
+		/// </summary>
+		public static void aqw()
+		{
+			SaveProgress();
+		}
+
+		public static void SaveProgress()
+		{
+			SessionFactory.Save(Database, ref Progress);
+			Database.Flush();
+		}
+
+		/// <summary>
+		/// Takes the profile back to the one stored in the database.
+		/// </summary>
+		public static void ResetProfile()
+		{
+			apv = SessionFactory.Load(apw);
+		}
+
+		#endregion
 	}
 }

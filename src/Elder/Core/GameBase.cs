@@ -5,5 +5,9 @@ namespace Elder.Core
 	/// </summary>
 	public class GameBase : Microsoft.Xna.Framework.Game
 	{
+		/// <summary>
+		/// The game's managers.
+		/// </summary>
+		public GameManager System { get; protected set; }
 	}
 }

@@ -15,6 +15,23 @@ namespace HiZenlafen.Gui
 
         Image background;
 
+        public RequestDialog(GameBase game, string text, ResultCallback callback) : base(game)
+        {
+            IsPopup = true;
+            TransitionTimeEnter = TransitionTimeExit = System.TimeSpan.FromSeconds(0.25);
+            TransitionTypeEnter = TransitionTypeExit = TransitionFlags.AlphaFade;
+            background = new Image("background", new string[] { "Position=20% 35%", "Size=60% 30%", "Texture=Content/Textures/Dialog" });
+            background.AddWidget(new Text("text", new string[] { "Position=5% 10%", "Size=90% 80%", "Font=Content/Fonts/Default", "Caption=" + text }));
+            AddWidget(background);
+            OnResult += callback;
+            OnAPressed += Confirm;
+            OnEnterPressed += Confirm;
+            OnBPressed += Cancel;
+            OnEscapePressed += Cancel;
+            OnBackPressed += Cancel;
+            OnEnter += ShowInfo;
+        }
+
         void Confirm()
         {
             // Set before Exit so the confirm path plays this exit sound; Cancel leaves SoundExit

@@ -1,10 +1,24 @@
 using System;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using App.Security;
 
 namespace Elder.Core.Audio {
     public partial class AudioManager : GameComponent {
+        private AudioEngine audioEngine;
+        private WaveBank waveBank;
+        private SoundBank soundBank;
+        private Cue music;
+        private List<Cue> sounds = new List<Cue>();
+        private List<CueEntry> sounds3D = new List<CueEntry>();
+        private Stack<CueEntry> soundPool = new Stack<CueEntry>();
+        private AudioEmitter emitter = new AudioEmitter();
+        private AudioListener listener;
+
+        public AudioManager(Game game) : base(game) {
+        }
+
         public AudioListener Listener { 
             get => this.listener; 
             internal set => this.listener = value; 

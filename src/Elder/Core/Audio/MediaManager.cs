@@ -14,6 +14,20 @@ namespace Elder.Core.Audio
     /// </summary>
     public partial class MediaManager : GameComponent
     {
+        public delegate void SongCallback(Song song);
+
+        public delegate void StateCallback(MediaState state);
+
+        private MediaLibrary Songs;
+
+        public MediaManager(Game game)
+            : base(game)
+        {
+            Songs = new MediaLibrary();
+            MediaPlayer.ActiveSongChanged += Song_ActiveSongChanged;
+            MediaPlayer.MediaStateChanged += Song_StateChanged;
+        }
+
         private void Song_ActiveSongChanged(object sender, EventArgs e)
         {
             // The event is raised only when there is a current song and library usage is not Off,

@@ -15,6 +15,20 @@ namespace Elder.Core.Geometry
         public float Y;
         public float Width;
         public float Height;
+        /// <summary>
+        /// EPercentageBasedDetectionFlags of the fields given as percentages of the parent's size.
+        /// </summary>
+        public int PercentageBasedDimensions;
+
+        [System.Flags]
+        public enum EPercentageBasedDetectionFlags
+        {
+            None = 0,
+            X = 1,
+            Y = 2,
+            Width = 4,
+            Height = 8,
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public RectangleFP(float x, float y, float width, float height)

@@ -15,6 +15,20 @@ namespace Elder.Core.Graphic
     public partial class ScreenCapture : Microsoft.Xna.Framework.GameComponent
     {
         bool _prevKeyState = false;
+        Keys captureKey = Keys.F12;
+        string screenshotDirectory;
+        int counter;
+        ImageFileFormat imageFormat = ImageFileFormat.Png;
+
+        /// <summary>
+        /// Saves the screen into the given directory, which is created when missing.
+        /// </summary>
+        public ScreenCapture(Game game, string screenshotDirectory)
+            : base(game)
+        {
+            this.screenshotDirectory = screenshotDirectory;
+            System.IO.Directory.CreateDirectory(screenshotDirectory);
+        }
 
         public override void Update(GameTime gameTime)
         {
@@ -36,7 +50,7 @@ namespace Elder.Core.Graphic
                             // matches the back buffer size so the whole frame fits.
                             GameManager.Instance.RenderContext.GraphicDevice.ResolveBackBuffer(screenshot);
 
-                            screenshot.Save(screenshotDirectory + @"\" + counter + "." + imageFormat.ToString().ToLower(), imageFormat);
+                            screenshot.Save(System.IO.Path.Combine(screenshotDirectory, counter + "." + imageFormat.ToString().ToLower()), imageFormat);
                         }
 
                         // Advances only after a successful save, so a failed capture reuses the

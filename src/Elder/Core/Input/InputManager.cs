@@ -11,6 +11,37 @@ namespace Elder.Core.Input
     /// </summary>
     public partial class InputManager : GameComponent
     {
+        #region Field Region
+
+        private Dictionary<string, SignalBinding>[] bindings;
+        private KeyboardState[] currentKeyStates, previousKeyStates;
+        private GamePadState[] currentPadStates, previousPadStates;
+        private MouseState currentMouseState, previousMouseState;
+        private GamePadDeadZone[] deadZones;
+
+        #endregion
+
+        #region Constructor Region
+
+        public InputManager(Game game)
+            : base(game)
+        {
+            bindings = new Dictionary<string, SignalBinding>[4];
+            currentKeyStates = new KeyboardState[4];
+            previousKeyStates = new KeyboardState[4];
+            currentPadStates = new GamePadState[4];
+            previousPadStates = new GamePadState[4];
+            deadZones = new GamePadDeadZone[4];
+
+            for (int i = 0; i < 4; i++)
+            {
+                bindings[i] = new Dictionary<string, SignalBinding>();
+                deadZones[i] = GamePadDeadZone.IndependentAxes;
+            }
+        }
+
+        #endregion
+
         #region Property Region
 
         /// <summary>
@@ -1252,6 +1283,13 @@ namespace Elder.Core.Input
         // A user defined input and the signal it is assigned to
         private partial struct SignalBinding
         {
+            public SignalType BindingType;
+            public bool IsPersistent;
+            public DeviceType Device;
+            public Keys KeyInput;
+            public GamePadSignal GamePadInput;
+            public MouseSignal MouseInput;
+
             /// <summary>
             /// Every field has to be set before a struct constructor returns; the device starts as
             /// Unknown, which GetState rejects until Assign has run.

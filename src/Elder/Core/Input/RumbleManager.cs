@@ -12,6 +12,16 @@ namespace Elder.Core.Input
 {
     public partial class RumbleManager : GameComponent
     {
+        private RumblePad[] _devices;
+        private Dictionary<String, RumbleAnimation> _animations;
+
+        public RumbleManager(Game game)
+            : base(game)
+        {
+            _devices = new RumblePad[] { new RumblePad(PlayerIndex.One), new RumblePad(PlayerIndex.Two), new RumblePad(PlayerIndex.Three), new RumblePad(PlayerIndex.Four) };
+            _animations = new Dictionary<String, RumbleAnimation>();
+        }
+
         #region Properties
 
         /// <summary>

@@ -21,6 +21,12 @@ namespace Elder.Core.Interface
         #endregion
 
 
+        public AnimatedImage(string name, string[] arguments)
+            : base(name, arguments)
+        {
+        }
+
+
         #region Properties
 
         public int Frame

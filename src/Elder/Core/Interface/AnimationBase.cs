@@ -54,6 +54,16 @@ namespace Elder.Core.Interface
 			// Negative loops forever, zero runs once and hides, positive repeats.
 			LoopCount = loopCount;
 		}
+
+		/// <summary>
+		/// Starts the animation active, running once, at its first loop.
+		/// </summary>
+		private void Create()
+		{
+			IsActive = true;
+			loopCount = 0;
+			currentLoop = 0;
+		}
 		#endregion
 
 		#region Functions

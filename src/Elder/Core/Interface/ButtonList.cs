@@ -40,6 +40,12 @@ namespace Elder.Core.Interface
 
         private List<ButtonBase> mButtons;
         private int mSelected;
+        /// <summary> Creates an empty button list. </summary>
+        public ButtonList(string name, string[] arguments)
+            : base(name, arguments)
+        {
+            mButtons = new List<ButtonBase>();
+        }
         /// <summary> Adds a button to the button list. </summary>
         public void AddButton(ButtonBase button)
         {

@@ -30,7 +30,7 @@ namespace Elder.Core.Interface
 			widget.IsVisible = true;
 
 			// Moves one step per Update call, whatever the frame time.
-			widget.Color = new Color(widget.Color, alphaList[currentIteration] * 255);
+			widget.Color = new Color(widget.Color, alphaList[currentIteration]);
 
 			// Stays on the last entry, full alpha, after the sequence ends.
 			if (currentIteration >= alphaList.Length - 1)

@@ -22,6 +22,11 @@ namespace Elder.Core.Interface
 
         public ImageSpinList(string name, string[] arguments) : this(name, arguments, null, null) { }
         public ImageSpinList(string name, string[] arguments, ActionCallback actionCallback) : this(name, arguments, actionCallback, null) { }
+        public ImageSpinList(string name, string[] arguments, ActionCallback actionCallback, ActionCallback selectCallback)
+            : base(name, arguments, actionCallback, selectCallback)
+        {
+            _items = new Texture2DCollection();
+        }
 
         public override int Count
         {

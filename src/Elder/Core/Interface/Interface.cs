@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 using Elder.Core.Network;
 
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 #endregion
@@ -17,6 +18,11 @@ namespace Elder.Core.Interface
 		private SpriteBatch spriteBatch;
 		private Elder.Core.PostProcessor.PostProcessorManager postProcessors;
 		private bool usePostProcessor;
+
+		public Interface(string name, string[] arguments)
+			: base(name, arguments)
+		{
+		}
 
 		/// <summary>
 		/// The PostProcessorManager

@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Input;
 using Elder.Core.Graphic;
 using Elder.Core.Services;
 using Elder.Core.Input;
-using Elder.Core.Content;
 using Elder.Core.Audio;
 using Elder.Core.Collections;
 using Elder.Core.Helper;
@@ -21,6 +20,19 @@ namespace Elder.Core.Interface
 {
     public class OptionList : ListBase
     {
+        public OptionList(string name, string[] arguments)
+            : this(name, arguments, null)
+        {
+        }
+
+        public OptionList(string name, string[] arguments, ActionCallback actionCallback)
+            : base(name, arguments, actionCallback)
+        {
+            optionNames = new StringCollection();
+            optionValues = new List<string[]>();
+            optionIndices = new IntCollection();
+        }
+
         #region Properties
 
         private TextAlignmentFlags textAlignment;
@@ -299,6 +311,34 @@ namespace Elder.Core.Interface
             }
 
             base.LoadContent(contentManager);
+        }
+
+
+        /// <summary>
+        /// Draws the rows one line each from the top: the name, and Spacer further right the
+        /// row's value; the selected row in the active colour.
+        /// </summary>
+        protected override void Draw(SpriteBatch batch, Vector2 scale, Vector2 offset, byte alpha)
+        {
+            if (!IsVisible)
+                return;
+
+            if (this.font != null)
+            {
+                RectangleFP absolute = Absolute;
+                Vector2 position = new Vector2(absolute.X, absolute.Y);
+
+                for (int i = 0; i < this.optionNames.Count; i++)
+                {
+                    Color color = GetFaded(i == this.Selected ? ActiveColor : InactiveColor, alpha);
+                    this.font.Draw(batch, this.optionNames[i], position, this.textAlignment, color, scale, offset, 1f);
+                    if (this.optionValues[i] != null)
+                        this.font.Draw(batch, this.optionValues[i][this.optionIndices[i]], position + new Vector2(this.spacer, 0), this.textAlignment, color, scale, offset, 1f);
+                    position.Y += this.font.LineHeight;
+                }
+            }
+
+            base.Draw(batch, scale, offset, alpha);
         }
 
 

@@ -8,6 +8,7 @@ using Elder.Core.Collections;
 using Elder.Core.Graphic;
 using Elder.Core.Helper;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
 #endregion
@@ -52,6 +53,17 @@ namespace Elder.Core.Interface
                                ActionCallback selectCallback)
             : this(name, arguments, actionCallback, selectCallback, null)
         {
+        }
+
+        public OptionsSpinList(string name, string[] arguments, ActionCallback actionCallback,
+                               ActionCallback selectCallback, ChangeCallback changeCallback)
+            : base(name, arguments, actionCallback, selectCallback)
+        {
+            itemsToShow = new StringCollection();
+            options = new List<string[]>();
+            selectedIndex = new IntCollection();
+            if (changeCallback != null)
+                OnChange += changeCallback;
         }
 
         #endregion
@@ -404,6 +416,58 @@ namespace Elder.Core.Interface
             font = null;
 
             base.UnloadContent();
+        }
+
+        #endregion
+
+        #region Draw
+
+        /// <summary>
+        /// Draws each item as its name followed by its choice, the choice framed by PreChoise and
+        /// PostChoise (on the selected item only when UseChoicesOnlyOnSelected), spun so the
+        /// selected item is at the centre.
+        /// </summary>
+        protected override void Draw(SpriteBatch batch, Vector2 scale, Vector2 offset, byte alpha)
+        {
+            if (!IsVisible)
+                return;
+
+            PreDraw(batch, scale, offset, alpha);
+            DrawIndicator(batch, scale, offset, alpha);
+
+            if (font != null)
+            {
+                CalculateWidth();
+
+                TextAlignmentFlags alignment = font.Alignment & (TextAlignmentFlags.Left | TextAlignmentFlags.Right);
+                if (alignment == TextAlignmentFlags.None || Orientation == OrientationType.Horizontal)
+                    alignment = TextAlignmentFlags.CenterHorizontal;
+                Vector2 position = GetFirstItemPosition(alignment);
+
+                for (int i = 0; i < itemsToShow.Count; i++)
+                {
+                    Color color;
+                    float size;
+                    GetItemLook(i, out color, out size);
+
+                    string text = itemsToShow[i];
+                    if (options[i] != null)
+                    {
+                        bool framed = !useChoicesOnlyOnSelected || i == Selected;
+                        text += " " + (framed ? preChoise : null) + options[i][selectedIndex[i]] + (framed ? postChoise : null);
+                    }
+
+                    if (IsItemVisible(i))
+                        font.Draw(batch, text, position, alignment | TextAlignmentFlags.CenterVertical, GetFaded(color, alpha), scale, offset, size);
+
+                    if (Orientation == OrientationType.Horizontal)
+                        position.X += itemSize.X + Spacer;
+                    else
+                        position.Y += itemSize.Y + Spacer;
+                }
+            }
+
+            base.Draw(batch, scale, offset, alpha);
         }
 
         #endregion

@@ -18,6 +18,12 @@ namespace Elder.Core.Interface
 
         private int _mMaxWidth;
 
+        public Text(string name, string[] arguments)
+            : base(name, arguments)
+        {
+            TextLines = new StringCollection();
+        }
+
         #region Properties
         public string Caption
         {
@@ -187,6 +193,34 @@ namespace Elder.Core.Interface
             }
             
             base.LoadContent(contentManager);
+        }
+
+        /// <summary>
+        /// Draws the lines one below the other, each placed in the box by the text alignment.
+        /// </summary>
+        protected override void Draw(SpriteBatch batch, Vector2 scale, Vector2 offset, byte alpha)
+        {
+            if (!IsVisible)
+                return;
+
+            if (_mFont != null)
+            {
+                RectangleFP absolute = Absolute;
+                TextAlignmentFlags alignment = TextAlignmentFlags & (TextAlignmentFlags.Left | TextAlignmentFlags.Right | TextAlignmentFlags.CenterHorizontal);
+                Vector2 position = new Vector2(absolute.X, absolute.Y);
+                if ((alignment & TextAlignmentFlags.Right) != 0)
+                    position.X += absolute.Width;
+                else if ((alignment & TextAlignmentFlags.CenterHorizontal) != 0)
+                    position.X += absolute.Width / 2f;
+
+                for (int i = 0; i < TextLines.Count; i++)
+                {
+                    _mFont.Draw(batch, TextLines[i], position, alignment, GetFaded(Color, alpha), scale, offset, 1f);
+                    position.Y += _mFont.LineHeight;
+                }
+            }
+
+            base.Draw(batch, scale, offset, alpha);
         }
 
         public override void UnloadContent()

@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Elder.Core.Geometry;
 using Elder.Core.Graphic;
@@ -21,6 +22,11 @@ namespace Elder.Core.Interface
         private bool _IsSelected;
         private int _ValueSize;
         private int _PreInputSize;
+
+        public TextInput(string name, string[] arguments)
+            : base(name, arguments)
+        {
+        }
 
         public bool IsSelected
         {
@@ -252,6 +258,27 @@ namespace Elder.Core.Interface
             }
 
             base.Update(gameTime);
+        }
+
+        /// <summary>
+        /// Draws PreInput and Value, with the cursor after them while selected and blinked on.
+        /// </summary>
+        protected override void Draw(SpriteBatch batch, Vector2 scale, Vector2 offset, byte alpha)
+        {
+            if (!IsVisible)
+                return;
+
+            if (this._Font != null)
+            {
+                RectangleFP absolute = this.Absolute;
+                string text = this._PreInput + this._Value;
+                if (this._IsSelected && this._Toggle)
+                    text += this._Cursor;
+
+                this._Font.Draw(batch, text, new Vector2(absolute.X, absolute.Y), this._TextAlignment, GetFaded(Color, alpha), scale, offset, 1f);
+            }
+
+            base.Draw(batch, scale, offset, alpha);
         }
 
         protected override bool Disposing()

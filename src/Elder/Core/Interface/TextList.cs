@@ -4,6 +4,7 @@ using Elder.Core.Geometry;
 using Elder.Core.Graphic;
 using Elder.Core.Helper;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Elder.Core.Interface
@@ -20,11 +21,26 @@ namespace Elder.Core.Interface
         /// Default alignment, kept when LoadContent loads no font, since the parsed alignment is
         /// only copied over when a font exists.
         /// </summary>
-        private TextAlignmentFlags m_kTextAlignment = TextAlignmentFlags.MiddleLeft;
+        private TextAlignmentFlags m_kTextAlignment = TextAlignmentFlags.Left | TextAlignmentFlags.CenterVertical;
         private Font m_pFont;
         private StringCollection m_pItems;
 
         #endregion Member Variables
+
+        #region Constructor(s)
+
+        public TextList(String name, String[] arguments)
+            : this(name, arguments, null)
+        {
+        }
+
+        public TextList(String name, String[] arguments, ActionCallback actionCallback)
+            : base(name, arguments, actionCallback)
+        {
+            m_pItems = new StringCollection();
+        }
+
+        #endregion Constructor(s)
 
         #region Public Property(ies)
 
@@ -149,6 +165,34 @@ namespace Elder.Core.Interface
 
             // Execute base method
             base.LoadContent(contentManager);
+        }
+
+        /// <summary>
+        /// Draws the items one line each from the top, the selected one in the active colour.
+        /// </summary>
+        protected override void Draw(SpriteBatch batch, Vector2 scale, Vector2 offset, Byte alpha)
+        {
+            if (!IsVisible)
+                return;
+
+            if (m_pFont != null)
+            {
+                RectangleFP absolute = Absolute;
+                TextAlignmentFlags alignment = m_kTextAlignment & (TextAlignmentFlags.Left | TextAlignmentFlags.Right | TextAlignmentFlags.CenterHorizontal);
+                Vector2 position = new Vector2(absolute.X, absolute.Y);
+                if ((alignment & TextAlignmentFlags.Right) != 0)
+                    position.X += absolute.Width;
+                else if ((alignment & TextAlignmentFlags.CenterHorizontal) != 0)
+                    position.X += absolute.Width / 2f;
+
+                for (Int32 i = 0; i < m_pItems.Count; ++i)
+                {
+                    m_pFont.Draw(batch, m_pItems[i], position, alignment, GetFaded(i == Selected ? ActiveColor : InactiveColor, alpha), scale, offset, 1f);
+                    position.Y += m_pFont.LineHeight;
+                }
+            }
+
+            base.Draw(batch, scale, offset, alpha);
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using Elder.Core.Geometry;
 using Elder.Core.Graphic;
 using Elder.Core.Helper;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Elder.Core.Interface
@@ -37,6 +38,12 @@ namespace Elder.Core.Interface
         public TextSpinList(String name, String[] arguments, ActionCallback actionCallback)
             : this(name, arguments, actionCallback, null)
         {
+        }
+
+        public TextSpinList(String name, String[] arguments, ActionCallback actionCallback, ActionCallback selectCallback)
+            : base(name, arguments, actionCallback, selectCallback)
+        {
+            m_pItems = new StringCollection();
         }
 
         #endregion Constructor(s)
@@ -175,6 +182,45 @@ namespace Elder.Core.Interface
 
             // Runs after the items are filled so the base sees the final item list.
             base.LoadContent(contentManager);
+        }
+
+        /// <summary>
+        /// Draws the items one line each, spun so the selected one is at the centre.
+        /// </summary>
+        protected override void Draw(SpriteBatch batch, Vector2 scale, Vector2 offset, Byte alpha)
+        {
+            if (!IsVisible)
+                return;
+
+            PreDraw(batch, scale, offset, alpha);
+            DrawIndicator(batch, scale, offset, alpha);
+
+            if (m_pFont != null)
+            {
+                CalculateWidth();
+
+                TextAlignmentFlags alignment = m_pFont.Alignment & (TextAlignmentFlags.Left | TextAlignmentFlags.Right);
+                if (alignment == TextAlignmentFlags.None || Orientation == OrientationType.Horizontal)
+                    alignment = TextAlignmentFlags.CenterHorizontal;
+                Vector2 position = GetFirstItemPosition(alignment);
+
+                for (Int32 i = 0; i < m_pItems.Count; ++i)
+                {
+                    Color color;
+                    Single size;
+                    GetItemLook(i, out color, out size);
+
+                    if (IsItemVisible(i))
+                        m_pFont.Draw(batch, m_pItems[i], position, alignment | TextAlignmentFlags.CenterVertical, GetFaded(color, alpha), scale, offset, size);
+
+                    if (Orientation == OrientationType.Horizontal)
+                        position.X += m_pItemSize.X + Spacer;
+                    else
+                        position.Y += m_pItemSize.Y + Spacer;
+                }
+            }
+
+            base.Draw(batch, scale, offset, alpha);
         }
 
         public override void UnloadContent()

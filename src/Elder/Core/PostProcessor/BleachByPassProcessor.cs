@@ -50,8 +50,7 @@ namespace Elder.Core.PostProcessor
 		/// </summary>
 		public override void ResetToDefault ()
 		{
-			// The first default value is unboxed as float, so it must hold a float.
-			this.intensity.SetValue ((float)this.defaultParameters[0]);
+			this.intensity.SetValue ((float)this.defaultParameters["Intensity"]);
 		}
 
 		/// <summary>

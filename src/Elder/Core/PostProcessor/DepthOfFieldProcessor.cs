@@ -112,11 +112,6 @@ namespace Elder.Core.PostProcessor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CreateBlurWeights()
         {
-            if (StringDecryptor.TryDecryptPayload(936))
-            {
-                return;
-            }
-
             // Integer division sets the centre. An even steps value puts it right of the middle
             // (steps 4 gives centre 2), so the taps are not symmetric.
             int center = this.steps / 2;
@@ -162,11 +157,6 @@ namespace Elder.Core.PostProcessor
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void LoadContent(int width, int height, ResourceContentManager contentManager)
         {
-            if (!StringDecryptor.TryDecryptPayload(940))
-            {
-                return;
-            }
-
             // A detail level outside the cases below keeps this default of 4.
             this.downSample = 4;
             var detailEffect = ((Settings)GetSettings(GetGameInstance())).Graphic_DetailEffect;
@@ -225,11 +215,6 @@ namespace Elder.Core.PostProcessor
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void UnloadContent()
         {
-            if (!StringDecryptor.TryDecryptPayload(944))
-            {
-                return;
-            }
-
             // Dropping the parameter handles means FocalDistance and FocalRange cannot be used
             // until LoadContent runs again.
             this.bokehVector = null;

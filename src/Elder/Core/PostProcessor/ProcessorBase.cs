@@ -39,6 +39,14 @@ namespace Elder.Core.PostProcessor
         {
             get { return effect.Parameters[name]; }
         }
+
+        /// <summary>
+        /// The loaded effect's parameters.
+        /// </summary>
+        protected EffectParameterCollection Parameters
+        {
+            get { return effect.Parameters; }
+        }
         #endregion
 
         #region Protected Static Methods

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Elder.Core.Helper;
 using Elder.Core.Interface;
 using Elder.Core.Input;
-using Elder.Core.Shape;
 
 namespace Elder.Core.Screen
 {
@@ -13,7 +12,9 @@ namespace Elder.Core.Screen
     /// </summary>
     public partial class BusyScreen : GuiScreen
     {
-        private Thread workerThread;
+        private Thread.Thread workerThread;
+        private bool isStarted;
+        private int taskId;
         private bool isReady;
         private string[] arguments;
         private int current;
@@ -63,6 +64,47 @@ namespace Elder.Core.Screen
         /// <param name="callback"></param>
         public BusyScreen(GameBase game, Thread.ExecuteCallback callback) : this(game, callback, -1)
         {
+        }
+
+        /// <summary>
+        /// Initializes an instance that evaluates the arguments on a worker thread.
+        /// </summary>
+        /// <param name="taskId">The identifier passed to <see cref="Finished"/>.</param>
+        public BusyScreen(GameBase game, string[] arguments, int taskId) : base(game)
+        {
+            this.arguments = arguments;
+            this.taskId = taskId;
+            workerThread = new Thread.Thread(Execute);
+        }
+
+        /// <summary>
+        /// Initializes an instance that runs the callback on a worker thread.
+        /// </summary>
+        /// <param name="taskId">The identifier passed to <see cref="Finished"/>.</param>
+        public BusyScreen(GameBase game, Thread.ExecuteCallback callback, int taskId) : base(game)
+        {
+            this.taskId = taskId;
+            workerThread = new Thread.Thread(callback);
+        }
+
+        /// <summary>
+        /// Starts the worker on the first update, once the screen is on the stack, and calls
+        /// <see cref="Finished"/> here on the game thread when it has ended, whether or not the
+        /// screen has the focus.
+        /// </summary>
+        public override void Update(GameTime gameTime, bool otherHasFocus, bool otherCovers)
+        {
+            if (!isStarted)
+            {
+                isStarted = true;
+                workerThread.Start();
+            }
+            else if (workerThread.IsKilled && !isReady)
+            {
+                Finished(taskId);
+            }
+
+            base.Update(gameTime, otherHasFocus, otherCovers);
         }
 
         /// <summary>

@@ -35,6 +35,10 @@ namespace Elder.Core.Screen
         private Point screenSizeInPixels;
         private Point screenOrigin;
         private ScreenEventHandler onEnter, onExit, onFocusGained, onFocusLost, onShow, onHide;
+        /// <summary>
+        /// Created by LoadContent unless the screen uses the shared ContentManager.
+        /// </summary>
+        private ContentManager ownContentManager;
 
         [NonSerialized]
         private bool isDisposed;
@@ -51,6 +55,17 @@ namespace Elder.Core.Screen
         public ScreenBase(GameBase game)
             : this(game, 1280, 720)
         { }
+
+        /// <summary>
+        /// A screen of width x height pixels; it starts entering.
+        /// </summary>
+        public ScreenBase(GameBase game, int width, int height)
+        {
+            this.game = game;
+            screenSizeInPixels = new Point(width, height);
+            screenOrigin = Point.Zero;
+            state = ScreenState.Entering;
+        }
 
         public ContentManager ContentManager
         {
@@ -423,7 +438,7 @@ namespace Elder.Core.Screen
                 otherCovers = false;
             otherScreenHasFocus = otherHasFocus;
 
-            if (otherScreenHasFocus)
+            if (!otherScreenHasFocus)
             {
                 if (!IsFocused)
                     OnFocusGainedRaiseEvent();
@@ -457,8 +472,7 @@ namespace Elder.Core.Screen
                     state = ScreenState.Exiting;
                     return;
                 }
-                if (!IsHidden)
-                    OnHideRaiseEvent();
+                IsHidden = true;
                 state = ScreenState.Hidden;
                 return;
             }
@@ -470,8 +484,7 @@ namespace Elder.Core.Screen
                 state = ScreenState.Entering;
                 return;
             }
-            if (IsHidden)
-                OnShowRaiseEvent();
+            IsHidden = false;
             state = ScreenState.Active;
         }
 

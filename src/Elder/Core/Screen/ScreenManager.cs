@@ -11,6 +11,7 @@ namespace Elder.Core.Screen
     public partial class ScreenManager : IDisposable
     {
         GuiInputState guiInputState;
+        ContentManager contentManager;
         List<ScreenBase> screens;
         List<ScreenBase> screensToUpdate;
 
@@ -164,7 +165,7 @@ namespace Elder.Core.Screen
 
                 // Every screen gets the state update above; only screens coming on, active or
                 // forced go on to affect focus and covering.
-                if (screen.State == ScreenState.TransitionOn
+                if (screen.State == ScreenState.Entering
                     || screen.State == ScreenState.Active
                     || screen.ForceUpdate)
                 {

@@ -1,7 +1,6 @@
 #region Using Statements
 using System;
 using System.Collections.Generic;
-using Elder.Core.Content;
 using Elder.Core.Exceptions;
 using Elder.Core.Graphic;
 using Elder.Resources;
@@ -63,6 +62,16 @@ namespace Elder.Core.Services
         private Vector2 _textPos = Vector2.Zero;
 
         private NotificationPosition _notificationPos;
+        #endregion
+
+        #region Constructor
+        public GuideManager(Game game)
+            : base(game)
+        {
+            _notifications = new Queue<NotificationEntry>();
+            _textures = new Texture2D[10];
+            _notificationPos = NotificationPosition.BottomRight;
+        }
         #endregion
 
         #region Public Properties

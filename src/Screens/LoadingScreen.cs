@@ -9,10 +9,25 @@ namespace Screens
     /// <summary>
     /// Busy screen that closes itself once its work reports finished.
     /// </summary>
-    internal class WidgetBusyScreen : Elder.Core.Screen.BusyScreen
+    internal class LoadingScreen : Elder.Core.Screen.BusyScreen
     {
         private object primaryWidget;
         private object secondaryWidget;
+
+        public LoadingScreen(Elder.Core.GameBase game, Elder.Core.Thread.ExecuteCallback callback) : base(game, callback)
+        {
+            SetTransitionTimeEnter(this, SecondsToTimeSpan(0.25));
+            SetTransitionTimeExit(this, SecondsToTimeSpan(0.25));
+            SetTransitionTypeEnter(this, TransitionFlags.AlphaFade);
+            SetTransitionTypeExit(this, TransitionFlags.AlphaFade);
+            primaryWidget = new Image("background", new string[] { "Position=0 0", "Size=100% 100%", "Texture=Content/Textures/Loading" });
+            secondaryWidget = new Image("spinner", new string[] { "Position=85% 80%", "Size=64 64", "Texture=Content/Textures/Spinner" });
+            RotationAnimation spin = new RotationAnimation();
+            spin.DegreePerSeconds = 180f;
+            AddAnimationToWidget(secondaryWidget, "spin", spin);
+            AddWidgetToWidget(primaryWidget, secondaryWidget);
+            AddWidgetToScreen(this, primaryWidget);
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Evaluate(string first, string second)
@@ -25,10 +40,8 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Finished(int result)
         {
-            // The base handles the result first, while the screen is still open.
+            // The base closes only this screen and leaves the game running, unlike ExitDialog.
             base.Finished(result);
-            // Closes only this screen and leaves the game running, unlike TimedScreen.
-            ExitScreen2(this);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -11,7 +11,7 @@ namespace Screens
     /// Screen that closes the whole game, not just itself, once the play time it has added up
     /// reaches duration.
     /// </summary>
-    internal class TimedScreen : Elder.Core.Screen.GuiScreen
+    internal class ExitDialog : Elder.Core.Screen.GuiScreen
     {
         /// <summary>
         /// Running total in milliseconds, built from each frame's elapsed game time. It is never
@@ -19,10 +19,18 @@ namespace Screens
         /// </summary>
         private double elapsedMilliseconds;
         /// <summary>
-        /// Not assigned in this class. If it stays at its default of zero, the first Update already
-        /// meets the limit.
+        /// Set by the constructor.
         /// </summary>
         private TimeSpan duration;
+
+        public ExitDialog(Elder.Core.GameBase game) : base(game)
+        {
+            IsPopup = true;
+            duration = SecondsToTimeSpan(2.0);
+            SetTransitionTimeEnter(this, SecondsToTimeSpan(0.5));
+            SetTransitionTimeExit(this, SecondsToTimeSpan(0.5));
+            AddWidgetToScreen(this, new Text("text", new string[] { "Position=10% 45%", "Size=80% 10%", "Font=Content/Fonts/Default", (string)ConcatStrings("Caption=", LoadSessionValue()) }));
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Update(GameTime gameTime)

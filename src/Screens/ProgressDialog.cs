@@ -10,8 +10,16 @@ namespace Screens
     /// <summary>
     /// Busy screen that resets the session and then closes itself when its work finishes.
     /// </summary>
-    internal class ProgressBusyScreen : Elder.Core.Screen.BusyScreen
+    internal class ProgressDialog : Elder.Core.Screen.BusyScreen
     {
+        public ProgressDialog(Elder.Core.GameBase game) : base(game, new string[0], -1)
+        {
+            IsPopup = true;
+            SetTransitionTimeEnter(this, SecondsToTimeSpan(0.25));
+            SetTransitionTimeExit(this, SecondsToTimeSpan(0.25));
+            AddWidgetToScreen(this, new Text("text", new string[] { "Position=10% 45%", "Size=80% 10%", "Font=Content/Fonts/Default", (string)ConcatStrings("Caption=", GetSessionToken()) }));
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Evaluate(string first, string second)
         {
@@ -23,12 +31,9 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Finished(int result)
         {
-            // Order matters here: base handling of the result first, then the session reset, and
-            // only then the exit.
+            // The base closes the screen; the session reset follows.
             base.Finished(result);
-            // Runs before Exit, so the session is already reset when the exit transition starts.
             ResetSession();
-            ExitScreen3(this);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

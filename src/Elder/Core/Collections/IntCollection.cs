@@ -1,0 +1,9 @@
+namespace Elder.Core.Collections
+{
+    /// <summary>
+    /// A list of integers.
+    /// </summary>
+    public class IntCollection : Collection<int>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Elder.Core.Collections
+{
+    /// <summary>
+    /// A list of strings.
+    /// </summary>
+    public class StringCollection : Collection<string>
+    {
+    }
+}

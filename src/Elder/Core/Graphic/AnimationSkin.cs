@@ -1,0 +1,17 @@
+using Microsoft.Xna.Framework.Content;
+
+namespace Elder.Core.Graphic
+{
+	/// <summary>
+	/// Content type read by the AnimationSkinReader; nothing in the game reads its data.
+	/// </summary>
+	public class AnimationSkin
+	{
+		/// <summary>
+		/// Reads the asset data.
+		/// </summary>
+		public void Load(ContentReader reader)
+		{
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Elder.Core.Helper
+{
+    public static class MathUtils
+    {
+        private static readonly Random randomizer = new Random();
+
+        /// <summary>
+        /// Shared random number generator.
+        /// </summary>
+        public static Random Randomizer
+        {
+            get { return randomizer; }
+        }
+
+        /// <summary>
+        /// Linear interpolation from a (t = 0) to b (t = 1).
+        /// </summary>
+        public static float Interpolate(float a, float b, float t)
+        {
+            return a + (b - a) * t;
+        }
+
+        /// <summary>
+        /// Linear interpolation of every channel from a (t = 0) to b (t = 1).
+        /// </summary>
+        public static Color Interpolate(Color a, Color b, float t)
+        {
+            return new Color(
+                (byte)Interpolate(a.R, b.R, t),
+                (byte)Interpolate(a.G, b.G, t),
+                (byte)Interpolate(a.B, b.B, t),
+                (byte)Interpolate(a.A, b.A, t));
+        }
+    }
+}
