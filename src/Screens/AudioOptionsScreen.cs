@@ -38,7 +38,7 @@ namespace Screens
             this.OnEscapePressed += this.Exit;
             this.OnBackPressed += this.Exit;
             this.OnShow += this.ShowHelp;
-            this.OnShow += this.RefreshMediaOptions;
+            this.OnEnter += this.RefreshMediaOptions;
         }
 
         private void OnOptionChanged(int option, int value)
@@ -99,6 +99,8 @@ namespace Screens
             this.m_listOptions.SetInitial(GetVolumeMusicKey(), settings.Audio_VolumeMusic.ToString());
             this.m_listOptions.SetInitial(GetRepeatKey(), settings.Audio_UseMediaLibraryRepeat ? GetOnKey() : GetOffKey());
             this.m_listOptions.SetInitial(GetShuffleKey(), settings.Audio_UseMediaLibraryShuffle ? GetOnKey() : GetOffKey());
+            // The media rows are set from the stored usage and source when the screen enters.
+            this.m_usingMediaLibraryToggle = true;
             // The texture is bound to the list's shader after base content is loaded, because it
             // needs this screen's ContentManager.
             this.m_listOptions.Shader.Parameters[StringDecryptor.DecryptString2(2960)].SetValue(this.ContentManager.Load<Texture2D>(GetTexturePath()));
@@ -159,13 +161,16 @@ namespace Screens
         }
 
         /// <summary>
-        /// Fills the source row with the library's entries of the given type.
+        /// Fills the source row with the library's entries of the given type (PopulateList ends
+        /// with a separator); for the stored usage it starts on the stored source.
         /// </summary>
         private void FillMediaSource(MediaLibraryType type)
         {
             string sources;
             this.Game.System.MediaManager.PopulateList(type, ";", out sources);
-            this.m_listOptions.SetOptions(GetMediaSourceKey(), sources);
+            this.m_listOptions.SetOptions(GetMediaSourceKey(), sources.TrimEnd(';'));
+            if (type == this.Game.System.Settings.Audio_MediaLibraryUsage)
+                this.m_listOptions.SetInitial(GetMediaSourceKey(), this.Game.System.Settings.Audio_MediaLibrarySource);
         }
 
         private void ShowHelp(ScreenBase screen)
@@ -202,9 +207,9 @@ namespace Screens
             // text, including Off, reads as false.
             settings.Audio_UseMediaLibraryRepeat = this.m_listOptions.GetValue(GetRepeatKey()) == GetOnKey();
             settings.Audio_UseMediaLibraryShuffle = this.m_listOptions.GetValue(GetShuffleKey()) == GetOnKey();
-            this.Game.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2976), settings.Audio_VolumeSound);
-            this.Game.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2980), settings.Audio_VolumeSound);
-            this.Game.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2984), settings.Audio_VolumeMusic);
+            this.Game.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2940), settings.Audio_VolumeSound);
+            this.Game.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2944), settings.Audio_VolumeSound);
+            this.Game.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2948), settings.Audio_VolumeMusic);
             // Media playback gets the same integer music volume as a float, with no rescaling.
             this.Game.System.MediaManager.Volume = (float)settings.Audio_VolumeMusic;
             this.Game.System.MediaManager.UseRepeat = settings.Audio_UseMediaLibraryRepeat;

@@ -50,9 +50,10 @@ namespace Screens
         public override void LoadContent()
         {
             base.LoadContent();
-            // The language list starts on the English label only when the stored language is
-            // English. Every other language starts on the alternate label.
-            SetSpinListInitial(spinList, GetSpinListKey(), ((Settings)GetGameSettings(GetGameSystem(GetGame(this)))).General_Language == Language.English ? GetEnglishLabel() : GetAlternateLabel());
+            // The language list starts on the stored language's label; a language without a label
+            // starts on English, as OnAccept maps an unknown label to English.
+            Language language = ((Settings)GetGameSettings(GetGameSystem(GetGame(this)))).General_Language;
+            SetSpinListInitial(spinList, GetSpinListKey(), language == Language.German ? GetAlternateLabel() : language == Language.Italian ? GetDefaultLanguageKey() : language == Language.Spanish ? GetOptionKeyB() : language == Language.French ? GetOptionKeyC() : GetEnglishLabel());
             // When art() is false, the toggle always starts on the disabled value, whatever arh
             // holds.
             if (App.Launcher.Config.apv.art())

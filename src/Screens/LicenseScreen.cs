@@ -20,7 +20,7 @@ namespace Screens
         {
             TransitionTimeEnter = TransitionTimeExit = System.TimeSpan.FromSeconds(0.5);
             TransitionTypeEnter = TransitionTypeExit = TransitionFlags.AlphaFade;
-            keyInput = new TextInput("key", new string[] { "Position=10% 40%", "Size=80% 10%", "Font=Content/Fonts/Default", "IsSelected=true" });
+            keyInput = new TextInput("key", new string[] { "Position=10% 40%", "Size=80% 10%", "Font=Content/Fonts/Default", "Value=", "Length=29", "IsSelected=true" });
             AddWidget(keyInput);
             OnAPressed += SubmitKey;
             OnEnterPressed += SubmitKey;

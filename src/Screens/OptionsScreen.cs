@@ -61,8 +61,8 @@ namespace Screens {
 					// The descriptions list is written through in place, so the change shows up in
 					// the list's own ItemDescriptions.
 					descriptions = (List<string>)GetItemDescriptions(optionList);
-					// Each locked entry's description gets the extra note appended. This runs on
-					// every call, so a second load appends the note again.
+					// Each locked entry's description gets the extra note appended. base.LoadContent
+					// reads the descriptions afresh on every load, so the note is there once.
 					descriptions[index - 1] = (string)ConcatTwo(descriptions[index - 1], ReadValue25());
 				} else {
 					// An entry is explicitly re-enabled when its bit is set, so a reload clears

@@ -31,7 +31,7 @@ namespace Screens {
             SetExitTransitionType(this, TransitionFlags.AlphaFade);
             this.TransitionRequested += handler;
             this.header = new Text("header", new string[] { "Position=10% 20%", "Size=80% 10%", "Font=Content/Fonts/Default", "Caption=" + (string) FetchDefaultValue() });
-            this.input = new TextInput("input", new string[] { "Position=10% 40%", "Size=80% 10%", "Font=Content/Fonts/Default", "IsSelected=true", "PreInput=" + (string) FetchNextValue() });
+            this.input = new TextInput("input", new string[] { "Position=10% 40%", "Size=80% 10%", "Font=Content/Fonts/Default", "Value=", "Length=16", "IsSelected=true", "PreInput=" + (string) FetchNextValue() });
             this.spinList = new TextSpinList("choice", new string[] { "Position=10% 60%", "Size=80% 10%", "Font=Content/Fonts/Default", "Items=1|2|3" });
             AddScreenWidget(this, this.header);
             AddScreenWidget(this, this.input);

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
+    [Collection("Game")] // not beside tests that change this process's environment
     public class ExtractZipTests
     {
         [Fact]

@@ -1,9 +1,14 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using App.Launcher;
 using Elder.Core;
 using Elder.Core.Screen;
+using Elder.Core.Services;
+using Elder.Core.Storage;
 using Microsoft.Xna.Framework.Input;
 
 namespace Game.Tests
@@ -34,6 +39,17 @@ namespace Game.Tests
 
         public int Count<T>() => Screens.Screens.OfType<T>().Count();
 
+        /// <summary>
+        /// The notifications waiting or showing (GuideManager's queue): caption and type.
+        /// </summary>
+        public List<Tuple<string, NotificationType>> Notifications()
+        {
+            var queue = (IEnumerable)typeof(GuideManager).GetField("_notifications", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameManager.Instance.GuideManager);
+            return queue.Cast<object>().Select(entry => Tuple.Create(
+                (string)entry.GetType().GetField("Caption").GetValue(entry),
+                (NotificationType)entry.GetType().GetField("NotificationType").GetValue(entry))).ToList();
+        }
+
         public void Step(int frames = 1)
         {
             for (int i = 0; i < frames; i++) Game.RunOneFrame();
@@ -48,6 +64,18 @@ namespace Game.Tests
             Step(2);
             Keyboard.SetKeyDown(key, false);
             Step(settleFrames);
+        }
+
+        /// <summary>
+        /// Replaces the stored profile (none when null), as the next start will find it.
+        /// </summary>
+        public static void UseProfile(Session session)
+        {
+            string path = Path.Combine(new StorageManager("GameStorage").Path, "Profile.db");
+            File.Delete(path);
+            Config.apw = new Database(path);
+            if (session != null) { SessionFactory.Save(Config.apw, ref session); Config.apw.Flush(); }
+            Config.apv = SessionFactory.Load(Config.apw);
         }
 
         public void Dispose()

@@ -37,6 +37,7 @@ namespace Game.Tests
                 var upper = new Probe(driver.Game);
                 driver.Screens.Add(lower);
                 driver.Step(40);
+                Assert.Equal(1, lower.Shown);
                 driver.Screens.Add(upper);
                 driver.Press(Keys.Up, 40);
 
@@ -52,7 +53,7 @@ namespace Game.Tests
                 Assert.DoesNotContain(upper, driver.Screens.Screens);
                 Assert.Equal(ScreenState.Active, lower.State);
                 Assert.True(lower.IsFocused);
-                Assert.Equal(1, lower.Shown);
+                Assert.Equal(2, lower.Shown);
                 driver.Press(Keys.Up, 2);
                 Assert.Equal(1, lower.UpPresses);
                 lower.Exit();

@@ -1,7 +1,9 @@
 using System.IO;
+using App.Security;
 using Elder.Core;
 using Elder.Core.Properties;
 using Elder.Core.Screen;
+using Elder.Core.Services;
 using Elder.Core.Storage;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -44,14 +46,22 @@ namespace App.Launcher
 		}
 
 		/// <summary>
-		/// Loads the shared content, then shows the logo screen.
+		/// Loads the shared content, then shows the logo screen (and, for "/cid", the licence id).
 		/// </summary>
 		protected override void LoadContent()
 		{
 			this.System.RenderContext.LoadContent();
 			this.System.ScreenManager.LoadContent();
 			this.System.GuideManager.LoadContent();
+			// The saved volumes and language, as the audio and language options apply them.
+			this.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2940), this.System.Settings.Audio_VolumeSound);
+			this.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2944), this.System.Settings.Audio_VolumeSound);
+			this.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2948), this.System.Settings.Audio_VolumeMusic);
+			this.System.MediaManager.Volume = this.System.Settings.Audio_VolumeMusic;
+			global::System.Threading.Thread.CurrentThread.CurrentUICulture = this.System.Settings.Culture;
 			this.System.ScreenManager.Add(new TitleScreen(this));
+			if (this.showLocalId)
+				this.System.GuideManager.ShowNotification(License.LocalId, NotificationType.ElderLicense);
 		}
 
 		/// <summary>
@@ -101,9 +111,9 @@ namespace App.Launcher
 		public static Session apv = SessionFactory.Load(apw);
 
 		/// <summary>
-		/// The stored licence.
+		/// The stored licence, in the storage folder.
 		/// </summary>
-		public static Elder.License.LicenseInfo License = new Elder.License.LicenseInfo();
+		public static Elder.License.LicenseInfo License = new Elder.License.LicenseInfo(new StorageManager("GameStorage").Path, StringDecryptor.DecryptString2(3344));
 
 		/// <summary>
 		/// The level folder of the storage.

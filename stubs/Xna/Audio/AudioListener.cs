@@ -4,9 +4,6 @@ namespace Microsoft.Xna.Framework.Audio
     public class AudioListener
     {
         public Vector3 Position { get; set; }
-        public Vector3 Forward { get; set; } = new Vector3(0f, 0f, -1f);
-        public Vector3 Up { get; set; } = new Vector3(0f, 1f, 0f);
-        public Vector3 Velocity { get; set; }
     }
 
     public class AudioEmitter
@@ -15,6 +12,5 @@ namespace Microsoft.Xna.Framework.Audio
         public Vector3 Forward { get; set; } = new Vector3(0f, 0f, -1f);
         public Vector3 Up { get; set; } = new Vector3(0f, 1f, 0f);
         public Vector3 Velocity { get; set; }
-        public float DopplerScale { get; set; } = 1f;
     }
 }

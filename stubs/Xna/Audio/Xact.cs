@@ -5,12 +5,11 @@ using System.Collections.Generic;
 
 namespace Microsoft.Xna.Framework.Audio
 {
-    public enum AudioStopOptions { AsAuthored = 0, Immediate = 1 }
+    public enum AudioStopOptions { Immediate = 1 }
 
     public class AudioEngine : IDisposable
     {
         internal readonly Dictionary<string, float> CategoryVolumes = new Dictionary<string, float>(StringComparer.Ordinal);
-        readonly Dictionary<string, float> globals = new Dictionary<string, float>(StringComparer.Ordinal);
 
         public AudioEngine(string settingsFile)
         {
@@ -31,16 +30,6 @@ namespace Microsoft.Xna.Framework.Audio
             lock (CategoryVolumes)
                 if (!CategoryVolumes.ContainsKey(name)) CategoryVolumes[name] = 1f;
             return new AudioCategory(this, name);
-        }
-
-        public float GetGlobalVariable(string name)
-        {
-            lock (globals) return globals.TryGetValue(name, out float v) ? v : 0f;
-        }
-
-        public void SetGlobalVariable(string name, float value)
-        {
-            lock (globals) globals[name] = value;
         }
 
         public void Update()
@@ -96,8 +85,6 @@ namespace Microsoft.Xna.Framework.Audio
         public override bool Equals(object obj) => obj is AudioCategory other && Equals(other);
         public override int GetHashCode() => Name?.GetHashCode() ?? 0;
         public override string ToString() => Name;
-        public static bool operator ==(AudioCategory a, AudioCategory b) => a.Equals(b);
-        public static bool operator !=(AudioCategory a, AudioCategory b) => !a.Equals(b);
     }
 
     public class WaveBank : IDisposable
@@ -107,9 +94,6 @@ namespace Microsoft.Xna.Framework.Audio
             if (audioEngine == null) throw new ArgumentNullException(nameof(audioEngine));
             if (string.IsNullOrEmpty(nonStreamingWaveBankFilename)) throw new ArgumentNullException(nameof(nonStreamingWaveBankFilename));
         }
-
-        public bool IsPrepared => !IsDisposed;
-        public bool IsInUse => false;
         public bool IsDisposed { get; private set; }
 
         public void Dispose()
@@ -132,11 +116,6 @@ namespace Microsoft.Xna.Framework.Audio
 
         public bool IsDisposed { get; private set; }
 
-        public bool IsInUse
-        {
-            get { lock (cues) return cues.Exists(c => c.IsPlaying); }
-        }
-
         // Every name gives a cue (the bank's cue list is not read).
         public Cue GetCue(string name)
         {
@@ -145,15 +124,6 @@ namespace Microsoft.Xna.Framework.Audio
             var cue = new Cue(name, this);
             lock (cues) cues.Add(cue);
             return cue;
-        }
-
-        public void PlayCue(string name) => GetCue(name).Play();
-
-        public void PlayCue(string name, AudioListener listener, AudioEmitter emitter)
-        {
-            Cue cue = GetCue(name);
-            cue.Apply3D(listener, emitter);
-            cue.Play();
         }
 
         internal void Forget(Cue cue)
@@ -188,12 +158,6 @@ namespace Microsoft.Xna.Framework.Audio
         }
 
         public string Name { get; }
-        public bool IsCreated => false;
-        public bool IsPreparing => false;
-        public bool IsPrepared => state == CueState.Prepared;
-        public bool IsPlaying => state == CueState.Playing || state == CueState.Paused;
-        public bool IsPaused => state == CueState.Paused;
-        public bool IsStopping => false;
         public bool IsStopped => state == CueState.Stopped;
         public bool IsDisposed { get; private set; }
 
@@ -230,20 +194,6 @@ namespace Microsoft.Xna.Framework.Audio
             if (listener == null) throw new ArgumentNullException(nameof(listener));
             if (emitter == null) throw new ArgumentNullException(nameof(emitter));
             variables["Distance"] = Vector3.Distance(listener.Position, emitter.Position);
-        }
-
-        public float GetVariable(string name)
-        {
-            Check();
-            if (name == null) throw new ArgumentNullException(nameof(name));
-            return variables.TryGetValue(name, out float v) ? v : 0f;
-        }
-
-        public void SetVariable(string name, float value)
-        {
-            Check();
-            if (name == null) throw new ArgumentNullException(nameof(name));
-            variables[name] = value;
         }
 
         public void Dispose()

@@ -7,9 +7,7 @@ namespace Microsoft.Xna.Framework.Content
     [Serializable]
     public class ContentLoadException : Exception
     {
-        public ContentLoadException() { }
         public ContentLoadException(string message) : base(message) { }
         public ContentLoadException(string message, Exception innerException) : base(message, innerException) { }
-        protected ContentLoadException(SerializationInfo info, StreamingContext context) : base(info, context) { }
     }
 }

@@ -44,10 +44,6 @@ namespace Microsoft.Xna.Framework.Content
 
         public Color ReadColor() => new Color(ReadByte(), ReadByte(), ReadByte(), ReadByte());
 
-        public T ReadObject<T>() => ReadObject(default(T));
-
-        public T ReadObject<T>(T existingInstance) => Read7BitEncodedInt() == 0 ? default(T) : ReadRawObject(existingInstance);
-
         public T ReadRawObject<T>() => ReadRawObject(default(T));
 
         public T ReadRawObject<T>(T existingInstance)
@@ -67,13 +63,6 @@ namespace Microsoft.Xna.Framework.Content
             if (string.IsNullOrEmpty(name)) return default(T);
             string folder = Path.GetDirectoryName(AssetName.Replace('/', Path.DirectorySeparatorChar)) ?? string.Empty;
             return ContentManager.Load<T>(Path.Combine(folder, name));
-        }
-
-        // Shared resources are stored inline in the stand-in format; the fixup runs at once.
-        public void ReadSharedResource<T>(Action<T> fixup)
-        {
-            T value = ReadObject<T>();
-            fixup?.Invoke(value);
         }
 
         bool ReadBuiltIn(Type t, out object value)

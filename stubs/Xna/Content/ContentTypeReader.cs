@@ -12,8 +12,6 @@ namespace Microsoft.Xna.Framework.Content
 
         public Type TargetType { get; }
 
-        public virtual int TypeVersion => 0;
-
         protected internal abstract object Read(ContentReader input, object existingInstance);
     }
 

@@ -43,19 +43,8 @@ namespace Microsoft.Xna.Framework
         public ContentManager Content { get; set; }
         public GameWindow Window { get; }
         public bool IsActive => isActive;
-        public bool IsMouseVisible { get; set; }  // kept; the stand-in does not hide the cursor
         public bool IsFixedTimeStep { get; set; } = true;
         public TimeSpan InactiveSleepTime { get; set; } = TimeSpan.FromMilliseconds(20);
-
-        public TimeSpan TargetElapsedTime
-        {
-            get => targetElapsedTime;
-            set
-            {
-                if (value <= TimeSpan.Zero) throw new ArgumentOutOfRangeException(nameof(value));
-                targetElapsedTime = value;
-            }
-        }
 
         public GraphicsDevice GraphicsDevice =>
             (Services.GetService(typeof(IGraphicsDeviceService)) as IGraphicsDeviceService)?.GraphicsDevice;
@@ -121,16 +110,6 @@ namespace Microsoft.Xna.Framework
             exitRequested = true;
             if (!running) RaiseExiting();  // no loop to end: the game ends here
         }
-
-        public void Tick() => RunTick();
-
-        public void ResetElapsedTime()
-        {
-            accumulated = TimeSpan.Zero;
-            lastRealTime = clock.Elapsed;
-        }
-
-        public void SuppressDraw() => suppressDraw = true;
 
         protected virtual void Initialize()
         {

@@ -17,12 +17,6 @@ namespace Microsoft.Xna.Framework
             services.Add(type, provider);
         }
 
-        public void RemoveService(Type type)
-        {
-            if (type == null) throw new ArgumentNullException(nameof(type));
-            services.Remove(type);
-        }
-
         public object GetService(Type serviceType)
         {
             if (serviceType == null) throw new ArgumentNullException(nameof(serviceType));

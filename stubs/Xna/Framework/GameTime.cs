@@ -7,18 +7,6 @@ namespace Microsoft.Xna.Framework
     {
         public GameTime() { }
 
-        public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
-            : this(totalRealTime, elapsedRealTime, totalGameTime, elapsedGameTime, false) { }
-
-        public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime, bool isRunningSlowly)
-        {
-            TotalRealTime = totalRealTime;
-            ElapsedRealTime = elapsedRealTime;
-            TotalGameTime = totalGameTime;
-            ElapsedGameTime = elapsedGameTime;
-            IsRunningSlowly = isRunningSlowly;
-        }
-
         public TimeSpan TotalRealTime { get; internal set; }
         public TimeSpan ElapsedRealTime { get; internal set; }
         public TimeSpan TotalGameTime { get; internal set; }

@@ -19,22 +19,6 @@ namespace Microsoft.Xna.Framework
             title = (Assembly.GetEntryAssembly()?.GetName().Name) ?? string.Empty;
         }
 
-        public string Title
-        {
-            get => title;
-            set { title = value ?? string.Empty; if (Form != null) Form.Text = title; }
-        }
-
-        public IntPtr Handle => Form != null ? Form.Handle : IntPtr.Zero;
-
-        public string ScreenDeviceName => Form != null ? Screen.FromControl(Form).DeviceName : string.Empty;
-
-        public bool AllowUserResizing
-        {
-            get => allowUserResizing;
-            set { allowUserResizing = value; if (Form != null) Form.ApplyResizing(value); }
-        }
-
         // Client area in screen coordinates; without a window, the back-buffer size at (0, 0).
         public Rectangle ClientBounds
         {
@@ -58,11 +42,6 @@ namespace Microsoft.Xna.Framework
             Form = new GameForm(game) { Text = title, ClientSize = new System.Drawing.Size(width, height) };
             Form.ApplyResizing(allowUserResizing);
             Form.ClientSizeChanged += (s, e) => ClientSizeChanged?.Invoke(this, EventArgs.Empty);
-        }
-
-        internal void Resize(int width, int height)
-        {
-            if (Form != null && !Form.IsDisposed) Form.ClientSize = new System.Drawing.Size(width, height);
         }
 
         internal void CloseForm()

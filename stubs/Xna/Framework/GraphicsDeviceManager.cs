@@ -51,8 +51,6 @@ namespace Microsoft.Xna.Framework
 
         public event EventHandler DeviceCreated;
         public event EventHandler DeviceDisposing;
-        public event EventHandler DeviceReset;
-        public event EventHandler DeviceResetting;
         public event EventHandler Disposed;
         public event EventHandler<PreparingDeviceSettingsEventArgs> PreparingDeviceSettings;
 
@@ -82,22 +80,6 @@ namespace Microsoft.Xna.Framework
             var info = new GraphicsDeviceInformation { Adapter = GraphicsAdapter.DefaultAdapter, DeviceType = DeviceType.Hardware, PresentationParameters = pp };
             PreparingDeviceSettings?.Invoke(this, new PreparingDeviceSettingsEventArgs(info));
             return info;
-        }
-
-        // Applies the preferred settings: resizes the window and resets the device to the new back buffer.
-        public void ApplyChanges()
-        {
-            game.Window.Resize(PreferredBackBufferWidth, PreferredBackBufferHeight);
-            if (device == null) return;
-            DeviceResetting?.Invoke(this, EventArgs.Empty);
-            device.Reset(MakeInformation().PresentationParameters);
-            DeviceReset?.Invoke(this, EventArgs.Empty);
-        }
-
-        public void ToggleFullScreen()
-        {
-            IsFullScreen = !IsFullScreen;
-            ApplyChanges();
         }
 
         public void Dispose()

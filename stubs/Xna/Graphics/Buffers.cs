@@ -31,12 +31,9 @@ namespace Microsoft.Xna.Framework.Graphics
             if (count <= 0) throw new ArgumentOutOfRangeException("elementCount");
             return count;
         }
-
-        public int SizeInBytes => bytes.Length;
         public BufferUsage BufferUsage { get; }
 
         public void SetData<T>(T[] data) where T : struct => SetData(0, data, 0, data?.Length ?? 0, 0);
-        public void SetData<T>(T[] data, int startIndex, int elementCount) where T : struct => SetData(0, data, startIndex, elementCount, 0);
 
         public void SetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount, int vertexStride) where T : struct
         {
@@ -44,9 +41,6 @@ namespace Microsoft.Xna.Framework.Graphics
             DataCopy.CheckRange(data, startIndex, elementCount);
             DataCopy.ToBytes(data, startIndex, elementCount, bytes, offsetInBytes, vertexStride);
         }
-
-        public void GetData<T>(T[] data) where T : struct => GetData(0, data, 0, data?.Length ?? 0, 0);
-        public void GetData<T>(T[] data, int startIndex, int elementCount) where T : struct => GetData(0, data, startIndex, elementCount, 0);
 
         // Reads elementCount values, one every vertexStride bytes (0: packed) starting at offsetInBytes.
         public void GetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount, int vertexStride) where T : struct
@@ -79,13 +73,10 @@ namespace Microsoft.Xna.Framework.Graphics
             if (indexType == typeof(int) || indexType == typeof(uint)) return IndexElementSize.ThirtyTwoBits;
             throw new ArgumentException("Indices must be 16-bit or 32-bit integers.", nameof(indexType));
         }
-
-        public int SizeInBytes => bytes.Length;
         public BufferUsage BufferUsage { get; }
         public IndexElementSize IndexElementSize { get; }
 
         public void SetData<T>(T[] data) where T : struct => SetData(0, data, 0, data?.Length ?? 0, SetDataOptions.None);
-        public void SetData<T>(T[] data, int startIndex, int elementCount) where T : struct => SetData(0, data, startIndex, elementCount, SetDataOptions.None);
 
         public void SetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount, SetDataOptions options) where T : struct
         {
@@ -93,9 +84,6 @@ namespace Microsoft.Xna.Framework.Graphics
             DataCopy.CheckRange(data, startIndex, elementCount);
             DataCopy.ToBytes(data, startIndex, elementCount, bytes, offsetInBytes, 0);
         }
-
-        public void GetData<T>(T[] data) where T : struct => GetData(0, data, 0, data?.Length ?? 0);
-        public void GetData<T>(T[] data, int startIndex, int elementCount) where T : struct => GetData(0, data, startIndex, elementCount);
 
         public void GetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount) where T : struct
         {
@@ -151,8 +139,6 @@ namespace Microsoft.Xna.Framework.Graphics
             if (elements.Length == 0) throw new ArgumentException("A vertex declaration needs at least one element.", nameof(elements));
             this.elements = (VertexElement[])elements.Clone();
         }
-
-        public VertexElement[] GetVertexElements() => (VertexElement[])elements.Clone();
 
         // 3.1 only: the bytes a vertex takes in the stream (end of its furthest element).
         public int GetVertexStrideSize(int stream)

@@ -8,13 +8,7 @@ namespace Microsoft.Xna.Framework.Graphics
     public struct Color : IEquatable<Color>
     {
         private uint packedValue;
-
-        public Color(byte r, byte g, byte b) : this(r, g, b, (byte)255) { }
         public Color(byte r, byte g, byte b, byte a) { packedValue = Pack(r, g, b, a); }
-        public Color(float r, float g, float b) : this(ToByte(r), ToByte(g), ToByte(b), (byte)255) { }
-        public Color(float r, float g, float b, float a) : this(ToByte(r), ToByte(g), ToByte(b), ToByte(a)) { }
-        public Color(Vector3 vector) : this(vector.X, vector.Y, vector.Z) { }
-        public Color(Vector4 vector) : this(vector.X, vector.Y, vector.Z, vector.W) { }
         // 3.1 only: the colour's RGB with a new alpha (byte 0..255 or float 0..1, clamped).
         public Color(Color rgb, byte a) : this(rgb.R, rgb.G, rgb.B, a) { }
         public Color(Color rgb, float a) : this(rgb.R, rgb.G, rgb.B, ToByte(a)) { }
@@ -26,8 +20,6 @@ namespace Microsoft.Xna.Framework.Graphics
             value = value < 0f ? 0f : (value > 1f ? 1f : value);
             return (byte)Math.Round(value * 255f);
         }
-
-        public uint PackedValue { get => packedValue; set => packedValue = value; }
         public byte A { get => (byte)(packedValue >> 24); set => packedValue = Pack(R, G, B, value); }
         public byte R { get => (byte)(packedValue >> 16); set => packedValue = Pack(value, G, B, A); }
         public byte G { get => (byte)(packedValue >> 8); set => packedValue = Pack(R, value, B, A); }
@@ -35,32 +27,19 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public Vector3 ToVector3() => new Vector3(R / 255f, G / 255f, B / 255f);
         public Vector4 ToVector4() => new Vector4(R / 255f, G / 255f, B / 255f, A / 255f);
-
-        public static Color Lerp(Color value1, Color value2, float amount) => new Color(Vector4.Lerp(value1.ToVector4(), value2.ToVector4(), amount));
-
-        public static bool operator ==(Color a, Color b) => a.packedValue == b.packedValue;
-        public static bool operator !=(Color a, Color b) => a.packedValue != b.packedValue;
         public bool Equals(Color other) => packedValue == other.packedValue;
         public override bool Equals(object obj) => obj is Color c && c.packedValue == packedValue;
         public override int GetHashCode() => packedValue.GetHashCode();
         public override string ToString() => string.Format(CultureInfo.CurrentCulture, "{{R:{0} G:{1} B:{2} A:{3}}}", R, G, B, A);
 
         private static Color Argb(uint argb) => new Color { packedValue = argb };
-
-        // Named colours (the ones src/ uses, plus a few common ones).
-        public static Color TransparentBlack => Argb(0x00000000);
-        public static Color TransparentWhite => Argb(0x00FFFFFF);
         public static Color Black => Argb(0xFF000000);
         public static Color White => Argb(0xFFFFFFFF);
         public static Color Red => Argb(0xFFFF0000);
         public static Color Lime => Argb(0xFF00FF00);
         public static Color Green => Argb(0xFF008000);
-        public static Color Blue => Argb(0xFF0000FF);
-        public static Color Yellow => Argb(0xFFFFFF00);
-        public static Color Orange => Argb(0xFFFFA500);
         public static Color Gray => Argb(0xFF808080);
         public static Color DarkGray => Argb(0xFFA9A9A9);
         public static Color LightGray => Argb(0xFFD3D3D3);
-        public static Color CornflowerBlue => Argb(0xFF6495ED);
     }
 }

@@ -16,14 +16,6 @@ namespace Microsoft.Xna.Framework.Graphics
             Techniques = new EffectTechniqueCollection();
         }
 
-        protected Effect(GraphicsDevice graphicsDevice, Effect cloneSource) : this(graphicsDevice)
-        {
-            if (cloneSource == null) throw new ArgumentNullException(nameof(cloneSource));
-            foreach (var p in cloneSource.Parameters) Parameters[p.Name].CopyFrom(p);
-            foreach (var t in cloneSource.Techniques) Techniques[t.Name].Passes.EnsureCount(t.Passes.Count);
-            if (cloneSource.currentTechnique != null) currentTechnique = Techniques[cloneSource.currentTechnique.Name];
-        }
-
         public EffectParameterCollection Parameters { get; }
         public EffectTechniqueCollection Techniques { get; }
 
@@ -42,9 +34,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public void Begin() => Begin(SaveStateMode.None);
         public void Begin(SaveStateMode saveStateMode) => ThrowIfDisposed();
         public void End() => ThrowIfDisposed();
-        public void CommitChanges() => ThrowIfDisposed();
-
-        public virtual Effect Clone(GraphicsDevice device) => new Effect(device, this);
     }
 
     public sealed class EffectParameter
@@ -55,8 +44,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public string Name { get; }
 
-        internal void CopyFrom(EffectParameter other) => value = other.value is ICloneable c ? c.Clone() : other.value;
-
         public void SetValue(bool value) => this.value = value;
         public void SetValue(int value) => this.value = value;
         public void SetValue(float value) => this.value = value;
@@ -65,19 +52,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public void SetValue(Vector4 value) => this.value = value;
         public void SetValue(Matrix value) => this.value = value;
         public void SetValue(Texture value) => this.value = value;
-
-        // A value of another type than the one asked for throws InvalidCastException; an unset one reads as default.
-        public bool GetValueBoolean() => Get<bool>();
-        public int GetValueInt32() => Get<int>();
-        public float GetValueSingle() => Get<float>();
-        public Vector2 GetValueVector2() => Get<Vector2>();
-        public Vector3 GetValueVector3() => Get<Vector3>();
-        public Vector4 GetValueVector4() => Get<Vector4>();
-        public Matrix GetValueMatrix() => Get<Matrix>();
-        public Texture2D GetValueTexture2D() => value == null ? null : (Texture2D)value;
-        public Texture3D GetValueTexture3D() => value == null ? null : (Texture3D)value;
-
-        private T Get<T>() where T : struct => value == null ? default(T) : (T)value;
     }
 
     public sealed class EffectParameterCollection : IEnumerable<EffectParameter>
@@ -86,9 +60,6 @@ namespace Microsoft.Xna.Framework.Graphics
         private readonly Dictionary<string, EffectParameter> byName = new Dictionary<string, EffectParameter>(StringComparer.Ordinal);
 
         internal EffectParameterCollection() { }
-
-        public int Count => list.Count;
-        public EffectParameter this[int index] => list[index];
 
         public EffectParameter this[string name]
         {
@@ -162,8 +133,6 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             while (list.Count < count) list.Add(new EffectPass("P" + list.Count));
         }
-
-        public int Count => list.Count;
 
         public EffectPass this[int index]
         {

@@ -6,10 +6,6 @@ namespace Microsoft.Xna.Framework.Graphics
     public interface IGraphicsDeviceService
     {
         GraphicsDevice GraphicsDevice { get; }
-        event EventHandler DeviceCreated;
-        event EventHandler DeviceDisposing;
-        event EventHandler DeviceReset;
-        event EventHandler DeviceResetting;
     }
 
     public sealed class GraphicsAdapter
@@ -37,14 +33,12 @@ namespace Microsoft.Xna.Framework.Graphics
         public int BackBufferWidth { get; set; }
         public int BackBufferHeight { get; set; }
         public SurfaceFormat BackBufferFormat { get; set; } = SurfaceFormat.Color;
-        public int BackBufferCount { get; set; } = 1;
         public bool IsFullScreen { get; set; }
         public MultiSampleType MultiSampleType { get; set; }
         public int MultiSampleQuality { get; set; }
         public bool EnableAutoDepthStencil { get; set; } = true;
         public DepthFormat AutoDepthStencilFormat { get; set; } = DepthFormat.Depth24;
         public IntPtr DeviceWindowHandle { get; set; }
-        public RenderTargetUsage RenderTargetUsage { get; set; }
 
         public PresentationParameters Clone() => (PresentationParameters)MemberwiseClone();
     }
@@ -58,7 +52,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public int Height { get; set; }
         public float MinDepth { get; set; }
         public float MaxDepth { get; set; }
-        public float AspectRatio => Height == 0 ? 0f : (float)Width / Height;
     }
 
     // 3.1 only: one vertex stream and what was last bound to it.
@@ -126,9 +119,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public VertexStreamCollection Vertices { get; }
         public VertexDeclaration VertexDeclaration { get; set; }
         public IndexBuffer Indices { get; set; }
-
-        public event EventHandler DeviceResetting;
-        public event EventHandler DeviceReset;
         public event EventHandler Disposing;
 
         public Viewport Viewport
@@ -162,17 +152,6 @@ namespace Microsoft.Xna.Framework.Graphics
         private static Viewport FullViewport(int width, int height)
             => new Viewport { X = 0, Y = 0, Width = width, Height = height, MinDepth = 0f, MaxDepth = 1f };
 
-        public void Reset() => Reset(presentationParameters);
-
-        public void Reset(PresentationParameters presentationParameters)
-        {
-            if (presentationParameters == null) throw new ArgumentNullException(nameof(presentationParameters));
-            ThrowIfDisposed();
-            DeviceResetting?.Invoke(this, EventArgs.Empty);
-            Apply(presentationParameters, IntPtr.Zero);
-            DeviceReset?.Invoke(this, EventArgs.Empty);
-        }
-
         public void Present() => ThrowIfDisposed();
 
         // 3.1 only: index 0..3; null on 0 goes back to the back buffer. The viewport follows target 0.
@@ -188,15 +167,7 @@ namespace Microsoft.Xna.Framework.Graphics
                     : FullViewport(presentationParameters.BackBufferWidth, presentationParameters.BackBufferHeight);
         }
 
-        public RenderTarget GetRenderTarget(int renderTargetIndex)
-        {
-            if (renderTargetIndex < 0 || renderTargetIndex >= MaxRenderTargets) throw new ArgumentOutOfRangeException(nameof(renderTargetIndex));
-            return renderTargets[renderTargetIndex];
-        }
-
         public void Clear(Color color) => Clear(ClearOptions.Target | ClearOptions.DepthBuffer | ClearOptions.Stencil, color.ToVector4(), 1f, 0);
-
-        public void Clear(ClearOptions options, Color color, float depth, int stencil) => Clear(options, color.ToVector4(), depth, stencil);
 
         // Clearing the colour fills every bound target (or the back buffer) with it; depth and stencil are not kept.
         public void Clear(ClearOptions options, Vector4 color, float depth, int stencil)
@@ -223,22 +194,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public void DrawIndexedPrimitives(PrimitiveType primitiveType, int baseVertex, int minVertexIndex, int numVertices, int startIndex, int primitiveCount)
             => CheckDraw(primitiveCount);
 
-        public void DrawUserPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int primitiveCount) where T : struct
-        {
-            if (vertexData == null) throw new ArgumentNullException(nameof(vertexData));
-            CheckDraw(primitiveCount);
-        }
-
         public void DrawUserIndexedPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int numVertices,
             short[] indexData, int indexOffset, int primitiveCount) where T : struct
-        {
-            if (vertexData == null) throw new ArgumentNullException(nameof(vertexData));
-            if (indexData == null) throw new ArgumentNullException(nameof(indexData));
-            CheckDraw(primitiveCount);
-        }
-
-        public void DrawUserIndexedPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int numVertices,
-            int[] indexData, int indexOffset, int primitiveCount) where T : struct
         {
             if (vertexData == null) throw new ArgumentNullException(nameof(vertexData));
             if (indexData == null) throw new ArgumentNullException(nameof(indexData));

@@ -9,11 +9,7 @@ namespace Microsoft.Xna.Framework.Graphics
         private GraphicsDevice graphicsDevice;
 
         internal GraphicsResource(GraphicsDevice graphicsDevice) { this.graphicsDevice = graphicsDevice; }
-
-        public GraphicsDevice GraphicsDevice => graphicsDevice;
         public bool IsDisposed { get; private set; }
-        public string Name { get; set; }
-        public object Tag { get; set; }
         public event EventHandler Disposing;
 
         public void Dispose()

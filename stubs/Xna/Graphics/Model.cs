@@ -19,7 +19,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public ModelBoneCollection Bones { get; }
         public ModelMeshCollection Meshes { get; }
         public ModelBone Root { get; }
-        public object Tag { get; set; }
 
         public void CopyAbsoluteBoneTransformsTo(Matrix[] destinationBoneTransforms)
         {
@@ -72,7 +71,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public ModelMeshPartCollection MeshParts { get; }
         public VertexBuffer VertexBuffer { get; }   // 3.1 only
         public IndexBuffer IndexBuffer { get; }     // 3.1 only
-        public object Tag { get; set; }
     }
 
     public sealed class ModelMeshPart

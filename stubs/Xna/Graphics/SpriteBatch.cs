@@ -13,9 +13,6 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             Texture.CheckDevice(graphicsDevice);
         }
-
-        public void Begin() => Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, Matrix.Identity);
-        public void Begin(SpriteBlendMode blendMode) => Begin(blendMode, SpriteSortMode.Deferred, SaveStateMode.None, Matrix.Identity);
         public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode) => Begin(blendMode, sortMode, stateMode, Matrix.Identity);
 
         public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode, Matrix transformMatrix)
@@ -72,7 +69,6 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         internal int CellWidth { get; }
-        public ReadOnlyCollection<char> Characters => characters;
         public char? DefaultCharacter { get; set; }
         public int LineSpacing { get; set; }
         public float Spacing { get; set; }

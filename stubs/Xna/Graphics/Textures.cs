@@ -42,9 +42,6 @@ namespace Microsoft.Xna.Framework.Graphics
         private bool fillPending;
         private Vector4 fillValue;
 
-        public Texture2D(GraphicsDevice graphicsDevice, int width, int height)
-            : this(graphicsDevice, width, height, 1, TextureUsage.None, SurfaceFormat.Color) { }
-
         public Texture2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, TextureUsage usage, SurfaceFormat format)
             : this(Checked(graphicsDevice), width, height, numberLevels, usage, format, true) { }
 
@@ -76,9 +73,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public void SetData<T>(T[] data) where T : struct
             => SetData(0, null, data, 0, data?.Length ?? 0, SetDataOptions.None);
 
-        public void SetData<T>(T[] data, int startIndex, int elementCount, SetDataOptions options) where T : struct
-            => SetData(0, null, data, startIndex, elementCount, options);
-
         public void SetData<T>(int level, Rectangle? rect, T[] data, int startIndex, int elementCount, SetDataOptions options) where T : struct
         {
             ThrowIfDisposed();
@@ -96,31 +90,6 @@ namespace Microsoft.Xna.Framework.Graphics
             DataCopy.ToBytes(data, startIndex, elementCount, tmp, 0, 0);
             for (int y = 0; y < r.Height; y++)
                 Buffer.BlockCopy(tmp, y * rowBytes, dst, (r.Y + y) * pitch + r.X * bpp, rowBytes);
-        }
-
-        public void GetData<T>(T[] data) where T : struct
-            => GetData(0, null, data, 0, data?.Length ?? 0);
-
-        public void GetData<T>(T[] data, int startIndex, int elementCount) where T : struct
-            => GetData(0, null, data, startIndex, elementCount);
-
-        public void GetData<T>(int level, Rectangle? rect, T[] data, int startIndex, int elementCount) where T : struct
-        {
-            ThrowIfDisposed();
-            DataCopy.CheckRange(data, startIndex, elementCount);
-            byte[] src = Level(level);
-            int bytes = elementCount * DataCopy.SizeOf<T>();
-            if (rect == null)
-            {
-                if (bytes > src.Length) throw new ArgumentException("The array is larger than the texture level.", nameof(data));
-                DataCopy.FromBytes(src, 0, data, startIndex, elementCount, 0);
-                return;
-            }
-            Rectangle r = CheckRect(level, rect.Value, bytes, out int rowBytes, out int pitch, out int bpp);
-            var tmp = new byte[bytes];
-            for (int y = 0; y < r.Height; y++)
-                Buffer.BlockCopy(src, (r.Y + y) * pitch + r.X * bpp, tmp, y * rowBytes, rowBytes);
-            DataCopy.FromBytes(tmp, 0, data, startIndex, elementCount, 0);
         }
 
         private int LevelWidth(int level) => Math.Max(1, Width >> level);
@@ -193,10 +162,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class Texture3D : Texture
     {
-        private byte[] data;
-
-        public Texture3D(GraphicsDevice graphicsDevice, int width, int height, int depth, int numberLevels, TextureUsage usage, SurfaceFormat format)
-            : this(Checked(graphicsDevice), width, height, depth, numberLevels, usage, format, true) { }
 
         internal Texture3D(GraphicsDevice graphicsDevice, int width, int height, int depth, int numberLevels, TextureUsage usage, SurfaceFormat format, bool _)
             : base(graphicsDevice, format, SurfaceCodec.LevelCountFor(numberLevels, width, height, depth), usage)
@@ -205,35 +170,13 @@ namespace Microsoft.Xna.Framework.Graphics
             Width = width; Height = height; Depth = depth;
         }
 
-        private static GraphicsDevice Checked(GraphicsDevice d) { CheckDevice(d); return d; }
-
         public int Width { get; }
         public int Height { get; }
         public int Depth { get; }
-
-        private byte[] Level0 => data ?? (data = new byte[SurfaceCodec.LevelSizeInBytes(Format, Width, Height) * Depth]);
-
-        public void SetData<T>(T[] data) where T : struct
-        {
-            ThrowIfDisposed();
-            DataCopy.CheckRange(data, 0, data?.Length ?? 0);
-            if (data.Length * DataCopy.SizeOf<T>() > Level0.Length) throw new ArgumentException("The data is larger than the texture level.", nameof(data));
-            DataCopy.ToBytes(data, 0, data.Length, Level0, 0, 0);
-        }
-
-        public void GetData<T>(T[] data) where T : struct
-        {
-            ThrowIfDisposed();
-            DataCopy.CheckRange(data, 0, data?.Length ?? 0);
-            if (data.Length * DataCopy.SizeOf<T>() > Level0.Length) throw new ArgumentException("The array is larger than the texture level.", nameof(data));
-            DataCopy.FromBytes(Level0, 0, data, 0, data.Length, 0);
-        }
     }
 
     public class TextureCube : Texture
     {
-        public TextureCube(GraphicsDevice graphicsDevice, int size, int numberLevels, TextureUsage usage, SurfaceFormat format)
-            : this(Checked(graphicsDevice), size, numberLevels, usage, format, true) { }
 
         internal TextureCube(GraphicsDevice graphicsDevice, int size, int numberLevels, TextureUsage usage, SurfaceFormat format, bool _)
             : base(graphicsDevice, format, SurfaceCodec.LevelCountFor(numberLevels, size), usage)
@@ -241,8 +184,6 @@ namespace Microsoft.Xna.Framework.Graphics
             CheckSize(size, nameof(size));
             Size = size;
         }
-
-        private static GraphicsDevice Checked(GraphicsDevice d) { CheckDevice(d); return d; }
 
         public int Size { get; }
     }
@@ -281,13 +222,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format)
             : this(graphicsDevice, width, height, numberLevels, format, MultiSampleType.None, 0, RenderTargetUsage.DiscardContents) { }
 
-        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format, RenderTargetUsage usage)
-            : this(graphicsDevice, width, height, numberLevels, format, MultiSampleType.None, 0, usage) { }
-
-        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format,
-            MultiSampleType multiSampleType, int multiSampleQuality)
-            : this(graphicsDevice, width, height, numberLevels, format, multiSampleType, multiSampleQuality, RenderTargetUsage.DiscardContents) { }
-
         public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format,
             MultiSampleType multiSampleType, int multiSampleQuality, RenderTargetUsage usage)
             : base(graphicsDevice, width, height, format, multiSampleType, multiSampleQuality, usage)
@@ -314,8 +248,6 @@ namespace Microsoft.Xna.Framework.Graphics
     // 3.1 only: a depth/stencil surface, set through GraphicsDevice.DepthStencilBuffer.
     public class DepthStencilBuffer : IDisposable
     {
-        public DepthStencilBuffer(GraphicsDevice graphicsDevice, int width, int height, DepthFormat format)
-            : this(graphicsDevice, width, height, format, MultiSampleType.None, 0) { }
 
         public DepthStencilBuffer(GraphicsDevice graphicsDevice, int width, int height, DepthFormat format,
             MultiSampleType multiSampleType, int multiSampleQuality)
@@ -338,7 +270,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public MultiSampleType MultiSampleType { get; }
         public int MultiSampleQuality { get; }
         public bool IsDisposed { get; private set; }
-        public string Name { get; set; }
 
         public void Dispose()
         {

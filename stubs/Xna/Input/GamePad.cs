@@ -3,14 +3,13 @@ using System;
 
 namespace Microsoft.Xna.Framework.Input
 {
-    public enum GamePadDeadZone { None = 0, IndependentAxes = 1, Circular = 2 }
+    public enum GamePadDeadZone { IndependentAxes = 1 }
 
     public struct GamePadButtons
     {
         public ButtonState A { get; internal set; }
         public ButtonState B { get; internal set; }
         public ButtonState Back { get; internal set; }
-        public ButtonState BigButton { get; internal set; }
         public ButtonState LeftShoulder { get; internal set; }
         public ButtonState LeftStick { get; internal set; }
         public ButtonState RightShoulder { get; internal set; }
@@ -43,7 +42,6 @@ namespace Microsoft.Xna.Framework.Input
     public struct GamePadState
     {
         public bool IsConnected { get; internal set; }
-        public int PacketNumber { get; internal set; }
         public GamePadButtons Buttons { get; internal set; }
         public GamePadDPad DPad { get; internal set; }
         public GamePadThumbSticks ThumbSticks { get; internal set; }
@@ -52,7 +50,6 @@ namespace Microsoft.Xna.Framework.Input
 
     public struct GamePadCapabilities
     {
-        public bool IsConnected { get; internal set; }
     }
 
     public static class GamePad
@@ -83,13 +80,6 @@ namespace Microsoft.Xna.Framework.Input
                 GamePad.rightMotor[(int)playerIndex] = MathHelper.Clamp(rightMotor, 0f, 1f);
             }
             return false;
-        }
-
-        // Stand-in only (no such member in XNA): the last vibration set for a pad (X left motor, Y right motor), for tests.
-        public static Vector2 GetVibration(PlayerIndex playerIndex)
-        {
-            Check(playerIndex);
-            lock (leftMotor) return new Vector2(leftMotor[(int)playerIndex], rightMotor[(int)playerIndex]);
         }
 
         static void Check(PlayerIndex playerIndex)

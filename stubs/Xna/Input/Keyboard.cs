@@ -8,15 +8,6 @@ namespace Microsoft.Xna.Framework.Input
     {
         ulong k0, k1, k2, k3;  // one bit per key code 0..255
 
-        public KeyboardState(params Keys[] keys)
-        {
-            k0 = k1 = k2 = k3 = 0;
-            if (keys != null)
-                foreach (Keys k in keys) Set(k, true);
-        }
-
-        public KeyState this[Keys key] => IsKeyDown(key) ? KeyState.Down : KeyState.Up;
-
         public bool IsKeyDown(Keys key)
         {
             int code = (int)key;

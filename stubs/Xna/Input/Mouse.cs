@@ -8,13 +8,6 @@ namespace Microsoft.Xna.Framework.Input
 
     public struct MouseState
     {
-        public MouseState(int x, int y, int scrollWheel, ButtonState leftButton, ButtonState middleButton,
-            ButtonState rightButton, ButtonState xButton1, ButtonState xButton2)
-        {
-            X = x; Y = y; ScrollWheelValue = scrollWheel;
-            LeftButton = leftButton; MiddleButton = middleButton; RightButton = rightButton;
-            XButton1 = xButton1; XButton2 = xButton2;
-        }
 
         public int X { get; internal set; }
         public int Y { get; internal set; }
@@ -37,8 +30,6 @@ namespace Microsoft.Xna.Framework.Input
     {
         static readonly object gate = new object();
         static MouseState state;
-
-        public static IntPtr WindowHandle { get; set; }
 
         // Position relative to the game window's client area; the wheel value accumulates (120 per notch).
         public static MouseState GetState()

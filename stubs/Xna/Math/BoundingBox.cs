@@ -37,7 +37,6 @@ namespace Microsoft.Xna.Framework
         }
         public static BoundingBox CreateFromSphere(BoundingSphere sphere) =>
             new BoundingBox(sphere.Center - new Vector3(sphere.Radius), sphere.Center + new Vector3(sphere.Radius));
-        public static void CreateFromSphere(ref BoundingSphere sphere, out BoundingBox result) { result = CreateFromSphere(sphere); }
         public static BoundingBox CreateMerged(BoundingBox original, BoundingBox additional) =>
             new BoundingBox(Vector3.Min(original.Min, additional.Min), Vector3.Max(original.Max, additional.Max));
         public static void CreateMerged(ref BoundingBox original, ref BoundingBox additional, out BoundingBox result) { result = CreateMerged(original, additional); }

@@ -29,14 +29,9 @@ namespace Microsoft.Xna.Framework
         public static Matrix Identity => new Matrix(1f, 0f, 0f, 0f, 0f, 1f, 0f, 0f, 0f, 0f, 1f, 0f, 0f, 0f, 0f, 1f);
 
         public Vector3 Translation { get => new Vector3(M41, M42, M43); set { M41 = value.X; M42 = value.Y; M43 = value.Z; } }
-        public Vector3 Right { get => new Vector3(M11, M12, M13); set { M11 = value.X; M12 = value.Y; M13 = value.Z; } }
-        public Vector3 Left { get => -Right; set => Right = -value; }
         public Vector3 Up { get => new Vector3(M21, M22, M23); set { M21 = value.X; M22 = value.Y; M23 = value.Z; } }
-        public Vector3 Down { get => -Up; set => Up = -value; }
         public Vector3 Backward { get => new Vector3(M31, M32, M33); set { M31 = value.X; M32 = value.Y; M33 = value.Z; } }
         public Vector3 Forward { get => -Backward; set => Backward = -value; }
-
-        public float Determinant() => ToNumerics().GetDeterminant();
 
         public bool Decompose(out Vector3 scale, out Quaternion rotation, out Vector3 translation)
         {
@@ -47,46 +42,13 @@ namespace Microsoft.Xna.Framework
 
         public static Matrix CreateTranslation(Vector3 position) => From(N.Matrix4x4.CreateTranslation(position.ToNumerics()));
         public static void CreateTranslation(ref Vector3 position, out Matrix result) { result = CreateTranslation(position); }
-        public static Matrix CreateTranslation(float xPosition, float yPosition, float zPosition) => From(N.Matrix4x4.CreateTranslation(xPosition, yPosition, zPosition));
-        public static Matrix CreateScale(float scale) => From(N.Matrix4x4.CreateScale(scale));
         public static Matrix CreateScale(float xScale, float yScale, float zScale) => From(N.Matrix4x4.CreateScale(xScale, yScale, zScale));
         public static Matrix CreateScale(Vector3 scales) => From(N.Matrix4x4.CreateScale(scales.ToNumerics()));
         public static void CreateScale(ref Vector3 scales, out Matrix result) { result = CreateScale(scales); }
-        public static Matrix CreateRotationX(float radians) => From(N.Matrix4x4.CreateRotationX(radians));
-        public static Matrix CreateRotationY(float radians) => From(N.Matrix4x4.CreateRotationY(radians));
-        public static Matrix CreateRotationZ(float radians) => From(N.Matrix4x4.CreateRotationZ(radians));
-        public static Matrix CreateFromAxisAngle(Vector3 axis, float angle) => From(N.Matrix4x4.CreateFromAxisAngle(axis.ToNumerics(), angle));
         public static Matrix CreateFromQuaternion(Quaternion quaternion) => From(N.Matrix4x4.CreateFromQuaternion(quaternion.ToNumerics()));
         public static void CreateFromQuaternion(ref Quaternion quaternion, out Matrix result) { result = CreateFromQuaternion(quaternion); }
-        public static Matrix CreateFromYawPitchRoll(float yaw, float pitch, float roll) => From(N.Matrix4x4.CreateFromYawPitchRoll(yaw, pitch, roll));
-        public static Matrix CreateLookAt(Vector3 cameraPosition, Vector3 cameraTarget, Vector3 cameraUpVector) =>
-            From(N.Matrix4x4.CreateLookAt(cameraPosition.ToNumerics(), cameraTarget.ToNumerics(), cameraUpVector.ToNumerics()));
-        public static void CreateLookAt(ref Vector3 cameraPosition, ref Vector3 cameraTarget, ref Vector3 cameraUpVector, out Matrix result) { result = CreateLookAt(cameraPosition, cameraTarget, cameraUpVector); }
-        public static Matrix CreateWorld(Vector3 position, Vector3 forward, Vector3 up) => From(N.Matrix4x4.CreateWorld(position.ToNumerics(), forward.ToNumerics(), up.ToNumerics()));
-        public static Matrix CreatePerspectiveFieldOfView(float fieldOfView, float aspectRatio, float nearPlaneDistance, float farPlaneDistance) =>
-            From(N.Matrix4x4.CreatePerspectiveFieldOfView(fieldOfView, aspectRatio, nearPlaneDistance, farPlaneDistance));
-        public static void CreatePerspectiveFieldOfView(float fieldOfView, float aspectRatio, float nearPlaneDistance, float farPlaneDistance, out Matrix result) { result = CreatePerspectiveFieldOfView(fieldOfView, aspectRatio, nearPlaneDistance, farPlaneDistance); }
-        public static Matrix CreatePerspective(float width, float height, float nearPlaneDistance, float farPlaneDistance) =>
-            From(N.Matrix4x4.CreatePerspective(width, height, nearPlaneDistance, farPlaneDistance));
-        public static Matrix CreateOrthographic(float width, float height, float zNearPlane, float zFarPlane) =>
-            From(N.Matrix4x4.CreateOrthographic(width, height, zNearPlane, zFarPlane));
-        public static Matrix CreateOrthographicOffCenter(float left, float right, float bottom, float top, float zNearPlane, float zFarPlane) =>
-            From(N.Matrix4x4.CreateOrthographicOffCenter(left, right, bottom, top, zNearPlane, zFarPlane));
-
-        public static Matrix Invert(Matrix matrix) { N.Matrix4x4.Invert(matrix.ToNumerics(), out var r); return From(r); }
-        public static void Invert(ref Matrix matrix, out Matrix result) { result = Invert(matrix); }
-        public static Matrix Transpose(Matrix matrix) => From(N.Matrix4x4.Transpose(matrix.ToNumerics()));
-        public static Matrix Multiply(Matrix matrix1, Matrix matrix2) => matrix1 * matrix2;
-        public static void Multiply(ref Matrix matrix1, ref Matrix matrix2, out Matrix result) { result = matrix1 * matrix2; }
-        public static Matrix Multiply(Matrix matrix1, float scaleFactor) => matrix1 * scaleFactor;
-        public static Matrix Lerp(Matrix matrix1, Matrix matrix2, float amount) => From(N.Matrix4x4.Lerp(matrix1.ToNumerics(), matrix2.ToNumerics(), amount));
 
         public static Matrix operator *(Matrix matrix1, Matrix matrix2) => From(matrix1.ToNumerics() * matrix2.ToNumerics());
-        public static Matrix operator *(Matrix matrix, float scaleFactor) => From(matrix.ToNumerics() * scaleFactor);
-        public static Matrix operator *(float scaleFactor, Matrix matrix) => From(matrix.ToNumerics() * scaleFactor);
-        public static Matrix operator +(Matrix matrix1, Matrix matrix2) => From(matrix1.ToNumerics() + matrix2.ToNumerics());
-        public static Matrix operator -(Matrix matrix1, Matrix matrix2) => From(matrix1.ToNumerics() - matrix2.ToNumerics());
-        public static Matrix operator -(Matrix matrix1) => From(-matrix1.ToNumerics());
         public static bool operator ==(Matrix matrix1, Matrix matrix2) => matrix1.ToNumerics() == matrix2.ToNumerics();
         public static bool operator !=(Matrix matrix1, Matrix matrix2) => !(matrix1 == matrix2);
 

@@ -14,40 +14,18 @@ namespace Microsoft.Xna.Framework
         public float W;
 
         public Quaternion(float x, float y, float z, float w) { X = x; Y = y; Z = z; W = w; }
-        public Quaternion(Vector3 vectorPart, float scalarPart) { X = vectorPart.X; Y = vectorPart.Y; Z = vectorPart.Z; W = scalarPart; }
 
         internal N.Quaternion ToNumerics() => new N.Quaternion(X, Y, Z, W);
         internal static Quaternion From(N.Quaternion q) => new Quaternion(q.X, q.Y, q.Z, q.W);
 
         public static Quaternion Identity => new Quaternion(0f, 0f, 0f, 1f);
-
-        public float Length() => (float)Math.Sqrt(LengthSquared());
-        public float LengthSquared() => X * X + Y * Y + Z * Z + W * W;
-        public void Normalize() { this = Normalize(this); }
-        public void Conjugate() { X = -X; Y = -Y; Z = -Z; }
-
-        public static Quaternion Normalize(Quaternion quaternion) => From(N.Quaternion.Normalize(quaternion.ToNumerics()));
-        public static Quaternion Conjugate(Quaternion value) => new Quaternion(-value.X, -value.Y, -value.Z, value.W);
         public static Quaternion Inverse(Quaternion quaternion) => From(N.Quaternion.Inverse(quaternion.ToNumerics()));
-        public static float Dot(Quaternion quaternion1, Quaternion quaternion2) => N.Quaternion.Dot(quaternion1.ToNumerics(), quaternion2.ToNumerics());
         public static Quaternion Multiply(Quaternion quaternion1, Quaternion quaternion2) => quaternion1 * quaternion2;
-        public static void Multiply(ref Quaternion quaternion1, ref Quaternion quaternion2, out Quaternion result) { result = quaternion1 * quaternion2; }
-        public static Quaternion Multiply(Quaternion quaternion1, float scaleFactor) => quaternion1 * scaleFactor;
-        // Rotation by value1 followed by value2 (= value2 * value1).
-        public static Quaternion Concatenate(Quaternion value1, Quaternion value2) => value2 * value1;
         public static Quaternion CreateFromAxisAngle(Vector3 axis, float angle) => From(N.Quaternion.CreateFromAxisAngle(axis.ToNumerics(), angle));
-        public static void CreateFromAxisAngle(ref Vector3 axis, float angle, out Quaternion result) { result = CreateFromAxisAngle(axis, angle); }
         public static Quaternion CreateFromYawPitchRoll(float yaw, float pitch, float roll) => From(N.Quaternion.CreateFromYawPitchRoll(yaw, pitch, roll));
         public static Quaternion CreateFromRotationMatrix(Matrix matrix) => From(N.Quaternion.CreateFromRotationMatrix(matrix.ToNumerics()));
-        public static void CreateFromRotationMatrix(ref Matrix matrix, out Quaternion result) { result = CreateFromRotationMatrix(matrix); }
-        public static Quaternion Slerp(Quaternion quaternion1, Quaternion quaternion2, float amount) => From(N.Quaternion.Slerp(quaternion1.ToNumerics(), quaternion2.ToNumerics(), amount));
-        public static Quaternion Lerp(Quaternion quaternion1, Quaternion quaternion2, float amount) => From(N.Quaternion.Lerp(quaternion1.ToNumerics(), quaternion2.ToNumerics(), amount));
 
         public static Quaternion operator *(Quaternion quaternion1, Quaternion quaternion2) => From(N.Quaternion.Multiply(quaternion1.ToNumerics(), quaternion2.ToNumerics()));
-        public static Quaternion operator *(Quaternion quaternion1, float scaleFactor) => new Quaternion(quaternion1.X * scaleFactor, quaternion1.Y * scaleFactor, quaternion1.Z * scaleFactor, quaternion1.W * scaleFactor);
-        public static Quaternion operator +(Quaternion quaternion1, Quaternion quaternion2) => new Quaternion(quaternion1.X + quaternion2.X, quaternion1.Y + quaternion2.Y, quaternion1.Z + quaternion2.Z, quaternion1.W + quaternion2.W);
-        public static Quaternion operator -(Quaternion quaternion1, Quaternion quaternion2) => new Quaternion(quaternion1.X - quaternion2.X, quaternion1.Y - quaternion2.Y, quaternion1.Z - quaternion2.Z, quaternion1.W - quaternion2.W);
-        public static Quaternion operator -(Quaternion quaternion) => new Quaternion(-quaternion.X, -quaternion.Y, -quaternion.Z, -quaternion.W);
         public static bool operator ==(Quaternion quaternion1, Quaternion quaternion2) => quaternion1.X == quaternion2.X && quaternion1.Y == quaternion2.Y && quaternion1.Z == quaternion2.Z && quaternion1.W == quaternion2.W;
         public static bool operator !=(Quaternion quaternion1, Quaternion quaternion2) => !(quaternion1 == quaternion2);
 

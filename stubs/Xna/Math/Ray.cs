@@ -10,8 +10,6 @@ namespace Microsoft.Xna.Framework
         public Vector3 Position;
         public Vector3 Direction;
 
-        public Ray(Vector3 position, Vector3 direction) { Position = position; Direction = direction; }
-
         public float? Intersects(BoundingBox box)
         {
             float tNear = 0f, tFar = float.MaxValue; // a ray starting inside the box hits at 0
@@ -28,38 +26,6 @@ namespace Microsoft.Xna.Framework
             if (t1 > tNear) tNear = t1;
             if (t2 < tFar) tFar = t2;
             return tNear <= tFar;
-        }
-        public void Intersects(ref BoundingBox box, out float? result) { result = Intersects(box); }
-
-        public float? Intersects(BoundingSphere sphere)
-        {
-            Vector3 m = Position - sphere.Center;
-            float c = m.LengthSquared() - sphere.Radius * sphere.Radius;
-            if (c <= 0f) return 0f; // starts inside
-            float a = Direction.LengthSquared();
-            if (a <= 0f) return null;
-            float b = Vector3.Dot(m, Direction);
-            if (b > 0f) return null; // pointing away
-            float disc = b * b - a * c;
-            if (disc < 0f) return null;
-            return (-b - (float)Math.Sqrt(disc)) / a;
-        }
-        public void Intersects(ref BoundingSphere sphere, out float? result) { result = Intersects(sphere); }
-
-        public float? Intersects(Plane plane)
-        {
-            float denom = Vector3.Dot(plane.Normal, Direction);
-            if (Math.Abs(denom) < 1e-5f) return null;
-            float t = -(Vector3.Dot(plane.Normal, Position) + plane.D) / denom;
-            if (t < -1e-5f) return null;
-            return Math.Max(t, 0f);
-        }
-        public void Intersects(ref Plane plane, out float? result) { result = Intersects(plane); }
-
-        public float? Intersects(BoundingFrustum frustum)
-        {
-            if (frustum == null) throw new ArgumentNullException(nameof(frustum));
-            return frustum.Intersects(this);
         }
 
         public static bool operator ==(Ray a, Ray b) => a.Position == b.Position && a.Direction == b.Direction;

@@ -14,7 +14,6 @@ namespace Microsoft.Xna.Framework
 
         public Vector3(float x, float y, float z) { X = x; Y = y; Z = z; }
         public Vector3(float value) { X = value; Y = value; Z = value; }
-        public Vector3(Vector2 value, float z) { X = value.X; Y = value.Y; Z = z; }
 
         internal N.Vector3 ToNumerics() => new N.Vector3(X, Y, Z);
         internal static Vector3 From(N.Vector3 v) => new Vector3(v.X, v.Y, v.Z);
@@ -24,42 +23,24 @@ namespace Microsoft.Xna.Framework
         public static Vector3 UnitX => new Vector3(1f, 0f, 0f);
         public static Vector3 UnitY => new Vector3(0f, 1f, 0f);
         public static Vector3 UnitZ => new Vector3(0f, 0f, 1f);
-        public static Vector3 Up => new Vector3(0f, 1f, 0f);
-        public static Vector3 Down => new Vector3(0f, -1f, 0f);
-        public static Vector3 Right => new Vector3(1f, 0f, 0f);
-        public static Vector3 Left => new Vector3(-1f, 0f, 0f);
         public static Vector3 Forward => new Vector3(0f, 0f, -1f);
-        public static Vector3 Backward => new Vector3(0f, 0f, 1f);
 
         public float Length() => (float)Math.Sqrt(X * X + Y * Y + Z * Z);
         public float LengthSquared() => X * X + Y * Y + Z * Z;
-        public void Normalize() { this = Normalize(this); }
-
-        public static Vector3 Add(Vector3 value1, Vector3 value2) => value1 + value2;
-        public static Vector3 Subtract(Vector3 value1, Vector3 value2) => value1 - value2;
         public static Vector3 Multiply(Vector3 value1, Vector3 value2) => value1 * value2;
-        public static Vector3 Multiply(Vector3 value1, float scaleFactor) => value1 * scaleFactor;
         public static Vector3 Divide(Vector3 value1, Vector3 value2) => value1 / value2;
-        public static Vector3 Divide(Vector3 value1, float value2) => value1 / value2;
-        public static Vector3 Negate(Vector3 value) => -value;
         public static float Dot(Vector3 vector1, Vector3 vector2) => vector1.X * vector2.X + vector1.Y * vector2.Y + vector1.Z * vector2.Z;
-        public static void Dot(ref Vector3 vector1, ref Vector3 vector2, out float result) { result = Dot(vector1, vector2); }
         public static Vector3 Cross(Vector3 vector1, Vector3 vector2) => new Vector3(
             vector1.Y * vector2.Z - vector1.Z * vector2.Y,
             vector1.Z * vector2.X - vector1.X * vector2.Z,
             vector1.X * vector2.Y - vector1.Y * vector2.X);
-        public static void Cross(ref Vector3 vector1, ref Vector3 vector2, out Vector3 result) { result = Cross(vector1, vector2); }
         public static float Distance(Vector3 value1, Vector3 value2) => (value1 - value2).Length();
         public static float DistanceSquared(Vector3 value1, Vector3 value2) => (value1 - value2).LengthSquared();
         public static Vector3 Normalize(Vector3 value) { float l = value.Length(); return l > 0f ? value / l : value; }
         public static void Normalize(ref Vector3 value, out Vector3 result) { result = Normalize(value); }
         public static Vector3 Min(Vector3 value1, Vector3 value2) => new Vector3(Math.Min(value1.X, value2.X), Math.Min(value1.Y, value2.Y), Math.Min(value1.Z, value2.Z));
-        public static void Min(ref Vector3 value1, ref Vector3 value2, out Vector3 result) { result = Min(value1, value2); }
         public static Vector3 Max(Vector3 value1, Vector3 value2) => new Vector3(Math.Max(value1.X, value2.X), Math.Max(value1.Y, value2.Y), Math.Max(value1.Z, value2.Z));
-        public static void Max(ref Vector3 value1, ref Vector3 value2, out Vector3 result) { result = Max(value1, value2); }
         public static Vector3 Clamp(Vector3 value1, Vector3 min, Vector3 max) => Min(Max(value1, min), max);
-        public static Vector3 Lerp(Vector3 value1, Vector3 value2, float amount) => value1 + (value2 - value1) * amount;
-        public static Vector3 Reflect(Vector3 vector, Vector3 normal) => vector - 2f * Dot(vector, normal) * normal;
 
         public static Vector3 Transform(Vector3 position, Matrix matrix) => From(N.Vector3.Transform(position.ToNumerics(), matrix.ToNumerics()));
         public static void Transform(ref Vector3 position, ref Matrix matrix, out Vector3 result) { result = Transform(position, matrix); }
@@ -82,7 +63,6 @@ namespace Microsoft.Xna.Framework
             for (int i = 0; i < length; i++) destinationArray[destinationIndex + i] = From(tmp[i]);
         }
         public static Vector3 TransformNormal(Vector3 normal, Matrix matrix) => From(N.Vector3.TransformNormal(normal.ToNumerics(), matrix.ToNumerics()));
-        public static void TransformNormal(ref Vector3 normal, ref Matrix matrix, out Vector3 result) { result = TransformNormal(normal, matrix); }
 
         public static Vector3 operator +(Vector3 value1, Vector3 value2) => new Vector3(value1.X + value2.X, value1.Y + value2.Y, value1.Z + value2.Z);
         public static Vector3 operator -(Vector3 value1, Vector3 value2) => new Vector3(value1.X - value2.X, value1.Y - value2.Y, value1.Z - value2.Z);

@@ -16,25 +16,9 @@ namespace Microsoft.Xna.Framework.Media
 
         internal MediaQueue() { }
 
-        public int Count
-        {
-            get { lock (MediaPlayer.Gate) return Songs.Count; }
-        }
-
-        public Song this[int index]
-        {
-            get { lock (MediaPlayer.Gate) return Songs[index]; }
-        }
-
         public Song ActiveSong
         {
             get { lock (MediaPlayer.Gate) return Index >= 0 && Index < Songs.Count ? Songs[Index] : null; }
-        }
-
-        public int ActiveSongIndex
-        {
-            get { lock (MediaPlayer.Gate) return Index; }
-            set => MediaPlayer.SelectIndex(value);
         }
     }
 
@@ -52,8 +36,6 @@ namespace Microsoft.Xna.Framework.Media
         public static event EventHandler MediaStateChanged;
 
         public static MediaQueue Queue => queue;
-        public static bool GameHasControl => true;
-        public static bool IsVisualizationEnabled { get; set; }
 
         public static MediaState State
         {
@@ -94,8 +76,6 @@ namespace Microsoft.Xna.Framework.Media
             if (song == null) throw new ArgumentNullException(nameof(song));
             Start(new List<Song> { song }, 0);
         }
-
-        public static void Play(SongCollection songs) => Play(songs, 0);
 
         // An empty collection empties the queue and stops.
         public static void Play(SongCollection songs, int index)
@@ -175,16 +155,6 @@ namespace Microsoft.Xna.Framework.Media
                 int previous = queue.Index - 1;
                 if (previous < 0) previous = isRepeating ? count - 1 : 0;
                 return StartAt(previous);
-            });
-        }
-
-        // Queue.ActiveSongIndex: plays the song at index from the start.
-        internal static void SelectIndex(int index)
-        {
-            Change(() =>
-            {
-                if (index < 0 || index >= queue.Songs.Count) throw new ArgumentOutOfRangeException(nameof(index));
-                return StartAt(index);
             });
         }
 

@@ -18,13 +18,7 @@ namespace Microsoft.Xna.Framework.Media
         public string Name { get; }
         public Artist Artist { get; }
         public Album Album { get; }
-        public Genre Genre => null;  // no tags are read, so no song has a genre
-        public TimeSpan Duration => TimeSpan.Zero;
-        public int TrackNumber => 0;
         public int PlayCount { get; internal set; }
-        public int Rating => 0;
-        public bool IsRated => false;
-        public bool IsProtected => false;
         public bool IsDisposed { get; private set; }
 
         public void Dispose() => IsDisposed = true;
@@ -55,10 +49,7 @@ namespace Microsoft.Xna.Framework.Media
 
         public string Name { get; }
         public Artist Artist { get; }
-        public Genre Genre => null;
         public SongCollection Songs { get; internal set; } = new SongCollection(null);
-        public TimeSpan Duration => TimeSpan.Zero;
-        public bool HasArt => false;
         public bool IsDisposed { get; private set; }
         public void Dispose() => IsDisposed = true;
         public override string ToString() => Name;
@@ -70,7 +61,6 @@ namespace Microsoft.Xna.Framework.Media
 
         public string Name { get; }
         public SongCollection Songs { get; internal set; } = new SongCollection(null);
-        public AlbumCollection Albums { get; internal set; } = new AlbumCollection(null);
         public bool IsDisposed { get; private set; }
         public void Dispose() => IsDisposed = true;
         public override string ToString() => Name;
@@ -82,7 +72,6 @@ namespace Microsoft.Xna.Framework.Media
 
         public string Name { get; }
         public SongCollection Songs { get; }
-        public TimeSpan Duration => TimeSpan.Zero;
         public bool IsDisposed { get; private set; }
         public void Dispose() => IsDisposed = true;
         public override string ToString() => Name;

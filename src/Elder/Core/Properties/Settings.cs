@@ -34,6 +34,11 @@ namespace Elder.Core.Properties
         public Language General_Language { get; set; } = Language.English;
 
         /// <summary>
+        /// The licence server that LicenseValidator asks; by default the stand-in on this machine.
+        /// </summary>
+        public string License_ServerUrl { get; set; } = "http://127.0.0.1:47810/";
+
+        /// <summary>
         /// The culture of General_Language.
         /// </summary>
         public CultureInfo Culture

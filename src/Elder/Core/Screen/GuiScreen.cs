@@ -12,7 +12,7 @@ namespace Elder.Core.Screen
     /// A screen of widgets. While it has the focus it turns the GUI input (keyboard, and game pad
     /// one) into its On*Pressed events: arrows / pad / left thumb stick (with UseLeftThumb) for
     /// the directions, pad A or key A, pad B or key B (keys not while IgnoreA/BKey), Enter or pad
-    /// Start, Escape, Back or pad Back, Space.
+    /// Start, Escape, pad Back, Space (the Back key is left to text input).
     /// </summary>
     public class GuiScreen : ScreenBase
     {
@@ -112,7 +112,6 @@ namespace Elder.Core.Screen
             Bind(input, "GuiKeyB", Keys.B);
             Bind(input, "GuiEnter", Keys.Enter);
             Bind(input, "GuiEscape", Keys.Escape);
-            Bind(input, "GuiBack", Keys.Back);
             Bind(input, "GuiSpace", Keys.Space);
             Bind(input, "GuiPadUp", SignalType.Digital, GamePadSignal.DigitalPadUp);
             Bind(input, "GuiPadDown", SignalType.Digital, GamePadSignal.DigitalPadDown);
@@ -200,7 +199,7 @@ namespace Elder.Core.Screen
             bool b = Pressed(input, "GuiPadB") | (!ignoreBKey && Pressed(input, "GuiKeyB"));
             bool enter = Pressed(input, "GuiEnter") | Pressed(input, "GuiPadStart");
             bool escape = Pressed(input, "GuiEscape");
-            bool back = Pressed(input, "GuiBack") | Pressed(input, "GuiPadBack");
+            bool back = Pressed(input, "GuiPadBack");
             bool space = Pressed(input, "GuiSpace");
 
             Raise(up, OnUpPressed);

@@ -57,7 +57,7 @@ namespace Elder.Core.Screen
         { }
 
         /// <summary>
-        /// A screen of width x height pixels; it starts entering.
+        /// A screen of width x height pixels; it starts entering, not yet shown.
         /// </summary>
         public ScreenBase(GameBase game, int width, int height)
         {
@@ -65,6 +65,7 @@ namespace Elder.Core.Screen
             screenSizeInPixels = new Point(width, height);
             screenOrigin = Point.Zero;
             state = ScreenState.Entering;
+            screenFlags = ScreenFlags.IsHidden;
         }
 
         public ContentManager ContentManager
