@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using App.Launcher;
 using Elder.Core;
 using Elder.Core.Screen;
@@ -18,9 +19,13 @@ namespace Game.Tests
     /// </summary>
     internal sealed class GameDriver : IDisposable
     {
-        static GameDriver()
+        /// <summary>
+        /// Runs when the test assembly loads, before any code can touch Config: its storage paths
+        /// follow LocalApplicationData.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void UseTemporaryStorage()
         {
-            // Before Config is first touched: its storage paths follow LocalApplicationData.
             string home = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
         }
@@ -83,4 +88,13 @@ namespace Game.Tests
             Game.Dispose();
         }
     }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>
+    /// Not in net48; the compiler only needs the name.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    internal sealed class ModuleInitializerAttribute : Attribute { }
 }

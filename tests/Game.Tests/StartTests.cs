@@ -42,6 +42,32 @@ namespace Game.Tests
             }
         }
 
+        [Theory]
+        [InlineData(0, typeof(PageSelectScreen))]
+        [InlineData(1, typeof(PageSelectScreen))]
+        [InlineData(2, typeof(OptionsScreen))]
+        [InlineData(4, typeof(NavigationScreen))]
+        public void WithAProfileAnEntryOpensItsScreenAndEscapeClosesIt(int entry, System.Type screen)
+        {
+            GameDriver.UseProfile(new App.Launcher.Session { arb = "menu", arc = "menu-test" });
+            try
+            {
+                using (var driver = new GameDriver())
+                {
+                    driver.Press(Keys.Enter);
+                    for (int i = 0; i < entry; i++) driver.Press(Keys.Down, 5);
+                    driver.Press(Keys.Enter);
+                    Assert.IsType(screen, driver.Screens.Screens[driver.Screens.Screens.Count - 1]);
+                    driver.Press(Keys.Escape);
+                    Assert.IsType<TitleScreen2>(driver.Screens.Screens[driver.Screens.Screens.Count - 1]);
+                }
+            }
+            finally
+            {
+                GameDriver.UseProfile(null);
+            }
+        }
+
         [Fact]
         public void TheLogoGivesWayToTheMenuAfterFourSeconds()
         {
