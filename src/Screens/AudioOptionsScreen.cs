@@ -47,9 +47,9 @@ namespace Screens
             switch (option)
             {
                 case 0:
-                    // The displayed value is a number with trailing '%' characters, which are
-                    // stripped before parsing. For example, "80%" becomes 80. The setting is
-                    // written immediately, so the change is heard before the screen is confirmed.
+                    // The displayed value is a number; any trailing '%' is stripped before
+                    // parsing. The setting is written immediately, so the change is heard before
+                    // the screen is confirmed.
                     settings.Audio_VolumeSound = StringUtils.ToInt32(this.m_listOptions.GetValue(GetVolumeSoundKey()).TrimEnd('%'));
                     // Sound volume goes to two separate channels. Both must be updated here and in
                     // ApplySettings, or one channel keeps the old level.

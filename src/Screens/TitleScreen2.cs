@@ -22,7 +22,7 @@ namespace Screens
             this.TransitionTypeEnter = TransitionFlags.AlphaFade | TransitionFlags.SlideLeft;
             this.TransitionTimeExit = TimeSpan.FromSeconds(0.5);
             this.TransitionTypeExit = TransitionFlags.AlphaFade | TransitionFlags.SlideLeft;
-            this.menuList = new TextSpinList("menu", new string[] { "Position=10% 30%", "Size=40% 50%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=Campaign|Free play|Achievements|Progress|Settings|Exit" }, new SpinListBase.ActionCallback(this.OnMenuSelect));
+            this.menuList = new TextSpinList("menu", new string[] { "Position=10% 30%", "Size=40% 50%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=0|1|2|3|4|5" }, new SpinListBase.ActionCallback(this.OnMenuSelect));
             this.AddWidget(this.menuList);
             this.OnUpPressed += this.menuList.Decrement;
             this.OnDownPressed += this.menuList.Increment;

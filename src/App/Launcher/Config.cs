@@ -11,235 +11,235 @@ using Screens;
 
 namespace App.Launcher
 {
-	/// <summary>
-	/// The game.
-	/// </summary>
-	public class Config : GameBase
-	{
-		private GraphicsDeviceManager graphics;
-		private bool showLocalId;
-		private string settingsPath;
+    /// <summary>
+    /// The game.
+    /// </summary>
+    public class Config : GameBase
+    {
+        private GraphicsDeviceManager graphics;
+        private bool showLocalId;
+        private string settingsPath;
 
-		/// <summary>
-		/// Loads the settings from the storage folder, applies the graphics settings and creates
-		/// the GameManager with its managers.
-		/// </summary>
-		/// <param name="showLocalId">true for a "/cid" start</param>
-		public Config(bool showLocalId)
-		{
-			this.showLocalId = showLocalId;
-			this.graphics = new GraphicsDeviceManager(this);
+        /// <summary>
+        /// Loads the settings from the storage folder, applies the graphics settings and creates
+        /// the GameManager with its managers.
+        /// </summary>
+        /// <param name="showLocalId">true for a "/cid" start</param>
+        public Config(bool showLocalId)
+        {
+            this.showLocalId = showLocalId;
+            this.graphics = new GraphicsDeviceManager(this);
 
-			StorageManager storage = new StorageManager("GameStorage");
-			StoragePathExtensions.EnsureStorageDirectories(storage);
-			this.settingsPath = Path.Combine(storage.Path, "Settings.xml");
-			Settings settings = Settings.Load(this.settingsPath);
+            StorageManager storage = new StorageManager("GameStorage");
+            StoragePathExtensions.EnsureStorageDirectories(storage);
+            this.settingsPath = Path.Combine(storage.Path, "Settings.xml");
+            Settings settings = Settings.Load(this.settingsPath);
 
-			this.graphics.PreferredBackBufferWidth = settings.Graphic_Width;
-			this.graphics.PreferredBackBufferHeight = settings.Graphic_Height;
-			this.graphics.IsFullScreen = settings.Graphic_UseFullscreen;
-			this.graphics.SynchronizeWithVerticalRetrace = settings.Graphic_UseVSync;
-			this.graphics.PreferMultiSampling = settings.Graphic_MultiSampleType != MultiSampleType.None;
-			this.Content.RootDirectory = "Content";
+            this.graphics.PreferredBackBufferWidth = settings.Graphic_Width;
+            this.graphics.PreferredBackBufferHeight = settings.Graphic_Height;
+            this.graphics.IsFullScreen = settings.Graphic_UseFullscreen;
+            this.graphics.SynchronizeWithVerticalRetrace = settings.Graphic_UseVSync;
+            this.graphics.PreferMultiSampling = settings.Graphic_MultiSampleType != MultiSampleType.None;
+            this.Content.RootDirectory = "Content";
 
-			this.System = new GameManager(this, this.graphics, settings, storage.Path);
-		}
+            this.System = new GameManager(this, this.graphics, settings, storage.Path);
+        }
 
-		/// <summary>
-		/// Loads the shared content, then shows the logo screen (and, for "/cid", the licence id).
-		/// </summary>
-		protected override void LoadContent()
-		{
-			this.System.RenderContext.LoadContent();
-			this.System.ScreenManager.LoadContent();
-			this.System.GuideManager.LoadContent();
-			// The saved volumes and language, as the audio and language options apply them.
-			this.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2940), this.System.Settings.Audio_VolumeSound);
-			this.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2944), this.System.Settings.Audio_VolumeSound);
-			this.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2948), this.System.Settings.Audio_VolumeMusic);
-			this.System.MediaManager.Volume = this.System.Settings.Audio_VolumeMusic;
-			global::System.Threading.Thread.CurrentThread.CurrentUICulture = this.System.Settings.Culture;
-			this.System.ScreenManager.Add(new TitleScreen(this));
-			if (this.showLocalId)
-				this.System.GuideManager.ShowNotification(License.LocalId, NotificationType.ElderLicense);
-		}
+        /// <summary>
+        /// Loads the shared content, then shows the logo screen (and, for "/cid", the licence id).
+        /// </summary>
+        protected override void LoadContent()
+        {
+            this.System.RenderContext.LoadContent();
+            this.System.ScreenManager.LoadContent();
+            this.System.GuideManager.LoadContent();
+            // The saved volumes and language, as the audio and language options apply them.
+            this.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2940), this.System.Settings.Audio_VolumeSound);
+            this.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2944), this.System.Settings.Audio_VolumeSound);
+            this.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2948), this.System.Settings.Audio_VolumeMusic);
+            this.System.MediaManager.Volume = this.System.Settings.Audio_VolumeMusic;
+            global::System.Threading.Thread.CurrentThread.CurrentUICulture = this.System.Settings.Culture;
+            this.System.ScreenManager.Add(new TitleScreen(this));
+            if (this.showLocalId)
+                this.System.GuideManager.ShowNotification(License.LocalId, NotificationType.ElderLicense);
+        }
 
-		/// <summary>
-		/// Unloads the content and saves the settings.
-		/// </summary>
-		protected override void UnloadContent()
-		{
-			this.System.GuideManager.UnloadContent();
-			this.System.ScreenManager.UnloadContent();
-			this.System.RenderContext.UnloadContent();
-			this.System.Settings.Save(this.settingsPath);
-		}
+        /// <summary>
+        /// Unloads the content and saves the settings.
+        /// </summary>
+        protected override void UnloadContent()
+        {
+            this.System.GuideManager.UnloadContent();
+            this.System.ScreenManager.UnloadContent();
+            this.System.RenderContext.UnloadContent();
+            this.System.Settings.Save(this.settingsPath);
+        }
 
-		/// <summary>
-		/// Updates the components (input first), then the scheduler and the screens.
-		/// </summary>
-		protected override void Update(GameTime gameTime)
-		{
-			this.System.Time = gameTime;
-			base.Update(gameTime);
-			this.System.Scheduler.Update(gameTime);
-			this.System.ScreenManager.Update(gameTime);
-		}
+        /// <summary>
+        /// Updates the components (input first), then the scheduler and the screens.
+        /// </summary>
+        protected override void Update(GameTime gameTime)
+        {
+            this.System.Time = gameTime;
+            base.Update(gameTime);
+            this.System.Scheduler.Update(gameTime);
+            this.System.ScreenManager.Update(gameTime);
+        }
 
-		/// <summary>
-		/// Draws the screens and after them the notifications.
-		/// </summary>
-		protected override void Draw(GameTime gameTime)
-		{
-			this.System.FrameCount++;
-			this.GraphicsDevice.Clear(Color.Black);
-			this.System.ScreenManager.Draw(gameTime);
-			this.System.GuideManager.Draw();
-			base.Draw(gameTime);
-		}
+        /// <summary>
+        /// Draws the screens and after them the notifications.
+        /// </summary>
+        protected override void Draw(GameTime gameTime)
+        {
+            this.System.FrameCount++;
+            this.GraphicsDevice.Clear(Color.Black);
+            this.System.ScreenManager.Draw(gameTime);
+            this.System.GuideManager.Draw();
+            base.Draw(gameTime);
+        }
 
-		#region Statics
+        #region Statics
 
-		/// <summary>
-		/// The profile database in the storage folder.
-		/// </summary>
-		public static Database apw = new Database(Path.Combine(new StorageManager("GameStorage").Path, "Profile.db"));
+        /// <summary>
+        /// The profile database in the storage folder.
+        /// </summary>
+        public static Database apw = new Database(Path.Combine(new StorageManager("GameStorage").Path, "Profile.db"));
 
-		/// <summary>
-		/// The player's profile, loaded from the profile database.
-		/// </summary>
-		public static Session apv = SessionFactory.Load(apw);
+        /// <summary>
+        /// The player's profile, loaded from the profile database.
+        /// </summary>
+        public static Session apv = SessionFactory.Load(apw);
 
-		/// <summary>
-		/// The stored licence, in the storage folder.
-		/// </summary>
-		public static Elder.License.LicenseInfo License = new Elder.License.LicenseInfo(new StorageManager("GameStorage").Path, StringDecryptor.DecryptString2(3344));
+        /// <summary>
+        /// The stored licence, in the storage folder.
+        /// </summary>
+        public static Elder.License.LicenseInfo License = new Elder.License.LicenseInfo(new StorageManager("GameStorage").Path, StringDecryptor.DecryptString2(3344));
 
-		/// <summary>
-		/// The level folder of the storage.
-		/// </summary>
-		public static string LevelDirectory = StoragePathExtensions.GetLevelPath(new StorageManager("GameStorage"));
+        /// <summary>
+        /// The level folder of the storage.
+        /// </summary>
+        public static string LevelDirectory = StoragePathExtensions.GetLevelPath(new StorageManager("GameStorage"));
 
-		/// <summary>
-		/// Set when the unlocked pages changed, so the page list refreshes.
-		/// </summary>
-		public static bool ProgressChanged;
+        /// <summary>
+        /// Set when the unlocked pages changed, so the page list refreshes.
+        /// </summary>
+        public static bool ProgressChanged;
 
-		public static ref Session Progress
-		{
-			get { return ref apv; }
-		}
+        public static ref Session Progress
+        {
+            get { return ref apv; }
+        }
 
-		public static Database Database
-		{
-			get { return apw; }
-		}
+        public static Database Database
+        {
+            get { return apw; }
+        }
 
-		/// <summary>
-		/// Shows text in the hint line of the caption strip.
-		/// </summary>
-		public static void aqp(object text)
-		{
-			foreach (ScreenBase screen in GameManager.Instance.ScreenManager.GetScreens())
-			{
-				if (screen is CaptionScreen)
-					((CaptionScreen)screen).SetCaption((string)text);
-			}
-		}
+        /// <summary>
+        /// Shows text in the hint line of the caption strip.
+        /// </summary>
+        public static void aqp(object text)
+        {
+            foreach (ScreenBase screen in GameManager.Instance.ScreenManager.GetScreens())
+            {
+                if (screen is CaptionScreen)
+                    ((CaptionScreen)screen).SetCaption((string)text);
+            }
+        }
 
-		public static void ShowNotice(string text)
-		{
-			aqp(text);
-		}
+        public static void ShowNotice(string text)
+        {
+            aqp(text);
+        }
 
-		public static void ShowMessage(string text)
-		{
-			aqp(text);
-		}
+        public static void ShowMessage(string text)
+        {
+            aqp(text);
+        }
 
-		/// <summary>
-		/// The asset of the lists' background texture.
-		/// </summary>
-		public static string aqg()
-		{
-			return "aqg";
-		}
+        /// <summary>
+        /// The asset of the lists' background texture.
+        /// </summary>
+        public static string aqg()
+        {
+            return "aqg";
+        }
 
-		public static string GetTexturePath()
-		{
-			return aqg();
-		}
+        public static string GetTexturePath()
+        {
+            return aqg();
+        }
 
-		/// <summary>
-		/// The asset of the achievement list's background texture.
-		/// </summary>
-		public static string aqf()
-		{
-			return "aqf";
-		}
+        /// <summary>
+        /// The asset of the achievement list's background texture.
+        /// </summary>
+        public static string aqf()
+        {
+            return "aqf";
+        }
 
-		public static string aqh()
-		{
-			return "aqh";
-		}
+        public static string aqh()
+        {
+            return "aqh";
+        }
 
-		public static string aqk()
-		{
-			return "aqk";
-		}
+        public static string aqk()
+        {
+            return "aqk";
+        }
 
-		public static string aqn()
-		{
-			return "aqn";
-		}
+        public static string aqn()
+        {
+            return "aqn";
+        }
 
-		/// <summary>
-		/// True when the game is licensed.
-		/// </summary>
-		public static bool aqq()
-		{
-			return License.IsLicensed;
-		}
+        /// <summary>
+        /// True when the game is licensed.
+        /// </summary>
+        public static bool aqq()
+        {
+            return License.IsLicensed;
+        }
 
-		/// <summary>
-		/// True when the pages past the trial may be played.
-		/// </summary>
-		public static bool IsPageLoaded()
-		{
-			return aqq();
-		}
+        /// <summary>
+        /// True when the pages past the trial may be played.
+        /// </summary>
+        public static bool IsPageLoaded()
+        {
+            return aqq();
+        }
 
-		/// <summary>
-		/// Saves the settings.
-		/// </summary>
-		public static void aqs()
-		{
-			Config game = (Config)GameManager.Instance.Game;
-			game.System.Settings.Save(game.settingsPath);
-		}
+        /// <summary>
+        /// Saves the settings.
+        /// </summary>
+        public static void aqs()
+        {
+            Config game = (Config)GameManager.Instance.Game;
+            game.System.Settings.Save(game.settingsPath);
+        }
 
-		/// <summary>
-		/// Saves the profile.
-		/// </summary>
-		public static void aqw()
-		{
-			SaveProgress();
-		}
+        /// <summary>
+        /// Saves the profile.
+        /// </summary>
+        public static void aqw()
+        {
+            SaveProgress();
+        }
 
-		public static void SaveProgress()
-		{
-			SessionFactory.Save(Database, ref Progress);
-			Database.Flush();
-		}
+        public static void SaveProgress()
+        {
+            SessionFactory.Save(Database, ref Progress);
+            Database.Flush();
+        }
 
-		/// <summary>
-		/// Takes the profile back to the one stored in the database.
-		/// </summary>
-		public static void ResetProfile()
-		{
-			apv = SessionFactory.Load(apw);
-		}
+        /// <summary>
+        /// Takes the profile back to the one stored in the database.
+        /// </summary>
+        public static void ResetProfile()
+        {
+            apv = SessionFactory.Load(apw);
+        }
 
-		#endregion
-	}
+        #endregion
+    }
 }

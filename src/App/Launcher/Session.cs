@@ -3,61 +3,61 @@ using System.Collections.Generic;
 
 namespace App.Launcher
 {
-	/// <summary>
-	/// The player's profile (Config.apv / Config.Progress).
-	/// </summary>
-	public class Session
-	{
-		/// <summary>Name.</summary>
-		public string arb;
-		/// <summary>Id.</summary>
-		public string arc;
-		public int ard;
-		public int are;
-		/// <summary>Achievement bits 1 to 20.</summary>
-		public int arf;
-		public bool arh;
-		internal int unlockedCount;
-		internal Dictionary<string, int> values = new Dictionary<string, int>();
-		internal Dictionary<string, int> ranks = new Dictionary<string, int>();
-		internal Dictionary<string, double> bestTimes = new Dictionary<string, double>();
+    /// <summary>
+    /// The player's profile (Config.apv / Config.Progress).
+    /// </summary>
+    public class Session
+    {
+        /// <summary>Name.</summary>
+        public string arb;
+        /// <summary>Id.</summary>
+        public string arc;
+        public int ard;
+        public int are;
+        /// <summary>Achievement bits 1 to 20.</summary>
+        public int arf;
+        public bool arh;
+        internal int unlockedCount;
+        internal Dictionary<string, int> values = new Dictionary<string, int>();
+        internal Dictionary<string, int> ranks = new Dictionary<string, int>();
+        internal Dictionary<string, double> bestTimes = new Dictionary<string, double>();
 
-		/// <summary>
-		/// True when a profile has been created.
-		/// </summary>
-		public bool art()
-		{
-			return !string.IsNullOrEmpty(arc);
-		}
+        /// <summary>
+        /// True when a profile has been created.
+        /// </summary>
+        public bool art()
+        {
+            return !string.IsNullOrEmpty(arc);
+        }
 
-		public void asj(string key, int value)
-		{
-			values[key] = value;
-		}
+        public void asj(string key, int value)
+        {
+            values[key] = value;
+        }
 
-		public int UnlockedCount
-		{
-			get { return unlockedCount; }
-		}
+        public int UnlockedCount
+        {
+            get { return unlockedCount; }
+        }
 
-		/// <summary>
-		/// Unlocks the pages below count; pages once unlocked stay so.
-		/// </summary>
-		public void SetUnlockedCount(int count)
-		{
-			unlockedCount = Math.Max(unlockedCount, count);
-		}
+        /// <summary>
+        /// Unlocks the pages below count; pages once unlocked stay so.
+        /// </summary>
+        public void SetUnlockedCount(int count)
+        {
+            unlockedCount = Math.Max(unlockedCount, count);
+        }
 
-		public int GetRank(string id)
-		{
-			int rank;
-			return ranks.TryGetValue(id, out rank) ? rank : 0;
-		}
+        public int GetRank(string id)
+        {
+            int rank;
+            return ranks.TryGetValue(id, out rank) ? rank : 0;
+        }
 
-		public double GetBestTime(string id)
-		{
-			double time;
-			return bestTimes.TryGetValue(id, out time) ? time : 0d;
-		}
-	}
+        public double GetBestTime(string id)
+        {
+            double time;
+            return bestTimes.TryGetValue(id, out time) ? time : 0d;
+        }
+    }
 }
