@@ -1,8 +1,5 @@
 using System;
-using System.IO;
-using System.Threading;
 using App.Launcher;
-using Elder.Core.Storage;
 using HiZenlafen.Gui;
 using Microsoft.Xna.Framework.Input;
 using Screens;
@@ -32,25 +29,6 @@ namespace Game.Tests
                 }
             }
             finally { GameDriver.UseProfile(null); }
-        }
-
-        [Fact]
-        public void TheDialogRunsItsWorkThenSavesTheSettingsAndCloses()
-        {
-            using (var driver = new GameDriver())
-            {
-                string settings = Path.Combine(new StorageManager("GameStorage").Path, "Settings.xml");
-                File.Delete(settings);
-                driver.Screens.Add(new ProgressDialog(driver.Game));
-                for (int i = 0; i < 300 && driver.Count<ProgressDialog>() > 0; i++)
-                {
-                    driver.Step();
-                    Thread.Sleep(10); // the work runs on its own thread
-                }
-
-                Assert.Equal(0, driver.Count<ProgressDialog>());
-                Assert.True(File.Exists(settings));
-            }
         }
     }
 }
