@@ -439,9 +439,7 @@ namespace Elder.Core.Interface
             {
                 CalculateWidth();
 
-                TextAlignmentFlags alignment = font.Alignment & (TextAlignmentFlags.Left | TextAlignmentFlags.Right);
-                if (alignment == TextAlignmentFlags.None || Orientation == OrientationType.Horizontal)
-                    alignment = TextAlignmentFlags.CenterHorizontal;
+                TextAlignmentFlags alignment = GetItemAlignment(font.Alignment);
                 Vector2 position = GetFirstItemPosition(alignment);
 
                 for (int i = 0; i < itemsToShow.Count; i++)
@@ -460,10 +458,7 @@ namespace Elder.Core.Interface
                     if (IsItemVisible(i))
                         font.Draw(batch, text, position, alignment | TextAlignmentFlags.CenterVertical, GetFaded(color, alpha), scale, offset, size);
 
-                    if (Orientation == OrientationType.Horizontal)
-                        position.X += itemSize.X + Spacer;
-                    else
-                        position.Y += itemSize.Y + Spacer;
+                    position = GetNextItemPosition(position);
                 }
             }
 

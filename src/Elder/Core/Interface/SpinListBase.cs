@@ -218,6 +218,31 @@ namespace Elder.Core.Interface
         }
 
         /// <summary>
+        /// Horizontal alignment of text items: the font's left or right in a vertical list,
+        /// otherwise centred.
+        /// </summary>
+        protected TextAlignmentFlags GetItemAlignment(TextAlignmentFlags fontAlignment)
+        {
+            TextAlignmentFlags alignment = fontAlignment & (TextAlignmentFlags.Left | TextAlignmentFlags.Right);
+            if (alignment == TextAlignmentFlags.None || orientation == OrientationType.Horizontal)
+                alignment = TextAlignmentFlags.CenterHorizontal;
+            return alignment;
+        }
+
+        /// <summary>
+        /// Position of the item after the one at position, along the orientation.
+        /// </summary>
+        protected Vector2 GetNextItemPosition(Vector2 position)
+        {
+            Point size = ItemSize;
+            if (orientation == OrientationType.Horizontal)
+                position.X += size.X + spacer;
+            else
+                position.Y += size.Y + spacer;
+            return position;
+        }
+
+        /// <summary>
         /// Centre of the first item of a text list in the widget: on the spin axis the list centre
         /// shifted by the spin, across it placed by the alignment.
         /// </summary>

@@ -205,13 +205,8 @@ namespace Elder.Core.Interface
 
             if (_mFont != null)
             {
-                RectangleFP absolute = Absolute;
                 TextAlignmentFlags alignment = TextAlignmentFlags & (TextAlignmentFlags.Left | TextAlignmentFlags.Right | TextAlignmentFlags.CenterHorizontal);
-                Vector2 position = new Vector2(absolute.X, absolute.Y);
-                if ((alignment & TextAlignmentFlags.Right) != 0)
-                    position.X += absolute.Width;
-                else if ((alignment & TextAlignmentFlags.CenterHorizontal) != 0)
-                    position.X += absolute.Width / 2f;
+                Vector2 position = GetTextOrigin(alignment);
 
                 for (int i = 0; i < TextLines.Count; i++)
                 {

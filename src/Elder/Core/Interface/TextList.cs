@@ -177,13 +177,8 @@ namespace Elder.Core.Interface
 
             if (m_pFont != null)
             {
-                RectangleFP absolute = Absolute;
                 TextAlignmentFlags alignment = m_kTextAlignment & (TextAlignmentFlags.Left | TextAlignmentFlags.Right | TextAlignmentFlags.CenterHorizontal);
-                Vector2 position = new Vector2(absolute.X, absolute.Y);
-                if ((alignment & TextAlignmentFlags.Right) != 0)
-                    position.X += absolute.Width;
-                else if ((alignment & TextAlignmentFlags.CenterHorizontal) != 0)
-                    position.X += absolute.Width / 2f;
+                Vector2 position = GetTextOrigin(alignment);
 
                 for (Int32 i = 0; i < m_pItems.Count; ++i)
                 {

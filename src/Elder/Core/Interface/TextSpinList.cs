@@ -199,9 +199,7 @@ namespace Elder.Core.Interface
             {
                 CalculateWidth();
 
-                TextAlignmentFlags alignment = m_pFont.Alignment & (TextAlignmentFlags.Left | TextAlignmentFlags.Right);
-                if (alignment == TextAlignmentFlags.None || Orientation == OrientationType.Horizontal)
-                    alignment = TextAlignmentFlags.CenterHorizontal;
+                TextAlignmentFlags alignment = GetItemAlignment(m_pFont.Alignment);
                 Vector2 position = GetFirstItemPosition(alignment);
 
                 for (Int32 i = 0; i < m_pItems.Count; ++i)
@@ -213,10 +211,7 @@ namespace Elder.Core.Interface
                     if (IsItemVisible(i))
                         m_pFont.Draw(batch, m_pItems[i], position, alignment | TextAlignmentFlags.CenterVertical, GetFaded(color, alpha), scale, offset, size);
 
-                    if (Orientation == OrientationType.Horizontal)
-                        position.X += m_pItemSize.X + Spacer;
-                    else
-                        position.Y += m_pItemSize.Y + Spacer;
+                    position = GetNextItemPosition(position);
                 }
             }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Elder.Core.Geometry;
+using Elder.Core.Graphic;
 using Elder.Core.Helper;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -162,6 +163,21 @@ namespace Elder.Core.Interface
         public Color GetFaded(Color color, byte alpha)
         {
             return new Color(color, (byte)(color.A * (255 - alpha) / 255));
+        }
+
+        /// <summary>
+        /// Where the first line of text with the given horizontal alignment starts: the left edge,
+        /// the right edge or the middle of the widget's top.
+        /// </summary>
+        protected Vector2 GetTextOrigin(TextAlignmentFlags alignment)
+        {
+            RectangleFP absolute = Absolute;
+            Vector2 position = new Vector2(absolute.X, absolute.Y);
+            if ((alignment & TextAlignmentFlags.Right) != 0)
+                position.X += absolute.Width;
+            else if ((alignment & TextAlignmentFlags.CenterHorizontal) != 0)
+                position.X += absolute.Width / 2f;
+            return position;
         }
 
         public virtual void LoadContent(ContentManager contentManager)
