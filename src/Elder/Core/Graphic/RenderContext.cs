@@ -10,7 +10,6 @@ namespace Elder.Core.Graphic
     {
         private GraphicsDeviceManager graphicsDeviceManager;
         private SpriteBatch spriteBatch;
-        private bool[] renderStates = new bool[18];
 
         public RenderContext(GraphicsDeviceManager graphicsDeviceManager)
         {
@@ -69,11 +68,11 @@ namespace Elder.Core.Graphic
         }
 
         /// <summary>
-        /// Turns a render state preset on or off.
+        /// Turns a render state preset on or off. The stand-in's device has no render states, so
+        /// there is nothing to set.
         /// </summary>
         public void SetRenderState(RenderStates state, bool enable)
         {
-            renderStates[(int)state] = enable;
         }
 
         /// <summary>

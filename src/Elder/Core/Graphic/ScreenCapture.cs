@@ -21,13 +21,12 @@ namespace Elder.Core.Graphic
         ImageFileFormat imageFormat = ImageFileFormat.Png;
 
         /// <summary>
-        /// Saves the screen into the given directory, which is created when missing.
+        /// Saves the screen into the given directory.
         /// </summary>
         public ScreenCapture(Game game, string screenshotDirectory)
             : base(game)
         {
             this.screenshotDirectory = screenshotDirectory;
-            System.IO.Directory.CreateDirectory(screenshotDirectory);
         }
 
         public override void Update(GameTime gameTime)

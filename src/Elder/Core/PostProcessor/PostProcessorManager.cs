@@ -24,8 +24,15 @@ namespace Elder.Core.PostProcessor
             get { return processors; }
         }
 
+        /// <summary>
+        /// Makes the render targets and loads the processors; without processors there is
+        /// nothing to capture, so nothing is made.
+        /// </summary>
         public void LoadContent()
         {
+            if (processors.Count == 0)
+                return;
+
             GraphicsDevice device = GameManager.Instance.RenderContext.GraphicDevice;
             int width = device.PresentationParameters.BackBufferWidth;
             int height = device.PresentationParameters.BackBufferHeight;
