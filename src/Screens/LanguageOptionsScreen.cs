@@ -52,8 +52,7 @@ namespace Screens
             base.LoadContent();
             // The language list starts on the stored language's label; a language without a label
             // starts on English, as OnAccept maps an unknown label to English.
-            Language language = ((Settings)GetGameSettings(GetGameSystem(GetGame(this)))).General_Language;
-            SetSpinListInitial(spinList, GetSpinListKey(), language == Language.German ? GetAlternateLabel() : language == Language.Italian ? GetDefaultLanguageKey() : language == Language.Spanish ? GetOptionKeyB() : language == Language.French ? GetOptionKeyC() : GetEnglishLabel());
+            SetSpinListInitial(spinList, GetSpinListKey(), GetLanguageLabel(((Settings)GetGameSettings(GetGameSystem(GetGame(this)))).General_Language));
             // When art() is false, the toggle always starts on the disabled value, whatever arh
             // holds.
             if (App.Launcher.Config.apv.art())
@@ -68,6 +67,26 @@ namespace Screens
             // by name.
             SetTextureValue(GetEffectParameter(GetEffectParameters(GetShader(spinList)), App.Security.StringDecryptor.DecryptString2(2516)), ((Microsoft.Xna.Framework.Content.ContentManager)GetContentManager(this)).Load<Texture2D>((string)GetTexturePath()));
         }
+        /// <summary>
+        /// The spin list label of a language, the reverse of OnAccept's mapping.
+        /// </summary>
+        private static object GetLanguageLabel(Language language)
+        {
+            switch (language)
+            {
+                case Language.German:
+                    return GetAlternateLabel();
+                case Language.Italian:
+                    return GetDefaultLanguageKey();
+                case Language.Spanish:
+                    return GetOptionKeyB();
+                case Language.French:
+                    return GetOptionKeyC();
+                default:
+                    return GetEnglishLabel();
+            }
+        }
+
         /// <summary>
         /// Switches the user-interface culture of the game thread.
         /// </summary>

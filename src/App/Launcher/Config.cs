@@ -30,7 +30,6 @@ namespace App.Launcher
             this.showLocalId = showLocalId;
             this.graphics = new GraphicsDeviceManager(this);
 
-            StorageManager storage = new StorageManager("GameStorage");
             StoragePathExtensions.EnsureStorageDirectories(storage);
             this.settingsPath = Path.Combine(storage.Path, "Settings.xml");
             Settings settings = Settings.Load(this.settingsPath);
@@ -101,9 +100,14 @@ namespace App.Launcher
         #region Statics
 
         /// <summary>
+        /// The storage folder, which holds the settings, the profile database and the licence.
+        /// </summary>
+        private static StorageManager storage = new StorageManager("GameStorage");
+
+        /// <summary>
         /// The profile database in the storage folder.
         /// </summary>
-        public static Database apw = new Database(Path.Combine(new StorageManager("GameStorage").Path, "Profile.db"));
+        public static Database apw = new Database(Path.Combine(storage.Path, "Profile.db"));
 
         /// <summary>
         /// The player's profile, loaded from the profile database.
@@ -113,12 +117,12 @@ namespace App.Launcher
         /// <summary>
         /// The stored licence, in the storage folder.
         /// </summary>
-        public static Elder.License.LicenseInfo License = new Elder.License.LicenseInfo(new StorageManager("GameStorage").Path, StringDecryptor.DecryptString2(3344));
+        public static Elder.License.LicenseInfo License = new Elder.License.LicenseInfo(storage.Path, StringDecryptor.DecryptString2(3344));
 
         /// <summary>
         /// The level folder of the storage.
         /// </summary>
-        public static string LevelDirectory = StoragePathExtensions.GetLevelPath(new StorageManager("GameStorage"));
+        public static string LevelDirectory = StoragePathExtensions.GetLevelPath(storage);
 
         /// <summary>
         /// Set when the unlocked pages changed, so the page list refreshes.
