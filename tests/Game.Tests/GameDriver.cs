@@ -72,13 +72,17 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The profile database in the storage folder.
+        /// </summary>
+        public static string DatabasePath => Path.Combine(new StorageManager("GameStorage").Path, "Profile.db");
+
+        /// <summary>
         /// Replaces the stored profile (none when null), as the next start will find it.
         /// </summary>
         public static void UseProfile(Session session)
         {
-            string path = Path.Combine(new StorageManager("GameStorage").Path, "Profile.db");
-            File.Delete(path);
-            Config.apw = new Database(path);
+            File.Delete(DatabasePath);
+            Config.apw = new Database(DatabasePath);
             if (session != null) { SessionFactory.Save(Config.apw, ref session); Config.apw.Flush(); }
             Config.apv = SessionFactory.Load(Config.apw);
         }

@@ -14,12 +14,11 @@ namespace Game.Tests
     [Collection("Game")]
     public class ProfileTests
     {
-        static string DatabasePath => Path.Combine(new StorageManager("GameStorage").Path, "Profile.db");
 
         /// <summary>
         /// The profile as the next start reads it from the storage folder.
         /// </summary>
-        static Session Stored() => SessionFactory.Load(new Database(DatabasePath));
+        static Session Stored() => SessionFactory.Load(new Database(GameDriver.DatabasePath));
 
         static void OpenAchievements(GameDriver driver)
         {
@@ -54,7 +53,7 @@ namespace Game.Tests
                     Assert.Equal(Config.apv.arc, Stored().arc);
                 }
 
-                Config.apw = new Database(DatabasePath);
+                Config.apw = new Database(GameDriver.DatabasePath);
                 using (var driver = new GameDriver())
                 {
                     OpenAchievements(driver);
@@ -84,7 +83,7 @@ namespace Game.Tests
                     Assert.Null(driver.Top<TransitionScreen>());
                     Assert.Equal(created, Config.apv.art());
                     Assert.Equal(created, Stored().art());
-                    Assert.Equal(created, File.Exists(DatabasePath));
+                    Assert.Equal(created, File.Exists(GameDriver.DatabasePath));
                     if (created) Assert.Equal("", Stored().arb);
                 }
             }

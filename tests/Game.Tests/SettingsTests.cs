@@ -82,7 +82,7 @@ namespace Game.Tests
                     driver.Press(Keys.Enter);
 
                     Assert.Null(driver.Top<SettingsScreen>());
-                    Assert.Equal(1, SessionFactory.Load(new Database(Path.Combine(new StorageManager("GameStorage").Path, "Profile.db"))).values[DataProvider.bbk()]);
+                    Assert.Equal(1, SessionFactory.Load(new Database(GameDriver.DatabasePath)).values[DataProvider.bbk()]);
                 }
             });
         }
@@ -114,7 +114,7 @@ namespace Game.Tests
                 }
                 Assert.Equal(Language.Spanish, Stored().General_Language);
 
-                Config.apw = new Database(Path.Combine(new StorageManager("GameStorage").Path, "Profile.db"));
+                Config.apw = new Database(GameDriver.DatabasePath);
                 Config.ResetProfile();
                 using (var driver = new GameDriver())
                 {
