@@ -19,6 +19,28 @@ namespace Screens {
         /// </summary>
         private object selectionChanged;
 
+        public ListScreen(GameBase game)
+            : base(game)
+        {
+            SetEnterTransitionTime(this, ToTimeSpan(0.25));
+            SetExitTransitionTime(this, ToTimeSpan(0.25));
+            SetIsPopup(this, true);
+            SetFadeBackBuffer(this, true);
+            this.header = new Text("header", new string[] { "Position=30% 25%", "Size=40% 10%", "Font=Content/Fonts/Default", (string) JoinTwoParts("Caption=", FetchPrimaryValue()) });
+            object hint = new Text("hint", new string[] { "Position=0 110%", "Size=40% 5%", "Font=Content/Fonts/Default", "Caption=" + (string) JoinParts(new string[] { (string) FetchPartFive(), StringDecryptor.DecryptString2(3732), (string) FetchPartSix(), StringDecryptor.DecryptString2(3736), (string) FetchPartSeven() }) });
+            this.list = new TextList("list", new string[] { "Position=30% 40%", "Size=40% 30%", "Font=Content/Fonts/Default", "Items=" + string.Join("|", new string[] { (string) FetchLabelOne(), (string) FetchLabelTwo(), (string) FetchLabelThree(), (string) FetchLabelFour() }) }, this.OnItemChosen);
+            AddChildWidget(this.list, hint);
+            AddScreenWidget(this, this.header);
+            AddScreenWidget(this, this.list);
+            SubscribeUpPressed(this, new GuiScreen.ActionCallback(((ListBase) this.list).Decrement));
+            SubscribeDownPressed(this, new GuiScreen.ActionCallback(((ListBase) this.list).Increment));
+            SubscribeAPressed(this, new GuiScreen.ActionCallback(((ListBase) this.list).Select));
+            SubscribeEnterPressed(this, new GuiScreen.ActionCallback(((ListBase) this.list).Select));
+            SubscribeBPressed(this, new GuiScreen.ActionCallback(this.CloseWithSound));
+            SubscribeEscapePressed(this, new GuiScreen.ActionCallback(this.CloseWithSound));
+            SubscribeBackPressed(this, new GuiScreen.ActionCallback(this.CloseWithSound));
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CloseWithSound()
         {

@@ -1,3 +1,8 @@
+using System;
+using System.Globalization;
+using App.Security;
+using Elder.Core;
+using Elder.Core.Interface;
 using Elder.Core.Screen;
 
 namespace Screens
@@ -10,5 +15,25 @@ namespace Screens
 		private object headerWidget;
 
 		private object contentWidget;
+
+		/// <summary>
+		/// Shows a finished level's time in the header and its rank icon as the content; any of
+		/// A, B, Enter, Escape or Back leaves it.
+		/// </summary>
+		public SummaryScreen(GameBase game, double time, int rank) : base(game)
+		{
+			IsPopup = true;
+			TransitionTimeEnter = TransitionTimeExit = TimeSpan.FromSeconds(0.25);
+			TransitionTypeEnter = TransitionTypeExit = TransitionFlags.AlphaFade;
+			headerWidget = new Text("time", new string[] { "Position=30% 30%", "Size=40% 10%", "Font=Content/Fonts/Default", "Caption=" + time.ToString("0.00", CultureInfo.InvariantCulture) });
+			contentWidget = new Image("rank", new string[] { "Position=30% 45%", "Size=64 64", "Texture=" + StringDecryptor.DecryptString2(1428) + rank.ToString() });
+			AddWidget((WidgetBase)headerWidget);
+			AddWidget((WidgetBase)contentWidget);
+			OnAPressed += Exit;
+			OnEnterPressed += Exit;
+			OnBPressed += Exit;
+			OnEscapePressed += Exit;
+			OnBackPressed += Exit;
+		}
 	}
 }

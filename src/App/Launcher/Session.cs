@@ -59,5 +59,17 @@ namespace App.Launcher
             double time;
             return bestTimes.TryGetValue(id, out time) ? time : 0d;
         }
+
+        /// <summary>
+        /// Keeps a finished level's time and rank when no time is kept yet or the time beats it.
+        /// </summary>
+        public void SetBestTime(string id, double time, int rank)
+        {
+            double best;
+            if (bestTimes.TryGetValue(id, out best) && best <= time)
+                return;
+            bestTimes[id] = time;
+            ranks[id] = rank;
+        }
     }
 }
