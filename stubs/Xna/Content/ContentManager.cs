@@ -2,7 +2,8 @@
 //
 // A project type is read by its ContentTypeReader<T> (found in the loaded assemblies) over the file's
 // plain bytes (see ContentReader). XNA's own asset types (textures, effects, fonts, models, sound
-// effects) cannot be read from a file here: they come back as blank placeholders, as the art is missing.
+// effects) cannot be read from a file here: they come back as blank placeholders, as the art is missing;
+// a Model file is read in the stand-in's plain format (see ModelReader).
 // An XmlDocument asset is the XML text itself.
 using System;
 using System.Collections.Generic;
@@ -107,6 +108,7 @@ namespace Microsoft.Xna.Framework.Content
                 try
                 {
                     if (reader != null) result = reader.Read(input, null);
+                    else if (typeof(T) == typeof(Model)) result = ModelReader.Read(input);
                     else if (typeof(T) == typeof(XmlDocument))
                     {
                         var doc = new XmlDocument();

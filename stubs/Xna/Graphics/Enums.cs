@@ -13,7 +13,7 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         None, TwoSamples = 2, FourSamples = 4
     }
-    public enum PrimitiveType { TriangleList = 4, TriangleStrip }
+    public enum PrimitiveType { LineList = 2, TriangleList = 4, TriangleStrip }
     public enum RenderTargetUsage { DiscardContents }
     public enum SaveStateMode { None }
     public enum SetDataOptions { None }
@@ -32,12 +32,12 @@ namespace Microsoft.Xna.Framework.Graphics
     }
     public enum VertexElementFormat
     {
-        Vector2 = 1, Vector3, Vector4, Short4 = 7, NormalizedShort4 = 10,
+        Vector2 = 1, Vector3, Vector4, Color, Short4 = 7, NormalizedShort4 = 10,
         Rgba64 = 12, HalfVector4 = 16, Unused
     }
     public enum VertexElementMethod { Default }
     public enum VertexElementUsage
     {
-        Position, TextureCoordinate = 5
+        Position, TextureCoordinate = 5, Color = 10
     }
 }

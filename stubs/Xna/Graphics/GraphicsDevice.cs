@@ -191,6 +191,12 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public void DrawPrimitives(PrimitiveType primitiveType, int startVertex, int primitiveCount) => CheckDraw(primitiveCount);
 
+        public void DrawUserPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int primitiveCount) where T : struct
+        {
+            if (vertexData == null) throw new ArgumentNullException(nameof(vertexData));
+            CheckDraw(primitiveCount);
+        }
+
         public void DrawIndexedPrimitives(PrimitiveType primitiveType, int baseVertex, int minVertexIndex, int numVertices, int startIndex, int primitiveCount)
             => CheckDraw(primitiveCount);
 

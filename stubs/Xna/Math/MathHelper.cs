@@ -6,6 +6,8 @@ namespace Microsoft.Xna.Framework
     public static class MathHelper
     {
         public const float Pi = (float)Math.PI;
+        public const float PiOver4 = (float)(Math.PI / 4.0);
+        public const float TwoPi = (float)(Math.PI * 2.0);
 
         public static float ToRadians(float degrees) => degrees * (Pi / 180f);
         public static float ToDegrees(float radians) => radians * (180f / Pi);

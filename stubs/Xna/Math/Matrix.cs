@@ -48,6 +48,11 @@ namespace Microsoft.Xna.Framework
         public static Matrix CreateFromQuaternion(Quaternion quaternion) => From(N.Matrix4x4.CreateFromQuaternion(quaternion.ToNumerics()));
         public static void CreateFromQuaternion(ref Quaternion quaternion, out Matrix result) { result = CreateFromQuaternion(quaternion); }
 
+        public static Matrix CreateLookAt(Vector3 cameraPosition, Vector3 cameraTarget, Vector3 cameraUpVector)
+            => From(N.Matrix4x4.CreateLookAt(cameraPosition.ToNumerics(), cameraTarget.ToNumerics(), cameraUpVector.ToNumerics()));
+        public static Matrix CreatePerspectiveFieldOfView(float fieldOfView, float aspectRatio, float nearPlaneDistance, float farPlaneDistance)
+            => From(N.Matrix4x4.CreatePerspectiveFieldOfView(fieldOfView, aspectRatio, nearPlaneDistance, farPlaneDistance));
+
         public static Matrix operator *(Matrix matrix1, Matrix matrix2) => From(matrix1.ToNumerics() * matrix2.ToNumerics());
         public static bool operator ==(Matrix matrix1, Matrix matrix2) => matrix1.ToNumerics() == matrix2.ToNumerics();
         public static bool operator !=(Matrix matrix1, Matrix matrix2) => !(matrix1 == matrix2);

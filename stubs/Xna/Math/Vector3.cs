@@ -24,6 +24,8 @@ namespace Microsoft.Xna.Framework
         public static Vector3 UnitY => new Vector3(0f, 1f, 0f);
         public static Vector3 UnitZ => new Vector3(0f, 0f, 1f);
         public static Vector3 Forward => new Vector3(0f, 0f, -1f);
+        public static Vector3 Up => new Vector3(0f, 1f, 0f);
+        public static Vector3 Right => new Vector3(1f, 0f, 0f);
 
         public float Length() => (float)Math.Sqrt(X * X + Y * Y + Z * Z);
         public float LengthSquared() => X * X + Y * Y + Z * Z;

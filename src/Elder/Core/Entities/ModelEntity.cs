@@ -95,7 +95,7 @@ namespace Elder.Core.Entities
             // earlier placement.
             model.Root.Transform = Matrix.Identity;
 
-            Matrix[] boneTransforms = new Matrix[model.Bones.Count];
+            boneTransforms = new Matrix[model.Bones.Count];
             model.CopyAbsoluteBoneTransformsTo(boneTransforms);
 
             foreach (ModelMesh mesh in model.Meshes)

@@ -35,6 +35,18 @@ namespace Elder.Core.Entities
         Boolean     isStatic;
 
         /// <summary>
+        /// Initializes a controller for the player's pad with the default speeds and binds its inputs.
+        /// </summary>
+        public SpectatorCameraController(PlayerIndex playerIndex)
+        {
+            this.playerIndex = playerIndex;
+            movementSpeed = DefaultMovementSpeed;
+            rotationSpeed = DefaultRotationSpeed;
+            zoomSpeed = DefaultZoomSpeed;
+            SetupBindings();
+        }
+
+        /// <summary>
         /// Gets the player index.
         /// </summary>
         public PlayerIndex PlayerIndex

@@ -35,5 +35,26 @@ namespace Elder.Core.Helper
                 (byte)Interpolate(a.B, b.B, t),
                 (byte)Interpolate(a.A, b.A, t));
         }
+
+        /// <summary>
+        /// The axis-aligned box that encloses the box's eight corners moved by the matrix.
+        /// </summary>
+        public static BoundingBox Transform(ref BoundingBox box, ref Matrix matrix)
+        {
+            Vector3[] corners = box.GetCorners();
+            Vector3.Transform(corners, ref matrix, corners);
+            return BoundingBox.CreateFromPoints(corners);
+        }
+
+        /// <summary>
+        /// The nearest and farthest view depth (distance along the view direction) of the box seen
+        /// through the view matrix, as (near, far).
+        /// </summary>
+        public static Vector2 GetDepthExtrusion(ref BoundingBox box, Matrix view)
+        {
+            BoundingBox inView = Transform(ref box, ref view);
+            // The view looks down -Z, so depth is -Z.
+            return new Vector2(-inView.Max.Z, -inView.Min.Z);
+        }
     }
 }

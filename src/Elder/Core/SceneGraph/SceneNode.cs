@@ -1138,14 +1138,14 @@ namespace Elder.Core.SceneGraph
             if (child.parent != null)
                 child.RemoveFromParent();
 
-            // Assign owner and parent to the child
-            child.owner = owner;
-            // The owner is copied only to this child, not to its descendants.
+            // Assign owner (to the whole subtree) and parent to the child
+            child.SetOwner(owner);
             child.parent = this;
 
-            // Nothing here invalidates the child's transform, so its world values stay stale until
-            // something else marks it for update.
             children.Add(child);
+
+            // The child's world values now follow this node.
+            child.InvalidateTransformation();
 
             // Raise corresponding event
             OnAddChildInvoke(child);
@@ -1173,6 +1173,7 @@ namespace Elder.Core.SceneGraph
                 return;
 
             entities.Add(entity);
+            entity.Node = this;
 
             SetNeedsBoundingBoxUpdate(true);
         }
@@ -1572,6 +1573,10 @@ namespace Elder.Core.SceneGraph
 
                 // Invalidate bounding box of this node
                 InvalidateBoundingBox();
+
+                // The children's world values follow this node
+                for (int i = 0; i < children.Count; i++)
+                    children[i].InvalidateTransformation();
             }
         }
 
@@ -1797,13 +1802,14 @@ namespace Elder.Core.SceneGraph
                 // Raise corresponding events first!
                 OnRemoveChildInvoke(child);
 
+                // The child keeps its placement: its world transform becomes its local one.
+                Transform world = child.GetWorldTransform();
+
                 children.Remove(child);
 
                 child.parent = null;
 
-                // The child receives this parent's world transform as its new local one, not its
-                // own prior world placement.
-                child.SetLocalTransform(GetWorldTransform());
+                child.SetLocalTransform(world);
             }
         }
 
@@ -1826,6 +1832,7 @@ namespace Elder.Core.SceneGraph
                 return;
 
             entities.Remove(entity);
+            entity.Node = null;
 
             SetNeedsBoundingBoxUpdate(true);
         }
@@ -2044,19 +2051,19 @@ namespace Elder.Core.SceneGraph
         /// </summary>
         private void RefreshBoundingBox()
         {
-            // The entity boxes are merged into localBoundingBox itself, so each refresh grows the
-            // stored local box. Entity boxes are never subtracted once merged.
+            // The entity boxes are merged into a copy of the local box, so the stored box stays as set.
+            BoundingBox box = localBoundingBox;
             if (ForceWorldMatrix)
             {
                 // Merge with entity bounding boxes
                 if (UseEntityBoundingBox)
                 {
                     for (int i = 0; i < entities.Count; i++)
-                        localBoundingBox = BoundingBox.CreateMerged(localBoundingBox, entities[i].BoundingBox);
+                        box = BoundingBox.CreateMerged(box, entities[i].BoundingBox);
                 }
 
                 // Updated world bounding box from the forced matrix
-                worldBoundingBox = MathUtils.Transform(ref localBoundingBox, ref worldForceMatrix);
+                worldBoundingBox = MathUtils.Transform(ref box, ref worldForceMatrix);
             }
             else
             {
@@ -2067,11 +2074,11 @@ namespace Elder.Core.SceneGraph
                 if (UseEntityBoundingBox)
                 {
                     for (int i = 0; i < entities.Count; i++)
-                        localBoundingBox = BoundingBox.CreateMerged(localBoundingBox, entities[i].BoundingBox);
+                        box = BoundingBox.CreateMerged(box, entities[i].BoundingBox);
                 }
 
                 // Updated world bounding box
-                worldBoundingBox = MathUtils.Transform(ref localBoundingBox, ref worldMatrix);
+                worldBoundingBox = MathUtils.Transform(ref box, ref worldMatrix);
             }
 
             // Clearing last means any invalidation raised during the transform above is
@@ -2107,8 +2114,9 @@ namespace Elder.Core.SceneGraph
                 // Clear all light references
                 affectingLights.Clear();
 
-                // Query for new content
-                owner.Query(ref worldBoundingBox, affectingLights);
+                // Query for new content, with the refreshed world box
+                BoundingBox box = WorldBoundingBox;
+                owner.Query(ref box, affectingLights);
             }
             catch (Exception)
             {
