@@ -9,15 +9,15 @@ namespace Screens
     /// </summary>
     internal struct ScoreTier
     {
-        public object Name;
-        public object ShortName;
-        public object Title;
-        public object Category;
-        public object Owner;
-        public object Summary;
+        public string Name;
+        public string ShortName;
+        public string Title;
+        public string Category;
+        public string Owner;
+        public string Summary;
         public double Weight;
-        public object Notes;
-        public object Link;
+        public string Notes;
+        public string Link;
         public bool Enabled;
 
         private static ScoreTier _default = new ScoreTier(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, 0d);

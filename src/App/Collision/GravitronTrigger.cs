@@ -25,6 +25,20 @@ namespace App.Collision
 
         #endregion
 
+        #region Constructor
+
+        /// <summary>
+        /// min and max are opposite corners of the volume, pointTowards the way gravity turns to (a
+        /// unit vector gives 9.81).
+        /// </summary>
+        public GravitronTrigger(Vector3 min, Vector3 max, Vector3 pointTowards, Matrix world)
+            : base(min, max, pointTowards, world)
+        {
+            _pointTowards = pointTowards;
+        }
+
+        #endregion
+
         #region Overrides
 
         public override void ApplyTrigger(PhysicsEntity entity)

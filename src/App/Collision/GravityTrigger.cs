@@ -20,6 +20,20 @@ namespace App.Collision
 
         #endregion
 
+        #region Constructor
+
+        /// <summary>
+        /// min and max are opposite corners of the volume, direction the way gravity turns to (a unit
+        /// vector gives 9.81).
+        /// </summary>
+        public GravityTrigger(Vector3 min, Vector3 max, Vector3 direction, Matrix world)
+            : base(min, max, direction, world)
+        {
+            _direction = direction;
+        }
+
+        #endregion
+
         #region Overrides
 
         /// <summary>

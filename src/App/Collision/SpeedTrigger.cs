@@ -22,6 +22,19 @@ namespace App.Collision
 
         #endregion
 
+        #region Constructor
+
+        /// <summary>
+        /// min and max are opposite corners of the volume, acceleration the velocity added on entry.
+        /// </summary>
+        public SpeedTrigger(Vector3 min, Vector3 max, Vector3 acceleration, Matrix world)
+            : base(min, max, acceleration, world)
+        {
+            _acceleration = acceleration;
+        }
+
+        #endregion
+
         #region Overrides
 
         public override void ApplyTrigger(PhysicsEntity entity)
