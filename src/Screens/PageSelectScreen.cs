@@ -5,9 +5,11 @@ using App.Security;
 using Elder.Core;
 using Elder.Core.Interface;
 using Elder.Core.Screen;
+using HiZenlafen.Serializer;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Screens2;
+using o;
 
 namespace Screens
 {
@@ -20,19 +22,43 @@ namespace Screens
 
         public PageSelectScreen(GameBase game, bool lockPages) : base(game)
         {
-            string[] files = Directory.GetFiles(Config.LevelDirectory);
-            string[] titles = new string[files.Length];
+            // The campaign is its levels in number order, free play the level files of the level
+            // folder; each entry is the level info of its file.
+            List<string> files = new List<string>();
+            if (lockPages)
+            {
+                for (int n = 1; File.Exists(LevelFileLoader.GetCampaignLevel(n)); n++)
+                {
+                    files.Add(LevelFileLoader.GetCampaignLevel(n));
+                }
+            }
+            else
+            {
+                files.AddRange(Directory.GetFiles(Config.LevelDirectory));
+                files.Sort(System.StringComparer.Ordinal);
+            }
+            List<ScoreTier> levels = new List<ScoreTier>();
+            foreach (string file in files)
+            {
+                ScoreTier info = ScoreTier.Default;
+                info.Name = file;
+                if (LevelFileLoader.LoadInfo(ref info) == SerializationResult.Ok)
+                {
+                    levels.Add(info);
+                }
+            }
+            string[] titles = new string[levels.Count];
             this.lockPages = lockPages;
             TransitionTimeEnter = TransitionTimeExit = System.TimeSpan.FromSeconds(0.5);
             TransitionTypeEnter = TransitionTypeExit = TransitionFlags.AlphaFade;
-            for (int i = 0; i < files.Length; i++)
+            for (int i = 0; i < levels.Count; i++)
             {
-                titles[i] = Path.GetFileNameWithoutExtension(files[i]);
+                titles[i] = levels[i].Title;
             }
             pageList = new TextSpinList("pages", new string[] { "Position=5% 20%", "Size=40% 60%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", titles) }, null, OnSelectionChanged);
-            for (int i = 0; i < files.Length; i++)
+            for (int i = 0; i < levels.Count; i++)
             {
-                pageList.ItemObjects.Add(new ScoreTier(files[i], titles[i], string.Empty, string.Empty, string.Empty, string.Empty, 0d));
+                pageList.ItemObjects.Add(levels[i]);
             }
             previewImage = new Image("preview", new string[] { "Position=55% 20%", "Size=40% 30%" });
             rankImage = new Image("rank", new string[] { "Position=55% 55%", "Size=64 64" });
