@@ -3,6 +3,7 @@ using System;
 using Microsoft.Xna.Framework;
 
 using Elder.Core.Controllers;
+using Elder.Core.SceneGraph;
 
 namespace Screens2
 {
@@ -12,8 +13,19 @@ namespace Screens2
     /// </summary>
     internal class Mover : ControllerBase
     {
+        /// <summary>
+        /// The force of a full push of the arrow keys or the left thumb.
+        /// </summary>
+        public const float PushForce = 10f;
+
         public Vector3 Gravity = new Vector3(0f, -9.81f, 0f);
         public Vector3 Move;
+        private RigidBody body;
+
+        public Mover(RigidBody body)
+        {
+            this.body = body;
+        }
 
         public void MoveBy(Vector3 offset)
         {
@@ -25,8 +37,23 @@ namespace Screens2
             Gravity = gravity;
         }
 
+        /// <summary>
+        /// One step of the owner node: the push of the arrow keys or the left thumb along the
+        /// world's forward and right, gravity and the gathered forces change the velocity (a body
+        /// of mass 1), then the node moves by it and by the move it was given.
+        /// </summary>
         public override void Update(object owner, GameTime gameTime)
         {
+            float dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float forward = InputManager.GetState(PlayerIndex.One, "GuiUp") - InputManager.GetState(PlayerIndex.One, "GuiDown") + InputManager.GetState(PlayerIndex.One, "GuiThumbY");
+            float right = InputManager.GetState(PlayerIndex.One, "GuiRight") - InputManager.GetState(PlayerIndex.One, "GuiLeft") + InputManager.GetState(PlayerIndex.One, "GuiThumbX");
+            body.ApplyForce((Vector3.Forward * MathHelper.Clamp(forward, -1f, 1f) + Vector3.Right * MathHelper.Clamp(right, -1f, 1f)) * PushForce);
+            body.ApplyForce(Gravity);
+            body.Velocity += body.Force * dt;
+            body.Force = Vector3.Zero;
+            SceneNode node = (SceneNode)owner;
+            node.LocalPosition += body.Velocity * dt + Move;
+            Move = Vector3.Zero;
         }
     }
 }
