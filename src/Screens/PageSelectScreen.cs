@@ -29,7 +29,7 @@ namespace Screens
             {
                 titles[i] = Path.GetFileNameWithoutExtension(files[i]);
             }
-            pageList = new TextSpinList("pages", new string[] { "Position=5% 20%", "Size=40% 60%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", titles) }, null, OnSelectionChanged);
+            pageList = new TextSpinList("pages", new string[] { "Position=5% 20%", "Size=40% 60%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", titles) }, OpenOptions, OnSelectionChanged);
             for (int i = 0; i < files.Length; i++)
             {
                 pageList.ItemObjects.Add(new ScoreTier(files[i], titles[i], string.Empty, string.Empty, string.Empty, string.Empty, 0d));
@@ -45,8 +45,8 @@ namespace Screens
             AddWidget(scoreText);
             OnUpPressed += pageList.Decrement;
             OnDownPressed += pageList.Increment;
-            OnAPressed += OpenOptions;
-            OnEnterPressed += OpenOptions;
+            OnAPressed += pageList.Select;
+            OnEnterPressed += pageList.Select;
             OnBPressed += Exit;
             OnEscapePressed += Exit;
             OnBackPressed += Exit;
@@ -97,7 +97,7 @@ namespace Screens
             Config.ShowNotice(message);
         }
 
-        void OpenOptions()
+        void OpenOptions(int a)
         {
             ScoreTier instglevel;
             Game.System.AudioManager.Play2D(StringDecryptor.DecryptString2(1412));
