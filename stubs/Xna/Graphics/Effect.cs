@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
@@ -52,6 +53,15 @@ namespace Microsoft.Xna.Framework.Graphics
         public void SetValue(Vector4 value) => this.value = value;
         public void SetValue(Matrix value) => this.value = value;
         public void SetValue(Texture value) => this.value = value;
+        public void SetValue(float[] value) => this.value = value;
+        public void SetValue(Vector2[] value) => this.value = value;
+
+        public bool GetValueBoolean() => (bool)value;
+        public int GetValueInt32() => (int)value;
+        public float GetValueSingle() => (float)value;
+        public float[] GetValueSingleArray(int count) => ((float[])value).Take(count).ToArray();
+        public Vector2 GetValueVector2() => (Vector2)value;
+        public Vector4 GetValueVector4() => (Vector4)value;
     }
 
     public sealed class EffectParameterCollection : IEnumerable<EffectParameter>

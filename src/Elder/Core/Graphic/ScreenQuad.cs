@@ -153,6 +153,20 @@ namespace Elder.Core.Graphic
 			object Indices;
 			object Declaration;
 
+			public DynamicQuad()
+			{
+				// Only the corners' X and Y change per draw; depth and texture coordinates are set
+				// here once, v flipped as in FullQuadBuffer.
+				VertexPositionTexture[] data = new VertexPositionTexture[4];
+				data[0] = new VertexPositionTexture(new Vector3(1, 1, 0.5f), new Vector2(1, 0));
+				data[1] = new VertexPositionTexture(new Vector3(-1, 1, 0.5f), new Vector2(0, 0));
+				data[2] = new VertexPositionTexture(new Vector3(-1, -1, 0.5f), new Vector2(0, 1));
+				data[3] = new VertexPositionTexture(new Vector3(1, -1, 0.5f), new Vector2(1, 1));
+				Vertices = data;
+				Indices = new short[] { 0, 1, 2, 0, 2, 3 };
+				Declaration = new VertexDeclaration(GameManager.Instance.RenderContext.GraphicDevice, VertexPositionTexture.VertexElements);
+			}
+
 			public void Draw(Vector2 a, Vector2 b)
 			{
 				GameManager.Instance.RenderContext.GraphicDevice.VertexDeclaration = (VertexDeclaration)Declaration;

@@ -16,6 +16,14 @@ namespace Elder.Core.PostProcessor
 		private EffectParameter intensity;
 
 		/// <summary>
+		/// Fills the defaults: no bleach bypass.
+		/// </summary>
+		public BleachByPassProcessor ()
+		{
+			this.defaultParameters["Intensity"] = 0f;
+		}
+
+		/// <summary>
 		/// Sets the shader intensity.
 		/// </summary>
 		public float Intensity {

@@ -26,6 +26,19 @@ namespace Elder.Core.PostProcessor
     private EffectParameter sceneTextureParam;
     private EffectParameter blurTextureParam;
 
+    /// <summary>
+    /// Fills the defaults: no glow.
+    /// </summary>
+    public BloomProcessor()
+    {
+      this.defaultParameters["BlurBlend"] = 0f;
+      this.defaultParameters["GlowIntensity"] = 0f;
+      this.defaultParameters["HighlightIntensity"] = 0f;
+      this.defaultParameters["HighlightThreshold"] = 1f;
+      this.defaultParameters["BlurWidth"] = 1f;
+      this.defaultParameters["BlueShift"] = false;
+    }
+
     public bool UseAlphaBlend
     {
       [MethodImpl(MethodImplOptions.NoInlining)]

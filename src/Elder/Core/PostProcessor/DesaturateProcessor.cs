@@ -22,6 +22,14 @@ namespace Elder.Core.PostProcessor
 
         #endregion
 
+        /// <summary>
+        /// Fills the defaults: no desaturation.
+        /// </summary>
+        public DesaturateProcessor()
+        {
+            defaultParameters["Intensity"] = 0f;
+        }
+
         #region Public properties
 
         /// <summary>

@@ -15,6 +15,15 @@ namespace Elder.Core.PostProcessor
         EffectParameter intensity, width;
         #endregion
 
+        /// <summary>
+        /// Fills the defaults: no emboss, one texel wide.
+        /// </summary>
+        public EmbossProcessor()
+        {
+            defaultParameters["Intensity"] = 0f;
+            defaultParameters["Width"] = 1f;
+        }
+
         #region Public Properties
         /// <summary>
         /// Intensity of EmbossProcessor renderings

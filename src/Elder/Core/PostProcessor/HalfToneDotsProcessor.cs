@@ -38,6 +38,14 @@ namespace Elder.Core.PostProcessor {
 
     #endregion
 
+    /// <summary>
+    /// Fills the defaults.
+    /// </summary>
+    public HalfToneDotsProcessor ( ) {
+      defaultParameters[DotCountParam] = 100f;
+      defaultParameters[DivisionCountParam] = 4f;
+    }
+
     #region Paramter Properties
 
     /// <summary>

@@ -15,6 +15,14 @@ namespace Elder.Core.PostProcessor
 
         #endregion
 
+        /// <summary>
+        /// Fills the defaults: no blur.
+        /// </summary>
+        public LinearBlurProcessor()
+        {
+            this.defaultParameters["Intensity"] = 0f;
+        }
+
         #region Public Properties
 
         public float Intensity

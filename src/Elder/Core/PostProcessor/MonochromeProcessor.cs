@@ -15,6 +15,19 @@ namespace Elder.Core.PostProcessor
         private EffectParameter Parameter_Tint;
         private EffectParameter Parameter_White;
 
+        /// <summary>
+        /// Fills the defaults: grey from the usual luminance weights, opaque and untinted.
+        /// </summary>
+        public MonochromeProcessor()
+        {
+            base.defaultParameters["ResetAlpha"] = 1f;
+            base.defaultParameters["ResetGray"] = 1f;
+            base.defaultParameters["ResetGreen"] = 0.587f;
+            base.defaultParameters["ResetWhite"] = 0.114f;
+            base.defaultParameters["ResetRed"] = 0.299f;
+            base.defaultParameters["ResetTint"] = Color.White.ToVector4();
+        }
+
         public float Alpha
         {
             set => this.Parameter_Alpha.SetValue(value);

@@ -23,6 +23,16 @@ namespace Elder.Core.PostProcessor
 
         #endregion
 
+        /// <summary>
+        /// Fills the defaults: no pinch, centred on the screen.
+        /// </summary>
+        public PinchProcessor()
+        {
+            defaultParameters["Center"] = new Vector2(0.5f, 0.5f);
+            defaultParameters["Intensity"] = 0f;
+            defaultParameters["Radius"] = 0.5f;
+        }
+
         #region Public properties
 
         /// <summary>

@@ -13,6 +13,15 @@ namespace Elder.Core.PostProcessor
 
         #endregion
 
+        /// <summary>
+        /// Fills the defaults: every colour of a byte channel, linear gamma.
+        /// </summary>
+        public PosterizeProcessor()
+        {
+            this.defaultParameters["Gamma"] = 1f;
+            this.defaultParameters["ColorCount"] = 256;
+        }
+
         #region Public Properties
 
         public int ColorCount

@@ -22,6 +22,16 @@ namespace Elder.Core.PostProcessor
 
         #endregion
 
+        /// <summary>
+        /// Fills the defaults: no blur, centred on the screen.
+        /// </summary>
+        public RadialBlurProcessor()
+        {
+            this.defaultParameters["Center"] = new Vector2(0.5f, 0.5f);
+            this.defaultParameters["Intensity"] = 0f;
+            this.defaultParameters["Offset"] = 0f;
+        }
+
         #region Public Properties
 
         public Vector2 Center 

@@ -18,6 +18,16 @@ namespace Elder.Core.PostProcessor
 		private EffectParameter sizeParam;
 		#endregion
 
+		/// <summary>
+		/// Fills the defaults: no ripple, centred on the screen.
+		/// </summary>
+		public RippleProcessor()
+		{
+			defaultParameters["Center"] = new Vector2(0.5f, 0.5f);
+			defaultParameters["Size"] = 0f;
+			defaultParameters["Intensity"] = 0f;
+		}
+
 		#region Properties
 		/// Effect Properties
 		public Vector2 Center { set { centerParam.SetValue(value); } }

@@ -39,6 +39,17 @@ namespace Elder.Core.PostProcessor
 
         #endregion
 
+        /// <summary>
+        /// Fills the defaults: no tint, no desaturation.
+        /// </summary>
+        public SepiaProcessor()
+        {
+            defaultParameters["Light"] = Color.White.ToVector4();
+            defaultParameters["Dark"] = Color.Black.ToVector4();
+            defaultParameters["Intensity"] = 0f;
+            defaultParameters["Desat"] = 0f;
+        }
+
         #region Public properties
 
         /// <summary>
