@@ -4,6 +4,7 @@ using System.Reflection;
 using Elder.Core.Interface;
 using Elder.Core.PostProcessor;
 using Elder.Core.Screen;
+using Elder.Core.SceneGraph;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -60,7 +61,7 @@ namespace Game.Tests
                     new EmptyProcessor(), new NegativeProcessor(), new BleachByPassProcessor(), new RippleProcessor(),
                     new EmbossProcessor(), new PosterizeProcessor(), new DesaturateProcessor(), new MonochromeProcessor(),
                     new RadialBlurProcessor(), new LinearBlurProcessor(), new PinchProcessor(), new HalfToneDotsProcessor(),
-                    new SepiaProcessor(), new BloomProcessor(), last,
+                    new SepiaProcessor(), new BloomProcessor(), new DepthOfFieldProcessor(new Scene()), last,
                 };
                 ui.PostProcessors.Processors.AddRange(chain);
                 ui.PostProcessors.LoadContent();
@@ -120,8 +121,9 @@ namespace Game.Tests
                 var bloom = new BloomProcessor();
                 var ripple = new RippleProcessor();
                 var monochrome = new MonochromeProcessor();
+                var focus = new DepthOfFieldProcessor(new Scene());
                 var manager = new PostProcessorManager();
-                manager.Processors.AddRange(new ProcessorBase[] { posterize, bloom, ripple, monochrome });
+                manager.Processors.AddRange(new ProcessorBase[] { posterize, bloom, ripple, monochrome, focus });
                 manager.LoadContent();
 
                 Assert.Equal(256, Parameter(posterize, "ColorCount").GetValueInt32());
@@ -134,6 +136,14 @@ namespace Game.Tests
                 ripple.Intensity = 3f;
                 ripple.ResetToDefault();
                 Assert.Equal(0f, Parameter(ripple, "Intensity").GetValueSingle());
+
+                // The depth of field blur's weights come out normalised (a zero spread would give NaN).
+                manager.Begin();
+                manager.End();
+                float[] weights = Parameter(focus, "S8904").GetValueSingleArray(15);
+                Assert.Equal(15, weights.Length);
+                Assert.Equal(1f, weights.Sum(), 4);
+                Assert.True(weights[7] > weights[0]);
                 manager.UnloadContent();
             }
         }

@@ -7,13 +7,20 @@ namespace Elder.Core.PostProcessor
 
     using Elder.Core.Graphic;
     using Elder.Core.Properties;
+    using Elder.Core.SceneGraph;
 
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Content;
     using Microsoft.Xna.Framework.Graphics;
 
+    /// <summary>
+    /// Blurs the frame by depth, sharp around FocalDistance within FocalRange, from the depth map
+    /// of its scene.
+    /// </summary>
     public class DepthOfFieldProcessor : ProcessorBase
     {
+        private Scene scene;
+
         private float[] gaussian;
 
         private Vector2[] coordHorizontal;
@@ -45,6 +52,20 @@ namespace Elder.Core.PostProcessor
         private float linearBlurDistribution;
 
         private int downSample;
+
+        /// <summary>
+        /// Fills the defaults: everything in focus, a blur of 15 taps one texel apart.
+        /// </summary>
+        /// <param name="scene">The scene whose depth map decides the focus.</param>
+        public DepthOfFieldProcessor(Scene scene)
+        {
+            this.scene = scene;
+            this.steps = 15;
+            this.defaultParameters[StringDecryptor.DecryptString2(8932)] = 0f;
+            this.defaultParameters[StringDecryptor.DecryptString2(8936)] = 1f;
+            this.defaultParameters[StringDecryptor.DecryptString2(8940)] = 1f;
+            this.defaultParameters[StringDecryptor.DecryptString2(8944)] = 1f;
+        }
 
         /// <summary>
         /// Gets or sets the GaussianIntensity.
@@ -151,6 +172,34 @@ namespace Elder.Core.PostProcessor
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Draw(Texture2D texture, RenderTarget2D target)
         {
+            var device = (GraphicsDevice)GetGraphicDevice2(GetRenderContext3(GetGameInstance()));
+
+            // The weights and spreads as the intensity setters last built them; the bokeh vector
+            // is one texel of the down-sampled targets.
+            this.gaussianBlurInfo.SetValue(this.gaussian);
+            this.gaussianIntensity.SetValue(this.gaussianBlurDistribution);
+            this.linearIntensity.SetValue(this.linearBlurDistribution);
+            this.bokehVector.SetValue(ScaleVector(new Vector2(1f / texture.Width, 1f / texture.Height), this.downSample));
+            this["DepthMap"].SetValue(this.scene.DepthMap);
+
+            // Pass 0 blurs the frame horizontally into the first down-sampled target.
+            device.SetRenderTarget(0, this.renderTargetDownSample);
+            this.linearBlurInfo.SetValue(this.coordHorizontal);
+            ProcessorBase.Draw(texture, this.effect, 0);
+            device.SetRenderTarget(0, null);
+
+            // Pass 1 blurs that vertically into the second.
+            device.SetRenderTarget(0, this.renderTargetDownSample2);
+            this.linearBlurInfo.SetValue(this.coordVertical);
+            ProcessorBase.Draw(this.renderTargetDownSample.GetTexture(), this.effect, 1);
+            device.SetRenderTarget(0, null);
+
+            // Pass 2 mixes the sharp frame and the blurred one by depth into the caller's target
+            // (null for the back buffer).
+            device.SetRenderTarget(0, target);
+            this["BlurTexture"].SetValue(this.renderTargetDownSample2.GetTexture());
+            ProcessorBase.Draw(texture, this.effect, 2);
+            device.SetRenderTarget(0, null);
         }
 
         /// <inheritdoc/>
