@@ -54,7 +54,7 @@ namespace Elder.Core.PostProcessor
         private int downSample;
 
         /// <summary>
-        /// Fills the defaults: everything in focus, a blur of 15 taps one texel apart.
+        /// Fills the defaults: everything in focus, a blur of 15 taps at unit spread.
         /// </summary>
         /// <param name="scene">The scene whose depth map decides the focus.</param>
         public DepthOfFieldProcessor(Scene scene)
