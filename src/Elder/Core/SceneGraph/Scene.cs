@@ -400,6 +400,7 @@ namespace Elder.Core.SceneGraph
             // Shadow maps are drawn before BBuffer.Begin so they do not render into the frame's
             // buffer.
             this.ShadowMapPass();
+            this.DepthPass();
             ctx.BBuffer.Begin();
             {
                 var frst = GameManager.Instance.RenderContext.Camera.Frustum;
