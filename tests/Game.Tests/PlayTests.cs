@@ -1,0 +1,290 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using App.Collision;
+using App.Launcher;
+using Elder.Core.SceneGraph;
+using Elder.Core.Storage;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using o;
+using Screens;
+using Screens2;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Game")]
+    public class PlayTests
+    {
+        /// <summary>
+        /// Holds a key down until the condition holds or the frames run out.
+        /// </summary>
+        private static void Hold(GameDriver driver, Keys key, Func<bool> until, int frames = 1200)
+        {
+            Keyboard.SetKeyDown(key, true);
+            for (int i = 0; i < frames && !until(); i++) driver.Step();
+            Keyboard.SetKeyDown(key, false);
+        }
+
+        /// <summary>
+        /// Steps in real time until no loading screen is left: it loads on a worker thread.
+        /// </summary>
+        private static void WaitForLoading(GameDriver driver)
+        {
+            for (int i = 0; i < 1000 && driver.Count<LoadingScreen>() > 0; i++)
+            {
+                driver.Step();
+                System.Threading.Thread.Sleep(5);
+            }
+        }
+
+        private static ScoreTier LevelInfo(string file)
+        {
+            ScoreTier info = ScoreTier.Default;
+            info.Name = file;
+            LevelFileLoader.LoadInfo(ref info);
+            return info;
+        }
+
+        /// <summary>
+        /// A level file of a long floor (its play zone around it) and a start at the origin, with
+        /// thin pads along -Z: each pad is (trigger type, z, third value, rank).
+        /// </summary>
+        private static string WriteLevel(params Tuple<string, float, string, int>[] pads)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N") + ".xml");
+            string text = "<Level Title=\"T\" Category=\"\" Owner=\"\" Summary=\"\" Weight=\"20\" Notes=\"" + Guid.NewGuid() + "\" Link=\"Content/Skies/Default\">"
+                + "<Node Name=\"Floor\" Position=\"0 -2 -26\" Orientation=\"0 0 0 1\" Scale=\"4 4 100\" Model=\"Content/Models/Block\" Trigger=\"Box\" Values=\"-1.25 -0.75 -1.1333;1.25 5.5 1.1333\" />"
+                + "<Node Name=\"Start\" Position=\"0 -0.05 0\" Orientation=\"0 0 0 1\" Scale=\"2 0.1 2\" Model=\"Content/Models/Block\" Trigger=\"Start\" Values=\"-1 0.5 -1;1 40 1;0 0 -1\" />";
+            foreach (var pad in pads)
+            {
+                text += "<Node Name=\"" + pad.Item1 + pad.Item4 + "\" Position=\"0 -0.05 " + pad.Item2 + "\" Orientation=\"0 0 0 1\" Scale=\"4 0.1 1\" Model=\"Content/Models/Block\" Trigger=\""
+                    + pad.Item1 + "\" Values=\"-1 0.5 -1;1 40 1;" + pad.Item3 + "\" Rank=\"" + pad.Item4 + "\" />";
+            }
+            File.WriteAllText(file, text + "</Level>");
+            return file;
+        }
+
+        private static Tuple<string, float, string, int> Pad(string type, float z, string value = "0 0 -1", int rank = 0)
+        {
+            return Tuple.Create(type, z, value, rank);
+        }
+
+        /// <summary>
+        /// Plays a level file from the main menu as free play does: no callback.
+        /// </summary>
+        private static GameScreen Play(GameDriver driver, string file)
+        {
+            driver.Press(Keys.Enter);
+            GameScreen game = new GameScreen(driver.Game, file, null, false, false);
+            driver.Screens.Add(game);
+            driver.Step(30);
+            return game;
+        }
+
+        [Fact]
+        public void CampaignLevelOnePlayedByKeysUnlocksAndStartsLevelTwo()
+        {
+            Session profile = new Session { arb = "p", arc = Guid.NewGuid().ToString() };
+            profile.SetUnlockedCount(1);
+            GameDriver.UseProfile(profile);
+            try
+            {
+                using (var driver = new GameDriver())
+                {
+                    for (int i = 0; i < 4; i++) driver.Press(Keys.Enter);
+                    WaitForLoading(driver);
+                    GameScreen first = driver.Top<GameScreen>();
+                    Assert.NotNull(first);
+
+                    Hold(driver, Keys.Up, () => driver.Top<SummaryScreen>() != null);
+                    Assert.NotNull(driver.Top<SummaryScreen>());
+                    double time = first.Time;
+                    Assert.InRange(time, 0.5, 60);
+
+                    driver.Press(Keys.Enter);
+                    WaitForLoading(driver);
+                    Assert.Null(driver.Top<SummaryScreen>());
+                    GameScreen second = driver.Top<GameScreen>();
+                    Assert.NotNull(second);
+                    Assert.NotSame(first, second);
+                    Assert.Equal(1, driver.Count<GameScreen>());
+
+                    ScoreTier level = LevelInfo(LevelFileLoader.GetCampaignLevel(1));
+                    Session saved = SessionFactory.Load(new Database(GameDriver.DatabasePath));
+                    Assert.Equal(2, saved.UnlockedCount);
+                    Assert.Equal(time, saved.GetBestTime(level.Notes), 6);
+                    Assert.Equal(GameScreen.GetRank(level, time), saved.GetRank(level.Notes));
+                }
+            }
+            finally { GameDriver.UseProfile(null); }
+        }
+
+        [Fact]
+        public void GatesCountInRankOrderBeforeTheFinish()
+        {
+            using (var driver = new GameDriver())
+            {
+                GameScreen game = Play(driver, WriteLevel(Pad("TimeGate", -8f, rank: 1), Pad("TimeGate", -16f, rank: 0), Pad("Finish", -24f)));
+                // Forward through gate 1 (too early), gate 0 and the finish (gate 1 missing).
+                Hold(driver, Keys.Up, () => game.BallNode.LocalPosition.Z < -26f);
+                Assert.Null(driver.Top<SummaryScreen>());
+                // Back through gate 0 (already passed) to gate 1, then forward to the finish.
+                Hold(driver, Keys.Down, () => game.BallNode.LocalPosition.Z > -6f);
+                Assert.Null(driver.Top<SummaryScreen>());
+                Hold(driver, Keys.Up, () => driver.Top<SummaryScreen>() != null);
+                Assert.NotNull(driver.Top<SummaryScreen>());
+                Assert.True(game.Time > 0d);
+            }
+        }
+
+        [Fact]
+        public void RankBandsAndTheBestTime()
+        {
+            ScoreTier level = new ScoreTier("l", "t", "", "", "", "", 20d);
+            Assert.Equal(3, GameScreen.GetRank(level, 22d));
+            Assert.Equal(2, GameScreen.GetRank(level, 22.01d));
+            Assert.Equal(2, GameScreen.GetRank(level, 25d));
+            Assert.Equal(1, GameScreen.GetRank(level, 30d));
+            Assert.Equal(0, GameScreen.GetRank(level, 30.01d));
+
+            Session session = new Session();
+            session.SetBestTime("id", 28d, 1);
+            session.SetBestTime("id", 31d, 0);
+            Assert.Equal(28d, session.GetBestTime("id"));
+            Assert.Equal(1, session.GetRank("id"));
+            session.SetBestTime("id", 21d, 3);
+            Assert.Equal(21d, session.GetBestTime("id"));
+            Assert.Equal(3, session.GetRank("id"));
+        }
+
+        [Fact]
+        public void WithoutALicencePlayStopsAfterLevelFive()
+        {
+            Session profile = new Session { arb = "p", arc = Guid.NewGuid().ToString() };
+            profile.SetUnlockedCount(5);
+            GameDriver.UseProfile(profile);
+            try
+            {
+                using (var driver = new GameDriver())
+                {
+                    driver.Press(Keys.Enter);
+                    driver.Press(Keys.Enter);
+                    for (int i = 0; i < 4; i++) driver.Press(Keys.Down, 5);
+                    driver.Press(Keys.Enter);
+                    driver.Press(Keys.Enter);
+                    WaitForLoading(driver);
+                    GameScreen game = driver.Top<GameScreen>();
+
+                    // The ball is put through the level's start, gates and finish in order.
+                    SceneNode level = new Scene().RootNode.CreateChild<SceneNode>("level");
+                    ScoreTier info = LevelInfo(LevelFileLoader.GetCampaignLevel(5));
+                    LevelFileLoader.Load(level, ref info, null, null);
+                    List<TriggerEntity> triggers = level.Children.SelectMany(n => n.Entities).Select(e => e.Tag).OfType<TriggerEntity>().ToList();
+                    var path = triggers.OfType<Pickup>().OrderBy(p => p.GetRank()).Cast<TriggerEntity>().Concat(triggers.OfType<FinishTrigger>()).ToList();
+                    game.BallNode.LocalPosition += new Vector3(0f, 0f, -50f);
+                    driver.Step();
+                    foreach (TriggerEntity trigger in path)
+                    {
+                        game.BallNode.LocalPosition = trigger.GetPosition();
+                        driver.Step();
+                    }
+                    Assert.NotNull(driver.Top<SummaryScreen>());
+                    driver.Press(Keys.Enter);
+                    WaitForLoading(driver);
+
+                    Assert.Equal(0, driver.Count<GameScreen>());
+                    Assert.NotNull(driver.Top<PageSelectScreen>());
+                    Assert.Equal(5, SessionFactory.Load(new Database(GameDriver.DatabasePath)).UnlockedCount);
+                    Assert.True(SessionFactory.Load(new Database(GameDriver.DatabasePath)).GetBestTime(info.Notes) > 0d);
+                }
+            }
+            finally { GameDriver.UseProfile(null); }
+        }
+
+        [Fact]
+        public void CollisionHoldsTheBallOnTheFloorAndOutsideTheZoneItGoesBackToTheStart()
+        {
+            using (var driver = new GameDriver())
+            {
+                GameScreen game = Play(driver, WriteLevel());
+                driver.Step(120);
+                Assert.Equal(GameScreen.BallRadius, game.BallNode.LocalPosition.Y, 3);
+                Assert.Equal(0f, game.Ball.GetVelocity().Y, 3);
+
+                Hold(driver, Keys.Left, () => game.BallNode.LocalPosition.X < -4.6f);
+                driver.Step(60);
+                Assert.Equal(0f, game.BallNode.LocalPosition.X, 3);
+                Assert.Equal(0f, game.BallNode.LocalPosition.Z, 3);
+            }
+        }
+
+        [Fact]
+        public void SpeedPadsAddToTheVelocityAndGravityTriggersTurnGravity()
+        {
+            using (var driver = new GameDriver())
+            {
+                GameScreen game = Play(driver, WriteLevel(Pad("Speed", -6f, "0 0 -20"), Pad("Gravity", -40f, "0 1 0")));
+                Mover mover = (Mover)game.BallNode.GetController(0);
+                Hold(driver, Keys.Up, () => game.BallNode.LocalPosition.Z < -8f);
+                // About 12.6 without the pad.
+                Assert.True(game.Ball.GetVelocity().Z < -20f);
+                Assert.Equal(new Vector3(0f, -9.81f, 0f), mover.Gravity);
+
+                for (int i = 0; i < 600 && mover.Gravity.Y < 0f; i++) driver.Step();
+                Assert.Equal(new Vector3(0f, 9.81f, 0f), mover.Gravity);
+                float y = game.BallNode.LocalPosition.Y;
+                driver.Step(10);
+                Assert.True(game.BallNode.LocalPosition.Y > y);
+            }
+        }
+
+        [Fact]
+        public void PauseListRows()
+        {
+            using (var driver = new GameDriver())
+            {
+                GameScreen game = Play(driver, WriteLevel());
+                Hold(driver, Keys.Up, () => game.BallNode.LocalPosition.Z < -3f);
+
+                driver.Press(Keys.Escape, 5);
+                Assert.NotNull(driver.Top<ListScreen>());
+                Vector3 paused = game.BallNode.LocalPosition;
+                driver.Step(30);
+                Assert.Equal(paused, game.BallNode.LocalPosition);
+
+                // Row 0 resumes.
+                driver.Press(Keys.Enter, 30);
+                Assert.Null(driver.Top<ListScreen>());
+                Assert.True(game.BallNode.LocalPosition.Z < paused.Z);
+
+                // Row 1 restarts the level.
+                driver.Press(Keys.Escape, 5);
+                driver.Press(Keys.Down, 5);
+                driver.Press(Keys.Enter, 1);
+                Assert.Equal(0f, game.BallNode.LocalPosition.Z, 3);
+                Assert.Equal(0d, game.Time);
+
+                // Row 2 opens the settings menu; leaving it goes back to play.
+                driver.Press(Keys.Escape, 5);
+                for (int i = 0; i < 2; i++) driver.Press(Keys.Down, 5);
+                driver.Press(Keys.Enter);
+                Assert.NotNull(driver.Top<NavigationScreen>());
+                driver.Press(Keys.Escape);
+                Assert.Null(driver.Top<NavigationScreen>());
+                Assert.Same(game, driver.Screens.Screens.Last());
+
+                // Row 3 leaves the level; Escape in the list just closes it.
+                driver.Press(Keys.Escape, 5);
+                driver.Press(Keys.Escape);
+                Assert.Null(driver.Top<ListScreen>());
+                driver.Press(Keys.Escape, 5);
+                for (int i = 0; i < 3; i++) driver.Press(Keys.Down, 5);
+                driver.Press(Keys.Enter);
+                Assert.Equal(0, driver.Count<GameScreen>());
+            }
+        }
+    }
+}
