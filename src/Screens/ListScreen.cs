@@ -27,7 +27,7 @@ namespace Screens {
             SetIsPopup(this, true);
             SetFadeBackBuffer(this, true);
             this.header = new Text("header", new string[] { "Position=30% 25%", "Size=40% 10%", "Font=Content/Fonts/Default", (string) JoinTwoParts("Caption=", FetchPrimaryValue()) });
-            object hint = new Text("hint", new string[] { "Position=0 110%", "Size=40% 5%", "Font=Content/Fonts/Default", "Caption=" + (string) JoinParts(new string[] { (string) FetchPartFive(), StringDecryptor.DecryptString2(3732), (string) FetchPartSix(), StringDecryptor.DecryptString2(3736), (string) FetchPartSeven() }) });
+            object hint = new Text("hint", new string[] { "Position=0 110%", "Size=40% 5%", "Font=Content/Fonts/Default", "Caption=" + (string) JoinParts(new string[] { (string) FetchPartFive(), (string) FetchPartSix(), (string) FetchPartSeven() }) });
             this.list = new TextList("list", new string[] { "Position=30% 40%", "Size=40% 30%", "Font=Content/Fonts/Default", "Items=" + string.Join("|", new string[] { (string) FetchLabelOne(), (string) FetchLabelTwo(), (string) FetchLabelThree(), (string) FetchLabelFour() }) }, this.OnItemChosen);
             AddChildWidget(this.list, hint);
             AddScreenWidget(this, this.header);
