@@ -1,3 +1,4 @@
+using Elder.Core;
 using Elder.Core.Screen;
 using Elder.Core.Interface;
 
@@ -13,6 +14,25 @@ namespace Screens
 
         private Image background;
         private TextInput input;
+
+        public TextPromptDialog(GameBase game, string text, TextEntryCallback callback) : base(game)
+        {
+            IsPopup = true;
+            TransitionTimeEnter = TransitionTimeExit = System.TimeSpan.FromSeconds(0.25);
+            TransitionTypeEnter = TransitionTypeExit = TransitionFlags.AlphaFade;
+            TextSubmitted += callback;
+            background = new Image("background", new string[] { "Position=20% 35%", "Size=60% 30%", "Texture=Content/Textures/Dialog" });
+            input = new TextInput("input", new string[] { "Position=5% 35%", "Size=90% 30%", "Font=Content/Fonts/Default", "Value=" + text, "Length=32", "IsSelected=true" });
+            background.AddWidget(input);
+            AddWidget(background);
+            OnAPressed += Submit;
+            OnEnterPressed += Submit;
+            OnBPressed += Cancel;
+            OnEscapePressed += Cancel;
+            OnBackPressed += Cancel;
+            OnEnter += IgnoreButtonKeys;
+            OnExit += RestoreButtonKeys;
+        }
 
         /// <summary>
         /// Subscribers still get the typed text, with confirmed set to false, so they must check

@@ -129,9 +129,27 @@ namespace App.Launcher
         /// </summary>
         public static bool ProgressChanged;
 
+        /// <summary>
+        /// Set while the level editor is open.
+        /// </summary>
+        public static bool EditorActive;
+
+        /// <summary>
+        /// Set when the editor's menu was left without a choice.
+        /// </summary>
+        public static bool EditorCancelled;
+
         public static ref Session Progress
         {
             get { return ref apv; }
+        }
+
+        /// <summary>
+        /// The player's profile: Category is its name, Owner its id.
+        /// </summary>
+        public static Session Profile
+        {
+            get { return apv; }
         }
 
         public static Database Database
@@ -242,6 +260,11 @@ namespace App.Launcher
         public static void ResetProfile()
         {
             apv = SessionFactory.Load(apw);
+        }
+
+        public static void ResetProgress()
+        {
+            ResetProfile();
         }
 
         #endregion

@@ -35,6 +35,22 @@ namespace App.Launcher
             values[key] = value;
         }
 
+        /// <summary>
+        /// The name, as the author of the levels saved in the editor.
+        /// </summary>
+        public string Category
+        {
+            get { return arb; }
+        }
+
+        /// <summary>
+        /// The id, as the owner of the levels saved in the editor.
+        /// </summary>
+        public string Owner
+        {
+            get { return arc; }
+        }
+
         public int UnlockedCount
         {
             get { return unlockedCount; }

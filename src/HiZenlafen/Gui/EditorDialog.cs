@@ -1,19 +1,20 @@
 using Microsoft.Xna.Framework;
 using System;
 using App.Launcher;
+using Elder.Core;
 using Elder.Core.Screen;
 using Elder.Core.Interface;
 
 namespace HiZenlafen.Gui
 {
     /// <summary>
-    /// Dialog to pick a preset for the level editor.
+    /// Menu of the level editor: save, cancel or quit.
     /// </summary>
     public class EditorDialog : GuiScreen
     {
         /// <summary>
-        /// Receives the row that was highlighted in the preset list when the choice was confirmed,
-        /// counted from 0 in the order the items were added.
+        /// Receives the row that was highlighted in the list when the choice was confirmed, counted
+        /// from 0 in the order the items were added: 0 save, 1 cancel, 2 quit.
         /// </summary>
         public delegate void ResultCallback(int index);
         public event ResultCallback OnResult;
@@ -21,88 +22,30 @@ namespace HiZenlafen.Gui
         private Image background;
         private TextList presetList;
 
-        public EditorDialog() : base()
+        public EditorDialog(GameBase game, ResultCallback callback) : base(game)
         {
             this.TransitionTimeEnter = TimeSpan.FromSeconds(0.5);
             this.TransitionTimeExit = TimeSpan.FromSeconds(0.5);
             this.IsPopup = true;
-            // The dialog draws its own half-transparent black backdrop below, so the screen behind
-            // it stays visible.
-            this.FadeBackBuffer = false;
-
-            // Create Background
-            background = new Image(Vector2.Zero, UI.TexturePixel, this.WidgetGroup);
-            // Covers the whole virtual resolution so the backdrop dims everything behind the
-            // popup.
-            background.Size = UI.ViewportAdapter.VirtualResolution;
-            background.Color = Color.Black * 0.5f;
+            // The half-transparent black backdrop dims everything behind the popup, which stays
+            // visible.
+            this.FadeBackBuffer = true;
+            this.OnResult += callback;
 
             // Create Menu Contents
-            Image window = new Image(
-                new Vector2(
-                    (background.Size.X / 2) - Program.GameControl.S(128),
-                    (background.Size.Y / 2) - Program.GameControl.S(56)),
-                UI.TextureWindow, this.WidgetGroup);
-            window.StretchType = WidgetStretchType.Stretch;
-            // Offsets of S(128) and S(56) from the centre, paired with a size of S(256) by S(112),
-            // keep the window centred on screen.
-            window.Size = new Vector2(
-                Program.GameControl.S(128+128), 
-                Program.GameControl.S(56+56));
-
-            presetList = new TextList(
-                new Vector2(
-                    window.Origin.X + Program.GameControl.S(8), 
-                    window.Origin.Y + Program.GameControl.S(8)),
-                0, this.WidgetGroup);
-            presetList.Alignment = AlignTypes.TopLeft;
-            presetList.Scale = UI.GlobalScale;
-            // The order of these items sets the index reported through OnResult: Right is 0 and
-            // the last entry is 4.
-            presetList.AddItem("Right");
-            presetList.AddItem("Left");
-            presetList.AddItem("Up");
-            presetList.AddItem("Down");
-            presetList.AddItem("Eigth");
+            background = new Image("window", new string[] { "Position=30% 35%", "Size=40% 30%", "Texture=Content/Textures/Dialog" });
+            presetList = new TextList("presets", new string[] { "Position=5% 5%", "Size=90% 60%", "Font=Content/Fonts/Default", "Items=Save|Cancel|Quit" });
+            background.AddWidget(presetList);
             // Cancel switches this off again.
             this.UseLeftThumb = true;
-            this.OnEnterPressed += (index) =>
-            {
-                this.SelectPreset(index);
-            };
-            this.OnAPressed += (index) =>
-            {
-                this.SelectPreset(index);
-            };         
-            this.OnBPressed += (index) =>
-            {
-                this.Cancel();
-            };
-            this.OnEscapePressed += (index) =>
-            {
-                this.Cancel();
-            };
-            this.OnBackPressed += (index) =>
-            {
-                this.Cancel();
-            };
-
-            // Pins an S(128) by S(48) box to the window's bottom-right corner.
-            Text label = new Text(
-                new Vector2(
-                    window.Origin.X + window.Size.X - Program.GameControl.S(128),
-                    window.Origin.Y + window.Size.Y - Program.GameControl.S(48)),
-                "", UI.FontSmall, this.WidgetGroup);
-            label.Alignment = AlignTypes.TopRight;
-            label.Scale = UI.GlobalScale;
-            label.RedrawCachedTexture = true;
-            label.AutoSize = false;
-            label.DrawShadow = true;
-            label.Size = new Vector2(
-                Program.GameControl.S(128),
-                Program.GameControl.S(48));
-            label.Value = 
-                "";
+            this.OnUpPressed += this.presetList.Decrement;
+            this.OnDownPressed += this.presetList.Increment;
+            this.OnEnterPressed += this.SelectPreset;
+            this.OnAPressed += this.SelectPreset;
+            this.OnBPressed += this.Cancel;
+            this.OnEscapePressed += this.Cancel;
+            this.OnBackPressed += this.Cancel;
+            AddWidget(background);
         }
 
         private void Cancel()
@@ -112,16 +55,14 @@ namespace HiZenlafen.Gui
             // result.
             Config.EditorCancelled = true;
             this.UseLeftThumb = false;
-            this.Game.System.AudioManager.Play2D(Sfx.MenuTick4);
+            this.Game.System.AudioManager.Play2D("MenuTick4");
         }
 
-        private void SelectPreset(int index)
+        private void SelectPreset()
         {
             // The dialog closes whether or not anyone has subscribed.
             if (this.OnResult != null)
             {
-                // Reports the list's current selection, not the index passed in by the key
-                // handler.
                 this.OnResult(this.presetList.Selected);
             }
             this.Exit();

@@ -35,5 +35,14 @@ namespace Elder.Core.Helper
                 (byte)Interpolate(a.B, b.B, t),
                 (byte)Interpolate(a.A, b.A, t));
         }
+
+        /// <summary>
+        /// The signed angle in radians between two directions in the horizontal plane (-pi..pi);
+        /// its sign is that of the Y component of a x b.
+        /// </summary>
+        public static float AngleBetweenNormals(Vector3 a, Vector3 b)
+        {
+            return (float)Math.Atan2(Vector3.Cross(a, b).Y, Vector3.Dot(a, b));
+        }
     }
 }
