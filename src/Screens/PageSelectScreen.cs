@@ -211,6 +211,11 @@ namespace Screens
 
             public void Navigate(int a)
             {
+                // The third choice opens the editor on the selected level.
+                if (a == 2)
+                {
+                    screen.Game.System.ScreenManager.Add(new LevelScreen(screen.Game, (ScoreTier)((List<object>)screen.pageList.ItemObjects)[screen.pageList.Selected]));
+                }
                 // Only the first choice plays the level; the others close the popup.
                 if (a != 0)
                 {

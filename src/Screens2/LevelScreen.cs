@@ -45,10 +45,53 @@ namespace Screens2
         private object mUserData;
         private int mPickupIndex;
 
+        public LevelScreen(GameBase game, ScoreTier level) : base(game)
+        {
+            this.TransitionTimeEnter = this.TransitionTimeExit = TimeSpan.FromSeconds(0.5);
+            this.TransitionTypeEnter = this.TransitionTypeExit = TransitionFlags.AlphaFade;
+            this.mLevelInfo = level;
+            this.mSelectedSpinListItem = -1;
+            this.mScene = new Scene();
+            this.mLevel = this.mScene.RootNode.CreateChild<SceneNode>("Level");
+            // A free camera above the preview, looking down at it; the left thumb stick moves it.
+            this.mCamera = new CameraEntity();
+            this.mCamera.Position = new Vector3(0f, 20f, 40f);
+            this.mCamera.Rotate(0f, -25f, 0f);
+            this.mCamera.AddController(new SpectatorCameraController(PlayerIndex.One));
+            this.mScene.RootNode.CreateChild<SceneNode>("Camera").AddEntity(this.mCamera);
+            this.Game.System.RenderContext.Camera = this.mCamera;
+            this.mPreviewEntity = this.mScene.RootNode.CreateChild<EntityHandle>("Preview");
+            // The shipped models, keyed by asset name, which the model list's descriptions hold.
+            this.mModels = new Dictionary<string, ModelEntity>();
+            this.mModels.Add("Content/Models/Block", new ModelEntity { AssetName = "Content/Models/Block" });
+            this.mPickups = new List<Pickup>();
+            this.mMainMenu = new TextSpinList("menu", new string[] { "Position=5% 20%", "Size=30% 20%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Items=Skies|Models" });
+            this.mMenuList = new SpinListBase[]
+            {
+                new TextSpinList("skies", new string[] { "Position=5% 20%", "Size=30% 20%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Visible=false", "Items=Default", "Descriptions=Content/Skies/Default" }),
+                new TextSpinList("models", new string[] { "Position=5% 20%", "Size=30% 20%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Visible=false", "Items=Block", "Descriptions=Content/Models/Block" })
+            };
+            this.AddWidget(this.mMainMenu);
+            for (int i = 0; i < this.mMenuList.Length; i++)
+            {
+                this.AddWidget(this.mMenuList[i]);
+            }
+            this.OnEnter += this.OnScreenEnter;
+            this.OnExit += this.OnScreenExit;
+            this.OnUpPressed += this.OnMenuUp;
+            this.OnDownPressed += this.OnMenuDown;
+            this.OnAPressed += this.OnMenuKeyA;
+            this.OnEnterPressed += this.OnMenuKeyA;
+            this.OnBPressed += this.OnMenuKeyB;
+            this.OnEscapePressed += this.OpenEditorDialog;
+            this.OnBackPressed += this.OpenEditorDialog;
+            this.OnLeftPressed += this.RotatePreviewLeft;
+            this.OnRightPressed += this.RotatePreviewRight;
+        }
+
         /// <summary>
         /// Maps the camera's horizontal heading to a quadrant 0..3. The Y component is zeroed so
-        /// pitch does not change the result. An angle of exactly 45 falls through to 3, as does
-        /// anything from -45 down to -135.
+        /// pitch does not change the result. Anything from -45 down to -135 falls through to 3.
         /// </summary>
         public int GetPlayerFacing()
         {
@@ -61,7 +104,7 @@ namespace Screens2
             {
                 return 0;
             }
-            if (angle > 45f)
+            if (angle >= 45f)
             {
                 return 1;
             }
@@ -81,6 +124,7 @@ namespace Screens2
 
         private void OnScreenExit(ScreenBase sender)
         {
+            Config.EditorActive = false;
             this.UseLeftThumb = false;
         }
 
@@ -399,6 +443,18 @@ namespace Screens2
             this.mPreviewEntity.Rotate(MathHelper.ToRadians(pitch), MathHelper.ToRadians(yaw), MathHelper.ToRadians(roll));
         }
 
+        private void RotatePreviewLeft()
+        {
+            Vector3 position = this.mPreviewEntity.WorldPosition;
+            this.RotateSceneNode(ref position, 90f, 0f, 0f);
+        }
+
+        private void RotatePreviewRight()
+        {
+            Vector3 position = this.mPreviewEntity.WorldPosition;
+            this.RotateSceneNode(ref position, -90f, 0f, 0f);
+        }
+
         /// <summary>
         /// With a file name, this loads the level and collects start, finish and time-gate triggers
         /// from the tags on child entities. Without one it starts an empty level with a default
@@ -438,8 +494,8 @@ namespace Screens2
                         }
                     }
                 }
-                // Continues numbering after the loaded pickups. With none loaded it becomes -1.
-                this.mPickupIndex = this.mPickups.Count - 1;
+                // Continues numbering after the loaded pickups.
+                this.mPickupIndex = this.mPickups.Count;
                 // Sorting by rank sets the order in which Draw chains the guide lines.
                 this.mPickups.Sort((x, y) => x.GetRank().CompareTo(y.GetRank()));
                 if (string.IsNullOrEmpty(this.mLevelInfo.Link))
@@ -472,13 +528,14 @@ namespace Screens2
         }
 
         /// <summary>
-        /// The debugger is cleared after unloading. Draw and Update use it without a null check, so
-        /// they must not run after this.
+        /// The debugger is disposed after unloading. Draw and Update use it without a null check,
+        /// so they must not run after this.
         /// </summary>
         public override void UnloadContent()
         {
             this.mScene.UnloadContent();
             base.UnloadContent();
+            this.mDebugger.Dispose();
             this.mDebugger = null;
         }
 
@@ -531,7 +588,11 @@ namespace Screens2
         /// </summary>
         protected override bool Disposing()
         {
-            this.mDebugger = null;
+            if (this.mDebugger != null)
+            {
+                this.mDebugger.Dispose();
+                this.mDebugger = null;
+            }
             if (this.mScene != null)
             {
                 this.mScene.Dispose();
