@@ -5,6 +5,7 @@ using System.Reflection;
 using App.Collision;
 using App.Launcher;
 using Elder.Core.Entities;
+using Elder.Core.Graphic;
 using Elder.Core.Interface;
 using Elder.Core.SceneGraph;
 using HiZenlafen.Gui;
@@ -56,6 +57,8 @@ namespace Game.Tests
             driver.Press(Keys.Enter);
         }
 
+        static T Field<T>(object screen, string name) => (T)screen.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
+
         static string[] Titles(PageSelectScreen list)
         {
             var pages = (TextSpinList)typeof(PageSelectScreen).GetField("pageList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
@@ -77,8 +80,22 @@ namespace Game.Tests
                     driver.Press(Keys.Enter);
                     driver.Press(Keys.Enter);
                     driver.Press(Keys.Space);
-                    Assert.NotNull(driver.Top<LevelScreen>());
+                    LevelScreen editor = driver.Top<LevelScreen>();
+                    Assert.NotNull(editor);
                     Assert.True(Config.EditorActive);
+
+                    // The sky list swaps the sky in; the model list puts its model on the preview.
+                    Sky sky = Field<Scene>(editor, "mScene").Sky;
+                    driver.Press(Keys.Enter);
+                    Assert.NotSame(sky, Field<Scene>(editor, "mScene").Sky);
+                    driver.Press(Keys.Enter);
+                    driver.Press(Keys.Down, 5);
+                    driver.Press(Keys.Enter);
+                    EntityHandle preview = Field<EntityHandle>(editor, "mPreviewEntity");
+                    Assert.True(preview.IsModelEntityActive());
+                    Assert.Equal("Content/Models/Block", ((ModelEntity)preview.Entities[0]).AssetName);
+                    driver.Press(Keys.B);
+                    Assert.False(preview.IsModelEntityActive());
 
                     driver.Press(Keys.Escape);
                     driver.Press(Keys.Enter);
