@@ -55,7 +55,7 @@ namespace Screens
             {
                 titles[i] = levels[i].Title;
             }
-            pageList = new TextSpinList("pages", new string[] { "Position=5% 20%", "Size=40% 60%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", titles) }, null, OnSelectionChanged);
+            pageList = new TextSpinList("pages", new string[] { "Position=5% 20%", "Size=40% 60%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", titles) }, OpenOptions, OnSelectionChanged);
             for (int i = 0; i < levels.Count; i++)
             {
                 pageList.ItemObjects.Add(levels[i]);
@@ -71,8 +71,8 @@ namespace Screens
             AddWidget(scoreText);
             OnUpPressed += pageList.Decrement;
             OnDownPressed += pageList.Increment;
-            OnAPressed += OpenOptions;
-            OnEnterPressed += OpenOptions;
+            OnAPressed += pageList.Select;
+            OnEnterPressed += pageList.Select;
             OnBPressed += Exit;
             OnEscapePressed += Exit;
             OnBackPressed += Exit;
@@ -123,7 +123,7 @@ namespace Screens
             Config.ShowNotice(message);
         }
 
-        void OpenOptions()
+        void OpenOptions(int a)
         {
             ScoreTier instglevel;
             Game.System.AudioManager.Play2D(StringDecryptor.DecryptString2(1412));
