@@ -53,7 +53,7 @@ namespace Screens2
             this.mSelectedSpinListItem = -1;
             this.mScene = new Scene();
             this.mLevel = this.mScene.RootNode.CreateChild<SceneNode>("Level");
-            // A free camera above the preview, looking down at it; the left thumb stick moves it.
+            // A free camera above the preview, looking down at it; the pad's sticks move and turn it.
             this.mCamera = new CameraEntity();
             this.mCamera.Position = new Vector3(0f, 20f, 40f);
             this.mCamera.Rotate(0f, -25f, 0f);
