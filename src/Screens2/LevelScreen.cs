@@ -521,7 +521,7 @@ namespace Screens2
             this.mScene.LoadContent();
             foreach (string key in this.mModels.Keys)
             {
-                this.mModels[key].LoadContent(this.ContentManager, this.mScene.RenderQueue);
+                this.mModels[key].LoadContent(this.ContentManager, null, this.mScene.RenderQueue);
             }
             this.mDebugger = new Debugger(GameManager.Instance.RenderContext.GraphicDevice);
             this.LoadLevel();

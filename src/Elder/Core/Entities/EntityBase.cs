@@ -89,14 +89,6 @@ namespace Elder.Core.Entities
         {
         }
 
-        /// <summary>
-        /// Loads the content without the engine's resource manager.
-        /// </summary>
-        public void LoadContent(ContentManager contentManager, RenderQueue queue)
-        {
-            LoadContent(contentManager, null, queue);
-        }
-
         public virtual void UnloadContent(RenderQueue queue)
         {
         }
