@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Elder.Core;
@@ -8,9 +7,7 @@ using Elder.Core.SceneGraph;
 using Elder.Core.Screen;
 using App.Collision;
 using App.Launcher;
-using App.Security;
 using HiZenlafen.Physic;
-using HiZenlafen.Serializer;
 using Screens;
 using o;
 
@@ -68,34 +65,21 @@ namespace Screens2
         }
 
         /// <summary>
-        /// The time since the ball left the start, in seconds.
-        /// </summary>
-        public double Time { get { return mTime; } }
-
-        public PhysicsEntity Ball { get { return mBall; } }
-
-        public SceneNode BallNode { get { return mBallNode; } }
-
-        /// <summary>
-        /// The level loads once the scene has its content, like the editor's; a level that does not
-        /// load aborts the screen by throwing. Its models make the collision mesh, the ball and the
-        /// chase camera go on the start.
+        /// The level loads once the scene has its content, like the editor's. Its models make the
+        /// collision mesh, the ball and the chase camera go on the start.
         /// </summary>
         public override void LoadContent()
         {
             base.LoadContent();
             mScene.ContentManager = ContentManager;
             mScene.LoadContent();
-            if (LevelFileLoader.Load(mLevel, ref mLevelInfo, null, ContentManager) != SerializationResult.Ok)
-            {
-                throw new Exception(StringDecryptor.DecryptString2(7496));
-            }
+            LevelFileLoader.Load(mLevel, ref mLevelInfo, null, ContentManager);
             for (int i = 0; i < mLevel.ChildCount; i++)
             {
                 for (int j = 0; j < mLevel.Children[i].EntityCount; j++)
                 {
                     ModelEntity model = mLevel.Children[i].Entities[j] as ModelEntity;
-                    if (model != null && model.Model != null)
+                    if (model != null)
                     {
                         mCollision.AddModel(model.Model, model.Local * mLevel.Children[i].World);
                     }
@@ -176,7 +160,7 @@ namespace Screens2
             mover.Move = Vector3.Zero;
             ((RigidBody)mBall.GetBody()).Force = Vector3.Zero;
             mBall.SetVelocity(Vector3.Zero);
-            mBallNode.LocalPosition = mStart != null ? mStart.GetPosition() : Vector3.Zero;
+            mBallNode.LocalPosition = mStart.GetPosition();
             mInside.Clear();
             mNextGate = 0;
             mRunning = mFinished = false;

@@ -47,7 +47,7 @@ namespace Screens2
             float dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
             float forward = InputManager.GetState(PlayerIndex.One, "GuiUp") - InputManager.GetState(PlayerIndex.One, "GuiDown") + InputManager.GetState(PlayerIndex.One, "GuiThumbY");
             float right = InputManager.GetState(PlayerIndex.One, "GuiRight") - InputManager.GetState(PlayerIndex.One, "GuiLeft") + InputManager.GetState(PlayerIndex.One, "GuiThumbX");
-            body.ApplyForce((Vector3.Forward * MathHelper.Clamp(forward, -1f, 1f) + Vector3.Right * MathHelper.Clamp(right, -1f, 1f)) * PushForce);
+            body.ApplyForce((Vector3.Forward * forward + Vector3.Right * right) * PushForce);
             body.ApplyForce(Gravity);
             body.Velocity += body.Force * dt;
             body.Force = Vector3.Zero;

@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using App.Collision;
 using App.Launcher;
 using Elder.Core.SceneGraph;
 using Elder.Core.Storage;
+using HiZenlafen.Physic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using o;
@@ -39,6 +41,15 @@ namespace Game.Tests
                 System.Threading.Thread.Sleep(5);
             }
         }
+
+        private static object Field(GameScreen game, string name) =>
+            typeof(GameScreen).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+
+        private static SceneNode Ball(GameScreen game) => (SceneNode)Field(game, "mBallNode");
+
+        private static Vector3 Velocity(GameScreen game) => ((PhysicsEntity)Field(game, "mBall")).GetVelocity();
+
+        private static double Time(GameScreen game) => (double)Field(game, "mTime");
 
         private static ScoreTier LevelInfo(string file)
         {
@@ -101,7 +112,7 @@ namespace Game.Tests
 
                     Hold(driver, Keys.Up, () => driver.Top<SummaryScreen>() != null);
                     Assert.NotNull(driver.Top<SummaryScreen>());
-                    double time = first.Time;
+                    double time = Time(first);
                     Assert.InRange(time, 0.5, 60);
 
                     driver.Press(Keys.Enter);
@@ -129,14 +140,14 @@ namespace Game.Tests
             {
                 GameScreen game = Play(driver, WriteLevel(Pad("TimeGate", -8f, rank: 1), Pad("TimeGate", -16f, rank: 0), Pad("Finish", -24f)));
                 // Forward through gate 1 (too early), gate 0 and the finish (gate 1 missing).
-                Hold(driver, Keys.Up, () => game.BallNode.LocalPosition.Z < -26f);
+                Hold(driver, Keys.Up, () => Ball(game).LocalPosition.Z < -26f);
                 Assert.Null(driver.Top<SummaryScreen>());
                 // Back through gate 0 (already passed) to gate 1, then forward to the finish.
-                Hold(driver, Keys.Down, () => game.BallNode.LocalPosition.Z > -6f);
+                Hold(driver, Keys.Down, () => Ball(game).LocalPosition.Z > -6f);
                 Assert.Null(driver.Top<SummaryScreen>());
                 Hold(driver, Keys.Up, () => driver.Top<SummaryScreen>() != null);
                 Assert.NotNull(driver.Top<SummaryScreen>());
-                Assert.True(game.Time > 0d);
+                Assert.True(Time(game) > 0d);
             }
         }
 
@@ -184,11 +195,11 @@ namespace Game.Tests
                     LevelFileLoader.Load(level, ref info, null, null);
                     List<TriggerEntity> triggers = level.Children.SelectMany(n => n.Entities).Select(e => e.Tag).OfType<TriggerEntity>().ToList();
                     var path = triggers.OfType<Pickup>().OrderBy(p => p.GetRank()).Cast<TriggerEntity>().Concat(triggers.OfType<FinishTrigger>()).ToList();
-                    game.BallNode.LocalPosition += new Vector3(0f, 0f, -50f);
+                    Ball(game).LocalPosition += new Vector3(0f, 0f, -50f);
                     driver.Step();
                     foreach (TriggerEntity trigger in path)
                     {
-                        game.BallNode.LocalPosition = trigger.GetPosition();
+                        Ball(game).LocalPosition = trigger.GetPosition();
                         driver.Step();
                     }
                     Assert.NotNull(driver.Top<SummaryScreen>());
@@ -211,13 +222,13 @@ namespace Game.Tests
             {
                 GameScreen game = Play(driver, WriteLevel());
                 driver.Step(120);
-                Assert.Equal(GameScreen.BallRadius, game.BallNode.LocalPosition.Y, 3);
-                Assert.Equal(0f, game.Ball.GetVelocity().Y, 3);
+                Assert.Equal(GameScreen.BallRadius, Ball(game).LocalPosition.Y, 3);
+                Assert.Equal(0f, Velocity(game).Y, 3);
 
-                Hold(driver, Keys.Left, () => game.BallNode.LocalPosition.X < -4.6f);
+                Hold(driver, Keys.Left, () => Ball(game).LocalPosition.X < -4.6f);
                 driver.Step(60);
-                Assert.Equal(0f, game.BallNode.LocalPosition.X, 3);
-                Assert.Equal(0f, game.BallNode.LocalPosition.Z, 3);
+                Assert.Equal(0f, Ball(game).LocalPosition.X, 3);
+                Assert.Equal(0f, Ball(game).LocalPosition.Z, 3);
             }
         }
 
@@ -227,17 +238,17 @@ namespace Game.Tests
             using (var driver = new GameDriver())
             {
                 GameScreen game = Play(driver, WriteLevel(Pad("Speed", -6f, "0 0 -20"), Pad("Gravity", -40f, "0 1 0")));
-                Mover mover = (Mover)game.BallNode.GetController(0);
-                Hold(driver, Keys.Up, () => game.BallNode.LocalPosition.Z < -8f);
+                Mover mover = (Mover)Ball(game).GetController(0);
+                Hold(driver, Keys.Up, () => Ball(game).LocalPosition.Z < -8f);
                 // About 12.6 without the pad.
-                Assert.True(game.Ball.GetVelocity().Z < -20f);
+                Assert.True(Velocity(game).Z < -20f);
                 Assert.Equal(new Vector3(0f, -9.81f, 0f), mover.Gravity);
 
                 for (int i = 0; i < 600 && mover.Gravity.Y < 0f; i++) driver.Step();
                 Assert.Equal(new Vector3(0f, 9.81f, 0f), mover.Gravity);
-                float y = game.BallNode.LocalPosition.Y;
+                float y = Ball(game).LocalPosition.Y;
                 driver.Step(10);
-                Assert.True(game.BallNode.LocalPosition.Y > y);
+                Assert.True(Ball(game).LocalPosition.Y > y);
             }
         }
 
@@ -247,25 +258,25 @@ namespace Game.Tests
             using (var driver = new GameDriver())
             {
                 GameScreen game = Play(driver, WriteLevel());
-                Hold(driver, Keys.Up, () => game.BallNode.LocalPosition.Z < -3f);
+                Hold(driver, Keys.Up, () => Ball(game).LocalPosition.Z < -3f);
 
                 driver.Press(Keys.Escape, 5);
                 Assert.NotNull(driver.Top<ListScreen>());
-                Vector3 paused = game.BallNode.LocalPosition;
+                Vector3 paused = Ball(game).LocalPosition;
                 driver.Step(30);
-                Assert.Equal(paused, game.BallNode.LocalPosition);
+                Assert.Equal(paused, Ball(game).LocalPosition);
 
                 // Row 0 resumes.
                 driver.Press(Keys.Enter, 30);
                 Assert.Null(driver.Top<ListScreen>());
-                Assert.True(game.BallNode.LocalPosition.Z < paused.Z);
+                Assert.True(Ball(game).LocalPosition.Z < paused.Z);
 
                 // Row 1 restarts the level.
                 driver.Press(Keys.Escape, 5);
                 driver.Press(Keys.Down, 5);
                 driver.Press(Keys.Enter, 1);
-                Assert.Equal(0f, game.BallNode.LocalPosition.Z, 3);
-                Assert.Equal(0d, game.Time);
+                Assert.Equal(0f, Ball(game).LocalPosition.Z, 3);
+                Assert.Equal(0d, Time(game));
 
                 // Row 2 opens the settings menu; leaving it goes back to play.
                 driver.Press(Keys.Escape, 5);
