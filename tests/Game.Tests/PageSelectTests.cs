@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using App.Launcher;
 using Microsoft.Xna.Framework.Input;
 using Screens;
@@ -16,12 +15,10 @@ namespace Game.Tests
             var session = new Session { arb = "p", arc = Guid.NewGuid().ToString() };
             session.SetUnlockedCount(1);
             GameDriver.UseProfile(session);
-            string[] levels = { Path.Combine(Config.LevelDirectory, "a.lvl"), Path.Combine(Config.LevelDirectory, "b.lvl") };
             try
             {
                 using (var driver = new GameDriver())
                 {
-                    foreach (string level in levels) File.WriteAllText(level, string.Empty);
                     Assert.False(Config.aqq());
                     driver.Press(Keys.Enter);
                     driver.Press(Keys.Enter);
@@ -36,11 +33,7 @@ namespace Game.Tests
                     Assert.NotNull(driver.Top<OptionsScreen2>());
                 }
             }
-            finally
-            {
-                foreach (string level in levels) File.Delete(level);
-                GameDriver.UseProfile(null);
-            }
+            finally { GameDriver.UseProfile(null); }
         }
     }
 }
