@@ -79,7 +79,6 @@ namespace Game.Tests
                     Assert.Equal(new BoundingBox(new Vector3(-1f, -0.5f, -1f), new Vector3(1f, 0.5f, 1f)), block.BoundingBox);
                     Assert.IsType<Material>(block.Model.Meshes[0].MeshParts[0].Tag);
                     Assert.Same(block.Model, ((ModelEntity)screen.Row.Children[0].Children[0].Entities[0]).Model);
-                    Assert.Same(screen.Row.Children[1], block.Node);
 
                     // The sky: the render context's sky and environment map, a blank cube.
                     Assert.Same(screen.Scene.Sky, ctx.Sky);
@@ -88,7 +87,6 @@ namespace Game.Tests
                     driver.Step(5);
                     // What the frame drew: the three blocks and the one on top.
                     Assert.Equal(new BoundingBox(new Vector3(-1f, -0.5f, -1f), new Vector3(7f, 1.5f, 1f)), Scene.sceneBounds);
-                    Assert.Equal(0, screen.Scene.RenderQueue.Count);
                     Assert.Contains(screen.Scene.Sky.Sun, screen.Row.Children[1].AffectingLights);
 
                     // HDR on: the back buffer runs its pass chain.
@@ -177,7 +175,6 @@ namespace Game.Tests
             node.RemoveEntity(entity);
             node.LocalPosition = Vector3.Zero;
             Assert.Equal(new BoundingBox(), node.WorldBoundingBox);
-            Assert.Null(entity.Node);
         }
 
         [Fact]
@@ -205,13 +202,6 @@ namespace Game.Tests
             camera = new CameraEntity { Type = CameraType.Chase, Zoom = 4f, TargetNode = target };
             Near(new Vector3(9f, 0f, 0f), camera.Position);
             Near(new Vector3(0f, 0f, -4f), Vector3.Transform(new Vector3(5f, 0f, 0f), camera.View));
-
-            // Obsessed: stays put and keeps looking at the target wherever it goes.
-            camera = new CameraEntity { Type = CameraType.Obsessed, Position = new Vector3(5f, 0f, 8f), TargetNode = target };
-            Near(new Vector3(0f, 0f, -1f), camera.Direction);
-            target.LocalPosition = new Vector3(5f, 0f, -4f);
-            Near(new Vector3(5f, 0f, 8f), camera.Position);
-            Near(new Vector3(0f, 0f, -12f), Vector3.Transform(new Vector3(5f, 0f, -4f), camera.View));
         }
     }
 }

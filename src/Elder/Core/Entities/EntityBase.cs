@@ -109,8 +109,6 @@ namespace Elder.Core.Entities
             UpdateControllers(this, gameTime);
         }
 
-        public bool IsDisposed { get { return isDisposed; } }
-
         public void Dispose()
         {
             if (!isDisposed)

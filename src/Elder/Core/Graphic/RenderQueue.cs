@@ -24,14 +24,6 @@ namespace Elder.Core.Graphic
         private bool isDisposed;
 
         /// <summary>
-        /// Gets the number of registrations waiting for the next Render.
-        /// </summary>
-        public int Count
-        {
-            get { return frame.Count; }
-        }
-
-        /// <summary>
         /// The queue's entry for the mesh part (one per part, shared by the entities using it).
         /// </summary>
         public StaticMesh Add(ModelMesh mesh, ModelMeshPart meshPart)
@@ -94,11 +86,6 @@ namespace Elder.Core.Graphic
                 effect.End();
             context.SetRenderState(states, false);
             frame.Clear();
-        }
-
-        public bool IsDisposed
-        {
-            get { return isDisposed; }
         }
 
         public void Dispose()
