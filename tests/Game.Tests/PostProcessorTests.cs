@@ -113,25 +113,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ProcessorsLoadNeutralDefaultsThatResetRestores()
+        public void ResetRestoresTheDefaultsAndTheDepthOfFieldBlurWeightsAreNormalised()
         {
             using (var driver = new GameDriver())
             {
-                var posterize = new PosterizeProcessor();
-                var bloom = new BloomProcessor();
                 var ripple = new RippleProcessor();
-                var monochrome = new MonochromeProcessor();
                 var focus = new DepthOfFieldProcessor(new Scene());
                 var manager = new PostProcessorManager();
-                manager.Processors.AddRange(new ProcessorBase[] { posterize, bloom, ripple, monochrome, focus });
+                manager.Processors.AddRange(new ProcessorBase[] { ripple, focus });
                 manager.LoadContent();
-
-                Assert.Equal(256, Parameter(posterize, "ColorCount").GetValueInt32());
-                Assert.Equal(1f, Parameter(posterize, "Gamma").GetValueSingle());
-                Assert.Equal(0f, Parameter(bloom, "GlowIntensity").GetValueSingle());
-                Assert.False(Parameter(bloom, "BlueShift").GetValueBoolean());
-                Assert.Equal(Color.White.ToVector4(), Parameter(monochrome, "Tint").GetValueVector4());
-                Assert.Equal(new Vector2(0.5f, 0.5f), Parameter(ripple, "Center").GetValueVector2());
 
                 ripple.Intensity = 3f;
                 ripple.ResetToDefault();

@@ -56,12 +56,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public void SetValue(float[] value) => this.value = value;
         public void SetValue(Vector2[] value) => this.value = value;
 
-        public bool GetValueBoolean() => (bool)value;
-        public int GetValueInt32() => (int)value;
         public float GetValueSingle() => (float)value;
         public float[] GetValueSingleArray(int count) => ((float[])value).Take(count).ToArray();
-        public Vector2 GetValueVector2() => (Vector2)value;
-        public Vector4 GetValueVector4() => (Vector4)value;
     }
 
     public sealed class EffectParameterCollection : IEnumerable<EffectParameter>

@@ -6,7 +6,7 @@ namespace Elder.Core.Entities
     /// <summary>
     /// The eye the scene is drawn from. A Free camera looks along its own rotation from its
     /// position; an Orbit camera circles its target at the zoom distance; a Chase camera follows
-    /// behind its target; an Obsessed camera stays where it is and keeps looking at its target.
+    /// behind its target.
     /// </summary>
     public class CameraEntity : EntityBase
     {
@@ -48,7 +48,7 @@ namespace Elder.Core.Entities
         /// </summary>
         public Vector3 Target
         {
-            get { return (TargetNode != null ? TargetNode.WorldPosition : Vector3.Zero) + TargetOffset; }
+            get { return TargetNode.WorldPosition + TargetOffset; }
         }
 
         /// <summary>
@@ -90,8 +90,6 @@ namespace Elder.Core.Entities
                 {
                     case CameraType.Chase:
                         return ChaseDirection();
-                    case CameraType.Obsessed:
-                        return Vector3.Normalize(Target - position);
                     default:
                         return Vector3.Transform(Vector3.Forward, Orientation);
                 }
@@ -135,9 +133,7 @@ namespace Elder.Core.Entities
         {
             get
             {
-                float aspect = 4f / 3f;
-                if (GameManager.Instance != null && GameManager.Instance.RenderContext.GraphicDevice != null)
-                    aspect = GameManager.Instance.RenderContext.Viewport.Width / (float)GameManager.Instance.RenderContext.Viewport.Height;
+                float aspect = GameManager.Instance.RenderContext.Viewport.Width / (float)GameManager.Instance.RenderContext.Viewport.Height;
                 return Matrix.CreatePerspectiveFieldOfView(fieldOfView, aspect, nearPlane, farPlane);
             }
         }
@@ -162,8 +158,7 @@ namespace Elder.Core.Entities
         /// </summary>
         private Vector3 ChaseDirection()
         {
-            Quaternion target = TargetNode != null ? TargetNode.WorldOrientation : Quaternion.Identity;
-            return Vector3.Transform(Vector3.Forward, target * Orientation);
+            return Vector3.Transform(Vector3.Forward, TargetNode.WorldOrientation * Orientation);
         }
     }
 }

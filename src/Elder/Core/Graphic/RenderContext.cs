@@ -104,19 +104,19 @@ namespace Elder.Core.Graphic
         public CameraEntity Camera { get; set; }
 
         /// <summary>
-        /// The camera's view matrix (identity without a camera).
+        /// The camera's view matrix.
         /// </summary>
         public Matrix View
         {
-            get { return Camera != null ? Camera.View : Matrix.Identity; }
+            get { return Camera.View; }
         }
 
         /// <summary>
-        /// The camera's projection matrix (identity without a camera).
+        /// The camera's projection matrix.
         /// </summary>
         public Matrix Projection
         {
-            get { return Camera != null ? Camera.Projection : Matrix.Identity; }
+            get { return Camera.Projection; }
         }
 
         /// <summary>
