@@ -101,8 +101,6 @@ namespace Elder.Core.Entities
             UpdateControllers(this, gameTime);
         }
 
-        public bool IsDisposed { get { return isDisposed; } }
-
         public void Dispose()
         {
             if (!isDisposed)
