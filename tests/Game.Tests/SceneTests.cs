@@ -202,6 +202,13 @@ namespace Game.Tests
             camera = new CameraEntity { Type = CameraType.Chase, Zoom = 4f, TargetNode = target };
             Near(new Vector3(9f, 0f, 0f), camera.Position);
             Near(new Vector3(0f, 0f, -4f), Vector3.Transform(new Vector3(5f, 0f, 0f), camera.View));
+
+            // Obsessed: stays put and keeps looking at the target wherever it goes.
+            camera = new CameraEntity { Type = CameraType.Obsessed, Position = new Vector3(5f, 0f, 8f), TargetNode = target };
+            Near(new Vector3(0f, 0f, -1f), camera.Direction);
+            target.LocalPosition = new Vector3(5f, 0f, -4f);
+            Near(new Vector3(5f, 0f, 8f), camera.Position);
+            Near(new Vector3(0f, 0f, -12f), Vector3.Transform(new Vector3(5f, 0f, -4f), camera.View));
         }
     }
 }

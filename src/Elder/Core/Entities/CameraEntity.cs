@@ -6,7 +6,7 @@ namespace Elder.Core.Entities
     /// <summary>
     /// The eye the scene is drawn from. A Free camera looks along its own rotation from its
     /// position; an Orbit camera circles its target at the zoom distance; a Chase camera follows
-    /// behind its target.
+    /// behind its target; an Obsessed camera stays where it is and keeps looking at its target.
     /// </summary>
     public class CameraEntity : EntityBase
     {
@@ -90,6 +90,8 @@ namespace Elder.Core.Entities
                 {
                     case CameraType.Chase:
                         return ChaseDirection();
+                    case CameraType.Obsessed:
+                        return Vector3.Normalize(Target - position);
                     default:
                         return Vector3.Transform(Vector3.Forward, Orientation);
                 }

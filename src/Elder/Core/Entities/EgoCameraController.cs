@@ -34,6 +34,18 @@ namespace Elder.Core.Entities
         Single      zoomSpeed;
 
         /// <summary>
+        /// Initializes a controller for the player's pad with the default speeds and binds its inputs.
+        /// </summary>
+        public EgoCameraController(PlayerIndex playerIndex)
+        {
+            this.playerIndex = playerIndex;
+            movementSpeed = DefaultMovementSpeed;
+            rotationSpeed = DefaultRotationSpeed;
+            zoomSpeed = DefaultZoomSpeed;
+            SetupBindings();
+        }
+
+        /// <summary>
         /// Gets the player index.
         /// </summary>
         public PlayerIndex PlayerIndex

@@ -38,6 +38,18 @@ namespace Elder.Core.Entities
 
 		#region Properties
 		/// <summary>
+		/// Initializes a controller for the player's pad with the default speeds and binds its inputs.
+		/// </summary>
+		public FlightCameraController(PlayerIndex playerIndex)
+		{
+			this.playerIndex = playerIndex;
+			movementSpeed = DefaultMovementSpeed;
+			rotationSpeed = DefaultRotationSpeed;
+			zoomSpeed = DefaultZoomSpeed;
+			SetupBindings();
+		}
+
+		/// <summary>
 		/// Gets the player index.
 		/// </summary>
 		/// <value>The player index.</value>
