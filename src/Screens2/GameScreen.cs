@@ -157,7 +157,6 @@ namespace Screens2
         {
             Mover mover = (Mover)mBallNode.GetController(0);
             mover.Gravity = new Vector3(0f, -9.81f, 0f);
-            mover.Move = Vector3.Zero;
             ((RigidBody)mBall.GetBody()).Force = Vector3.Zero;
             mBall.SetVelocity(Vector3.Zero);
             mBallNode.LocalPosition = mStart.GetPosition();

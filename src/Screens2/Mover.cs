@@ -8,8 +8,8 @@ using Elder.Core.SceneGraph;
 namespace Screens2
 {
     /// <summary>
-    /// The controller that moves a body: its gravity, which starts straight down, and the move it
-    /// is given until the next step.
+    /// The controller that moves a body: its gravity, which starts straight down, and the pushes
+    /// it is given.
     /// </summary>
     internal class Mover : ControllerBase
     {
@@ -19,7 +19,6 @@ namespace Screens2
         public const float PushForce = 10f;
 
         public Vector3 Gravity = new Vector3(0f, -9.81f, 0f);
-        public Vector3 Move;
         private RigidBody body;
 
         public Mover(RigidBody body)
@@ -27,9 +26,12 @@ namespace Screens2
             this.body = body;
         }
 
-        public void MoveBy(Vector3 offset)
+        /// <summary>
+        /// Adds the velocity to the body's own.
+        /// </summary>
+        public void MoveBy(Vector3 velocity)
         {
-            Move += offset;
+            body.Velocity += velocity;
         }
 
         public void ApplyGravity(Vector3 gravity)
@@ -40,7 +42,7 @@ namespace Screens2
         /// <summary>
         /// One step of the owner node: the push of the arrow keys or the left thumb along the
         /// world's forward and right, gravity and the gathered forces change the velocity (a body
-        /// of mass 1), then the node moves by it and by the move it was given.
+        /// of mass 1), then the node moves by it.
         /// </summary>
         public override void Update(object owner, GameTime gameTime)
         {
@@ -52,8 +54,7 @@ namespace Screens2
             body.Velocity += body.Force * dt;
             body.Force = Vector3.Zero;
             SceneNode node = (SceneNode)owner;
-            node.LocalPosition += body.Velocity * dt + Move;
-            Move = Vector3.Zero;
+            node.LocalPosition += body.Velocity * dt;
         }
     }
 }

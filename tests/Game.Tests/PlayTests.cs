@@ -237,12 +237,17 @@ namespace Game.Tests
         {
             using (var driver = new GameDriver())
             {
-                GameScreen game = Play(driver, WriteLevel(Pad("Speed", -6f, "0 0 -20"), Pad("Gravity", -40f, "0 1 0")));
+                GameScreen game = Play(driver, WriteLevel(Pad("Speed", -6f, "0 0 -20"), Pad("Gravity", -20f, "0 -1.5 0", 1), Pad("Gravity", -40f, "0 1 0")));
                 Mover mover = (Mover)Ball(game).GetController(0);
                 Hold(driver, Keys.Up, () => Ball(game).LocalPosition.Z < -8f);
                 // About 12.6 without the pad.
                 Assert.True(Velocity(game).Z < -20f);
                 Assert.Equal(new Vector3(0f, -9.81f, 0f), mover.Gravity);
+
+                // A pad that pulls harder towards the floor keeps the ball on it.
+                for (int i = 0; i < 600 && Ball(game).LocalPosition.Z > -30f; i++) driver.Step();
+                Assert.Equal(-9.81f * 1.5f, mover.Gravity.Y, 3);
+                Assert.Equal(GameScreen.BallRadius, Ball(game).LocalPosition.Y, 2);
 
                 for (int i = 0; i < 600 && mover.Gravity.Y < 0f; i++) driver.Step();
                 Assert.Equal(new Vector3(0f, 9.81f, 0f), mover.Gravity);
