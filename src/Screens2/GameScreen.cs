@@ -215,7 +215,7 @@ namespace Screens2
                 TriggerEntity trigger = mTriggers[i];
                 bool inside = trigger.Intersects(sphere);
                 bool entered = inside && !mInside.Contains(trigger);
-                if (inside && entered)
+                if (entered)
                 {
                     mInside.Add(trigger);
                 }
