@@ -52,6 +52,7 @@ internal class TitleScreen : GuiScreen {
     OnBPressed += Advance;
     OnEscapePressed += Advance;
     OnAPressed += Advance;
+    OnBackPressed += Advance;
     OnSpacePressed += Advance;
   }
 

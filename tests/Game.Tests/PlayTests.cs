@@ -9,6 +9,8 @@ using Elder.Core.SceneGraph;
 using Elder.Core.Storage;
 using HiZenlafen.Physic;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using o;
 using Screens;
@@ -81,6 +83,47 @@ namespace Game.Tests
         private static Tuple<string, float, string, int> Pad(string type, float z, string value = "0 0 -1", int rank = 0)
         {
             return Tuple.Create(type, z, value, rank);
+        }
+
+        /// <summary>
+        /// Loads a model file in the stand-in's format with a mesh per array of points: a face of
+        /// its own three vertices at each point, p, p + size X and p + size Z (a point at size 0),
+        /// and a default Material.
+        /// </summary>
+        private static Model LoadFaces(GameDriver driver, float size, params Vector3[][] meshes)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "model-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            using (var writer = new BinaryWriter(File.Create(Path.Combine(dir, "Faces.xnb"))))
+            {
+                writer.Write(1);
+                writer.Write("Root");
+                writer.Write(-1);
+                for (int i = 0; i < 16; i++) writer.Write(i % 5 == 0 ? 1f : 0f);
+                writer.Write(meshes.Length);
+                foreach (Vector3[] points in meshes)
+                {
+                    writer.Write("Faces");
+                    writer.Write(0);
+                    writer.Write(points.Length * 3);
+                    foreach (Vector3 p in points)
+                    {
+                        foreach (Vector3 v in new[] { p, p + new Vector3(size, 0f, 0f), p + new Vector3(0f, 0f, size) })
+                        {
+                            writer.Write(v.X);
+                            writer.Write(v.Y);
+                            writer.Write(v.Z);
+                        }
+                    }
+                    writer.Write(points.Length * 3);
+                    for (int i = 0; i < points.Length * 3; i++) writer.Write(unchecked((short)i));
+                    writer.Write(1);
+                    foreach (int value in new[] { 0, points.Length * 3, 0, points.Length }) writer.Write(value);
+                    writer.Write("Elder.Core.Graphic.Material, Game");
+                    writer.Write(0);
+                }
+            }
+            return new ContentManager(driver.Game.Services, dir).Load<Model>("Faces");
         }
 
         /// <summary>
@@ -229,6 +272,32 @@ namespace Game.Tests
                 driver.Step(60);
                 Assert.Equal(0f, Ball(game).LocalPosition.X, 3);
                 Assert.Equal(0f, Ball(game).LocalPosition.Z, 3);
+            }
+        }
+
+        [Fact]
+        public void TheCollisionTreeStopsAtItsDepthAndFindsEveryFaceOfALargeMesh()
+        {
+            using (var driver = new GameDriver())
+            {
+                // A face shrunk to a point fits a child box at any depth.
+                var mesh = new CollisionMesh();
+                mesh.AddModel(LoadFaces(driver, 0f, new[] { Vector3.Zero, new Vector3(0.3f, 0.7f, 0.1f), Vector3.One }));
+                Assert.True(System.Threading.Tasks.Task.Run(() => mesh.BuildNodes(8, 0f)).Wait(10000));
+
+                // Four meshes of 21,845 faces: 16-bit indices up to 65,534, and a tree of more
+                // than 65,536 nodes.
+                Vector3[] grid = Enumerable.Range(0, 4 * 21845).Select(i => new Vector3(i % 44, i / 44 % 44, i / 1936)).ToArray();
+                mesh = new CollisionMesh();
+                mesh.AddModel(LoadFaces(driver, 0.01f, Enumerable.Range(0, 4).Select(k => grid.Skip(k * 21845).Take(21845).ToArray()).ToArray()));
+                mesh.BuildNodes(8, 0f);
+                foreach (Vector3 point in new[] { grid[21844], grid[grid.Length - 1] })
+                {
+                    var faces = new List<Quad>();
+                    var contacts = new List<Vector3>();
+                    mesh.CollectContacts(new BoundingSphere(point, 0.005f), faces, contacts);
+                    Assert.Equal(new[] { point }, contacts);
+                }
             }
         }
 

@@ -12,7 +12,7 @@ namespace App.Collision {
   /// </summary>
   internal class CollisionMesh {
     private struct CollisionNode {
-      public ushort[] labels;
+      public int[] labels;
       public int[] partIndices;
       public BoundingBox bounds;
     }
@@ -37,7 +37,7 @@ namespace App.Collision {
 
     BoundingBox BoundExtent;
     BoundingBox[] FaceExtents;
-    ushort[] StackPtr;
+    int[] StackPtr;
     CollisionNode[] BoundTree;
     List<Vector3> BoundVertices = new List<Vector3>();
     List<Quad> BoundFaces = new List<Quad>();
@@ -129,7 +129,7 @@ namespace App.Collision {
                 indexArray[j * 3] + IndexOffset, materialIndex);
           }
         } else {
-          var indexArray = new Int16[part.PrimitiveCount * 3];
+          var indexArray = new UInt16[part.PrimitiveCount * 3];
           mesh.IndexBuffer.GetData(
               part.StartIndex * 2, 
               indexArray, 
@@ -177,13 +177,17 @@ namespace App.Collision {
       var Children = new BoundingBox[8];
       for (int i = 0; i < BoundFaces.Count; i++) {
         int current = 0;
+        int depth = 0;
         BoundingBox box = BoundExtent;
 
         // A face sinks to the deepest octant that wholly contains it. A face that crosses a split
         // stays in the current node, so large faces sit near the root.
         while (box.Contains(FaceExtents[i]) == ContainmentType.Contains) {
           int octant = -1;
-          for (int j = 0; j < 8; j++) {
+          // A node at maxDepth, or one whose children would be smaller than minSize, is not split.
+          Vector3 half = 0.5f * (box.Max - box.Min);
+          bool split = depth < maxDepth && Math.Max(half.X, Math.Max(half.Y, half.Z)) >= minSize;
+          for (int j = 0; split && j < 8; j++) {
             Children[j] = SplitBounds(box, (Splitter)j);
             if (Children[j].Contains(FaceExtents[i]) 
                 == ContainmentType.Contains) {
@@ -192,7 +196,7 @@ namespace App.Collision {
             }
           }
 
-          // No single child holds the face, so it is stored at this level.
+          // No single child holds the face, or the node is not split, so it is stored at this level.
           if (octant == -1) {
             contents[current].vertexIndices.Add(i);
             break;
@@ -222,16 +226,16 @@ namespace App.Collision {
           }
 
           box = Children[octant];
+          depth++;
         }
       }
 
       BoundTree = new CollisionNode[contents.Count];
-      StackPtr = new ushort[contents.Count];
+      StackPtr = new int[contents.Count];
       for (int i = 0; i < BoundTree.Length; i++) {
-        BoundTree[i].labels = new ushort[contents[i].childIndices.Count];
+        BoundTree[i].labels = new int[contents[i].childIndices.Count];
         for (int j = 0; j < BoundTree[i].labels.Length; j++) {
-          // Child node indices are stored as ushort, so the tree must stay under 65536 nodes.
-          BoundTree[i].labels[j] = (ushort)contents[i].childIndices[j];
+          BoundTree[i].labels[j] = contents[i].childIndices[j];
         }
 
         BoundTree[i].partIndices = new int[contents[i].vertexIndices.Count];
@@ -504,7 +508,7 @@ namespace App.Collision {
       // parent and is queued at most once, so a queue as long as the node count never overflows.
       StackPtr[0] = 0;
       while (c < d) {
-        ushort f = StackPtr[c];
+        int f = StackPtr[c];
         c++;
 
         // A node whose box misses the sphere is skipped, and so are all its descendants.
