@@ -125,5 +125,20 @@ namespace Game.Tests
                 driver.Step(40);
             }
         }
+
+        [Fact]
+        public void AScheduledCallbackThatClearsAnotherOwnerFiresOnceAndLeavesTheOthersScheduled()
+        {
+            using (var driver = new GameDriver())
+            {
+                Scheduler scheduler = GameManager.Instance.Scheduler;
+                int cleared = 0, clearing = 0, kept = 0;
+                scheduler.Add(() => cleared++, "cleared", 100d);
+                scheduler.Add(() => { clearing++; scheduler.Clear("cleared"); }, "clearing", 10d);
+                scheduler.Add(() => kept++, "kept", 100d);
+                driver.Step(20);
+                Assert.Equal(new[] { 0, 1, 1 }, new[] { cleared, clearing, kept });
+            }
+        }
     }
 }

@@ -217,24 +217,20 @@ namespace Elder.Core {
         // Decrease
         Actions[i].Time = Actions[i].Time - time_decr;
 
-        // Callbacks run inside the loop, so a callback that adds or removes actions changes
-        // Actions while the indexes are still being collected.
         if (Actions[i].Time <= 0d) {
-          Actions[i].Callback( );
           // Indexes are collected in ascending order, so the reverse loop below removes higher
           // positions first and the lower ones stay valid.
           Indexes.Add( i );
         }
       }
 
+      // The due actions, taken while the indexes still point at them
+
+      Action[] due = Indexes.Select( i => Actions[i] ).ToArray( );
+
       // Now we remove from the actions
 
       for (int i = Indexes.Count - 1 ; i >= 0 ; i--) {
-
-        // Guards against indexing an emptied list, for example after a callback called Clear.
-        if (Actions.Count == 0) {
-          break;
-        }
 
         // Remove
         Actions.Remove( Actions[Indexes[i]] );
@@ -243,6 +239,13 @@ namespace Elder.Core {
       // And also clear these
 
       Indexes.Clear( );
+
+      // The callbacks run last, so one that adds or clears actions cannot shift the indexes
+      // above, and an action it adds waits for the next Update.
+
+      foreach (Action action in due) {
+        action.Callback( );
+      }
     }
 
     #region Constructor
