@@ -1,10 +1,16 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using App.Launcher;
 using Elder.Core;
 using Elder.Core.Interface;
+using Elder.Core.Network;
 using Elder.Core.Properties;
 using Elder.Core.Services;
 using Elder.Core.Storage;
@@ -126,6 +132,47 @@ namespace Game.Tests
                 Assert.False(Config.aqq());
                 Assert.False(Config.IsPageLoaded());
                 Assert.Equal(ItemFlags.Disabled, Menu(driver.Top<TitleScreen2>()).ItemStates[3]);
+            }
+        }
+
+        [Fact]
+        public async Task PhpReadsEachReplyAndFreesItsConnectionForTheNextCall()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            var script = new HttpListener();
+            script.Prefixes.Add(url);
+            script.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = script.GetContext();
+                        byte[] reply = Encoding.UTF8.GetBytes("reply");
+                        context.Response.ContentLength64 = reply.Length;
+                        context.Response.OutputStream.Write(reply, 0, reply.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch { } // stopped
+            }) { IsBackground = true }.Start();
+            try
+            {
+                // One call more than the two connections a host gets at a time
+                for (int i = 0; i < 3; i++)
+                {
+                    Task<string> call = Task.Run(() => NetworkManager.PHP(url, "a", "b"));
+                    Assert.Same(call, await Task.WhenAny(call, Task.Delay(10000)));
+                    Assert.Equal("reply", await call);
+                }
+            }
+            finally
+            {
+                script.Stop();
             }
         }
     }

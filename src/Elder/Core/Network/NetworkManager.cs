@@ -50,9 +50,11 @@ namespace Elder.Core.Network
 			write.Write(data, 0, data.Length);
 			write.Close();
 
-			var resp = request.GetResponse();
-			var stream = new StreamReader(resp.GetResponseStream());
-			return stream.ReadToEnd();
+			using (var resp = request.GetResponse())
+			using (var stream = new StreamReader(resp.GetResponseStream()))
+			{
+				return stream.ReadToEnd();
+			}
 		}
 
 		/// <summary>
