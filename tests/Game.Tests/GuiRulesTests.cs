@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Elder.Core;
 using Elder.Core.Interface;
 using Elder.Core.Screen;
@@ -138,6 +139,19 @@ namespace Game.Tests
                 scheduler.Add(() => kept++, "kept", 100d);
                 driver.Step(20);
                 Assert.Equal(new[] { 0, 1, 1 }, new[] { cleared, clearing, kept });
+            }
+        }
+
+        [Fact]
+        public void ABusyScreenRunningACallbackEndsWithItsProgressAtItsMaximum()
+        {
+            using (var driver = new GameDriver())
+            {
+                var busy = new BusyScreen(driver.Game, () => { });
+                driver.Screens.Add(busy);
+                Assert.True(SpinWait.SpinUntil(() => { driver.Step(); return busy.IsReady; }, 5000));
+                Assert.Equal(busy.Maximum, busy.Progress);
+                Assert.DoesNotContain(busy, driver.Screens.Screens);
             }
         }
     }

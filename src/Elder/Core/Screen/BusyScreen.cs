@@ -40,9 +40,8 @@ namespace Elder.Core.Screen
         /// </summary>
         public int Maximum
         {
-            // Throws if the screen was built without an argument list; Execute and Finished both
-            // allow arguments to be null.
-            get { return arguments.Length; }
+            // Zero without an argument list, as Execute and Finished leave Progress then.
+            get { return arguments != null ? arguments.Length : 0; }
         }
 
         /// <summary>
