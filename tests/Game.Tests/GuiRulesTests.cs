@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Elder.Core;
 using Elder.Core.Interface;
 using Elder.Core.Screen;
@@ -123,6 +124,34 @@ namespace Game.Tests
                 Assert.Equal(new[] { 2 }, chosen);
                 screen.Exit();
                 driver.Step(40);
+            }
+        }
+
+        [Fact]
+        public void AScheduledCallbackThatClearsAnotherOwnerFiresOnceAndLeavesTheOthersScheduled()
+        {
+            using (var driver = new GameDriver())
+            {
+                Scheduler scheduler = GameManager.Instance.Scheduler;
+                int cleared = 0, clearing = 0, kept = 0;
+                scheduler.Add(() => cleared++, "cleared", 100d);
+                scheduler.Add(() => { clearing++; scheduler.Clear("cleared"); }, "clearing", 10d);
+                scheduler.Add(() => kept++, "kept", 100d);
+                driver.Step(20);
+                Assert.Equal(new[] { 0, 1, 1 }, new[] { cleared, clearing, kept });
+            }
+        }
+
+        [Fact]
+        public void ABusyScreenRunningACallbackEndsWithItsProgressAtItsMaximum()
+        {
+            using (var driver = new GameDriver())
+            {
+                var busy = new BusyScreen(driver.Game, () => { });
+                driver.Screens.Add(busy);
+                Assert.True(SpinWait.SpinUntil(() => { driver.Step(); return busy.IsReady; }, 5000));
+                Assert.Equal(busy.Maximum, busy.Progress);
+                Assert.DoesNotContain(busy, driver.Screens.Screens);
             }
         }
     }
