@@ -14,6 +14,7 @@ using HiZenlafen.Gui;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using Screens;
 using Xunit;
 
@@ -61,6 +62,21 @@ namespace Game.Tests
             Assert.NotNull(driver.Top<NavigationScreen>());
             for (int i = 0; i < entry; i++) driver.Press(Keys.Down, 5);
             driver.Press(Keys.Enter);
+        }
+
+        /// <summary>
+        /// A media library of two artists with an album and a song each (a, b), as the next start reads it.
+        /// </summary>
+        static string UseLibrary()
+        {
+            string library = Path.Combine(Path.GetTempPath(), "game-tests-media-" + Guid.NewGuid().ToString("N"));
+            foreach (string song in new[] { "Alpha/One/a.mp3", "Beta/Two/b.mp3" })
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(library, song)));
+                File.WriteAllBytes(Path.Combine(library, song), new byte[0]);
+            }
+            Environment.SetEnvironmentVariable("XNA_MEDIA_LIBRARY", library);
+            return library;
         }
 
         static T Field<T>(object screen, string name) =>
@@ -167,13 +183,7 @@ namespace Game.Tests
         [Fact]
         public void VolumesApplyLiveAndTheMediaLibrarySourceIsThereAfterARestart()
         {
-            string library = Path.Combine(Path.GetTempPath(), "game-tests-media-" + Guid.NewGuid().ToString("N"));
-            foreach (string song in new[] { "Alpha/One/a.mp3", "Beta/Two/b.mp3" })
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(library, song)));
-                File.WriteAllBytes(Path.Combine(library, song), new byte[0]);
-            }
-            Environment.SetEnvironmentVariable("XNA_MEDIA_LIBRARY", library);
+            string library = UseLibrary();
             try
             {
                 WithStored(new Settings { Audio_VolumeSound = 50, Audio_VolumeMusic = 40, Audio_MediaLibraryUsage = MediaLibraryType.Artist, Audio_MediaLibrarySource = 1 }, () =>
@@ -215,6 +225,52 @@ namespace Game.Tests
             }
             finally
             {
+                Environment.SetEnvironmentVariable("XNA_MEDIA_LIBRARY", null);
+                Directory.Delete(library, true);
+            }
+        }
+
+        [Fact]
+        public void TheRandomLibraryPicksReachTheLastEntryAndFalseStopsThePlayer()
+        {
+            string library = UseLibrary();
+            File.WriteAllText(Path.Combine(library, "p1.m3u"), "Alpha/One/a.mp3");
+            File.WriteAllText(Path.Combine(library, "p2.m3u"), "Beta/Two/b.mp3");
+            try
+            {
+                WithStored(new Settings(), () =>
+                {
+                    using (var driver = new GameDriver())
+                    {
+                        MediaManager media = GameManager.Instance.MediaManager;
+                        // Two of each, the second holding song b: a random pick reaches it.
+                        foreach (MediaLibraryType type in new[] { MediaLibraryType.Playlist, MediaLibraryType.Album, MediaLibraryType.Artist, MediaLibraryType.Songs, MediaLibraryType.Unfiltered })
+                        {
+                            bool last = false;
+                            for (int i = 0; i < 40 && !last; i++)
+                            {
+                                media.Play(type);
+                                last = media.ActiveSong.Name == "b";
+                            }
+                            Assert.True(last, type.ToString());
+                        }
+                        // The library has no genres: nothing to pick, the player stays stopped.
+                        media.Play(MediaLibraryType.Genre);
+                        Assert.False(media.IsPlaying);
+
+                        media.Play(MediaLibraryType.Unfiltered);
+                        media.IsPlaying = false;
+                        Assert.Equal(MediaState.Stopped, MediaPlayer.State);
+                        media.Play(MediaLibraryType.Unfiltered);
+                        media.IsPaused = true;
+                        media.IsPlaying = false;
+                        Assert.Equal(MediaState.Stopped, MediaPlayer.State);
+                    }
+                });
+            }
+            finally
+            {
+                MediaPlayer.Stop();
                 Environment.SetEnvironmentVariable("XNA_MEDIA_LIBRARY", null);
                 Directory.Delete(library, true);
             }

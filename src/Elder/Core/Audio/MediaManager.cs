@@ -125,11 +125,12 @@ namespace Elder.Core.Audio
             {
                 return MediaPlayer.State != MediaState.Stopped;
             }
-            // The assigned value is never read. Any assignment resumes a paused song or starts
-            // library playback from a stopped state, and it does nothing while already playing.
+            // False stops playback. True resumes a paused song or starts library playback from a
+            // stopped state, and it does nothing while already playing.
             set
             {
-                if (MediaPlayer.State == MediaState.Paused) MediaPlayer.Resume();
+                if (!value) Stop();
+                else if (MediaPlayer.State == MediaState.Paused) MediaPlayer.Resume();
                 else if (MediaPlayer.State == MediaState.Stopped)
                 {
                     // This starts playback from the settings-driven overload, so it follows the
@@ -301,8 +302,8 @@ namespace Elder.Core.Audio
             // Start at a random song if shuffle is turned on.
             bool shuffle = GameManager.Instance.Settings.Audio_UseMediaLibraryShuffle;
 
-            // Playback is stopped first, so usage Off, or a type with no case here, leaves the
-            // player stopped.
+            // Playback is stopped first, so usage Off, a type with no case here, or a type with
+            // nothing to choose from leaves the player stopped.
             Stop();
 
             // Each collection case picks a random item of that type. The starting song within it
@@ -311,37 +312,42 @@ namespace Elder.Core.Audio
             {
                 case MediaLibraryType.Playlist:
                     // Random playlist.
-                    int playlist = MathUtils.Randomizer.Next(0, Songs.Playlists.Count - 1);
-                    MediaPlayer.Play(Songs.Playlists[playlist].Songs, shuffle ? MathUtils.Randomizer.Next(0, Songs.Playlists[playlist].Songs.Count - 1) : 0);
+                    if (Songs.Playlists.Count == 0) break;
+                    int playlist = MathUtils.Randomizer.Next(0, Songs.Playlists.Count);
+                    MediaPlayer.Play(Songs.Playlists[playlist].Songs, shuffle ? MathUtils.Randomizer.Next(0, Songs.Playlists[playlist].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Album:
                     // Random album.
-                    int album = MathUtils.Randomizer.Next(0, Songs.Albums.Count - 1);
-                    MediaPlayer.Play(Songs.Albums[album].Songs, shuffle ? MathUtils.Randomizer.Next(0, Songs.Albums[album].Songs.Count - 1) : 0);
+                    if (Songs.Albums.Count == 0) break;
+                    int album = MathUtils.Randomizer.Next(0, Songs.Albums.Count);
+                    MediaPlayer.Play(Songs.Albums[album].Songs, shuffle ? MathUtils.Randomizer.Next(0, Songs.Albums[album].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Artist:
                     // Random artist.
-                    int artist = MathUtils.Randomizer.Next(0, Songs.Artists.Count - 1);
-                    MediaPlayer.Play(Songs.Artists[artist].Songs, shuffle ? MathUtils.Randomizer.Next(0, Songs.Artists[artist].Songs.Count - 1) : 0);
+                    if (Songs.Artists.Count == 0) break;
+                    int artist = MathUtils.Randomizer.Next(0, Songs.Artists.Count);
+                    MediaPlayer.Play(Songs.Artists[artist].Songs, shuffle ? MathUtils.Randomizer.Next(0, Songs.Artists[artist].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Genre:
                     // Random genre.
-                    int genre = MathUtils.Randomizer.Next(0, Songs.Genres.Count - 1);
-                    MediaPlayer.Play(Songs.Genres[genre].Songs, shuffle ? MathUtils.Randomizer.Next(0, Songs.Genres[genre].Songs.Count - 1) : 0);
+                    if (Songs.Genres.Count == 0) break;
+                    int genre = MathUtils.Randomizer.Next(0, Songs.Genres.Count);
+                    MediaPlayer.Play(Songs.Genres[genre].Songs, shuffle ? MathUtils.Randomizer.Next(0, Songs.Genres[genre].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Songs:
                     // Random song.
-                    int song = MathUtils.Randomizer.Next(0, Songs.Songs.Count - 1);
+                    if (Songs.Songs.Count == 0) break;
+                    int song = MathUtils.Randomizer.Next(0, Songs.Songs.Count);
                     MediaPlayer.Play(Songs.Songs[song]);
                     break;
 
                 case MediaLibraryType.Unfiltered:
                     // All songs, starting at a random one.
-                    int unfiltered = MathUtils.Randomizer.Next(0, Songs.Songs.Count - 1);
+                    int unfiltered = MathUtils.Randomizer.Next(0, Songs.Songs.Count);
                     MediaPlayer.Play(Songs.Songs, unfiltered);
                     break;
 
@@ -370,22 +376,22 @@ namespace Elder.Core.Audio
             {
                 case MediaLibraryType.Playlist:
                     // Play the songs from the specified playlist ID.
-                    MediaPlayer.Play(Songs.Playlists[source].Songs, random ? MathUtils.Randomizer.Next(0, Songs.Playlists[source].Songs.Count - 1) : 0);
+                    MediaPlayer.Play(Songs.Playlists[source].Songs, random ? MathUtils.Randomizer.Next(0, Songs.Playlists[source].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Album:
                     // Play the songs from the specified album ID.
-                    MediaPlayer.Play(Songs.Albums[source].Songs, random ? MathUtils.Randomizer.Next(0, Songs.Albums[source].Songs.Count - 1) : 0);
+                    MediaPlayer.Play(Songs.Albums[source].Songs, random ? MathUtils.Randomizer.Next(0, Songs.Albums[source].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Artist:
                     // Play the songs from the specified artist ID.
-                    MediaPlayer.Play(Songs.Artists[source].Songs, random ? MathUtils.Randomizer.Next(0, Songs.Artists[source].Songs.Count - 1) : 0);
+                    MediaPlayer.Play(Songs.Artists[source].Songs, random ? MathUtils.Randomizer.Next(0, Songs.Artists[source].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Genre:
                     // Play the songs from the specified genre ID.
-                    MediaPlayer.Play(Songs.Genres[source].Songs, random ? MathUtils.Randomizer.Next(0, Songs.Genres[source].Songs.Count - 1) : 0);
+                    MediaPlayer.Play(Songs.Genres[source].Songs, random ? MathUtils.Randomizer.Next(0, Songs.Genres[source].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Songs:
@@ -395,7 +401,7 @@ namespace Elder.Core.Audio
 
                 case MediaLibraryType.Unfiltered:
                     // Play all songs.
-                    MediaPlayer.Play(Songs.Songs, random ? MathUtils.Randomizer.Next(0, Songs.Songs.Count - 1) : 0);
+                    MediaPlayer.Play(Songs.Songs, random ? MathUtils.Randomizer.Next(0, Songs.Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Off:
