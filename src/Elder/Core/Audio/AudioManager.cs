@@ -25,6 +25,7 @@ namespace Elder.Core.Audio {
         }
 
         public Cue Play2D(string name) {
+            if(this.soundBank == null) return null;
             Cue cue = this.soundBank.GetCue(name);
             cue.Play();
             this.sounds.Add(cue);
@@ -33,6 +34,8 @@ namespace Elder.Core.Audio {
 
         public Cue Play3D(string name, IAudioEmitter emitter) {
             CueEntry item;
+
+            if(this.soundBank == null) return null;
 
             // Entries are reused from the pool that Update fills with finished 3D sounds.
             if(this.soundPool.Count > 0) {
@@ -67,6 +70,8 @@ namespace Elder.Core.Audio {
         }
 
         public void PlayMusic(string name) {
+            if(this.soundBank == null) return;
+
             // Only one music cue is kept, so starting a track disposes the previous one.
             if(this.music != null) {
                 this.music.Dispose();
@@ -135,8 +140,8 @@ namespace Elder.Core.Audio {
 
         public override void Initialize() {
             try {
-                // Any failure here is swallowed, which can leave the engine or banks null. Update
-                // checks only the engine.
+                // Any failure here is swallowed, which can leave the engine or banks null, and the
+                // game runs silent: Update checks the engine, the Play methods the sound bank.
                 this.audioEngine = new AudioEngine(StringDecryptor.DecryptString2(11656));
                 
                 this.waveBank = new WaveBank(this.audioEngine, StringDecryptor.DecryptString2(11660));
