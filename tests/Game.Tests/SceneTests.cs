@@ -157,6 +157,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WorldSettersAndTheLocalMatrixAgreeWithTheScaledParentChain()
+        {
+            var grandparent = new SceneNode();
+            var parent = grandparent.CreateChild<SceneNode>("parent");
+            var child = parent.CreateChild<SceneNode>("child");
+            grandparent.LocalScale = new Vector3(2f);
+            parent.LocalPosition = new Vector3(1f, 0f, 0f);
+            parent.LocalScale = new Vector3(3f);
+
+            // The local matrix follows a local change at once.
+            Near(Vector3.Zero, child.Local.Translation);
+            child.LocalPosition = new Vector3(0f, 4f, 0f);
+            Near(new Vector3(0f, 4f, 0f), child.Local.Translation);
+
+            // World values set under the scaled chain read back as set.
+            child.WorldPosition = new Vector3(14f, 0f, 0f);
+            Near(new Vector3(14f, 0f, 0f), child.WorldPosition);
+            child.WorldScale = new Vector3(12f);
+            Near(new Vector3(12f), child.WorldScale);
+
+            // Without scale inheritance too.
+            child.InheritScale = false;
+            child.WorldPosition = new Vector3(5f, 0f, 0f);
+            Near(new Vector3(5f, 0f, 0f), child.WorldPosition);
+            child.WorldScale = new Vector3(5f);
+            Near(new Vector3(5f), child.WorldScale);
+        }
+
+        [Fact]
         public void ANodesWorldBoxIsItsEntitiesBoxesMovedWithItAndDoesNotKeepOldBoxes()
         {
             var node = new SceneNode();

@@ -485,7 +485,13 @@ namespace Elder.Core.SceneGraph
         /// </summary>
         public Matrix Local
         {
-            get => localMatrix;
+            get
+            {
+                // Ensure the local matrix is up to date
+                EnsureTransformationUpdate();
+
+                return localMatrix;
+            }
             set
             {
                 // Decompose it to local transformation
@@ -772,13 +778,13 @@ namespace Elder.Core.SceneGraph
                 return GetWorldTransform().Position;
             }
             // The world position is turned into parent-local space by removing the parent's
-            // translation, rotation, then scale. This divides by the parent's local scale, not its
-            // world scale, and a zero scale component yields infinity.
+            // translation, then its world scale (when inherited), then its rotation, the reverse of
+            // RefreshMatrix. A zero scale component yields infinity.
             set
             {
                 // Undo world transform
                 if (parent != null)
-                    value = Vector3.Divide(Vector3.Transform(value - parent.WorldPosition, Quaternion.Inverse(parent.WorldOrientation)), parent.LocalScale);
+                    value = Vector3.Transform(Vector3.Divide(value - parent.WorldPosition, InheritScale ? parent.WorldScale : Vector3.One), Quaternion.Inverse(parent.WorldOrientation));
 
                 localTransform.Position = value;
 
@@ -827,13 +833,12 @@ namespace Elder.Core.SceneGraph
 
                 return GetWorldTransform().Scale;
             }
-            // The divisor is the parent's local scale, so under a deeper scaled chain the result
-            // differs from the true world scale.
+            // The divisor is the parent's world scale, which a node not inheriting scale ignores.
             set
             {
                 // Undo world scale
-                if (parent != null)
-                    value = Vector3.Divide(value, parent.LocalScale);
+                if (parent != null && InheritScale)
+                    value = Vector3.Divide(value, parent.WorldScale);
 
                 localTransform.Scale = value;
 
@@ -2180,8 +2185,7 @@ namespace Elder.Core.SceneGraph
                     worldTransform = localTransform;
                 }
 
-                // Both matrices are rebuilt only on this path, so the Local getter returns a stale
-                // matrix until a refresh has run.
+                // Both matrices are rebuilt only on this path; the Local getter refreshes first.
                 worldMatrix = worldTransform.Matrix;
                 localMatrix = localTransform.Matrix;
 
