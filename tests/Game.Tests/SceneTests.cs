@@ -4,6 +4,7 @@ using Elder.Core.Entities;
 using Elder.Core.Graphic;
 using Elder.Core.SceneGraph;
 using Elder.Core.Screen;
+using Elder.Core.Spatial;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
@@ -183,6 +184,17 @@ namespace Game.Tests
             Near(new Vector3(5f, 0f, 0f), child.WorldPosition);
             child.WorldScale = new Vector3(5f);
             Near(new Vector3(5f), child.WorldScale);
+        }
+
+        [Fact]
+        public void AnOctreeNodeIsEmptyUntilItHoldsAnItem()
+        {
+            var node = (OctreeNode<int>)Activator.CreateInstance(typeof(OctreeNode<int>), true);
+            Assert.True(node.IsEmpty());
+            Vector3 position = Vector3.Zero;
+            int item = 1;
+            node.Insert(ref position, ref item, 1f);
+            Assert.False(node.IsEmpty());
         }
 
         [Fact]

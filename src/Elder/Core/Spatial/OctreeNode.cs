@@ -21,7 +21,7 @@ internal class OctreeNode<T>
     [MethodImpl(MethodImplOptions.NoInlining)]
         public Vector3 GetSize() { return bounds.Max - bounds.Min; }
     [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool IsEmpty() { return items.Count == 0; }
+        public bool IsEmpty() { return items == null || items.Count == 0; }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
         public void Insert(ref Vector3 position, ref T item, float minSize)
