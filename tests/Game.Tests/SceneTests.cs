@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using Elder.Core;
 using Elder.Core.Entities;
 using Elder.Core.Graphic;
@@ -96,6 +98,15 @@ namespace Game.Tests
                     ctx.LoadContent();
                     driver.Step(5);
                     Assert.Equal(new BoundingBox(new Vector3(-1f, -0.5f, -1f), new Vector3(7f, 1.5f, 1f)), Scene.sceneBounds);
+
+                    // Disposed, an HDR back buffer releases every target, buffer and the effect it made.
+                    var hdr = new BBuffer(ctx.GraphicDevice);
+                    var made = typeof(BBuffer).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Select(f => f.GetValue(hdr))
+                        .SelectMany(v => v as RenderTarget2D[] ?? new[] { v }).OfType<GraphicsResource>().ToList();
+                    hdr.Dispose();
+                    Assert.Contains(made, r => r is Effect);
+                    Assert.Contains(made, r => r is VertexBuffer);
+                    Assert.All(made, r => Assert.True(r.IsDisposed, r.GetType().Name));
 
                     // Looking away, nothing is drawn.
                     ctx.Camera.Rotate(180f, 0f, 0f);

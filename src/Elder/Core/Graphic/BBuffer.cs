@@ -752,8 +752,8 @@ namespace Elder.Core.Graphic
         }
 
         /// <summary>
-        /// Releases the resolve texture, scene target and private depth buffer, and nulls them so a
-        /// second pass skips them.
+        /// Releases the resolve texture, the render targets, private depth buffer, quad buffers and
+        /// the content manager with its effect, and nulls them so a second pass skips them.
         /// </summary>
         protected virtual bool Disposing()
         {
@@ -771,6 +771,44 @@ namespace Elder.Core.Graphic
             {
                 workDepthStencil.Dispose();
                 workDepthStencil = null;
+            }
+            if (selectBrightSource != null)
+            {
+                selectBrightSource.Dispose();
+                selectBrightSource = null;
+            }
+            if (workHDR != null)
+            {
+                workHDR.Dispose();
+                workHDR = null;
+            }
+            if (workLDR != null)
+            {
+                workLDR.Dispose();
+                workLDR = null;
+            }
+            if (blurs != null)
+            {
+                foreach (RenderTarget2D blur in blurs)
+                    blur.Dispose();
+                blurs = null;
+            }
+            if (vertexBuffer != null)
+            {
+                vertexBuffer.Dispose();
+                vertexBuffer = null;
+            }
+            if (vertexDeclaration != null)
+            {
+                vertexDeclaration.Dispose();
+                vertexDeclaration = null;
+            }
+            if (content != null)
+            {
+                // Unloading the content manager releases the effect it loaded.
+                content.Dispose();
+                content = null;
+                effect = null;
             }
 
             return true;
