@@ -1,9 +1,12 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using Elder.Core;
 using Elder.Core.Entities;
 using Elder.Core.Graphic;
 using Elder.Core.SceneGraph;
 using Elder.Core.Screen;
+using Elder.Core.Spatial;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
@@ -96,6 +99,15 @@ namespace Game.Tests
                     driver.Step(5);
                     Assert.Equal(new BoundingBox(new Vector3(-1f, -0.5f, -1f), new Vector3(7f, 1.5f, 1f)), Scene.sceneBounds);
 
+                    // Disposed, an HDR back buffer releases every target, buffer and the effect it made.
+                    var hdr = new BBuffer(ctx.GraphicDevice);
+                    var made = typeof(BBuffer).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Select(f => f.GetValue(hdr))
+                        .SelectMany(v => v as RenderTarget2D[] ?? new[] { v }).OfType<GraphicsResource>().ToList();
+                    hdr.Dispose();
+                    Assert.Contains(made, r => r is Effect);
+                    Assert.Contains(made, r => r is VertexBuffer);
+                    Assert.All(made, r => Assert.True(r.IsDisposed, r.GetType().Name));
+
                     // Looking away, nothing is drawn.
                     ctx.Camera.Rotate(180f, 0f, 0f);
                     driver.Step();
@@ -154,6 +166,46 @@ namespace Game.Tests
             Near(new Vector3(7f, 5f, 0f), child.WorldPosition);
             Near(new Vector3(7f, 7f, 0f), grandchild.WorldPosition);
             Assert.Equal("RootNode.other.child.grandchild", grandchild.FullName);
+        }
+
+        [Fact]
+        public void WorldSettersAndTheLocalMatrixAgreeWithTheScaledParentChain()
+        {
+            var grandparent = new SceneNode();
+            var parent = grandparent.CreateChild<SceneNode>("parent");
+            var child = parent.CreateChild<SceneNode>("child");
+            grandparent.LocalScale = new Vector3(2f);
+            parent.LocalPosition = new Vector3(1f, 0f, 0f);
+            parent.LocalScale = new Vector3(3f);
+
+            // The local matrix follows a local change at once.
+            Near(Vector3.Zero, child.Local.Translation);
+            child.LocalPosition = new Vector3(0f, 4f, 0f);
+            Near(new Vector3(0f, 4f, 0f), child.Local.Translation);
+
+            // World values set under the scaled chain read back as set.
+            child.WorldPosition = new Vector3(14f, 0f, 0f);
+            Near(new Vector3(14f, 0f, 0f), child.WorldPosition);
+            child.WorldScale = new Vector3(12f);
+            Near(new Vector3(12f), child.WorldScale);
+
+            // Without scale inheritance too.
+            child.InheritScale = false;
+            child.WorldPosition = new Vector3(5f, 0f, 0f);
+            Near(new Vector3(5f, 0f, 0f), child.WorldPosition);
+            child.WorldScale = new Vector3(5f);
+            Near(new Vector3(5f), child.WorldScale);
+        }
+
+        [Fact]
+        public void AnOctreeNodeIsEmptyUntilItHoldsAnItem()
+        {
+            var node = (OctreeNode<int>)Activator.CreateInstance(typeof(OctreeNode<int>), true);
+            Assert.True(node.IsEmpty());
+            Vector3 position = Vector3.Zero;
+            int item = 1;
+            node.Insert(ref position, ref item, 1f);
+            Assert.False(node.IsEmpty());
         }
 
         [Fact]
