@@ -400,9 +400,8 @@ namespace Elder.Core.Input
                         // has the left mouse button been pressed?
                         case MouseSignal.ButtonLeft:
 
-                            // CheckButtonPressed also requires this player's gamepad to be
-                            // connected, so with no pad attached mouse buttons always read 0.
-                            if (CheckButtonPressed(playerIndex, currentMouseState.LeftButton) == true)
+                            // Mouse buttons count whether or not a gamepad is connected.
+                            if (currentMouseState.LeftButton == ButtonState.Pressed)
                             {
                                 return 1;
                             }
@@ -414,7 +413,7 @@ namespace Elder.Core.Input
                         // has the right mouse button been pressed?
                         case MouseSignal.ButtonRight:
 
-                            if (CheckButtonPressed(playerIndex, currentMouseState.RightButton) == true)
+                            if (currentMouseState.RightButton == ButtonState.Pressed)
                             {
                                 return 1;
                             }
@@ -426,7 +425,7 @@ namespace Elder.Core.Input
                         // has the middle mouse button been pressed?
                         case MouseSignal.ButtonMiddle:
 
-                            if (CheckButtonPressed(playerIndex, currentMouseState.MiddleButton) == true)
+                            if (currentMouseState.MiddleButton == ButtonState.Pressed)
                             {
                                 return 1;
                             }
@@ -724,7 +723,7 @@ namespace Elder.Core.Input
 
                             // Edge detection compares against the mouse state saved in the
                             // previous Update.
-                            if (CheckButtonPressed(playerIndex, currentMouseState.LeftButton, previousMouseState.LeftButton) == true)
+                            if (currentMouseState.LeftButton == ButtonState.Pressed && previousMouseState.LeftButton != ButtonState.Pressed)
                             {
                                 return 1;
                             }
@@ -736,7 +735,7 @@ namespace Elder.Core.Input
                         // has the right mouse button been pressed?
                         case MouseSignal.ButtonRight:
 
-                            if (CheckButtonPressed(playerIndex, currentMouseState.RightButton, previousMouseState.RightButton) == true)
+                            if (currentMouseState.RightButton == ButtonState.Pressed && previousMouseState.RightButton != ButtonState.Pressed)
                             {
                                 return 1;
                             }
@@ -748,7 +747,7 @@ namespace Elder.Core.Input
                         // has the middle mouse button been pressed?
                         case MouseSignal.ButtonMiddle:
 
-                            if (CheckButtonPressed(playerIndex, currentMouseState.MiddleButton, previousMouseState.MiddleButton) == true)
+                            if (currentMouseState.MiddleButton == ButtonState.Pressed && previousMouseState.MiddleButton != ButtonState.Pressed)
                             {
                                 return 1;
                             }
@@ -1176,8 +1175,7 @@ namespace Elder.Core.Input
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool CheckButtonPressed(PlayerIndex playerIndex, ButtonState currentButtonState)
         {
-            // Every button helper returns false when this player's pad is disconnected; this also
-            // applies to mouse buttons, because they go through this helper too.
+            // Every button helper returns false when this player's pad is disconnected.
             if (IsConnected(playerIndex) == true)
             {
                 return currentButtonState == ButtonState.Pressed;

@@ -108,9 +108,6 @@ namespace Elder.Core.Input
 			// gives capitals and shifted symbols. Caps lock is tested as a key being down, not as
 			// the toggle state, so it only has effect while held.
 			bool flag = this.IsKeyPressRaised(Keys.LeftShift, false) || this.IsKeyPressRaised(Keys.RightShift, false) || this.IsKeyPressRaised(Keys.CapsLock, false);
-			// Num lock must be held down in the same frame for number pad digits to be added. Its
-			// toggle state is not read.
-			bool flag1 = this.IsKeyPressRaised(Keys.NumLock, false);
 			Keys[] pressedKeys = this.currentKeyboardState.GetPressedKeys();
 			// Backspace runs before the length check, so a full value can still shrink. It fires
 			// once per press, not on repeat, and does nothing on an empty value.
@@ -118,18 +115,17 @@ namespace Elder.Core.Input
 			{
 				this.value = this.value.Remove(this.value.Length - 1, 1);
 			}
-			// The limit is checked once per frame, before any key is added. If several new keys
-			// arrive in the same frame, the value can pass maxLength: with maxLength 5 and value
-			// "abcd", pressing X and Y together gives "abcdxy". With the default of -1 the
-			// equality never holds, so there is no limit.
-			if (this.value.Length == this.maxLength)
-			{
-				return;
-			}
 			// Characters are appended in the order GetPressedKeys returns them, not in the order
 			// they were typed.
 			for (int num = 0; num < pressedKeys.Length; num++)
 			{
+				// The limit is checked before each key, so several new keys in one frame stop at
+				// maxLength: with maxLength 5 and value "abcd", pressing X and Y together gives
+				// "abcdx". With the default of -1 the equality never holds, so there is no limit.
+				if (this.value.Length == this.maxLength)
+				{
+					break;
+				}
 				// Only keys that went down this frame add characters. Holding a key adds its
 				// character once and never repeats it.
 				if (!this.IsKeyPressRaised(pressedKeys[num]))
@@ -329,88 +325,58 @@ namespace Elder.Core.Input
 						this.value = string.Concat(this.value, (flag ? 'Z' : 'z'));
 						break;
 					}
+					// Number pad digit codes arrive only while num lock is on; with it off the same
+					// keys send the arrows, Home, End and so on.
 					case Keys.NumPad0:
 					{
-						if (flag1)
-						{
-							this.value = string.Concat(this.value, '0');
-						}
+						this.value = string.Concat(this.value, '0');
 						break;
 					}
 					case Keys.NumPad1:
 					{
-						if (flag1)
-						{
-							this.value = string.Concat(this.value, '1');
-						}
+						this.value = string.Concat(this.value, '1');
 						break;
 					}
 					case Keys.NumPad2:
 					{
-						if (flag1)
-						{
-							this.value = string.Concat(this.value, '2');
-						}
+						this.value = string.Concat(this.value, '2');
 						break;
 					}
 					case Keys.NumPad3:
 					{
-						if (flag1)
-						{
-							this.value = string.Concat(this.value, '3');
-						}
+						this.value = string.Concat(this.value, '3');
 						break;
 					}
 					case Keys.NumPad4:
 					{
-						if (flag1)
-						{
-							this.value = string.Concat(this.value, '4');
-						}
+						this.value = string.Concat(this.value, '4');
 						break;
 					}
 					case Keys.NumPad5:
 					{
-						if (flag1)
-						{
-							this.value = string.Concat(this.value, '5');
-						}
+						this.value = string.Concat(this.value, '5');
 						break;
 					}
 					case Keys.NumPad6:
 					{
-						if (flag1)
-						{
-							this.value = string.Concat(this.value, '6');
-						}
+						this.value = string.Concat(this.value, '6');
 						break;
 					}
 					case Keys.NumPad7:
 					{
-						if (flag1)
-						{
-							this.value = string.Concat(this.value, '7');
-						}
+						this.value = string.Concat(this.value, '7');
 						break;
 					}
 					case Keys.NumPad8:
 					{
-						if (flag1)
-						{
-							this.value = string.Concat(this.value, '8');
-						}
+						this.value = string.Concat(this.value, '8');
 						break;
 					}
 					case Keys.NumPad9:
 					{
-						if (flag1)
-						{
-							this.value = string.Concat(this.value, '9');
-						}
+						this.value = string.Concat(this.value, '9');
 						break;
 					}
-					// The number pad operator keys add their symbols whether or not num lock is
-					// held.
 					case Keys.Multiply:
 					{
 						this.value = string.Concat(this.value, '*');
