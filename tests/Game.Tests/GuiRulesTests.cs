@@ -125,5 +125,74 @@ namespace Game.Tests
                 driver.Step(40);
             }
         }
+
+        [Fact]
+        public void RemovingAButtonKeepsTheHighlightOnAButtonOfTheList()
+        {
+            var list = new ButtonList("buttons", null);
+            var a = new ButtonBase("a", null);
+            var b = new ButtonBase("b", null);
+            var c = new ButtonBase("c", null);
+            list.AddButton(a);
+            list.AddButton(b);
+            list.AddButton(c);
+            list.Selected = 2;
+
+            list.RemoveButton(c);
+            Assert.Equal(1, list.Selected);
+            Assert.True(b.Selected);
+            list.RemoveButton(a);
+            Assert.Equal(0, list.Selected);
+            list.Decrement();
+            list.Increment();
+            Assert.True(b.Selected);
+        }
+
+        [Fact]
+        public void AnOptionsSpinListStepsNoChoicesOnAHeadingAndReloadsItsItemsInLine()
+        {
+            var changes = new List<int>();
+            var list = new OptionsSpinList("options", new[] { "S12092=Sound:On;Off|Video:S12096" }, null, null, (item, choice) => changes.Add(item));
+            list.LoadContent(null);
+            list.Selected = 1;
+            list.IncrementOption();
+            Assert.Empty(changes);
+
+            Assert.True(list.SetInitial("Sound", "Off"));
+            list.UnloadContent();
+            list.LoadContent(null);
+            Assert.Equal(2, list.Count);
+            Assert.Equal("On", list.GetValue("Sound"));
+            Assert.Equal(0, list.GetValueIndex("Sound"));
+        }
+
+        [Fact]
+        public void TextAndOptionListRowsAreTheWidgetWideAndOneLineHigh()
+        {
+            using (var driver = new GameDriver())
+            {
+                var text = new TextList("text", new[] { "Position=0 0", "Size=300 100", "Font=Content/Fonts/Default", "Items=a|b" });
+                var options = new OptionList("options", new[] { "Position=0 0", "Size=300 100", "fontname=Content/Fonts/Default" });
+                text.LoadContent(driver.Screens.ContentManager);
+                options.LoadContent(driver.Screens.ContentManager);
+
+                Assert.Equal(new Microsoft.Xna.Framework.Point(300, text.Font.LineHeight), text.ItemSize);
+                Assert.Equal(new Microsoft.Xna.Framework.Point(300, options.Font.LineHeight), options.ItemSize);
+            }
+        }
+
+        [Fact]
+        public void WrappedTextKeepsEachInputLineOnItsOwnLine()
+        {
+            using (var driver = new GameDriver())
+            {
+                var text = new Text("text", new[] { "Font=Content/Fonts/Default" });
+                text.LoadContent(driver.Screens.ContentManager);
+                var lines = new Elder.Core.Collections.StringCollection { "one", "two" };
+
+                text.SetText(lines, 1000);
+                Assert.Equal(new[] { "one ", "two " }, text.Lines);
+            }
+        }
     }
 }

@@ -86,12 +86,18 @@ namespace Elder.Core.Interface
         /// <summary> Removes a button from the button list. </summary>
         public void RemoveButton(ButtonBase button)
         {
-            // Removing a button does not adjust mSelected, so the highlight index may point past
-            // the end afterwards.
-            if (!mButtons.Contains(button))
+            // The highlight index follows its button; removing the highlighted button hands its
+            // highlight to the one that takes its place, or to the new last one.
+            int index = mButtons.IndexOf(button);
+            if (index < 0)
                 return;
+            bool wasSelected = index == mSelected;
             RemoveWidget(button);
-            mButtons.Remove(button);
+            mButtons.RemoveAt(index);
+            if (index < mSelected || (mSelected == mButtons.Count && mSelected > 0))
+                mSelected--;
+            if (wasSelected && mButtons.Count > 0)
+                mButtons[mSelected].Selected = button.Selected;
         }
         /// <summary> Selects the currently highlighted button. </summary>
         public void Select()

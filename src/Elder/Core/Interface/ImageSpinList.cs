@@ -203,16 +203,15 @@ namespace Elder.Core.Interface
                     // If disabled change the scale and color.
                     if( IsItemDisabled( i ) )
                     {
-                        modColor = Elder.Core.Helper.MathUtils.Interpolate( InactiveDisabledColor, ActiveDisabledColor, spinTicks );
-                        // The scale runs from ActiveScale to InactiveScale here, the reverse of
-                        // the selected item, so the old and new selections shrink and grow over
-                        // the same spinTicks. The colour keeps the same direction as for the
-                        // selected item.
+                        modColor = Elder.Core.Helper.MathUtils.Interpolate( ActiveDisabledColor, InactiveDisabledColor, spinTicks );
+                        // Colour and scale run from active to inactive here, the reverse of the
+                        // selected item, so the old and new selections fade and shrink, brighten
+                        // and grow over the same spinTicks.
                         scaleValue = Elder.Core.Helper.MathUtils.Interpolate( ActiveScale, InactiveScale, spinTicks );
                     }
                     else
                     {
-                        modColor = Elder.Core.Helper.MathUtils.Interpolate( InactiveColor, ActiveColor, spinTicks );
+                        modColor = Elder.Core.Helper.MathUtils.Interpolate( ActiveColor, InactiveColor, spinTicks );
                         scaleValue =  Elder.Core.Helper.MathUtils.Interpolate( ActiveScale, InactiveScale, spinTicks );
                     }
                 }

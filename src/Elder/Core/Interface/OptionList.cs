@@ -82,9 +82,9 @@ namespace Elder.Core.Interface
 
         public void IncrementOption()
         {
-            // The last value is a hard stop, and values do not wrap around. On a heading row the
-            // length check would throw, because the value array is null.
-            if (optionIndices[this.Selected] >= optionValues[this.Selected].Length - 1) { return; }
+            // The last value is a hard stop, and values do not wrap around. A heading row has no
+            // values to step to.
+            if (optionValues[this.Selected] == null || optionIndices[this.Selected] >= optionValues[this.Selected].Length - 1) { return; }
 
             optionIndices[this.Selected] = optionIndices[this.Selected] + 1;
 
@@ -143,8 +143,8 @@ namespace Elder.Core.Interface
             get
             {
                 Point output = Point.Zero;
-                output.X = this.font.LineHeight;
-                output.Y = (int)Absolute.Width;
+                output.X = (int)Absolute.Width;
+                output.Y = this.font.LineHeight;
                 return output;
             }
         }

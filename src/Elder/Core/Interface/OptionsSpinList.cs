@@ -133,8 +133,9 @@ namespace Elder.Core.Interface
 
         public void IncrementOption()
         {
-            // Stepping stops at the last choice. With three choices the highest index is 2.
-            if (selectedIndex[Selected] >= options[Selected].Length - 1)
+            // Stepping stops at the last choice. With three choices the highest index is 2. An
+            // item with no choices has nothing to step to.
+            if (options[Selected] == null || selectedIndex[Selected] >= options[Selected].Length - 1)
                 return;
 
             selectedIndex[Selected] = ++selectedIndex[Selected];
@@ -404,12 +405,14 @@ namespace Elder.Core.Interface
         }
 
         /// <summary>
-        /// Only the item names are cleared, so options and selectedIndex stay filled; loading again
-        /// adds items after them and the lists no longer line up.
+        /// The item names, their choices and selected indices are cleared together, so loading
+        /// again starts them in line.
         /// </summary>
         public override void UnloadContent()
         {
             itemsToShow.Clear();
+            options.Clear();
+            selectedIndex.Clear();
 
             if (font != null)
                 font.Dispose();

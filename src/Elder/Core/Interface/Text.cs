@@ -137,11 +137,14 @@ namespace Elder.Core.Interface
                         totLen = calcLen;
                     }
                 }
-            }
 
-            if (!String.IsNullOrEmpty(line))
-            {
-                TextLines.Add(line);
+                // each input line ends its own output line
+                if (!String.IsNullOrEmpty(line))
+                {
+                    TextLines.Add(line);
+                    line = String.Empty;
+                    totLen = 0;
+                }
             }
         }
         public override int TypeId => GetType().Name.GetHashCode();

@@ -80,8 +80,8 @@ namespace Elder.Core.Interface
             get {
                 var itemSize = Point.Zero;
 
-                itemSize.X = m_pFont.LineHeight;
-                itemSize.Y = (int)Absolute.Width;
+                itemSize.X = (int)Absolute.Width;
+                itemSize.Y = m_pFont.LineHeight;
 
                 return itemSize;
             }
