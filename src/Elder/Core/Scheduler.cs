@@ -205,7 +205,7 @@ namespace Elder.Core {
     /// <param name="time">The gametime for this update.</param>
     public void Update (GameTime time) {
 
-      // Do the decreasing and invoke the callbacks that are due
+      // Do the decreasing and collect the actions that are due
       // NOTE: Do not remove anything from the list directly in this loop!
 
       double time_decr = time.ElapsedGameTime.TotalMilliseconds;

@@ -126,8 +126,8 @@ namespace Elder.Core.Entities
             // offsets stay zero.
             if ( !isStatic )
             {
-                // Stick Y is negated because forward movement is along negative Z in this move
-                // vector.
+                // Stick Y is negated because InputManager reports a stick pushed up as negative, and
+                // the move vector's Z runs along the camera's facing.
                 moveZ = -InputManager.GetState( PlayerIndex.One, "TurnY" ) * time * movementSpeed;
                 moveX = InputManager.GetState( PlayerIndex.One, "TurnX" ) * time * movementSpeed;
             }

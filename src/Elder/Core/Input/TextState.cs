@@ -118,18 +118,17 @@ namespace Elder.Core.Input
 			{
 				this.value = this.value.Remove(this.value.Length - 1, 1);
 			}
-			// The limit is checked once per frame, before any key is added. If several new keys
-			// arrive in the same frame, the value can pass maxLength: with maxLength 5 and value
-			// "abcd", pressing X and Y together gives "abcdxy". With the default of -1 the
-			// equality never holds, so there is no limit.
-			if (this.value.Length == this.maxLength)
-			{
-				return;
-			}
 			// Characters are appended in the order GetPressedKeys returns them, not in the order
 			// they were typed.
 			for (int num = 0; num < pressedKeys.Length; num++)
 			{
+				// The limit is checked before each key, so several new keys in one frame stop at
+				// maxLength: with maxLength 5 and value "abcd", pressing X and Y together gives
+				// "abcdx". With the default of -1 the equality never holds, so there is no limit.
+				if (this.value.Length == this.maxLength)
+				{
+					break;
+				}
 				// Only keys that went down this frame add characters. Holding a key adds its
 				// character once and never repeats it.
 				if (!this.IsKeyPressRaised(pressedKeys[num]))
