@@ -195,6 +195,8 @@ namespace Game.Tests
             Near(new Vector3(5f, 0f, 0f), child.WorldPosition);
             child.WorldScale = new Vector3(5f);
             Near(new Vector3(5f), child.WorldScale);
+            child.Move(new Vector3(1f, 0f, 0f), Elder.Core.Geometry.Space.World);
+            Near(new Vector3(6f, 0f, 0f), child.WorldPosition);
         }
 
         [Fact]

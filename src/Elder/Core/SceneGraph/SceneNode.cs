@@ -1715,7 +1715,7 @@ namespace Elder.Core.SceneGraph
                 case Space.World:
                     // Transform vector from world space to parent space
                     if (parent != null)
-                        vector = Vector3.Divide(Vector3.Transform(vector, Quaternion.Inverse(parent.WorldOrientation)), parent.WorldScale);
+                        vector = Vector3.Transform(Vector3.Divide(vector, InheritScale ? parent.WorldScale : Vector3.One), Quaternion.Inverse(parent.WorldOrientation));
 
                     tf.Position += vector;
                     break;
