@@ -40,18 +40,18 @@ namespace Elder.Core.Geometry
         {
             // Each part is built into a separate matrix through the ref overloads to avoid copying
             // the struct fields.
-            Matrix identiferScale;
-            Matrix identiferRotation;
-            Matrix identiferPosition;
+            Matrix scale;
+            Matrix rotation;
+            Matrix translation;
 
-            Matrix.CreateScale(ref transform.Scale, out identiferScale);
-            Matrix.CreateFromQuaternion(ref transform.Orientation, out identiferRotation);
-            Matrix.CreateTranslation(ref transform.Position, out identiferPosition);
+            Matrix.CreateScale(ref transform.Scale, out scale);
+            Matrix.CreateFromQuaternion(ref transform.Orientation, out rotation);
+            Matrix.CreateTranslation(ref transform.Position, out translation);
 
             // XNA uses row vectors, so the leftmost factor applies first: scale, then rotate, then
             // translate. Reordering would, for example, scale the translation or rotate around a
             // scaled axis.
-            return identiferScale * identiferRotation * identiferPosition;
+            return scale * rotation * translation;
         }
 
         /// <summary>
