@@ -339,11 +339,11 @@ namespace Elder.Core.SceneGraph
             {
                 var ctx = GameManager.Instance.RenderContext;
 
-                var frst = ctx.Camera.Frustum;
+                var frustum = ctx.Camera.Frustum;
                 var old = ctx.GraphicDevice.DepthStencilBuffer;
                 // The Shadow flag is passed here but not in Draw, so this query can gather a
                 // different node set than the main colour pass.
-                this.Query(ref frst, this.renderQueue, QueryFlags.Nested | QueryFlags.Shadow, ref Scene.sceneBounds);
+                this.Query(ref frustum, this.renderQueue, QueryFlags.Nested | QueryFlags.Shadow, ref Scene.sceneBounds);
 
                 // The depth clip comes from the bounds gathered by the Query just above, so the
                 // query must run first or the clip would span stale or empty bounds.
@@ -403,10 +403,10 @@ namespace Elder.Core.SceneGraph
             this.DepthPass();
             ctx.BBuffer.Begin();
             {
-                var frst = GameManager.Instance.RenderContext.Camera.Frustum;
+                var frustum = GameManager.Instance.RenderContext.Camera.Frustum;
                 // This query fills the render queue and widens sceneBounds for this frame; Render
                 // below draws only what it gathered.
-                this.Query(ref frst, this.renderQueue, QueryFlags.Nested, ref Scene.sceneBounds);
+                this.Query(ref frustum, this.renderQueue, QueryFlags.Nested, ref Scene.sceneBounds);
 
                 // The clear happens after the query but before the sky begins, so the sky is drawn
                 // on a cleared target.
