@@ -172,7 +172,7 @@ namespace Elder.Core.PostProcessor
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Draw(Texture2D texture, RenderTarget2D target)
         {
-            var device = (GraphicsDevice)GetGraphicDevice2(GetRenderContext3(GetGameInstance()));
+            var device = (GraphicsDevice)GetGraphicDevice(GetRenderContext(GetGameInstance()));
 
             // The weights and spreads as the intensity setters last built them; the bokeh vector
             // is one texel of the down-sampled targets.
@@ -231,8 +231,8 @@ namespace Elder.Core.PostProcessor
 
             // Integer division truncates, so sizes that are not multiples of downSample lose their
             // remainder pixels.
-            this.renderTargetDownSample = new RenderTarget2D((GraphicsDevice)GetGraphicDevice2(GetRenderContext3(GetGameInstance())), width / this.downSample, height / this.downSample, 1, SurfaceFormat.Color);
-            this.renderTargetDownSample2 = new RenderTarget2D((GraphicsDevice)GetGraphicDevice2(GetRenderContext3(GetGameInstance())), width / this.downSample, height / this.downSample, 1, SurfaceFormat.Color);
+            this.renderTargetDownSample = new RenderTarget2D((GraphicsDevice)GetGraphicDevice(GetRenderContext(GetGameInstance())), width / this.downSample, height / this.downSample, 1, SurfaceFormat.Color);
+            this.renderTargetDownSample2 = new RenderTarget2D((GraphicsDevice)GetGraphicDevice(GetRenderContext(GetGameInstance())), width / this.downSample, height / this.downSample, 1, SurfaceFormat.Color);
 
             this.gaussianBlurInfo = this[StringDecryptor.DecryptString2(8904)];
             this.linearIntensity = this[StringDecryptor.DecryptString2(8908)];
@@ -322,10 +322,10 @@ namespace Elder.Core.PostProcessor
         internal static object GetSettings(object a) => ((GameManager)a).Settings;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetRenderContext3(object a) => ((GameManager)a).RenderContext;
+        internal static object GetRenderContext(object a) => ((GameManager)a).RenderContext;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetGraphicDevice2(object a) => ((RenderContext)a).GraphicDevice;
+        internal static object GetGraphicDevice(object a) => ((RenderContext)a).GraphicDevice;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void InvokeResetToDefault(object a) => ((ProcessorBase)a).ResetToDefault();
