@@ -124,33 +124,33 @@ namespace Elder.Core.PostProcessor
       int height,
       Microsoft.Xna.Framework.Content.ResourceContentManager contentManager)
     {
-      // num is the downscale divisor for all three internal targets. A detail value outside the
+      // The downscale divisor for all three internal targets. A detail value outside the
       // four listed cases keeps the default of 4.
-      int num;
-      DetailType eyeDetailEffect;
-      num = 4;
-      eyeDetailEffect = GameManager.Instance.Settings.Graphic_DetailEffect;
-      switch (eyeDetailEffect)
+      int divisor;
+      DetailType detailEffect;
+      divisor = 4;
+      detailEffect = GameManager.Instance.Settings.Graphic_DetailEffect;
+      switch (detailEffect)
       {
         case DetailType.Medium:
-          num = 4;
+          divisor = 4;
           break;
         case DetailType.Ultra:
-          num = 1;
+          divisor = 1;
           break;
         case DetailType.Low:
-          num = 8;
+          divisor = 8;
           break;
         case DetailType.High:
-          num = 2;
+          divisor = 2;
           break;
       }
       this.effect = contentManager.Load<Effect>("Effects/Bloom");
       // Integer division truncates, so 1366x768 at Low (divisor 8) gives 170x96 targets. A size
       // below the divisor yields zero.
-      this.renderTarget1 = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / num, height / num, 1, SurfaceFormat.Color);
-      this.renderTarget2 = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / num, height / num, 1, SurfaceFormat.Color);
-      this.sceneRenderTarget = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / num, height / num, 1, SurfaceFormat.Color);
+      this.renderTarget1 = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / divisor, height / divisor, 1, SurfaceFormat.Color);
+      this.renderTarget2 = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / divisor, height / divisor, 1, SurfaceFormat.Color);
+      this.sceneRenderTarget = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / divisor, height / divisor, 1, SurfaceFormat.Color);
       this.sceneTextureParam = this["SceneTexture"];
       // TexelSize is set once from the divisor and is not stored, so it cannot change until the
       // content is loaded again.
@@ -166,7 +166,7 @@ namespace Elder.Core.PostProcessor
       this.texel2Param = this["Texel2"];
       // For a divisor of 4 this is 0.25. It is the fraction of full resolution that the targets
       // use.
-      parameter.SetValue(1f / (float) num);
+      parameter.SetValue(1f / (float) divisor);
       // This runs last because it writes through the parameter handles fetched above. It needs
       // defaultParameters to hold every key as the cast type.
       this.ResetToDefault();
