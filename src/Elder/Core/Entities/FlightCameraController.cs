@@ -138,16 +138,16 @@ namespace Elder.Core.Entities
 				cameraEntity.Rotate(0.0f, -dy, roll);
 
 			// Attempt to move camera
-			float dq = -InputManager.GetState(PlayerIndex.One, "KeyboardIK") * time * movementSpeed;
+			float moveForward = -InputManager.GetState(PlayerIndex.One, "KeyboardIK") * time * movementSpeed;
 			// IK is negated so that pushing forward moves along Direction, while KeyboardIJKL
 			// drives sideways motion along Right.
-			float dp = InputManager.GetState(PlayerIndex.One, "KeyboardIJKL") * time * movementSpeed;
-			float dr = InputManager.GetState(PlayerIndex.One, "KeyboardX") * time * movementSpeed;
-			float dl = InputManager.GetState(PlayerIndex.One, "KeyboardZ") * time * movementSpeed;
+			float moveSideways = InputManager.GetState(PlayerIndex.One, "KeyboardIJKL") * time * movementSpeed;
+			float moveUp = InputManager.GetState(PlayerIndex.One, "KeyboardX") * time * movementSpeed;
+			float moveDown = InputManager.GetState(PlayerIndex.One, "KeyboardZ") * time * movementSpeed;
 
 			// Vertical motion is the right trigger minus the left, so pressing both cancels out;
 			// for example 1.0 and 0.4 leave 0.6 upward before scaling.
-			Vector3 delta = new Vector3(dp, dr - dl, dq);
+			Vector3 delta = new Vector3(moveSideways, moveUp - moveDown, moveForward);
 			Vector3 mov = cameraEntity.Position;
 			mov += cameraEntity.Right * delta.X;
 			// Vertical movement uses world up rather than the camera's own up axis, so rising
