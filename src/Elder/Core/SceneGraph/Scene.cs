@@ -60,7 +60,7 @@ namespace Elder.Core.SceneGraph
         /// <summary>
         /// The light refresh rate
         /// </summary>
-        private int lightRefreshRate = 3;
+        private int lightRefreshRate = DefaultLightUpdateRate;
 
         /// <summary>
         /// The lights per object
