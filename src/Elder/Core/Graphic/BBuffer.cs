@@ -553,7 +553,6 @@ namespace Elder.Core.Graphic
             // The intermediate target is taken from the shared pool with the source's exact size,
             // format and multisampling. It is handed back by clearing Locked after its last read.
             RenderContext.CachedRenderTarget2D intermediateContent =
-                (RenderContext.CachedRenderTarget2D)
                     GameManager.Instance.RenderContext.PopRenderTarget2D(source.Width,
                         source.Height, source.Format, source.MultiSampleType, source.MultiSampleQuality);
 
@@ -570,7 +569,6 @@ namespace Elder.Core.Graphic
         private void Downsample(RenderTarget2D source, RenderTarget2D dest)
         {
             RenderContext.CachedRenderTarget2D intermediateContent =
-                (RenderContext.CachedRenderTarget2D)
                     GameManager.Instance.RenderContext.PopRenderTarget2D(source.Width / 4,
                         source.Height / 4, source.Format);
 
@@ -586,7 +584,6 @@ namespace Elder.Core.Graphic
         private void DownsampleHardware(RenderTarget2D source, RenderTarget2D dest)
         {
             RenderContext.CachedRenderTarget2D half =
-                (RenderContext.CachedRenderTarget2D)
                     GameManager.Instance.RenderContext.PopRenderTarget2D(source.Width / 2,
                         source.Height / 2, source.Format);
 
@@ -594,7 +591,6 @@ namespace Elder.Core.Graphic
             Draw(source, half.Instance);
 
             RenderContext.CachedRenderTarget2D quarter =
-                (RenderContext.CachedRenderTarget2D)
                     GameManager.Instance.RenderContext.PopRenderTarget2D(half.Instance.Width / 2,
                         half.Instance.Height / 2, source.Format);
             Draw(half.Instance, quarter.Instance);
@@ -603,7 +599,6 @@ namespace Elder.Core.Graphic
             half.Locked = false;
 
             RenderContext.CachedRenderTarget2D eighth =
-                (RenderContext.CachedRenderTarget2D)
                     GameManager.Instance.RenderContext.PopRenderTarget2D(quarter.Instance.Width / 2,
                         quarter.Instance.Height / 2, source.Format);
             Draw(quarter.Instance, eighth.Instance);
@@ -657,7 +652,6 @@ namespace Elder.Core.Graphic
 
             // Downsample the scene to a sixteenth.
             RenderContext.CachedRenderTarget2D downsampled =
-                (RenderContext.CachedRenderTarget2D)
                     GameManager.Instance.RenderContext.PopRenderTarget2D(source.Width / 16,
                         source.Height / 16, source.Format);
             if (downsampleHW)
@@ -669,7 +663,6 @@ namespace Elder.Core.Graphic
 
             // Select the bright parts with the adapted luminance.
             RenderContext.CachedRenderTarget2D bright =
-                (RenderContext.CachedRenderTarget2D)
                     GameManager.Instance.RenderContext.PopRenderTarget2D(downsampled.Instance.Width,
                         downsampled.Instance.Height, source.Format);
             effect.CurrentTechnique = (encode ? selectBrightEncodedTechnique : selectBrightTechnique);
@@ -680,7 +673,6 @@ namespace Elder.Core.Graphic
             Draw(brightSources, bright.Instance);
 
             RenderContext.CachedRenderTarget2D blurred =
-                (RenderContext.CachedRenderTarget2D)
                     GameManager.Instance.RenderContext.PopRenderTarget2D(downsampled.Instance.Width,
                         downsampled.Instance.Height, SurfaceFormat.Color);
             Blur(bright.Instance, blurred.Instance);
@@ -688,7 +680,6 @@ namespace Elder.Core.Graphic
 
             // Scale the bloom back up.
             RenderContext.CachedRenderTarget2D eighth =
-                (RenderContext.CachedRenderTarget2D)
                     GameManager.Instance.RenderContext.PopRenderTarget2D(source.Width / 8,
                         source.Height / 8, SurfaceFormat.Color);
             // Reuses the hardware downsample technique to enlarge the image. Each step doubles the
@@ -698,14 +689,12 @@ namespace Elder.Core.Graphic
             blurred.Locked = false;
 
             RenderContext.CachedRenderTarget2D quarter =
-                (RenderContext.CachedRenderTarget2D)
                     GameManager.Instance.RenderContext.PopRenderTarget2D(source.Width / 4,
                         source.Height / 4, SurfaceFormat.Color);
             Draw(eighth.Instance, quarter.Instance);
             eighth.Locked = false;
 
             RenderContext.CachedRenderTarget2D half =
-                (RenderContext.CachedRenderTarget2D)
                     GameManager.Instance.RenderContext.PopRenderTarget2D(source.Width / 2,
                         source.Height / 2, SurfaceFormat.Color);
             Draw(quarter.Instance, half.Instance);

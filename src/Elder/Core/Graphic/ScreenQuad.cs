@@ -106,7 +106,7 @@ namespace Elder.Core.Graphic
 						data[x + y * Width] = new VertexPositionTexture(new Vector3(-1 + (2.0f * x) / (Width - 1), (-1 + (2.0f * y) / (Height - 1)), 0.5f), new Vector2((float)x / (Width - 1), (1 - ((float)y) / (Height - 1))));
 					}
 				}
-				Buffer = new VertexBuffer(((GameManager)GameManager.Instance).RenderContext.GraphicDevice, typeof(VertexPositionTexture), Width * Height, BufferUsage.WriteOnly);
+				Buffer = new VertexBuffer(GameManager.Instance.RenderContext.GraphicDevice, typeof(VertexPositionTexture), Width * Height, BufferUsage.WriteOnly);
 				((VertexBuffer)Buffer).SetData(data);
 				Declaration = new VertexDeclaration(GameManager.Instance.RenderContext.GraphicDevice, VertexPositionTexture.VertexElements);
 				// Each of the (Width - 1) * (Height - 1) cells holds two triangles of three
@@ -132,7 +132,7 @@ namespace Elder.Core.Graphic
 						i += 6;
 					}
 				}
-				Indices = (new IndexBuffer(((GameManager)GameManager.Instance).RenderContext.GraphicDevice, typeof(ushort), (Width - 1) * (Height - 1) * 2 * 3, BufferUsage.WriteOnly));
+				Indices = (new IndexBuffer(GameManager.Instance.RenderContext.GraphicDevice, typeof(ushort), (Width - 1) * (Height - 1) * 2 * 3, BufferUsage.WriteOnly));
 				((IndexBuffer)Indices).SetData(indices);
 			}
 

@@ -94,28 +94,28 @@ namespace Elder.Core.PostProcessor
 
       GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, this.sceneRenderTarget);
       ProcessorBase.Draw(texture, this.effect, 0);
-      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, (RenderTarget2D) null);
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, null);
 
       GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, this.renderTarget1);
       // Pass 1 reads the pass 0 output through Texel1, so pass 0 must finish and its target must
       // be unbound before GetTexture is called.
       this.texel1Param.SetValue(this.sceneRenderTarget.GetTexture());
       ProcessorBase.Draw(texture, this.effect, 1);
-      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, (RenderTarget2D) null);
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, null);
 
       GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, this.renderTarget2);
       // Pass 2 samples the pass 1 result as SceneTexture. This is a ping-pong between
       // renderTarget1 and renderTarget2.
       this.sceneTextureParam.SetValue(this.renderTarget1.GetTexture());
       ProcessorBase.Draw(texture, this.effect, 2);
-      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, (RenderTarget2D) null);
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, null);
 
       // The final pass writes to the caller's target, which may be null for the back buffer. It
       // then resets slot 0 to null like the other passes.
       GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, target);
       this.blurTextureParam.SetValue(this.renderTarget2.GetTexture());
       ProcessorBase.Draw(texture, this.effect, 3);
-      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, (RenderTarget2D) null);
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, null);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -188,13 +188,13 @@ namespace Elder.Core.PostProcessor
     {
       // The parameter handles are cleared so that setters called after unload hit null instead of
       // a released effect.
-      this.texel2Param = this.blurBlendParam = this.highlightThresholdParam = this.highlightIntensityParam = this.glowIntensityParam = this.blurTextureParam = this.texel1Param = this.blurWidthParam = this.sceneTextureParam = this.blueShiftParam = (EffectParameter) null;
+      this.texel2Param = this.blurBlendParam = this.highlightThresholdParam = this.highlightIntensityParam = this.glowIntensityParam = this.blurTextureParam = this.texel1Param = this.blurWidthParam = this.sceneTextureParam = this.blueShiftParam = null;
       this.sceneRenderTarget?.Dispose();
       this.renderTarget1?.Dispose();
       this.renderTarget2?.Dispose();
-      this.sceneRenderTarget = (RenderTarget2D) null;
-      this.renderTarget1 = (RenderTarget2D) null;
-      this.renderTarget2 = (RenderTarget2D) null;
+      this.sceneRenderTarget = null;
+      this.renderTarget1 = null;
+      this.renderTarget2 = null;
       base.UnloadContent();
     }
   }

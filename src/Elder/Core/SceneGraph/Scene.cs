@@ -268,7 +268,7 @@ namespace Elder.Core.SceneGraph
         /// </summary>
         public Microsoft.Xna.Framework.Graphics.Texture EnvironmentMap
         {
-            get { return (Microsoft.Xna.Framework.Graphics.Texture) GameManager.Instance.RenderContext.EnvironmentMap; }
+            get { return GameManager.Instance.RenderContext.EnvironmentMap; }
             set { GameManager.Instance.RenderContext.EnvironmentMap = value; }
         }
 

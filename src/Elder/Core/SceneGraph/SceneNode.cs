@@ -685,7 +685,7 @@ namespace Elder.Core.SceneGraph
         /// Gets the node type name.
         /// </summary>
         public virtual string TypeName =>
-            GetType().Name.ToString();
+            GetType().Name;
 
         /// <summary>
         /// Gets or sets whether to use the entity bounding box for bounding box calculation and culling.
