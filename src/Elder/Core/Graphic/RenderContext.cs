@@ -83,8 +83,7 @@ namespace Elder.Core.Graphic
         }
 
         /// <summary>
-        /// Turns a render state preset on or off. The stand-in's device has no render states, so
-        /// there is nothing to set.
+        /// Turns a render state preset on or off. It sets nothing on the device.
         /// </summary>
         public void SetRenderState(RenderStates state, bool enable)
         {
