@@ -94,28 +94,28 @@ namespace Elder.Core.PostProcessor
 
       GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, this.sceneRenderTarget);
       ProcessorBase.Draw(texture, this.effect, 0);
-      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, (RenderTarget2D) null);
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, null);
 
       GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, this.renderTarget1);
       // Pass 1 reads the pass 0 output through Texel1, so pass 0 must finish and its target must
       // be unbound before GetTexture is called.
       this.texel1Param.SetValue(this.sceneRenderTarget.GetTexture());
       ProcessorBase.Draw(texture, this.effect, 1);
-      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, (RenderTarget2D) null);
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, null);
 
       GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, this.renderTarget2);
       // Pass 2 samples the pass 1 result as SceneTexture. This is a ping-pong between
       // renderTarget1 and renderTarget2.
       this.sceneTextureParam.SetValue(this.renderTarget1.GetTexture());
       ProcessorBase.Draw(texture, this.effect, 2);
-      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, (RenderTarget2D) null);
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, null);
 
       // The final pass writes to the caller's target, which may be null for the back buffer. It
       // then resets slot 0 to null like the other passes.
       GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, target);
       this.blurTextureParam.SetValue(this.renderTarget2.GetTexture());
       ProcessorBase.Draw(texture, this.effect, 3);
-      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, (RenderTarget2D) null);
+      GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, null);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -124,33 +124,33 @@ namespace Elder.Core.PostProcessor
       int height,
       Microsoft.Xna.Framework.Content.ResourceContentManager contentManager)
     {
-      // num is the downscale divisor for all three internal targets. A detail value outside the
+      // The downscale divisor for all three internal targets. A detail value outside the
       // four listed cases keeps the default of 4.
-      int num;
-      DetailType eyeDetailEffect;
-      num = 4;
-      eyeDetailEffect = GameManager.Instance.Settings.Graphic_DetailEffect;
-      switch (eyeDetailEffect)
+      int divisor;
+      DetailType detailEffect;
+      divisor = 4;
+      detailEffect = GameManager.Instance.Settings.Graphic_DetailEffect;
+      switch (detailEffect)
       {
         case DetailType.Medium:
-          num = 4;
+          divisor = 4;
           break;
         case DetailType.Ultra:
-          num = 1;
+          divisor = 1;
           break;
         case DetailType.Low:
-          num = 8;
+          divisor = 8;
           break;
         case DetailType.High:
-          num = 2;
+          divisor = 2;
           break;
       }
       this.effect = contentManager.Load<Effect>("Effects/Bloom");
       // Integer division truncates, so 1366x768 at Low (divisor 8) gives 170x96 targets. A size
       // below the divisor yields zero.
-      this.renderTarget1 = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / num, height / num, 1, SurfaceFormat.Color);
-      this.renderTarget2 = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / num, height / num, 1, SurfaceFormat.Color);
-      this.sceneRenderTarget = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / num, height / num, 1, SurfaceFormat.Color);
+      this.renderTarget1 = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / divisor, height / divisor, 1, SurfaceFormat.Color);
+      this.renderTarget2 = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / divisor, height / divisor, 1, SurfaceFormat.Color);
+      this.sceneRenderTarget = new RenderTarget2D(GameManager.Instance.RenderContext.GraphicDevice, width / divisor, height / divisor, 1, SurfaceFormat.Color);
       this.sceneTextureParam = this["SceneTexture"];
       // TexelSize is set once from the divisor and is not stored, so it cannot change until the
       // content is loaded again.
@@ -166,7 +166,7 @@ namespace Elder.Core.PostProcessor
       this.texel2Param = this["Texel2"];
       // For a divisor of 4 this is 0.25. It is the fraction of full resolution that the targets
       // use.
-      parameter.SetValue(1f / (float) num);
+      parameter.SetValue(1f / (float) divisor);
       // This runs last because it writes through the parameter handles fetched above. It needs
       // defaultParameters to hold every key as the cast type.
       this.ResetToDefault();
@@ -188,13 +188,13 @@ namespace Elder.Core.PostProcessor
     {
       // The parameter handles are cleared so that setters called after unload hit null instead of
       // a released effect.
-      this.texel2Param = this.blurBlendParam = this.highlightThresholdParam = this.highlightIntensityParam = this.glowIntensityParam = this.blurTextureParam = this.texel1Param = this.blurWidthParam = this.sceneTextureParam = this.blueShiftParam = (EffectParameter) null;
+      this.texel2Param = this.blurBlendParam = this.highlightThresholdParam = this.highlightIntensityParam = this.glowIntensityParam = this.blurTextureParam = this.texel1Param = this.blurWidthParam = this.sceneTextureParam = this.blueShiftParam = null;
       this.sceneRenderTarget?.Dispose();
       this.renderTarget1?.Dispose();
       this.renderTarget2?.Dispose();
-      this.sceneRenderTarget = (RenderTarget2D) null;
-      this.renderTarget1 = (RenderTarget2D) null;
-      this.renderTarget2 = (RenderTarget2D) null;
+      this.sceneRenderTarget = null;
+      this.renderTarget1 = null;
+      this.renderTarget2 = null;
       base.UnloadContent();
     }
   }
