@@ -78,24 +78,24 @@ namespace Elder.Core.Input
 			}
 		}
 
-		private bool IsKeyPressRaised(Keys a)
+		private bool IsKeyPressRaised(Keys key)
 		{
-			return this.IsKeyPressRaised(a, true);
+			return this.IsKeyPressRaised(key, true);
 		}
 
 		/// <summary>
-		/// With b false this reports whether the key is held now. With b true it reports a new
-		/// press: down now but up in the previous snapshot.
+		/// With newPress false this reports whether the key is held now. With newPress true it
+		/// reports a new press: down now but up in the previous snapshot.
 		/// </summary>
-		private bool IsKeyPressRaised(Keys a, bool b)
+		private bool IsKeyPressRaised(Keys key, bool newPress)
 		{
-			if (!b)
+			if (!newPress)
 			{
-				return this.currentKeyboardState.IsKeyDown(a);
+				return this.currentKeyboardState.IsKeyDown(key);
 			}
-			if (this.currentKeyboardState.IsKeyDown(a))
+			if (this.currentKeyboardState.IsKeyDown(key))
 			{
-				return this.previousKeyboardState.IsKeyUp(a);
+				return this.previousKeyboardState.IsKeyUp(key);
 			}
 			return false;
 		}
@@ -103,14 +103,14 @@ namespace Elder.Core.Input
 		private void Read()
 		{
 			// This is the snapshot used to decide at the end whether listeners are notified.
-			string str = this.value;
+			string oldValue = this.value;
 			// Shift and caps lock are read as held, not as new presses, so holding either key
 			// gives capitals and shifted symbols. Caps lock is tested as a key being down, not as
 			// the toggle state, so it only has effect while held.
-			bool flag = this.IsKeyPressRaised(Keys.LeftShift, false) || this.IsKeyPressRaised(Keys.RightShift, false) || this.IsKeyPressRaised(Keys.CapsLock, false);
+			bool shift = this.IsKeyPressRaised(Keys.LeftShift, false) || this.IsKeyPressRaised(Keys.RightShift, false) || this.IsKeyPressRaised(Keys.CapsLock, false);
 			// Num lock must be held down in the same frame for number pad digits to be added. Its
 			// toggle state is not read.
-			bool flag1 = this.IsKeyPressRaised(Keys.NumLock, false);
+			bool numLock = this.IsKeyPressRaised(Keys.NumLock, false);
 			Keys[] pressedKeys = this.currentKeyboardState.GetPressedKeys();
 			// Backspace runs before the length check, so a full value can still shrink. It fires
 			// once per press, not on repeat, and does nothing on an empty value.
@@ -120,7 +120,7 @@ namespace Elder.Core.Input
 			}
 			// Characters are appended in the order GetPressedKeys returns them, not in the order
 			// they were typed.
-			for (int num = 0; num < pressedKeys.Length; num++)
+			for (int i = 0; i < pressedKeys.Length; i++)
 			{
 				// The limit is checked before each key, so several new keys in one frame stop at
 				// maxLength: with maxLength 5 and value "abcd", pressing X and Y together gives
@@ -131,11 +131,11 @@ namespace Elder.Core.Input
 				}
 				// Only keys that went down this frame add characters. Holding a key adds its
 				// character once and never repeats it.
-				if (!this.IsKeyPressRaised(pressedKeys[num]))
+				if (!this.IsKeyPressRaised(pressedKeys[i]))
 				{
 					continue;
 				}
-				Keys keys = pressedKeys[num];
+				Keys keys = pressedKeys[i];
 				switch (keys)
 				{
 					case Keys.Tab:
@@ -150,187 +150,187 @@ namespace Elder.Core.Input
 					}
 					case Keys.D0:
 					{
-						this.value = string.Concat(this.value, (flag ? ')' : '0'));
+						this.value = string.Concat(this.value, (shift ? ')' : '0'));
 						break;
 					}
 					case Keys.D1:
 					{
-						this.value = string.Concat(this.value, (flag ? '!' : '1'));
+						this.value = string.Concat(this.value, (shift ? '!' : '1'));
 						break;
 					}
 					case Keys.D2:
 					{
-						this.value = string.Concat(this.value, (flag ? '@' : '2'));
+						this.value = string.Concat(this.value, (shift ? '@' : '2'));
 						break;
 					}
 					case Keys.D3:
 					{
-						this.value = string.Concat(this.value, (flag ? '#' : '3'));
+						this.value = string.Concat(this.value, (shift ? '#' : '3'));
 						break;
 					}
 					case Keys.D4:
 					{
-						this.value = string.Concat(this.value, (flag ? '$' : '4'));
+						this.value = string.Concat(this.value, (shift ? '$' : '4'));
 						break;
 					}
 					case Keys.D5:
 					{
-						this.value = string.Concat(this.value, (flag ? '%' : '5'));
+						this.value = string.Concat(this.value, (shift ? '%' : '5'));
 						break;
 					}
 					case Keys.D6:
 					{
-						this.value = string.Concat(this.value, (flag ? '^' : '6'));
+						this.value = string.Concat(this.value, (shift ? '^' : '6'));
 						break;
 					}
 					case Keys.D7:
 					{
-						this.value = string.Concat(this.value, (flag ? '&' : '7'));
+						this.value = string.Concat(this.value, (shift ? '&' : '7'));
 						break;
 					}
 					case Keys.D8:
 					{
-						this.value = string.Concat(this.value, (flag ? '*' : '8'));
+						this.value = string.Concat(this.value, (shift ? '*' : '8'));
 						break;
 					}
 					case Keys.D9:
 					{
-						this.value = string.Concat(this.value, (flag ? '(' : '9'));
+						this.value = string.Concat(this.value, (shift ? '(' : '9'));
 						break;
 					}
 					case Keys.A:
 					{
-						this.value = string.Concat(this.value, (flag ? 'A' : 'a'));
+						this.value = string.Concat(this.value, (shift ? 'A' : 'a'));
 						break;
 					}
 					case Keys.B:
 					{
-						this.value = string.Concat(this.value, (flag ? 'B' : 'b'));
+						this.value = string.Concat(this.value, (shift ? 'B' : 'b'));
 						break;
 					}
 					case Keys.C:
 					{
-						this.value = string.Concat(this.value, (flag ? 'C' : 'c'));
+						this.value = string.Concat(this.value, (shift ? 'C' : 'c'));
 						break;
 					}
 					case Keys.D:
 					{
-						this.value = string.Concat(this.value, (flag ? 'D' : 'd'));
+						this.value = string.Concat(this.value, (shift ? 'D' : 'd'));
 						break;
 					}
 					case Keys.E:
 					{
-						this.value = string.Concat(this.value, (flag ? 'E' : 'e'));
+						this.value = string.Concat(this.value, (shift ? 'E' : 'e'));
 						break;
 					}
 					case Keys.F:
 					{
-						this.value = string.Concat(this.value, (flag ? 'F' : 'f'));
+						this.value = string.Concat(this.value, (shift ? 'F' : 'f'));
 						break;
 					}
 					case Keys.G:
 					{
-						this.value = string.Concat(this.value, (flag ? 'G' : 'g'));
+						this.value = string.Concat(this.value, (shift ? 'G' : 'g'));
 						break;
 					}
 					case Keys.H:
 					{
-						this.value = string.Concat(this.value, (flag ? 'H' : 'h'));
+						this.value = string.Concat(this.value, (shift ? 'H' : 'h'));
 						break;
 					}
 					case Keys.I:
 					{
-						this.value = string.Concat(this.value, (flag ? 'I' : 'i'));
+						this.value = string.Concat(this.value, (shift ? 'I' : 'i'));
 						break;
 					}
 					case Keys.J:
 					{
-						this.value = string.Concat(this.value, (flag ? 'J' : 'j'));
+						this.value = string.Concat(this.value, (shift ? 'J' : 'j'));
 						break;
 					}
 					case Keys.K:
 					{
-						this.value = string.Concat(this.value, (flag ? 'K' : 'k'));
+						this.value = string.Concat(this.value, (shift ? 'K' : 'k'));
 						break;
 					}
 					case Keys.L:
 					{
-						this.value = string.Concat(this.value, (flag ? 'L' : 'l'));
+						this.value = string.Concat(this.value, (shift ? 'L' : 'l'));
 						break;
 					}
 					case Keys.M:
 					{
-						this.value = string.Concat(this.value, (flag ? 'M' : 'm'));
+						this.value = string.Concat(this.value, (shift ? 'M' : 'm'));
 						break;
 					}
 					case Keys.N:
 					{
-						this.value = string.Concat(this.value, (flag ? 'N' : 'n'));
+						this.value = string.Concat(this.value, (shift ? 'N' : 'n'));
 						break;
 					}
 					case Keys.O:
 					{
-						this.value = string.Concat(this.value, (flag ? 'O' : 'o'));
+						this.value = string.Concat(this.value, (shift ? 'O' : 'o'));
 						break;
 					}
 					case Keys.P:
 					{
-						this.value = string.Concat(this.value, (flag ? 'P' : 'p'));
+						this.value = string.Concat(this.value, (shift ? 'P' : 'p'));
 						break;
 					}
 					case Keys.Q:
 					{
-						this.value = string.Concat(this.value, (flag ? 'Q' : 'q'));
+						this.value = string.Concat(this.value, (shift ? 'Q' : 'q'));
 						break;
 					}
 					case Keys.R:
 					{
-						this.value = string.Concat(this.value, (flag ? 'R' : 'r'));
+						this.value = string.Concat(this.value, (shift ? 'R' : 'r'));
 						break;
 					}
 					case Keys.S:
 					{
-						this.value = string.Concat(this.value, (flag ? 'S' : 's'));
+						this.value = string.Concat(this.value, (shift ? 'S' : 's'));
 						break;
 					}
 					case Keys.T:
 					{
-						this.value = string.Concat(this.value, (flag ? 'T' : 't'));
+						this.value = string.Concat(this.value, (shift ? 'T' : 't'));
 						break;
 					}
 					case Keys.U:
 					{
-						this.value = string.Concat(this.value, (flag ? 'U' : 'u'));
+						this.value = string.Concat(this.value, (shift ? 'U' : 'u'));
 						break;
 					}
 					case Keys.V:
 					{
-						this.value = string.Concat(this.value, (flag ? 'V' : 'v'));
+						this.value = string.Concat(this.value, (shift ? 'V' : 'v'));
 						break;
 					}
 					case Keys.W:
 					{
-						this.value = string.Concat(this.value, (flag ? 'W' : 'w'));
+						this.value = string.Concat(this.value, (shift ? 'W' : 'w'));
 						break;
 					}
 					case Keys.X:
 					{
-						this.value = string.Concat(this.value, (flag ? 'X' : 'x'));
+						this.value = string.Concat(this.value, (shift ? 'X' : 'x'));
 						break;
 					}
 					case Keys.Y:
 					{
-						this.value = string.Concat(this.value, (flag ? 'Y' : 'y'));
+						this.value = string.Concat(this.value, (shift ? 'Y' : 'y'));
 						break;
 					}
 					case Keys.Z:
 					{
-						this.value = string.Concat(this.value, (flag ? 'Z' : 'z'));
+						this.value = string.Concat(this.value, (shift ? 'Z' : 'z'));
 						break;
 					}
 					case Keys.NumPad0:
 					{
-						if (flag1)
+						if (numLock)
 						{
 							this.value = string.Concat(this.value, '0');
 						}
@@ -338,7 +338,7 @@ namespace Elder.Core.Input
 					}
 					case Keys.NumPad1:
 					{
-						if (flag1)
+						if (numLock)
 						{
 							this.value = string.Concat(this.value, '1');
 						}
@@ -346,7 +346,7 @@ namespace Elder.Core.Input
 					}
 					case Keys.NumPad2:
 					{
-						if (flag1)
+						if (numLock)
 						{
 							this.value = string.Concat(this.value, '2');
 						}
@@ -354,7 +354,7 @@ namespace Elder.Core.Input
 					}
 					case Keys.NumPad3:
 					{
-						if (flag1)
+						if (numLock)
 						{
 							this.value = string.Concat(this.value, '3');
 						}
@@ -362,7 +362,7 @@ namespace Elder.Core.Input
 					}
 					case Keys.NumPad4:
 					{
-						if (flag1)
+						if (numLock)
 						{
 							this.value = string.Concat(this.value, '4');
 						}
@@ -370,7 +370,7 @@ namespace Elder.Core.Input
 					}
 					case Keys.NumPad5:
 					{
-						if (flag1)
+						if (numLock)
 						{
 							this.value = string.Concat(this.value, '5');
 						}
@@ -378,7 +378,7 @@ namespace Elder.Core.Input
 					}
 					case Keys.NumPad6:
 					{
-						if (flag1)
+						if (numLock)
 						{
 							this.value = string.Concat(this.value, '6');
 						}
@@ -386,7 +386,7 @@ namespace Elder.Core.Input
 					}
 					case Keys.NumPad7:
 					{
-						if (flag1)
+						if (numLock)
 						{
 							this.value = string.Concat(this.value, '7');
 						}
@@ -394,7 +394,7 @@ namespace Elder.Core.Input
 					}
 					case Keys.NumPad8:
 					{
-						if (flag1)
+						if (numLock)
 						{
 							this.value = string.Concat(this.value, '8');
 						}
@@ -402,7 +402,7 @@ namespace Elder.Core.Input
 					}
 					case Keys.NumPad9:
 					{
-						if (flag1)
+						if (numLock)
 						{
 							this.value = string.Concat(this.value, '9');
 						}
@@ -432,70 +432,70 @@ namespace Elder.Core.Input
 					}
 					case Keys.OemSemicolon:
 					{
-						this.value = string.Concat(this.value, (flag ? ':' : ';'));
+						this.value = string.Concat(this.value, (shift ? ':' : ';'));
 						break;
 					}
 					case Keys.OemPlus:
 					{
-						this.value = string.Concat(this.value, (flag ? '+' : '='));
+						this.value = string.Concat(this.value, (shift ? '+' : '='));
 						break;
 					}
 					case Keys.OemComma:
 					{
-						this.value = string.Concat(this.value, (flag ? '<' : ','));
+						this.value = string.Concat(this.value, (shift ? '<' : ','));
 						break;
 					}
 					case Keys.OemMinus:
 					{
-						this.value = string.Concat(this.value, (flag ? '_' : '-'));
+						this.value = string.Concat(this.value, (shift ? '_' : '-'));
 						break;
 					}
 					case Keys.OemPeriod:
 					{
-						this.value = string.Concat(this.value, (flag ? '>' : '.'));
+						this.value = string.Concat(this.value, (shift ? '>' : '.'));
 						break;
 					}
 					case Keys.OemQuestion:
 					{
-						this.value = string.Concat(this.value, (flag ? '?' : '/'));
+						this.value = string.Concat(this.value, (shift ? '?' : '/'));
 						break;
 					}
 					case Keys.OemTilde:
 					{
-						this.value = string.Concat(this.value, (flag ? '~' : '`'));
+						this.value = string.Concat(this.value, (shift ? '~' : '`'));
 						break;
 					}
 					case Keys.OemOpenBrackets:
 					{
-						this.value = string.Concat(this.value, (flag ? '{' : '['));
+						this.value = string.Concat(this.value, (shift ? '{' : '['));
 						break;
 					}
 					// OemPipe and OemBackslash give the same characters.
 					case Keys.OemPipe:
 					{
-						this.value = string.Concat(this.value, (flag ? '|' : '\\'));
+						this.value = string.Concat(this.value, (shift ? '|' : '\\'));
 						break;
 					}
 					case Keys.OemCloseBrackets:
 					{
-						this.value = string.Concat(this.value, (flag ? '}' : ']'));
+						this.value = string.Concat(this.value, (shift ? '}' : ']'));
 						break;
 					}
 					case Keys.OemQuotes:
 					{
-						this.value = string.Concat(this.value, (flag ? '"' : '\''));
+						this.value = string.Concat(this.value, (shift ? '"' : '\''));
 						break;
 					}
 					case Keys.OemBackslash:
 					{
-						this.value = string.Concat(this.value, (flag ? '|' : '\\'));
+						this.value = string.Concat(this.value, (shift ? '|' : '\\'));
 						break;
 					}
 				}
 			}
 			// Listeners are told only when the text really changed. A backspace followed by
 			// retyping the same character in one frame counts as no change.
-			if (str != this.value && this.onUpdate != null)
+			if (oldValue != this.value && this.onUpdate != null)
 			{
 				this.onUpdate();
 			}
