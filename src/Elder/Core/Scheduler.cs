@@ -87,7 +87,7 @@ namespace Elder.Core {
     private List<int> Indexes;
 
     [NonSerialized]    
-    private bool IsDisposingObject;
+    private bool disposed;
 
     #endregion
 
@@ -256,7 +256,7 @@ namespace Elder.Core {
     public Scheduler ( ) {
 
       // We are not disposed
-      IsDisposingObject = false;
+      disposed = false;
 
       // Both lists must exist before any Add, Clear or Update; they are nulled again in Disposing.
       Actions = new List<Action>( );
@@ -269,7 +269,7 @@ namespace Elder.Core {
     /// <summary>
     /// Gets a value indicating whether this instance was disposed.
     /// </summary>
-    public bool IsDisposed => IsDisposingObject;
+    public bool IsDisposed => disposed;
 
     /// <summary>
     /// Disposes an instance of the <see cref="Scheduler"/> class.
@@ -277,9 +277,9 @@ namespace Elder.Core {
     public void Dispose ( ) {
 
       // Release
-      if (!IsDisposingObject) {
+      if (!disposed) {
         // Runs Disposing once; later calls only repeat the finalizer suppression.
-        IsDisposingObject = Disposing( );
+        disposed = Disposing( );
       }
 
       GC.SuppressFinalize( this );
