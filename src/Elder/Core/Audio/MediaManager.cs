@@ -18,12 +18,12 @@ namespace Elder.Core.Audio
 
         public delegate void StateCallback(MediaState state);
 
-        private MediaLibrary Songs;
+        private MediaLibrary mediaLibrary;
 
         public MediaManager(Game game)
             : base(game)
         {
-            Songs = new MediaLibrary();
+            mediaLibrary = new MediaLibrary();
             MediaPlayer.ActiveSongChanged += Song_ActiveSongChanged;
             MediaPlayer.MediaStateChanged += Song_StateChanged;
         }
@@ -60,7 +60,7 @@ namespace Elder.Core.Audio
         /// </summary>
         public AlbumCollection Albums
         {
-            get { return Songs.Albums; }
+            get { return mediaLibrary.Albums; }
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace Elder.Core.Audio
         /// </summary>
         public ArtistCollection Artists
         {
-            get { return Songs.Artists; }
+            get { return mediaLibrary.Artists; }
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Elder.Core.Audio
         /// </summary>
         public GenreCollection Genres
         {
-            get { return Songs.Genres; }
+            get { return mediaLibrary.Genres; }
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace Elder.Core.Audio
         /// </summary>
         public PlaylistCollection Playlists
         {
-            get { return Songs.Playlists; }
+            get { return mediaLibrary.Playlists; }
         }
 
         /// <summary>
@@ -243,34 +243,34 @@ namespace Elder.Core.Audio
             {
                 case MediaLibraryType.Playlist:
                     // Play the songs in the selected playlist.
-                    MediaPlayer.Play(Songs.Playlists[source].Songs, 0);
+                    MediaPlayer.Play(mediaLibrary.Playlists[source].Songs, 0);
                     break;
 
                 case MediaLibraryType.Album:
                     // Play the songs in the selected album.
-                    MediaPlayer.Play(Songs.Albums[source].Songs, 0);
+                    MediaPlayer.Play(mediaLibrary.Albums[source].Songs, 0);
                     break;
 
                 case MediaLibraryType.Artist:
                     // Play the songs by the selected artist.
-                    MediaPlayer.Play(Songs.Artists[source].Songs, 0);
+                    MediaPlayer.Play(mediaLibrary.Artists[source].Songs, 0);
                     break;
 
                 case MediaLibraryType.Genre:
                     // Play the songs in the selected genre.
-                    MediaPlayer.Play(Songs.Genres[source].Songs, 0);
+                    MediaPlayer.Play(mediaLibrary.Genres[source].Songs, 0);
                     break;
 
                 case MediaLibraryType.Songs:
                     // This plays a single song rather than a collection, so the queue holds only
                     // that song.
-                    MediaPlayer.Play(Songs.Songs[source]);
+                    MediaPlayer.Play(mediaLibrary.Songs[source]);
                     break;
 
                 case MediaLibraryType.Unfiltered:
                     // All songs are queued, always starting at the first one whatever the shuffle
                     // setting; shuffle then affects only the order after that.
-                    MediaPlayer.Play(Songs.Songs, 0);
+                    MediaPlayer.Play(mediaLibrary.Songs, 0);
                     break;
 
                 case MediaLibraryType.Off:
@@ -312,43 +312,43 @@ namespace Elder.Core.Audio
             {
                 case MediaLibraryType.Playlist:
                     // Random playlist.
-                    if (Songs.Playlists.Count == 0) break;
-                    int playlist = MathUtils.Randomizer.Next(0, Songs.Playlists.Count);
-                    MediaPlayer.Play(Songs.Playlists[playlist].Songs, shuffle ? MathUtils.Randomizer.Next(0, Songs.Playlists[playlist].Songs.Count) : 0);
+                    if (mediaLibrary.Playlists.Count == 0) break;
+                    int playlist = MathUtils.Randomizer.Next(0, mediaLibrary.Playlists.Count);
+                    MediaPlayer.Play(mediaLibrary.Playlists[playlist].Songs, shuffle ? MathUtils.Randomizer.Next(0, mediaLibrary.Playlists[playlist].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Album:
                     // Random album.
-                    if (Songs.Albums.Count == 0) break;
-                    int album = MathUtils.Randomizer.Next(0, Songs.Albums.Count);
-                    MediaPlayer.Play(Songs.Albums[album].Songs, shuffle ? MathUtils.Randomizer.Next(0, Songs.Albums[album].Songs.Count) : 0);
+                    if (mediaLibrary.Albums.Count == 0) break;
+                    int album = MathUtils.Randomizer.Next(0, mediaLibrary.Albums.Count);
+                    MediaPlayer.Play(mediaLibrary.Albums[album].Songs, shuffle ? MathUtils.Randomizer.Next(0, mediaLibrary.Albums[album].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Artist:
                     // Random artist.
-                    if (Songs.Artists.Count == 0) break;
-                    int artist = MathUtils.Randomizer.Next(0, Songs.Artists.Count);
-                    MediaPlayer.Play(Songs.Artists[artist].Songs, shuffle ? MathUtils.Randomizer.Next(0, Songs.Artists[artist].Songs.Count) : 0);
+                    if (mediaLibrary.Artists.Count == 0) break;
+                    int artist = MathUtils.Randomizer.Next(0, mediaLibrary.Artists.Count);
+                    MediaPlayer.Play(mediaLibrary.Artists[artist].Songs, shuffle ? MathUtils.Randomizer.Next(0, mediaLibrary.Artists[artist].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Genre:
                     // Random genre.
-                    if (Songs.Genres.Count == 0) break;
-                    int genre = MathUtils.Randomizer.Next(0, Songs.Genres.Count);
-                    MediaPlayer.Play(Songs.Genres[genre].Songs, shuffle ? MathUtils.Randomizer.Next(0, Songs.Genres[genre].Songs.Count) : 0);
+                    if (mediaLibrary.Genres.Count == 0) break;
+                    int genre = MathUtils.Randomizer.Next(0, mediaLibrary.Genres.Count);
+                    MediaPlayer.Play(mediaLibrary.Genres[genre].Songs, shuffle ? MathUtils.Randomizer.Next(0, mediaLibrary.Genres[genre].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Songs:
                     // Random song.
-                    if (Songs.Songs.Count == 0) break;
-                    int song = MathUtils.Randomizer.Next(0, Songs.Songs.Count);
-                    MediaPlayer.Play(Songs.Songs[song]);
+                    if (mediaLibrary.Songs.Count == 0) break;
+                    int song = MathUtils.Randomizer.Next(0, mediaLibrary.Songs.Count);
+                    MediaPlayer.Play(mediaLibrary.Songs[song]);
                     break;
 
                 case MediaLibraryType.Unfiltered:
                     // All songs, starting at a random one.
-                    int unfiltered = MathUtils.Randomizer.Next(0, Songs.Songs.Count);
-                    MediaPlayer.Play(Songs.Songs, unfiltered);
+                    int unfiltered = MathUtils.Randomizer.Next(0, mediaLibrary.Songs.Count);
+                    MediaPlayer.Play(mediaLibrary.Songs, unfiltered);
                     break;
 
                 case MediaLibraryType.Off:
@@ -376,32 +376,32 @@ namespace Elder.Core.Audio
             {
                 case MediaLibraryType.Playlist:
                     // Play the songs from the specified playlist ID.
-                    MediaPlayer.Play(Songs.Playlists[source].Songs, random ? MathUtils.Randomizer.Next(0, Songs.Playlists[source].Songs.Count) : 0);
+                    MediaPlayer.Play(mediaLibrary.Playlists[source].Songs, random ? MathUtils.Randomizer.Next(0, mediaLibrary.Playlists[source].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Album:
                     // Play the songs from the specified album ID.
-                    MediaPlayer.Play(Songs.Albums[source].Songs, random ? MathUtils.Randomizer.Next(0, Songs.Albums[source].Songs.Count) : 0);
+                    MediaPlayer.Play(mediaLibrary.Albums[source].Songs, random ? MathUtils.Randomizer.Next(0, mediaLibrary.Albums[source].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Artist:
                     // Play the songs from the specified artist ID.
-                    MediaPlayer.Play(Songs.Artists[source].Songs, random ? MathUtils.Randomizer.Next(0, Songs.Artists[source].Songs.Count) : 0);
+                    MediaPlayer.Play(mediaLibrary.Artists[source].Songs, random ? MathUtils.Randomizer.Next(0, mediaLibrary.Artists[source].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Genre:
                     // Play the songs from the specified genre ID.
-                    MediaPlayer.Play(Songs.Genres[source].Songs, random ? MathUtils.Randomizer.Next(0, Songs.Genres[source].Songs.Count) : 0);
+                    MediaPlayer.Play(mediaLibrary.Genres[source].Songs, random ? MathUtils.Randomizer.Next(0, mediaLibrary.Genres[source].Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Songs:
                     // Play the specified song ID.
-                    MediaPlayer.Play(Songs.Songs[source]);
+                    MediaPlayer.Play(mediaLibrary.Songs[source]);
                     break;
 
                 case MediaLibraryType.Unfiltered:
                     // Play all songs.
-                    MediaPlayer.Play(Songs.Songs, random ? MathUtils.Randomizer.Next(0, Songs.Songs.Count) : 0);
+                    MediaPlayer.Play(mediaLibrary.Songs, random ? MathUtils.Randomizer.Next(0, mediaLibrary.Songs.Count) : 0);
                     break;
 
                 case MediaLibraryType.Off:
@@ -428,43 +428,43 @@ namespace Elder.Core.Audio
             switch (type)
             {
                 case MediaLibraryType.Album:
-                    for (int i = 0; i < Songs.Albums.Count; )
+                    for (int i = 0; i < mediaLibrary.Albums.Count; )
                     {
                         // The separator is appended after every name, including the last one; for
                         // example, albums "A" and "B" give "A, B, ".
-                        result += Songs.Albums[i].Name + separator;
+                        result += mediaLibrary.Albums[i].Name + separator;
                         i++;
                     }
                     break;
 
                 case MediaLibraryType.Artist:
-                    for (int j = 0; j < Songs.Artists.Count; )
+                    for (int j = 0; j < mediaLibrary.Artists.Count; )
                     {
-                        result += Songs.Artists[j].Name + separator;
+                        result += mediaLibrary.Artists[j].Name + separator;
                         j++;
                     }
                     break;
 
                 case MediaLibraryType.Genre:
-                    for (int k = 0; k < Songs.Genres.Count; )
+                    for (int k = 0; k < mediaLibrary.Genres.Count; )
                     {
-                        result += Songs.Genres[k].Name + separator;
+                        result += mediaLibrary.Genres[k].Name + separator;
                         k++;
                     }
                     break;
 
                 case MediaLibraryType.Playlist:
-                    for (int l = 0; l < Songs.Playlists.Count; )
+                    for (int l = 0; l < mediaLibrary.Playlists.Count; )
                     {
-                        result += Songs.Playlists[l].Name + separator;
+                        result += mediaLibrary.Playlists[l].Name + separator;
                         l++;
                     }
                     break;
 
                 case MediaLibraryType.Songs:
-                    for (int m = 0; m < Songs.Songs.Count; )
+                    for (int m = 0; m < mediaLibrary.Songs.Count; )
                     {
-                        result += Songs.Songs[m].Name + separator;
+                        result += mediaLibrary.Songs[m].Name + separator;
                         m++;
                     }
                     break;
