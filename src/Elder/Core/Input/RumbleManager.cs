@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.Xna.Framework;
-#pragma warning disable C6004 // Loop contains Return
-#pragma warning disable C6006 // Loop contains GoTo
-#pragma warning disable C8108 // Switch contains a code termination path that is not followed by a terminating break.
-#pragma warning disable C8126 // Switch contains too many non-terminal paths for single-entry analysis.
 
 namespace Elder.Core.Input
 {
