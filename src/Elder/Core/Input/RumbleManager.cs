@@ -92,14 +92,11 @@ namespace Elder.Core.Input
         #endregion Methods
 
         /// <summary>
-        /// PlayerIndex.Four has the value 3, and an int-backed enum hashes to that value, so the
-        /// loop runs 3 + 1 = 4 times, over indices 0 to 3.
+        /// Updates the pads of PlayerIndex.One to PlayerIndex.Four, indices 0 to 3.
         /// </summary>
         public override void Update(GameTime gameTime)
         {
-            int i = default;
-
-            for (i = 0; i < PlayerIndex.Four.GetHashCode() + 1; i++)
+            for (int i = 0; i <= (int)PlayerIndex.Four; i++)
                 _devices[i].Update(gameTime);
 
             base.Update(gameTime);
