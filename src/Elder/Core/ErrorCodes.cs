@@ -30,76 +30,76 @@ namespace Elder.Core
         {
             // Only placeholder {0} is filled. A higher index in the text throws FormatException,
             // while a null item just formats as empty.
-            return string.Format(App.Security.StringDecryptor.DecryptString2(8960), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(8960), item);
         }
 
         public static string Render_FailedApplyFeature(string item)
         {
-            return string.Format(App.Security.StringDecryptor.DecryptString2(8964), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(8964), item);
         }
 
         public static string Render_FailedRenderFeature(string item)
         {
-            return string.Format(App.Security.StringDecryptor.DecryptString2(8968), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(8968), item);
         }
 
         public static string Content_FailedCreateEffect(string item)
         {
-            return string.Format(App.Security.StringDecryptor.DecryptString2(8972), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(8972), item);
         }
 
         public static string Content_FailedCreateRenderTarget(string item)
         {
             // The ids run from 8948 to 9012 in steps of 4, one per method. A new message needs a
             // new id rather than a reused one.
-            return string.Format(App.Security.StringDecryptor.DecryptString2(8976), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(8976), item);
         }
 
         public static string Content_FailedCreateRenderTarget2D(string item)
         {
-            return string.Format(App.Security.StringDecryptor.DecryptString2(8980), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(8980), item);
         }
 
         public static string Content_FailedCreateRenderTarget3D(string item)
         {
-            return string.Format(App.Security.StringDecryptor.DecryptString2(8984), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(8984), item);
         }
 
         public static string Content_FailedCreateRenderTargetCube(string item)
         {
-            return string.Format(App.Security.StringDecryptor.DecryptString2(8988), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(8988), item);
         }
 
         public static string Content_FailedCreateDepthStencilBuffer(string item)
         {
-            return string.Format(App.Security.StringDecryptor.DecryptString2(8992), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(8992), item);
         }
 
         public static string Content_FailedCreateVertexDeclaration(string item)
         {
-            return string.Format(App.Security.StringDecryptor.DecryptString2(8996), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(8996), item);
         }
 
         public static string Content_FailedCreateVertexBuffer(string item)
         {
-            return string.Format(App.Security.StringDecryptor.DecryptString2(9000), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(9000), item);
         }
 
         public static string Content_FailedCreateIndexBuffer(string item)
         {
-            return string.Format(App.Security.StringDecryptor.DecryptString2(9004), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(9004), item);
         }
 
         public static string Content_FailedCreateResolveTexture2D(string item)
         {
-            return string.Format(App.Security.StringDecryptor.DecryptString2(9008), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(9008), item);
         }
 
         public static string Content_FailedLoad(string item)
         {
             // This is the general load failure, used when no more specific Content_ message
             // applies.
-            return string.Format(App.Security.StringDecryptor.DecryptString2(9012), (object)item);
+            return string.Format(App.Security.StringDecryptor.DecryptString2(9012), item);
         }
     }
 }

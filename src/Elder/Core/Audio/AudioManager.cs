@@ -121,7 +121,7 @@ namespace Elder.Core.Audio {
         /// <summary>
         /// Maps a percentage onto the engine's volume scale, for example 50 becomes 0.5f.
         /// </summary>
-        public bool SetVolume(string name, int value) => this.SetVolume(name, (float)value / 100f);
+        public bool SetVolume(string name, int value) => this.SetVolume(name, value / 100f);
 
         /// <summary>
         /// Returns false instead of throwing when the category lookup or the volume change fails,
