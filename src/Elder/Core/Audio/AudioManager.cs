@@ -182,7 +182,7 @@ namespace Elder.Core.Audio {
                 return;
             }
 
-            if(!(this.music == null)) {
+            if(this.music != null) {
                 if(this.music.IsStopped) {
                     this.music.Dispose();
                     this.music = null;

@@ -23,7 +23,7 @@ namespace Elder.Core.Exceptions
         /// The text is joined with no separators, so a message like "Bad" gives
         /// "BadRequired:2Current:1"; callers must add any spacing themselves.
         /// </summary>
-        public CompatibilityException(string message, string @required, string current) : base($"{message}Required:{@required}Current:{current}")
+        public CompatibilityException(string message, string required, string current) : base($"{message}Required:{required}Current:{current}")
         {
         }
 

@@ -135,8 +135,7 @@ namespace Elder.Core.Input
 				{
 					continue;
 				}
-				Keys keys = pressedKeys[i];
-				switch (keys)
+				switch (pressedKeys[i])
 				{
 					case Keys.Tab:
 					{
