@@ -1075,7 +1075,7 @@ namespace Elder.Core.Input
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RemoveAll(PlayerIndex playerIndex, bool persistent)
         {
-            // store the current index, used to decide whether to remove from c1, c2, c3 or c4
+            // store the current index, which picks this player's bindings
             int index = (int)playerIndex;
 
             // redeclare
