@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.Xna.Framework;
-#pragma warning disable C6004 // Loop contains Return
-#pragma warning disable C6006 // Loop contains GoTo
-#pragma warning disable C8108 // Switch contains a code termination path that is not followed by a terminating break.
-#pragma warning disable C8126 // Switch contains too many non-terminal paths for single-entry analysis.
 
 namespace Elder.Core.Input
 {
@@ -96,14 +92,11 @@ namespace Elder.Core.Input
         #endregion Methods
 
         /// <summary>
-        /// PlayerIndex.Four has the value 3, and an int-backed enum hashes to that value, so the
-        /// loop runs 3 + 1 = 4 times, over indices 0 to 3.
+        /// Updates the pads of PlayerIndex.One to PlayerIndex.Four, indices 0 to 3.
         /// </summary>
         public override void Update(GameTime gameTime)
         {
-            int i = default;
-
-            for (i = 0; i < PlayerIndex.Four.GetHashCode() + 1; i++)
+            for (int i = 0; i <= (int)PlayerIndex.Four; i++)
                 _devices[i].Update(gameTime);
 
             base.Update(gameTime);
