@@ -242,7 +242,7 @@ namespace Screens
 
         private static void ShowHelpText(string text)
         {
-            Config.aqp(text);
+            Config.ShowMessage(text);
         }
 
         private static string GetVolumeSoundKey()
@@ -317,7 +317,7 @@ namespace Screens
 
         private static string GetTexturePath()
         {
-            return Config.aqg();
+            return Config.GetTexturePath();
         }
     }
 }

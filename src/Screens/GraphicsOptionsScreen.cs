@@ -220,7 +220,7 @@ namespace Screens
 
         internal static void LogMessage(object message)
         {
-            Config.aqp(message);
+            Config.ShowMessage(message);
         }
 
         internal static string GetResolutionKey()
@@ -285,7 +285,7 @@ namespace Screens
 
         internal static string GetTexturePath()
         {
-            return (string)Config.aqg();
+            return Config.GetTexturePath();
         }
 
         internal static string GetDialogTitle()

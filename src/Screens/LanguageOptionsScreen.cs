@@ -53,11 +53,11 @@ namespace Screens
             // The language list starts on the stored language's label; a language without a label
             // starts on English, as OnAccept maps an unknown label to English.
             SetSpinListInitial(spinList, GetSpinListKey(), GetLanguageLabel(((Settings)GetGameSettings(GetGameSystem(GetGame(this)))).General_Language));
-            // When art() is false, the toggle always starts on the disabled value, whatever arh
+            // When IsCreated() is false, the toggle always starts on the disabled value, whatever arh
             // holds.
-            if (App.Launcher.Config.apv.art())
+            if (App.Launcher.Config.Profile.IsCreated())
             {
-                SetSpinListInitial(spinList, GetSpinListValueKey(), App.Launcher.Config.apv.arh ? GetEnabledValue() : GetDisabledValue());
+                SetSpinListInitial(spinList, GetSpinListValueKey(), App.Launcher.Config.Profile.arh ? GetEnabledValue() : GetDisabledValue());
             }
             else
             {
@@ -128,15 +128,15 @@ namespace Screens
         {
             // The extra setting is saved and flushed before the language is handled. A confirmed
             // restart exits the game, and anything written after that point would not be stored.
-            if (App.Launcher.Config.apv.art())
+            if (App.Launcher.Config.Profile.IsCreated())
             {
                 // The setting is on only when the chosen text equals the enabled value exactly.
                 // Any other text stores false.
-                App.Launcher.Config.apv.arh = AreStringsEqual(GetSpinListValue(spinList, GetSpinListValueKey()), GetEnabledValue());
+                App.Launcher.Config.Profile.arh = AreStringsEqual(GetSpinListValue(spinList, GetSpinListValueKey()), GetEnabledValue());
                 // The updated config is passed by ref and then the database is flushed, so the
                 // change reaches storage before the screen continues.
-                App.Launcher.SessionFactory.ama(App.Launcher.Config.apw, ref App.Launcher.Config.apv);
-                FlushDatabase(App.Launcher.Config.apw);
+                App.Launcher.SessionFactory.Save(App.Launcher.Config.Database, ref App.Launcher.Config.Profile);
+                FlushDatabase(App.Launcher.Config.Database);
             }
             string value = (string)GetSpinListValue(spinList, GetSpinListKey());
             Settings settings = (Settings)GetGameSettings(GetGameSystem(GetGame(this)));
@@ -244,7 +244,7 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ShowNotice(object a)
         {
-            App.Launcher.Config.aqp(a);
+            App.Launcher.Config.ShowMessage(a);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSessionSnapshot()
@@ -337,7 +337,7 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetTexturePath()
         {
-            return App.Launcher.Config.aqg();
+            return App.Launcher.Config.GetTexturePath();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTextureValue(object a, object b) => ((EffectParameter)a).SetValue((Texture)b);

@@ -150,7 +150,7 @@ namespace Screens {
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SaveValue(object value) {
-			Config.aqp(value);
+			Config.ShowMessage(value);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -245,7 +245,7 @@ namespace Screens {
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetContentManager(object screen) => ((ScreenBase)screen).ContentManager;
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object GetTexturePath() => Config.aqg();
+		internal static object GetTexturePath() => Config.GetTexturePath();
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetTextureParameter(object parameter, object texture) => ((Microsoft.Xna.Framework.Graphics.EffectParameter)parameter).SetValue((Microsoft.Xna.Framework.Graphics.Texture)texture);
 		/// <summary>

@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace Screens {
 	/// <summary>
-	/// Options list whose entries are enabled or greyed out from the bit flags in Config.apv.arf,
+	/// Options list whose entries are enabled or greyed out from the bit flags in Config.Profile.Achievements,
 	/// one bit per entry.
 	/// </summary>
 	class OptionsScreen : GuiScreen {
@@ -54,9 +54,9 @@ namespace Screens {
 			// Bits 1 to 20 map to entries 0 to 19, so bit 0 is never tested. The list must hold at
 			// least 20 entries, or the index calls go out of range.
 			for (int index = 1; index <= 20; index++) {
-				// A clear bit locks the entry. For example, arf = 0b110 sets bits 1 and 2, so
+				// A clear bit locks the entry. For example, Achievements = 0b110 sets bits 1 and 2, so
 				// entries 0 and 1 are enabled and entries 2 to 19 are disabled.
-				if ((Config.apv.arf & 1 << index) == 0) {
+				if ((Config.Profile.Achievements & 1 << index) == 0) {
 					SetItemDisabled(optionList, index - 1, true);
 					// The descriptions list is written through in place, so the change shows up in
 					// the list's own ItemDescriptions.
@@ -144,7 +144,7 @@ namespace Screens {
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SaveValue(object value) {
-			Config.aqp(value);
+			Config.ShowMessage(value);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -81,7 +81,7 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ResetSession()
         {
-            Config.aqs();
+            Config.SaveSettings();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

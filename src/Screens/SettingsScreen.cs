@@ -47,10 +47,10 @@ namespace Screens
 		private void SaveAndClose()
 		{
 			SoundExit = StringDecryptor.DecryptString2(4660);
-			Config.apv.asj(settingKey, valueList.Selected);
-			SessionFactory.ama(Config.apw, ref Config.apv);
+			Config.Profile.SetValue(settingKey, valueList.Selected);
+			SessionFactory.Save(Config.Database, ref Config.Profile);
 			// Storage is flushed before Exit and the callback, so the caller runs after the write.
-			Config.apw.Flush();
+			Config.Database.Flush();
 			Exit();
 			confirmCallback();
 		}

@@ -34,14 +34,14 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnSessionCreated(bool confirmed, string name, int firstOption, int secondOption)
         {
-            // A cancelled transition leaves Config.apv as it was and flushes nothing.
+            // A cancelled transition leaves Config.Profile as it was and flushes nothing.
             if (!confirmed)
                 return;
 
-            // Config.apv is replaced before Flush, so the flushed Config.apw already reflects the
+            // Config.Profile is replaced before Flush, so the flushed Config.Database already reflects the
             // new session.
-            Config.apv = SessionFactory.alt(Config.apw, name, firstOption, secondOption);
-            Config.apw.Flush();
+            Config.Profile = SessionFactory.Create(Config.Database, name, firstOption, secondOption);
+            Config.Database.Flush();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -61,7 +61,7 @@ namespace Screens
             base.LoadContent();
 
             // base.LoadContent runs first so that ContentManager is available for this Load call.
-            this.menuList.Shader.Parameters[StringDecryptor.DecryptString2(1176)].SetValue(this.ContentManager.Load<Texture2D>((string)Config.aqg()));
+            this.menuList.Shader.Parameters[StringDecryptor.DecryptString2(1176)].SetValue(this.ContentManager.Load<Texture2D>(Config.GetTexturePath()));
 
             if (Config.aqq())
                 return;
@@ -74,7 +74,7 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnShown(ScreenBase screen)
         {
-            Config.aqp(string.Concat((string)DataProvider.bcu(), StringDecryptor.DecryptString2(1180), (string)DataProvider.bdc()));
+            Config.ShowMessage(string.Concat((string)DataProvider.bcu(), StringDecryptor.DecryptString2(1180), (string)DataProvider.bdc()));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -82,37 +82,37 @@ namespace Screens
         {
             int selected = this.menuList.Selected;
 
-            // Cases 0 to 4 run only when Config.apv.art() holds. Otherwise a RequestDialog is
+            // Cases 0 to 4 run only when Config.Profile.IsCreated() holds. Otherwise a RequestDialog is
             // shown, and accepting it leads through OnRequestResult and TransitionScreen to
             // OnSessionCreated. Case 5 is not gated. Any other index does nothing.
             switch (selected)
             {
                 case 0:
-                    if (Config.apv.art())
+                    if (Config.Profile.IsCreated())
                         this.Game.System.ScreenManager.Add(new PageSelectScreen(this.Game, true));
                     else
                         this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
                     break;
                 case 1:
-                    if (Config.apv.art())
+                    if (Config.Profile.IsCreated())
                         this.Game.System.ScreenManager.Add(new PageSelectScreen(this.Game, false));
                     else
                         this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
                     break;
                 case 2:
-                    if (Config.apv.art())
+                    if (Config.Profile.IsCreated())
                         this.Game.System.ScreenManager.Add(new OptionsScreen(this.Game));
                     else
                         this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
                     break;
                 case 3:
-                    if (Config.apv.art())
+                    if (Config.Profile.IsCreated())
                         this.Game.System.ScreenManager.Add(new ProgressDialog(this.Game));
                     else
                         this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
                     break;
                 case 4:
-                    if (Config.apv.art())
+                    if (Config.Profile.IsCreated())
                         this.Game.System.ScreenManager.Add(new NavigationScreen(this.Game));
                     else
                         this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
@@ -129,8 +129,8 @@ namespace Screens
         private void OnExitConfirmed()
         {
             // The two Config calls complete before ExitDialog is added.
-            Config.aqw();
-            Config.aqs();
+            Config.SaveProgress();
+            Config.SaveSettings();
             this.Game.System.ScreenManager.Add(new ExitDialog(this.Game));
         }
     }

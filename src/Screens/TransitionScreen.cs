@@ -51,20 +51,20 @@ namespace Screens {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ApplySession(bool noIP, string name, int port, int gameMode)
         {
-            // Only a true flag writes the session settings. When the flag is false, Config.apv is
+            // Only a true flag writes the session settings. When the flag is false, Config.Profile is
             // left exactly as it was.
             if (!noIP)
             {
                 return;
             }
-            Config.apv.arb = name;
+            Config.Profile.Name = name;
             // A new Guid on every call, so applying the same name and port twice still gives two
             // different values.
-            Config.apv.arc = CreateId().ToString();
+            Config.Profile.Id = CreateId().ToString();
             // The port is stored plus one, so 7000 is stored as 7001. The value is not
             // range-checked, so int.MaxValue wraps to int.MinValue.
-            Config.apv.ard = port + 1;
-            Config.apv.are = 0;
+            Config.Profile.ard = port + 1;
+            Config.Profile.are = 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -192,7 +192,7 @@ namespace Screens {
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void PushMessage(object value)
         {
-            Config.aqp(value);
+            Config.ShowMessage(value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

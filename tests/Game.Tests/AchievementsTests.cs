@@ -16,7 +16,7 @@ namespace Game.Tests
         public void TheTwentyEntriesAreOpenPerTheProfilesFlagsAndStaySoOnAReload()
         {
             AchievementFlags flags = AchievementFlags.Achievement01 | AchievementFlags.Achievement07 | AchievementFlags.Achievement20;
-            GameDriver.UseProfile(new Session { arb = "p", arc = Guid.NewGuid().ToString(), arf = (int)flags | 1 });
+            GameDriver.UseProfile(new Session { Name = "p", Id = Guid.NewGuid().ToString(), Achievements = (int)flags | 1 });
             try
             {
                 using (var driver = new GameDriver())

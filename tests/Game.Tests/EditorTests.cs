@@ -21,7 +21,7 @@ namespace Game.Tests
     [Collection("Game")]
     public class EditorTests
     {
-        static readonly Session Profile = new Session { arb = "jo", arc = "id-jo" };
+        static readonly Session Profile = new Session { Name = "jo", Id = "id-jo" };
 
         /// <summary>
         /// Writes a level of one block per trigger into the level folder, as free play finds it.

@@ -17,7 +17,7 @@ namespace Game.Tests
         [InlineData(Keys.Escape, false)]
         public void TheExitEntryAsksThenSavesWhatIsUnsavedAndEndsTheGameAfterTheDialog(Keys answer, bool exits)
         {
-            GameDriver.UseProfile(new Session { arb = "p", arc = Guid.NewGuid().ToString() });
+            GameDriver.UseProfile(new Session { Name = "p", Id = Guid.NewGuid().ToString() });
             string storage = new StorageManager("GameStorage").Path;
             Settings settings = null;
             int volume = 0;
@@ -30,7 +30,7 @@ namespace Game.Tests
                     settings = driver.Game.System.Settings;
                     volume = settings.Audio_VolumeMusic;
                     driver.Press(Keys.Enter);
-                    Config.apv.arf = 6;
+                    Config.Profile.Achievements = 6;
                     settings.Audio_VolumeMusic = 37;
                     for (int i = 0; i < 5; i++) driver.Press(Keys.Down, 5);
                     driver.Press(Keys.Enter);
@@ -40,7 +40,7 @@ namespace Game.Tests
                     Assert.Null(driver.Top<SelectionDialog>());
                     Assert.Equal(exits, driver.Top<ExitDialog>() != null);
                     Assert.False(exited);
-                    Assert.Equal(exits ? 6 : 0, SessionFactory.Load(new Database(Path.Combine(storage, "Profile.db"))).arf);
+                    Assert.Equal(exits ? 6 : 0, SessionFactory.Load(new Database(Path.Combine(storage, "Profile.db"))).Achievements);
                     Assert.Equal(exits, Settings.Load(Path.Combine(storage, "Settings.xml")).Audio_VolumeMusic == 37);
 
                     driver.Step(120);

@@ -82,9 +82,9 @@ namespace Game.Tests
         public static void UseProfile(Session session)
         {
             File.Delete(DatabasePath);
-            Config.apw = new Database(DatabasePath);
-            if (session != null) { SessionFactory.Save(Config.apw, ref session); Config.apw.Flush(); }
-            Config.apv = SessionFactory.Load(Config.apw);
+            Config.Database = new Database(DatabasePath);
+            if (session != null) { SessionFactory.Save(Config.Database, ref session); Config.Database.Flush(); }
+            Config.Profile = SessionFactory.Load(Config.Database);
         }
 
         public void Dispose()

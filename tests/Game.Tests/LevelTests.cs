@@ -36,7 +36,7 @@ namespace Game.Tests
         [Fact]
         public void TheCampaignListsItsLevelsLockedPastTheUnlockedCountAndPlaysTheFirst()
         {
-            GameDriver.UseProfile(new Session { arb = "p", arc = Guid.NewGuid().ToString(), unlockedCount = 1 });
+            GameDriver.UseProfile(new Session { Name = "p", Id = Guid.NewGuid().ToString(), unlockedCount = 1 });
             try
             {
                 using (var driver = new GameDriver())
@@ -72,7 +72,7 @@ namespace Game.Tests
         {
             string level = Path.Combine(Config.LevelDirectory, "mine.lvl");
             string other = Path.Combine(Config.LevelDirectory, "notes.txt");
-            GameDriver.UseProfile(new Session { arb = "p", arc = Guid.NewGuid().ToString() });
+            GameDriver.UseProfile(new Session { Name = "p", Id = Guid.NewGuid().ToString() });
             try
             {
                 using (var driver = new GameDriver())

@@ -45,9 +45,9 @@ namespace Game.Tests
             {
                 Settings settings = GameManager.Instance.Settings;
                 string url = settings.License_ServerUrl;
-                Session profile = Config.apv;
+                Session profile = Config.Profile;
                 settings.License_ServerUrl = server.Url;
-                Config.apv = new Session { arc = "licence-test" };
+                Config.Profile = new Session { Id = "licence-test" };
                 try
                 {
                     driver.Press(Keys.Enter);
@@ -74,7 +74,7 @@ namespace Game.Tests
                 finally
                 {
                     settings.License_ServerUrl = url;
-                    Config.apv = profile;
+                    Config.Profile = profile;
                 }
             }
         }

@@ -12,7 +12,7 @@ namespace Game.Tests
         [Fact]
         public void WithoutALicenceEnterOpensAnOpenCampaignLevelButNotALockedOne()
         {
-            var session = new Session { arb = "p", arc = Guid.NewGuid().ToString() };
+            var session = new Session { Name = "p", Id = Guid.NewGuid().ToString() };
             session.SetUnlockedCount(1);
             GameDriver.UseProfile(session);
             try

@@ -141,7 +141,7 @@ namespace Game.Tests
         [Fact]
         public void CampaignLevelOnePlayedByKeysUnlocksAndStartsLevelTwo()
         {
-            Session profile = new Session { arb = "p", arc = Guid.NewGuid().ToString() };
+            Session profile = new Session { Name = "p", Id = Guid.NewGuid().ToString() };
             profile.SetUnlockedCount(1);
             GameDriver.UseProfile(profile);
             try
@@ -217,7 +217,7 @@ namespace Game.Tests
         [Fact]
         public void WithoutALicencePlayStopsAfterLevelFive()
         {
-            Session profile = new Session { arb = "p", arc = Guid.NewGuid().ToString() };
+            Session profile = new Session { Name = "p", Id = Guid.NewGuid().ToString() };
             profile.SetUnlockedCount(5);
             GameDriver.UseProfile(profile);
             try

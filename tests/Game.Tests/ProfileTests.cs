@@ -48,18 +48,18 @@ namespace Game.Tests
 
                     Assert.Null(driver.Top<TransitionScreen>());
                     Assert.Null(driver.Top<OptionsScreen>());
-                    Assert.Equal("jo", Config.apv.arb);
-                    Assert.Equal(2, Config.apv.ard);
-                    Assert.Equal(Config.apv.arc, Stored().arc);
+                    Assert.Equal("jo", Config.Profile.Name);
+                    Assert.Equal(2, Config.Profile.ard);
+                    Assert.Equal(Config.Profile.Id, Stored().Id);
                 }
 
-                Config.apw = new Database(GameDriver.DatabasePath);
+                Config.Database = new Database(GameDriver.DatabasePath);
                 using (var driver = new GameDriver())
                 {
                     OpenAchievements(driver);
                     Assert.Null(driver.Top<RequestDialog>());
                     Assert.NotNull(driver.Top<OptionsScreen>());
-                    Assert.Equal("jo", Config.apv.arb);
+                    Assert.Equal("jo", Config.Profile.Name);
                 }
             }
             finally { GameDriver.UseProfile(null); }
@@ -81,10 +81,10 @@ namespace Game.Tests
                     driver.Press(key);
 
                     Assert.Null(driver.Top<TransitionScreen>());
-                    Assert.Equal(created, Config.apv.art());
-                    Assert.Equal(created, Stored().art());
+                    Assert.Equal(created, Config.Profile.IsCreated());
+                    Assert.Equal(created, Stored().IsCreated());
                     Assert.Equal(created, File.Exists(GameDriver.DatabasePath));
-                    if (created) Assert.Equal("", Stored().arb);
+                    if (created) Assert.Equal("", Stored().Name);
                 }
             }
             finally { GameDriver.UseProfile(null); }
@@ -98,24 +98,24 @@ namespace Game.Tests
             try
             {
                 Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-                Session session = SessionFactory.alt(Config.apw, "a = b ", 2, 0);
-                session.arf = (int)(HiZenlafen.AchievementFlags.Achievement01 | HiZenlafen.AchievementFlags.Achievement20);
+                Session session = SessionFactory.Create(Config.Database, "a = b ", 2, 0);
+                session.Achievements = (int)(HiZenlafen.AchievementFlags.Achievement01 | HiZenlafen.AchievementFlags.Achievement20);
                 session.arh = true;
                 session.SetUnlockedCount(4);
-                session.asj("key", 7);
+                session.SetValue("key", 7);
                 session.ranks["level"] = 2;
                 session.bestTimes["level"] = 12.25;
-                SessionFactory.ama(Config.apw, ref session);
-                Config.apw.Flush();
+                SessionFactory.Save(Config.Database, ref session);
+                Config.Database.Flush();
 
                 Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
                 Session loaded = Stored();
-                Assert.True(loaded.art());
-                Assert.Equal(session.arc, loaded.arc);
-                Assert.Equal("a = b ", loaded.arb);
+                Assert.True(loaded.IsCreated());
+                Assert.Equal(session.Id, loaded.Id);
+                Assert.Equal("a = b ", loaded.Name);
                 Assert.Equal(3, loaded.ard);
                 Assert.Equal(0, loaded.are);
-                Assert.Equal(session.arf, loaded.arf);
+                Assert.Equal(session.Achievements, loaded.Achievements);
                 Assert.True(loaded.arh);
                 Assert.Equal(4, loaded.UnlockedCount);
                 Assert.Equal(7, loaded.values["key"]);

@@ -13,7 +13,7 @@ namespace Game.Tests
         [Fact]
         public void WithoutALicenceTheProgressEntryDoesNothing()
         {
-            GameDriver.UseProfile(new Session { arb = "p", arc = Guid.NewGuid().ToString() });
+            GameDriver.UseProfile(new Session { Name = "p", Id = Guid.NewGuid().ToString() });
             try
             {
                 using (var driver = new GameDriver())

@@ -37,7 +37,7 @@ namespace Game.Tests
         {
             string before = File.Exists(SettingsPath) ? File.ReadAllText(SettingsPath) : null;
             CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
-            GameDriver.UseProfile(new Session { arb = "Tester", arc = Guid.NewGuid().ToString() });
+            GameDriver.UseProfile(new Session { Name = "Tester", Id = Guid.NewGuid().ToString() });
             try
             {
                 settings.Save(SettingsPath);
@@ -122,7 +122,7 @@ namespace Game.Tests
                     driver.Press(Keys.Down, 5);
                     driver.Press(Keys.Left, 5);   // the profile toggle on
                     driver.Press(Keys.Enter);
-                    Assert.True(Config.apv.arh);
+                    Assert.True(Config.Profile.arh);
                     Assert.NotNull(driver.Top<RequestDialog>());
                     Assert.False(exiting);
                     driver.Press(Keys.Enter);
@@ -130,7 +130,7 @@ namespace Game.Tests
                 }
                 Assert.Equal(Language.Spanish, Stored().General_Language);
 
-                Config.apw = new Database(GameDriver.DatabasePath);
+                Config.Database = new Database(GameDriver.DatabasePath);
                 Config.ResetProfile();
                 using (var driver = new GameDriver())
                 {

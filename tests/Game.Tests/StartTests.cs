@@ -49,7 +49,7 @@ namespace Game.Tests
         [InlineData(4, typeof(NavigationScreen))]
         public void WithAProfileAnEntryOpensItsScreenAndEscapeClosesIt(int entry, System.Type screen)
         {
-            GameDriver.UseProfile(new App.Launcher.Session { arb = "menu", arc = "menu-test" });
+            GameDriver.UseProfile(new App.Launcher.Session { Name = "menu", Id = "menu-test" });
             try
             {
                 using (var driver = new GameDriver())

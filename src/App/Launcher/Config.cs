@@ -107,12 +107,13 @@ namespace App.Launcher
         /// <summary>
         /// The profile database in the storage folder.
         /// </summary>
-        public static Database apw = new Database(Path.Combine(storage.Path, "Profile.db"));
+        public static Database Database = new Database(Path.Combine(storage.Path, "Profile.db"));
 
         /// <summary>
-        /// The player's profile, loaded from the profile database.
+        /// The player's profile, loaded from the profile database: Category is its name, Owner its
+        /// id.
         /// </summary>
-        public static Session apv = SessionFactory.Load(apw);
+        public static Session Profile = SessionFactory.Load(Database);
 
         /// <summary>
         /// The stored licence, in the storage folder.
@@ -141,26 +142,13 @@ namespace App.Launcher
 
         public static ref Session Progress
         {
-            get { return ref apv; }
-        }
-
-        /// <summary>
-        /// The player's profile: Category is its name, Owner its id.
-        /// </summary>
-        public static Session Profile
-        {
-            get { return apv; }
-        }
-
-        public static Database Database
-        {
-            get { return apw; }
+            get { return ref Profile; }
         }
 
         /// <summary>
         /// Shows text in the hint line of the caption strip.
         /// </summary>
-        public static void aqp(object text)
+        public static void ShowMessage(object text)
         {
             foreach (ScreenBase screen in GameManager.Instance.ScreenManager.GetScreens())
             {
@@ -171,25 +159,15 @@ namespace App.Launcher
 
         public static void ShowNotice(string text)
         {
-            aqp(text);
-        }
-
-        public static void ShowMessage(string text)
-        {
-            aqp(text);
+            ShowMessage(text);
         }
 
         /// <summary>
         /// The asset of the lists' background texture.
         /// </summary>
-        public static string aqg()
-        {
-            return "aqg";
-        }
-
         public static string GetTexturePath()
         {
-            return aqg();
+            return "aqg";
         }
 
         /// <summary>
@@ -234,7 +212,7 @@ namespace App.Launcher
         /// <summary>
         /// Saves the settings.
         /// </summary>
-        public static void aqs()
+        public static void SaveSettings()
         {
             Config game = (Config)GameManager.Instance.Game;
             game.System.Settings.Save(game.settingsPath);
@@ -243,11 +221,6 @@ namespace App.Launcher
         /// <summary>
         /// Saves the profile.
         /// </summary>
-        public static void aqw()
-        {
-            SaveProgress();
-        }
-
         public static void SaveProgress()
         {
             SessionFactory.Save(Database, ref Progress);
@@ -259,7 +232,7 @@ namespace App.Launcher
         /// </summary>
         public static void ResetProfile()
         {
-            apv = SessionFactory.Load(apw);
+            Profile = SessionFactory.Load(Database);
         }
 
         public static void ResetProgress()

@@ -4,18 +4,16 @@ using System.Collections.Generic;
 namespace App.Launcher
 {
     /// <summary>
-    /// The player's profile (Config.apv / Config.Progress).
+    /// The player's profile (Config.Profile / Config.Progress).
     /// </summary>
     public class Session
     {
-        /// <summary>Name.</summary>
-        public string arb;
-        /// <summary>Id.</summary>
-        public string arc;
+        public string Name;
+        public string Id;
         public int ard;
         public int are;
         /// <summary>Achievement bits 1 to 20.</summary>
-        public int arf;
+        public int Achievements;
         public bool arh;
         internal int unlockedCount;
         internal Dictionary<string, int> values = new Dictionary<string, int>();
@@ -25,12 +23,12 @@ namespace App.Launcher
         /// <summary>
         /// True when a profile has been created.
         /// </summary>
-        public bool art()
+        public bool IsCreated()
         {
-            return !string.IsNullOrEmpty(arc);
+            return !string.IsNullOrEmpty(Id);
         }
 
-        public void asj(string key, int value)
+        public void SetValue(string key, int value)
         {
             values[key] = value;
         }
@@ -40,7 +38,7 @@ namespace App.Launcher
         /// </summary>
         public string Category
         {
-            get { return arb; }
+            get { return Name; }
         }
 
         /// <summary>
@@ -48,7 +46,7 @@ namespace App.Launcher
         /// </summary>
         public string Owner
         {
-            get { return arc; }
+            get { return Id; }
         }
 
         public int UnlockedCount

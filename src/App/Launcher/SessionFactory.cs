@@ -12,28 +12,28 @@ namespace App.Launcher
         /// <summary>
         /// Makes a new profile with the first page unlocked and stores it in the database.
         /// </summary>
-        public static Session alt(Database database, string name, int option, int option2)
+        public static Session Create(Database database, string name, int option, int option2)
         {
             Session session = new Session();
-            session.arb = name;
-            session.arc = Guid.NewGuid().ToString();
+            session.Name = name;
+            session.Id = Guid.NewGuid().ToString();
             session.ard = option + 1;
             session.are = option2;
             session.SetUnlockedCount(1);
-            ama(database, ref session);
+            Save(database, ref session);
             return session;
         }
 
         /// <summary>
         /// Stores the profile in the database; Flush writes it.
         /// </summary>
-        public static void ama(Database database, ref Session session)
+        public static void Save(Database database, ref Session session)
         {
-            database["arb"] = session.arb;
-            database["arc"] = session.arc;
+            database["arb"] = session.Name;
+            database["arc"] = session.Id;
             database["ard"] = session.ard.ToString(CultureInfo.InvariantCulture);
             database["are"] = session.are.ToString(CultureInfo.InvariantCulture);
-            database["arf"] = session.arf.ToString(CultureInfo.InvariantCulture);
+            database["arf"] = session.Achievements.ToString(CultureInfo.InvariantCulture);
             database["arh"] = session.arh.ToString();
             database["unlocked"] = session.unlockedCount.ToString(CultureInfo.InvariantCulture);
             foreach (var pair in session.values)
@@ -44,22 +44,17 @@ namespace App.Launcher
                 database["time." + pair.Key] = pair.Value.ToString("R", CultureInfo.InvariantCulture);
         }
 
-        public static void Save(Database database, ref Session session)
-        {
-            ama(database, ref session);
-        }
-
         /// <summary>
         /// The profile stored in the database; an empty one when none is stored.
         /// </summary>
         public static Session Load(Database database)
         {
             Session session = new Session();
-            session.arb = database["arb"];
-            session.arc = database["arc"];
+            session.Name = database["arb"];
+            session.Id = database["arc"];
             int.TryParse(database["ard"], NumberStyles.Integer, CultureInfo.InvariantCulture, out session.ard);
             int.TryParse(database["are"], NumberStyles.Integer, CultureInfo.InvariantCulture, out session.are);
-            int.TryParse(database["arf"], NumberStyles.Integer, CultureInfo.InvariantCulture, out session.arf);
+            int.TryParse(database["arf"], NumberStyles.Integer, CultureInfo.InvariantCulture, out session.Achievements);
             bool.TryParse(database["arh"], out session.arh);
             int.TryParse(database["unlocked"], NumberStyles.Integer, CultureInfo.InvariantCulture, out session.unlockedCount);
             foreach (string key in database.Keys)
