@@ -25,37 +25,37 @@ namespace App.Launcher
         /// Game Entry Point
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static void ProcessArguments(string[] a)
+        public static void ProcessArguments(string[] args)
         {
-            bool aa = false;
+            bool showLocalId = false;
 
-            if (a.Length >= 1)
+            if (args.Length >= 1)
             {
                 // Only the first argument is read as a switch, compared case-insensitively; any
                 // other first argument falls through to a normal start.
-                if (a[0].ToLower() == "/cid")
+                if (args[0].ToLower() == "/cid")
                 {
                     // Only this flag differs between a "/cid" start and a plain start.
-                    aa = true;
+                    showLocalId = true;
                 }
-                else if (a[0].ToLower() == "/extractzip")
+                else if (args[0].ToLower() == "/extractzip")
                 {
                     // A missing path becomes an empty string, so opening the archive goes through
                     // the catch and shows the failure message.
-                    string zipPath = a.Length > 1 ? a[1] : string.Empty;
+                    string zipPath = args.Length > 1 ? args[1] : string.Empty;
 
                     try
                     {
                         // Any exception from opening, creating storage or extracting is caught
                         // alike, so the message cannot tell which step failed.
-                        using (ZipFile p = new ZipFile(zipPath))
+                        using (ZipFile zip = new ZipFile(zipPath))
                         {
-                            using (StorageManager d = new StorageManager("GameStorage"))
+                            using (StorageManager storage = new StorageManager("GameStorage"))
                             {
                                 // The storage folders are ensured before extraction so the data
                                 // path exists to extract into.
-                                StoragePathExtensions.EnsureStorageDirectories(d);
-                                p.ExtractAll(StoragePathExtensions.GetDataPath(d));
+                                StoragePathExtensions.EnsureStorageDirectories(storage);
+                                zip.ExtractAll(StoragePathExtensions.GetDataPath(storage));
                                 MessageBox.Show(zipPath + " successfully extracted.", "Success!", MessageBoxButtons.OK);
                             }
                         }
@@ -73,7 +73,7 @@ namespace App.Launcher
             }
 
             /* Run the game like normal... */
-            using (Config p = new Config(aa)) p.Run();
+            using (Config game = new Config(showLocalId)) game.Run();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
