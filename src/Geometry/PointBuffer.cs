@@ -13,7 +13,7 @@ namespace Geometry
         private bool disposed;
 
         [System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public PointBuffer () : this (10) {
+        public PointBuffer () : this (DefaultCapacity) {
         }
 
         [System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -38,14 +38,14 @@ namespace Geometry
             if (this.nextIndex == this.points.Count)
                 this.nextIndex = 0;
 
-            Vector3 vector3 = Vector3.Zero;
+            Vector3 sum = Vector3.Zero;
             for (int i = 0; i < this.points.Count; ++i) {
-                vector3 += this.points [i];
+                sum += this.points [i];
             }
             // Always divides by the full capacity, so Zero entries still in unfilled slots pull
             // the average toward the origin. With capacity 10 and only (10,0,0) added, this gives
             // (1,0,0).
-            return vector3 / (float)this.points.Count;
+            return sum / this.points.Count;
         }
 
         [System.Runtime.CompilerServices.SpecialName, System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -60,14 +60,14 @@ namespace Geometry
             // Disposing runs at most once, even across repeated Dispose calls.
             if (!this.disposed)
                 this.disposed = this.Disposing ();
-            GC.SuppressFinalize ((object)this);
+            GC.SuppressFinalize (this);
         }
 
         [System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected virtual bool Disposing ()
         {
             // Drops the list so a disposed buffer can no longer be read or written.
-            this.points = (List<Vector3>)null;
+            this.points = null;
             return true;
         }
     }
