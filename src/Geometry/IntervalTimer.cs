@@ -29,7 +29,7 @@ namespace Geometry
         }
 
         /// <summary>
-        /// The obfuscator's hook; it does nothing.
+        /// A hook; it does nothing.
         /// </summary>
         static partial void Initialize(IntervalTimer timer);
 

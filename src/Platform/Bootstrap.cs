@@ -1,7 +1,7 @@
 namespace Platform
 {
     /// <summary>
-    /// The obfuscator's start-up hook; it does nothing.
+    /// A start-up hook; it does nothing.
     /// </summary>
     internal static class Bootstrap
     {

@@ -66,7 +66,7 @@ namespace App.Collision
             Platform.Bootstrap.SLV0fFIsptsZtjvFft17();
         }
         /// <summary>
-        /// The obfuscator's hook; it does nothing.
+        /// A hook; it does nothing.
         /// </summary>
         static partial void Flush(Quad quad);
         [MethodImpl(MethodImplOptions.NoInlining)]
