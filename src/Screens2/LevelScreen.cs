@@ -265,7 +265,7 @@ namespace Screens2
                 this.mLevelInfo.Notes.Replace(' ', '_')
             });
             fileName = fileName.Replace(StringDecryptor.DecryptString2(7380), StringDecryptor.DecryptString2(7384)) + StringDecryptor.DecryptString2(7388);
-            this.mLevelInfo.Name = StoragePathExtensions.GetLogPath(Config.LevelDirectory, fileName);
+            this.mLevelInfo.Name = StoragePathExtensions.GetFilePath(Config.LevelDirectory, fileName);
             // mLevelInfo is passed by ref, so the saver can write back fields such as Name.
             LevelFileLoader.Save(this.mLevel, ref this.mLevelInfo);
         }

@@ -28,7 +28,7 @@ namespace App.Launcher
         /// <summary>
         /// The full path of a file in the given folder.
         /// </summary>
-        public static string GetLogPath(string directory, string fileName)
+        public static string GetFilePath(string directory, string fileName)
         {
             return Path.Combine(directory, fileName);
         }
