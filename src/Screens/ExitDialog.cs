@@ -76,7 +76,7 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object LoadSessionValue()
         {
-            return Config.aqh();
+            return Config.GetExitCaption();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

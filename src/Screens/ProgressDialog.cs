@@ -57,7 +57,7 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSessionToken()
         {
-            return Config.aqk();
+            return Config.GetProgressCaption();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

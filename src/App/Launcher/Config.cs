@@ -173,17 +173,23 @@ namespace App.Launcher
         /// <summary>
         /// The asset of the achievement list's background texture.
         /// </summary>
-        public static string aqf()
+        public static string GetAchievementTexturePath()
         {
             return "aqf";
         }
 
-        public static string aqh()
+        /// <summary>
+        /// The text of the dialog shown while the game exits.
+        /// </summary>
+        public static string GetExitCaption()
         {
             return "aqh";
         }
 
-        public static string aqk()
+        /// <summary>
+        /// The text of the progress dialog.
+        /// </summary>
+        public static string GetProgressCaption()
         {
             return "aqk";
         }
