@@ -12,15 +12,15 @@ namespace App.Collision {
   /// </summary>
   internal class CollisionMesh {
     private struct CollisionNode {
-      public int[] labels;
-      public int[] partIndices;
+      public int[] childIndices;
+      public int[] faceIndices;
       public BoundingBox bounds;
     }
 
     private class TempNode {
       public int groupId;
       public List<int> childIndices = new List<int>();
-      public List<int> vertexIndices = new List<int>();
+      public List<int> faceIndices = new List<int>();
       public BoundingBox bounds;
     }
 
@@ -89,21 +89,21 @@ namespace App.Collision {
         // the vertices already added.
         int IndexOffset = BoundVertices.Count;
 
-        Vector3[] triangleList = new Vector3[part.NumVertices];
+        Vector3[] vertices = new Vector3[part.NumVertices];
         mesh.VertexBuffer.GetData(
             part.StreamOffset 
               + part.BaseVertex * part.VertexStride, 
-            triangleList,
+            vertices,
             0, 
             part.NumVertices, 
             part.VertexStride);
 
-        for (int j = 0; j < triangleList.Length; j++) {
+        for (int j = 0; j < vertices.Length; j++) {
           Vector3.Transform(
-              ref triangleList[j], ref xForm, out triangleList[j]);
+              ref vertices[j], ref xForm, out vertices[j]);
         }
 
-        BoundVertices.AddRange(triangleList);
+        BoundVertices.AddRange(vertices);
 
         // Each part adds its own material entry, even if the same Material was added before. Faces
         // refer to it by this index.
@@ -198,7 +198,7 @@ namespace App.Collision {
 
           // No single child holds the face, or the node is not split, so it is stored at this level.
           if (octant == -1) {
-            contents[current].vertexIndices.Add(i);
+            contents[current].faceIndices.Add(i);
             break;
           }
 
@@ -233,13 +233,13 @@ namespace App.Collision {
       BoundTree = new CollisionNode[contents.Count];
       StackPtr = new int[contents.Count];
       for (int i = 0; i < BoundTree.Length; i++) {
-        BoundTree[i].labels = new int[contents[i].childIndices.Count];
-        for (int j = 0; j < BoundTree[i].labels.Length; j++) {
-          BoundTree[i].labels[j] = contents[i].childIndices[j];
+        BoundTree[i].childIndices = new int[contents[i].childIndices.Count];
+        for (int j = 0; j < BoundTree[i].childIndices.Length; j++) {
+          BoundTree[i].childIndices[j] = contents[i].childIndices[j];
         }
 
-        BoundTree[i].partIndices = new int[contents[i].vertexIndices.Count];
-        contents[i].vertexIndices.CopyTo(BoundTree[i].partIndices);
+        BoundTree[i].faceIndices = new int[contents[i].faceIndices.Count];
+        contents[i].faceIndices.CopyTo(BoundTree[i].faceIndices);
 
         BoundTree[i].bounds = contents[i].bounds;
       }
@@ -494,10 +494,10 @@ namespace App.Collision {
     /// since the last ClearData.
     /// </summary>
     public void CollectContacts(
-        BoundingSphere box, 
+        BoundingSphere sphere, 
         List<Quad> faces, 
         List<Vector3> contacts) {
-      float r2 = box.Radius*box.Radius;
+      float r2 = sphere.Radius*sphere.Radius;
 
       if (BoundTree.Length == 0) {
         return;
@@ -512,29 +512,29 @@ namespace App.Collision {
         c++;
 
         // A node whose box misses the sphere is skipped, and so are all its descendants.
-        if (BoundTree[f].bounds.Contains(box) != ContainmentType.Disjoint) {
-          for (int i = 0; i < BoundTree[f].partIndices.Length; i++) {
+        if (BoundTree[f].bounds.Contains(sphere) != ContainmentType.Disjoint) {
+          for (int i = 0; i < BoundTree[f].faceIndices.Length; i++) {
             // Cheap box test against the face's own bounds before the exact closest-point test.
-            if (FaceExtents[BoundTree[f].partIndices[i]].Contains(box)
+            if (FaceExtents[BoundTree[f].faceIndices[i]].Contains(sphere)
                 != ContainmentType.Disjoint) {
-              Vector3 p0 = BoundVertices[BoundFaces[BoundTree[f].partIndices[i]].GetFirstValue()];
-              Vector3 p1 = BoundVertices[BoundFaces[BoundTree[f].partIndices[i]].GetSecondValue()];
-              Vector3 p2 = BoundVertices[BoundFaces[BoundTree[f].partIndices[i]].GetThirdValue()];
-              Vector3 cp = LineTriangleDistanceCheck(box.Center, p0, p1, p2);
-              float d2 = (cp - box.Center).LengthSquared();
+              Vector3 p0 = BoundVertices[BoundFaces[BoundTree[f].faceIndices[i]].GetFirstValue()];
+              Vector3 p1 = BoundVertices[BoundFaces[BoundTree[f].faceIndices[i]].GetSecondValue()];
+              Vector3 p2 = BoundVertices[BoundFaces[BoundTree[f].faceIndices[i]].GetThirdValue()];
+              Vector3 cp = LineTriangleDistanceCheck(sphere.Center, p0, p1, p2);
+              float d2 = (cp - sphere.Center).LengthSquared();
               // Touching counts as contact: a distance equal to the radius is included. The face
               // and its contact point are appended in matching order, so faces[k] goes with
               // contacts[k].
               if (d2 <= r2) {
-                faces.Add(BoundFaces[BoundTree[f].partIndices[i]]);
+                faces.Add(BoundFaces[BoundTree[f].faceIndices[i]]);
                 contacts.Add(cp);
               }
             }
           }
 
-          int CC = BoundTree[f].labels.Length;
-          for (int i = 0; i < CC; i++) {
-            StackPtr[d++] = BoundTree[f].labels[i];
+          int childCount = BoundTree[f].childIndices.Length;
+          for (int i = 0; i < childCount; i++) {
+            StackPtr[d++] = BoundTree[f].childIndices[i];
           }
         }
       }
