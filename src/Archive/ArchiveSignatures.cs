@@ -11,13 +11,13 @@ namespace Archive
         public const int DataDescriptorSignature = 134695760;
         public const int CentralDirectoryHeaderSignature = 33639248;
         /// <summary>
-        /// 192 = 128 + 64, so EncryptedFlag includes the ArchiveFlag bit, and a test against
-        /// EncryptedFlag also matches a value that has only ArchiveFlag set.
+        /// The AES key and block sizes in bits, then the ids of AES-128, AES-192 and AES-256 in a
+        /// zip file's encryption header.
         /// </summary>
-        public const int EncryptedFlag = 192;
-        public const int ArchiveFlag = 128;
-        public const ushort CompressorCodeA = 26126;
-        public const ushort CompressorCodeB = 26127;
-        public const ushort CompressorCodeC = 26128;
+        public const int AesKeySize = 192;
+        public const int AesBlockSize = 128;
+        public const ushort AesAlgId128 = 26126;
+        public const ushort AesAlgId192 = 26127;
+        public const ushort AesAlgId256 = 26128;
     }
 }
