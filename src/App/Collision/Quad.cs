@@ -3,7 +3,7 @@ namespace App.Collision
 {
     internal partial class Quad
     {
-        private int lastValue;
+        private int materialIndex;
         private int firstValue;
         private int secondValue;
         private int thirdValue;
@@ -12,23 +12,23 @@ namespace App.Collision
         /// its callers.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public Quad(int first, int second, int third, int last)
+        public Quad(int first, int second, int third, int materialIndex)
         {
             // Both Flush calls run before any field is assigned, so whatever they do sees every
             // value still at its default of zero.
             Flush();
             Flush(this);
-            // The last value can only be set here, since no setter for it exists; the other three
-            // can change later.
-            lastValue = last;
+            // The material index can only be set here, since no setter for it exists; the other
+            // three can change later.
+            this.materialIndex = materialIndex;
             firstValue = first;
             secondValue = second;
             thirdValue = third;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public int GetLastValue()
+        public int GetMaterialIndex()
         {
-            return this.lastValue;
+            return this.materialIndex;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetFirstValue()
