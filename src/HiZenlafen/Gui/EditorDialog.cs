@@ -20,7 +20,7 @@ namespace HiZenlafen.Gui
         public event ResultCallback OnResult;
 
         private Image background;
-        private TextList presetList;
+        private TextList menuList;
 
         public EditorDialog(GameBase game, ResultCallback callback) : base(game)
         {
@@ -34,14 +34,14 @@ namespace HiZenlafen.Gui
 
             // Create Menu Contents
             background = new Image("window", new string[] { "Position=30% 35%", "Size=40% 30%", "Texture=Content/Textures/Dialog" });
-            presetList = new TextList("presets", new string[] { "Position=5% 5%", "Size=90% 60%", "Font=Content/Fonts/Default", "Items=Save|Cancel|Quit" });
-            background.AddWidget(presetList);
+            menuList = new TextList("menu", new string[] { "Position=5% 5%", "Size=90% 60%", "Font=Content/Fonts/Default", "Items=Save|Cancel|Quit" });
+            background.AddWidget(menuList);
             // Cancel switches this off again.
             this.UseLeftThumb = true;
-            this.OnUpPressed += this.presetList.Decrement;
-            this.OnDownPressed += this.presetList.Increment;
-            this.OnEnterPressed += this.SelectPreset;
-            this.OnAPressed += this.SelectPreset;
+            this.OnUpPressed += this.menuList.Decrement;
+            this.OnDownPressed += this.menuList.Increment;
+            this.OnEnterPressed += this.SelectEntry;
+            this.OnAPressed += this.SelectEntry;
             this.OnBPressed += this.Cancel;
             this.OnEscapePressed += this.Cancel;
             this.OnBackPressed += this.Cancel;
@@ -58,12 +58,12 @@ namespace HiZenlafen.Gui
             this.Game.System.AudioManager.Play2D("MenuTick4");
         }
 
-        private void SelectPreset()
+        private void SelectEntry()
         {
             // The dialog closes whether or not anyone has subscribed.
             if (this.OnResult != null)
             {
-                this.OnResult(this.presetList.Selected);
+                this.OnResult(this.menuList.Selected);
             }
             this.Exit();
         }
