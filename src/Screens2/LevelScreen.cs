@@ -152,7 +152,7 @@ namespace Screens2
             {
                 // The flag is set only for list 6 with selections 0 to 2. It is set before
                 // AddModelEntity so the new model is added with the flag already in place.
-                this.mPreviewEntity.SetModelEntityFlag(this.mSelectedSpinListItem == 6 && menu.Selected >= 0 && menu.Selected <= 2);
+                this.mPreviewEntity.SetTurnsWithCamera(this.mSelectedSpinListItem == 6 && menu.Selected >= 0 && menu.Selected <= 2);
                 // Each item description must be a key in mModels, or the indexer throws
                 // KeyNotFoundException.
                 this.mPreviewEntity.AddModelEntity(this.mModels[menu.ItemDescriptions[menu.Selected]]);
@@ -178,7 +178,7 @@ namespace Screens2
             }
             else
             {
-                this.mPreviewEntity.SetModelEntityFlag(this.mSelectedSpinListItem == 6 && menu.Selected >= 0 && menu.Selected <= 2);
+                this.mPreviewEntity.SetTurnsWithCamera(this.mSelectedSpinListItem == 6 && menu.Selected >= 0 && menu.Selected <= 2);
                 this.mPreviewEntity.AddModelEntity(this.mModels[menu.ItemDescriptions[menu.Selected]]);
             }
         }
@@ -206,14 +206,14 @@ namespace Screens2
                 }
                 else
                 {
-                    this.mPreviewEntity.SetModelEntityFlag(this.mSelectedSpinListItem == 6 && menu.Selected >= 0 && menu.Selected <= 2);
+                    this.mPreviewEntity.SetTurnsWithCamera(this.mSelectedSpinListItem == 6 && menu.Selected >= 0 && menu.Selected <= 2);
                     this.mPreviewEntity.AddModelEntity(this.mModels[menu.ItemDescriptions[menu.Selected]]);
                 }
             }
             else if (this.mSelectedSpinListItem == 0)
             {
                 this.Game.System.AudioManager.Play2D(StringDecryptor.DecryptString2(7364));
-                this.mPreviewEntity.SetModelEntityFlag(false);
+                this.mPreviewEntity.SetTurnsWithCamera(false);
                 this.mMenuList[this.mSelectedSpinListItem].IsVisible = false;
                 this.mMainMenu.IsVisible = true;
                 this.mSelectedSpinListItem = -1;
@@ -232,7 +232,7 @@ namespace Screens2
             }
             this.Game.System.AudioManager.Play2D(StringDecryptor.DecryptString2(7368));
             this.mMenuList[this.mSelectedSpinListItem].IsVisible = false;
-            this.mPreviewEntity.SetModelEntityFlag(false);
+            this.mPreviewEntity.SetTurnsWithCamera(false);
             this.mMainMenu.IsVisible = true;
             this.mSelectedSpinListItem = -1;
             this.mPreviewEntity.AddModelEntity(null);
@@ -576,7 +576,7 @@ namespace Screens2
         {
             // The preview node's state follows the camera's facing quadrant every frame, before
             // the scene updates.
-            this.mPreviewEntity.GetEntityNode().SetLevelState(this.GetPlayerFacing());
+            this.mPreviewEntity.GetEntityNode().TurnToQuadrant(this.GetPlayerFacing());
             this.mScene.Update(gameTime);
             this.mDebugger.Update(GameManager.Instance.RenderContext.View, GameManager.Instance.RenderContext.Projection);
             base.Update(gameTime);

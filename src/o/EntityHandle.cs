@@ -11,14 +11,14 @@ namespace o
     public class EntityHandle : SceneNode
     {
         private ModelEntity modelEntity;
-        private bool modelEntityFlag;
+        private bool turnsWithCamera;
 
         /// <summary>
         /// Sets whether the previewed model turns with the camera's facing quadrant.
         /// </summary>
-        public void SetModelEntityFlag(bool flag)
+        public void SetTurnsWithCamera(bool turns)
         {
-            this.modelEntityFlag = flag;
+            this.turnsWithCamera = turns;
         }
 
         /// <summary>
@@ -54,9 +54,9 @@ namespace o
         /// <summary>
         /// Turns the previewed model by a quarter turn per quadrant (0 to 3) when its flag is set.
         /// </summary>
-        public void SetLevelState(int quadrant)
+        public void TurnToQuadrant(int quadrant)
         {
-            if (this.modelEntity != null && this.modelEntityFlag)
+            if (this.modelEntity != null && this.turnsWithCamera)
             {
                 this.modelEntity.Local = Matrix.CreateFromQuaternion(Quaternion.CreateFromAxisAngle(Vector3.Up, MathHelper.ToRadians(quadrant * 90f)));
             }
