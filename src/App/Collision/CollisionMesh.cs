@@ -18,7 +18,7 @@ namespace App.Collision {
     }
 
     private class TempNode {
-      public int groupId;
+      public int octant;
       public List<int> childIndices = new List<int>();
       public List<int> faceIndices = new List<int>();
       public BoundingBox bounds;
@@ -37,18 +37,18 @@ namespace App.Collision {
 
     BoundingBox BoundExtent;
     BoundingBox[] FaceExtents;
-    int[] StackPtr;
+    int[] NodeQueue;
     CollisionNode[] BoundTree;
     List<Vector3> BoundVertices = new List<Vector3>();
     List<Quad> BoundFaces = new List<Quad>();
-    List<Material> BoundTypes = new List<Material>();
+    List<Material> BoundMaterials = new List<Material>();
 
     public List<Material> GetMaterials() {
-      return BoundTypes;
+      return BoundMaterials;
     }
 
     public void SetMaterials(List<Material> value) {
-      BoundTypes = value;
+      BoundMaterials = value;
     }
 
     public List<Vector3> GetVertices() {
@@ -107,8 +107,8 @@ namespace App.Collision {
 
         // Each part adds its own material entry, even if the same Material was added before. Faces
         // refer to it by this index.
-        BoundTypes.Add(mat);
-        int materialIndex = BoundTypes.Count - 1;
+        BoundMaterials.Add(mat);
+        int materialIndex = BoundMaterials.Count - 1;
 
         Quad[] faceArray = new Quad[part.PrimitiveCount];
         if (mesh.IndexBuffer.IndexElementSize != IndexElementSize.SixteenBits) {
@@ -204,7 +204,7 @@ namespace App.Collision {
 
           int N = -1;
           for (int j = 0; j < contents[current].childIndices.Count; j++) {
-            if (contents[contents[current].childIndices[j]].groupId 
+            if (contents[contents[current].childIndices[j]].octant 
                 == octant) {
               N = j;
               break;
@@ -218,7 +218,7 @@ namespace App.Collision {
           } else {
             TempNode parent = contents[current];
             var leaf = new TempNode();
-            leaf.groupId = octant;
+            leaf.octant = octant;
             leaf.bounds = Children[octant];
             contents.Add(leaf);
             current = contents.Count - 1;
@@ -231,7 +231,7 @@ namespace App.Collision {
       }
 
       BoundTree = new CollisionNode[contents.Count];
-      StackPtr = new int[contents.Count];
+      NodeQueue = new int[contents.Count];
       for (int i = 0; i < BoundTree.Length; i++) {
         BoundTree[i].childIndices = new int[contents[i].childIndices.Count];
         for (int j = 0; j < BoundTree[i].childIndices.Length; j++) {
@@ -303,7 +303,7 @@ namespace App.Collision {
     }
 
     /// <summary>
-    /// Materials and StackPtr are kept. BoundTree becomes null, so contacts cannot be collected
+    /// Materials and NodeQueue are kept. BoundTree becomes null, so contacts cannot be collected
     /// until AddModel and BuildNodes run again.
     /// </summary>
     public void ClearData() {
@@ -313,12 +313,12 @@ namespace App.Collision {
       BoundTree = null;
     }
 
-    private Vector3 LineTriangleDistanceCheck(
-        Vector3 A, 
+    private Vector3 ClosestPointOnTriangle(
+        Vector3 point, 
         Vector3 v0, 
         Vector3 v1, 
         Vector3 v2) {
-      Vector3 diff = v0 - A;
+      Vector3 diff = v0 - point;
       Vector3 edge0 = v1 - v0;
       Vector3 edge1 = v2 - v0;
 
@@ -484,7 +484,7 @@ namespace App.Collision {
         }
       }
 
-      // Gives the point of triangle v0,v1,v2 closest to A as v0 + s*edge0 + t*edge1, with s,t
+      // Gives the point of triangle v0,v1,v2 closest to point as v0 + s*edge0 + t*edge1, with s,t
       // clamped to s>=0, t>=0, s+t<=1.
       return v0 + (float) s*(v1 - v0) + (float) t*(v2 - v0);
     }
@@ -504,11 +504,11 @@ namespace App.Collision {
       }
 
       int c = 0, d = 1;
-      // StackPtr works as a breadth-first queue, read at c and written at d. Each node has one
+      // NodeQueue works as a breadth-first queue, read at c and written at d. Each node has one
       // parent and is queued at most once, so a queue as long as the node count never overflows.
-      StackPtr[0] = 0;
+      NodeQueue[0] = 0;
       while (c < d) {
-        int f = StackPtr[c];
+        int f = NodeQueue[c];
         c++;
 
         // A node whose box misses the sphere is skipped, and so are all its descendants.
@@ -520,7 +520,7 @@ namespace App.Collision {
               Vector3 p0 = BoundVertices[BoundFaces[BoundTree[f].faceIndices[i]].GetFirstValue()];
               Vector3 p1 = BoundVertices[BoundFaces[BoundTree[f].faceIndices[i]].GetSecondValue()];
               Vector3 p2 = BoundVertices[BoundFaces[BoundTree[f].faceIndices[i]].GetThirdValue()];
-              Vector3 cp = LineTriangleDistanceCheck(sphere.Center, p0, p1, p2);
+              Vector3 cp = ClosestPointOnTriangle(sphere.Center, p0, p1, p2);
               float d2 = (cp - sphere.Center).LengthSquared();
               // Touching counts as contact: a distance equal to the radius is included. The face
               // and its contact point are appended in matching order, so faces[k] goes with
@@ -534,7 +534,7 @@ namespace App.Collision {
 
           int childCount = BoundTree[f].childIndices.Length;
           for (int i = 0; i < childCount; i++) {
-            StackPtr[d++] = BoundTree[f].childIndices[i];
+            NodeQueue[d++] = BoundTree[f].childIndices[i];
           }
         }
       }
