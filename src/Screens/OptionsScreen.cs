@@ -9,8 +9,8 @@ using System.Linq;
 
 namespace Screens {
 	/// <summary>
-	/// Options list whose entries are enabled or greyed out from the bit flags in Config.Profile.Achievements,
-	/// one bit per entry.
+	/// Options list whose entries are enabled or greyed out from the bit flags in
+	/// Config.Profile.Achievements, one bit per entry.
 	/// </summary>
 	class OptionsScreen : GuiScreen {
 		object optionList;

@@ -38,8 +38,8 @@ namespace Screens
             if (!confirmed)
                 return;
 
-            // Config.Profile is replaced before Flush, so the flushed Config.Database already reflects the
-            // new session.
+            // Config.Profile is replaced before Flush, so the flushed Config.Database already reflects
+            // the new session.
             Config.Profile = SessionFactory.Create(Config.Database, name, firstOption, secondOption);
             Config.Database.Flush();
         }
