@@ -48,7 +48,7 @@ namespace Geometry
             return sum / this.points.Count;
         }
 
-        [System.Runtime.CompilerServices.SpecialName, System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        [System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool IsDisposed ()
         {
             return this.disposed;
