@@ -57,7 +57,7 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSessionToken()
         {
-            return Config.aqk();
+            return Config.GetProgressCaption();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -81,7 +81,7 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ResetSession()
         {
-            Config.aqs();
+            Config.SaveSettings();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
