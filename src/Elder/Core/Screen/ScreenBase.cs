@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using ScreenFlagsNs;
 
 namespace Elder.Core.Screen
 {

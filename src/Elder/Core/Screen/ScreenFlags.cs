@@ -1,6 +1,6 @@
 using System;
 
-namespace ScreenFlagsNs
+namespace Elder.Core.Screen
 {
     /// <summary>
     /// The bits behind ScreenBase's boolean properties.
