@@ -1,7 +1,7 @@
 namespace Elder.Core.Interface
 {
     /// <summary>
-    /// A button of a ButtonList: highlighted while selected, pressed by ccg.
+    /// A button of a ButtonList: highlighted while selected; Press raises OnPressed.
     /// </summary>
     public class ButtonBase : WidgetBase
     {
@@ -38,7 +38,7 @@ namespace Elder.Core.Interface
         /// <summary>
         /// Presses the button.
         /// </summary>
-        public void ccg()
+        public void Press()
         {
             if (OnPressed != null)
                 OnPressed();

@@ -104,7 +104,7 @@ namespace Elder.Core.Interface
         {
             // Throws if the list is empty, since index 0 does not exist; the sound plays only
             // after the button's action has run.
-            mButtons[mSelected].ccg();
+            mButtons[mSelected].Press();
             if (string.IsNullOrEmpty(SoundSelect))
                 return;
             GameManager.Instance.AudioManager.Play2D(SoundSelect);
