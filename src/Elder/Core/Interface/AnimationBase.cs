@@ -6,7 +6,7 @@ namespace Elder.Core.Interface
 	public abstract partial class AnimationBase : IDisposable
 	{
 		#region Defintion
-		private bool isLooping, hideWidget;
+		private bool isActive, hideWidget;
 		private int loopCount;
 		#endregion
 
@@ -91,10 +91,8 @@ namespace Elder.Core.Interface
 		/// </summary>
 		public virtual bool IsActive
 		{
-			// Backed by the isLooping field, which is separate from the IsLooping property;
-			// IsLooping is derived only from loopCount.
-			get { return isLooping; }
-			set { isLooping = value; }
+			get { return isActive; }
+			set { isActive = value; }
 		}
 
 		/// <summary>
