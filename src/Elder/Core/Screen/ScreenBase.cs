@@ -498,14 +498,14 @@ namespace Elder.Core.Screen
             if (!IsEntered)
                 OnEnterRaiseEvent();
 
-            float num;
+            float step;
             // A zero duration steps by 1, so the transition finishes in a single call with no
             // division by zero.
             if (duration == TimeSpan.Zero)
-                num = 1f;
+                step = 1f;
             else
-                num = (float)(gameTime.ElapsedGameTime.TotalMilliseconds / duration.TotalMilliseconds);
-            transition += num * direction;
+                step = (float)(gameTime.ElapsedGameTime.TotalMilliseconds / duration.TotalMilliseconds);
+            transition += step * direction;
             transitionDirection = direction;
 
             if (transition <= 0f || transition >= 1f)
