@@ -129,7 +129,7 @@ namespace Elder.Core.Interface
 
         private void OnTextStateUpdate()
         {
-            this.Value = (string)TextState.Instance.Value;
+            this.Value = TextState.Instance.Value;
         }
 
         public override int TypeId

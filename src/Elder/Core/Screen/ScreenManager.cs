@@ -82,7 +82,7 @@ namespace Elder.Core.Screen
             for (int i = screens.Count - 1; i >= 0; --i)
             {
                 // Compares references, so an equal but different screen is still removed.
-                if ((object)screens[i] == screen)
+                if (screens[i] == screen)
                     continue;
                 Remove(screens[i]);
             }
