@@ -483,7 +483,7 @@ namespace Elder.Core.Interface
             itemSize.Y = Font.LineHeight;
 
             for (int i = 0; i < itemsToShow.Count; ++i)
-                itemSize.X = Math.Max(itemSize.X, Font.MeasureString(itemsToShow[i], new object[0]));
+                itemSize.X = Math.Max(itemSize.X, Font.MeasureString(itemsToShow[i]));
         }
 
         #endregion
