@@ -11,7 +11,7 @@ namespace Elder.Core.Interface
 {
     public class Text : WidgetBase
     {
-        private TextAlignmentFlags TextAlignmentFlags;
+        private TextAlignmentFlags textAlignment;
         private Font _mFont;
 
         private StringCollection TextLines;
@@ -57,8 +57,8 @@ namespace Elder.Core.Interface
 
         public TextAlignmentFlags TextAlignment
         {
-            get { return TextAlignmentFlags; }
-            set { TextAlignmentFlags = value; }
+            get { return textAlignment; }
+            set { textAlignment = value; }
         }
 
         public Font Font
@@ -191,7 +191,7 @@ namespace Elder.Core.Interface
 
                 if (_mFont != null)
                 {
-                    TextAlignmentFlags = alignment;
+                    textAlignment = alignment;
                 }
             }
             
@@ -208,7 +208,7 @@ namespace Elder.Core.Interface
 
             if (_mFont != null)
             {
-                TextAlignmentFlags alignment = TextAlignmentFlags & (TextAlignmentFlags.Left | TextAlignmentFlags.Right | TextAlignmentFlags.CenterHorizontal);
+                TextAlignmentFlags alignment = textAlignment & (TextAlignmentFlags.Left | TextAlignmentFlags.Right | TextAlignmentFlags.CenterHorizontal);
                 Vector2 position = GetTextOrigin(alignment);
 
                 for (int i = 0; i < TextLines.Count; i++)
