@@ -32,7 +32,7 @@ namespace Elder.Core.Interface
 
         public override string TypeName
         {
-            get { return GetType().Name.ToString(); }
+            get { return GetType().Name; }
         }
 
         /// <summary>

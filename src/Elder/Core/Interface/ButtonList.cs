@@ -112,7 +112,7 @@ namespace Elder.Core.Interface
         /// <summary><see cref="WidgetBase.TypeId"/></summary>
         public override int TypeId { get { return GetType().Name.GetHashCode(); } }
         /// <summary><see cref="WidgetBase.TypeName"/></summary>
-        public override string TypeName { get { return GetType().Name.ToString(); } }
+        public override string TypeName { get { return GetType().Name; } }
         /// <summary><see cref="WidgetBase.LoadContent(ContentManager)"/></summary>
         public override void LoadContent(ContentManager contentManager)
         {

@@ -56,7 +56,7 @@ namespace Elder.Core.Interface
 
         public override string TypeName
         {
-            get { return GetType().Name.ToString(); }
+            get { return GetType().Name; }
         }
 
         public override void LoadContent(ContentManager contentManager)

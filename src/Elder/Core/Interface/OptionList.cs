@@ -156,7 +156,7 @@ namespace Elder.Core.Interface
 
         public override string TypeName
         {
-            get { return this.GetType().Name.ToString(); }
+            get { return this.GetType().Name; }
         }
 
         #endregion

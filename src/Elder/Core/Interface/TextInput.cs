@@ -139,7 +139,7 @@ namespace Elder.Core.Interface
 
         public override string TypeName
         {
-            get { return this.GetType().Name.ToString(); }
+            get { return this.GetType().Name; }
         }
 
         public override void LoadContent(ContentManager contentManager)

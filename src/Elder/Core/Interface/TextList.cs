@@ -95,7 +95,7 @@ namespace Elder.Core.Interface
 
         public override String TypeName
         {
-            get { return GetType().Name.ToString(); }
+            get { return GetType().Name; }
         }
 
         #endregion Property(ies)

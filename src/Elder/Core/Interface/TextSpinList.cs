@@ -109,7 +109,7 @@ namespace Elder.Core.Interface
 
         public override String TypeName
         {
-            get { return GetType().Name.ToString(); }
+            get { return GetType().Name; }
         }
 
         #endregion Property(ies)
