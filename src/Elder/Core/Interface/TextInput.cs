@@ -40,12 +40,12 @@ namespace Elder.Core.Interface
                 // back through OnTextStateUpdate.
                 if (this._IsSelected == true)
                 {
-                    TextState @object = TextState.Instance;
+                    TextState textState = TextState.Instance;
                     {
-                        @object.OnUpdate += this.OnTextStateUpdate;
+                        textState.OnUpdate += this.OnTextStateUpdate;
 
-                        @object.Value = _Value;
-                        @object.Length = this._Length;
+                        textState.Value = _Value;
+                        textState.Length = this._Length;
                     }
                 }
                 else
