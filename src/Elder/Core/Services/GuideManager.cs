@@ -92,8 +92,8 @@ namespace Elder.Core.Services
         public void Draw()
         {
             float alpha = default;
-            Color drawColor1 = default,
-                  drawColor2 = default;
+            Color imageColor = default,
+                  textColor = default;
 
             NotificationEntry notification = default;
             // The flag is only set by Update while the queue holds an entry, so the Peek below has
@@ -108,8 +108,8 @@ namespace Elder.Core.Services
             else if (_visibleTime > 2.25f)
                 alpha = 1f - (_visibleTime - 2f - 0.25f) / 0.25f;
 
-            drawColor1 = new Color(Color.White, alpha);
-            drawColor2 = new Color(Color.White, alpha);
+            imageColor = new Color(Color.White, alpha);
+            textColor = new Color(Color.White, alpha);
 
             // Layout is recomputed every frame, so a change to NotificationPosition or the base
             // screen size takes effect on the next draw.
@@ -121,34 +121,34 @@ namespace Elder.Core.Services
             GameManager.Instance.RenderContext.SetRenderState(RenderStates.SpriteBatch, true);
             _spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, GameManager.Instance.RenderContext.ScreenScale);
             {
-                _spriteBatch.Draw(_background, _container, drawColor1);
+                _spriteBatch.Draw(_background, _container, imageColor);
 
                 // GameThumbnail shares the generic icon in slot 0; every other type indexes the
                 // texture array by its enum value, so each value must match a slot filled in
                 // LoadContent.
                 if (notification.NotificationType == NotificationType.GameThumbnail)
-                    _spriteBatch.Draw(_textures[0], _icon, drawColor1);
+                    _spriteBatch.Draw(_textures[0], _icon, imageColor);
                 else
-                    _spriteBatch.Draw(_textures[(int)notification.NotificationType], _icon, drawColor1);
+                    _spriteBatch.Draw(_textures[(int)notification.NotificationType], _icon, imageColor);
 
                 // Empty or null lines are skipped, and the remaining lines keep fixed rows, so a
                 // missing Line1 leaves a gap above Line2.
                 if (string.IsNullOrEmpty(notification.Caption) == false)
                 {
                     ProcessText(1, notification.Caption);
-                    _spriteBatch.DrawString(_captionFont, notification.Caption, _textPos, drawColor2);
+                    _spriteBatch.DrawString(_captionFont, notification.Caption, _textPos, textColor);
                 }
 
                 if (string.IsNullOrEmpty(notification.Line1) == false)
                 {
                     ProcessText(2, notification.Line1);
-                    _spriteBatch.DrawString(_textFont, notification.Line1, _textPos, drawColor2);
+                    _spriteBatch.DrawString(_textFont, notification.Line1, _textPos, textColor);
                 }
 
                 if (string.IsNullOrEmpty(notification.Line2) == false)
                 {
                     ProcessText(3, notification.Line2);
-                    _spriteBatch.DrawString(_textFont, notification.Line2, _textPos, drawColor2);
+                    _spriteBatch.DrawString(_textFont, notification.Line2, _textPos, textColor);
                 }
             }
 
