@@ -119,7 +119,7 @@ namespace Elder.Core.Interface
 		#region Update
 		public override void Update(GameTime gameTime, WidgetBase widget)
 		{
-			TimeSpan nowTime;
+			TimeSpan elapsed;
 
 			switch (status)
 			{
@@ -132,11 +132,11 @@ namespace Elder.Core.Interface
 					if (OnFadeIn != null)
 						OnFadeIn(fadePosition, widget);
 
-					nowTime = gameTime.ElapsedGameTime;
+					elapsed = gameTime.ElapsedGameTime;
 					// The step is the fraction of the phase covered by this frame; 16 ms against a
 					// 500 ms TimeIn adds 0.032, about 32 ticks. A zero duration finishes the phase
 					// in one tick.
-					fadePosition += ((timeIn == TimeSpan.Zero) ? 1 : (float)(nowTime.TotalMilliseconds / timeIn.TotalMilliseconds));
+					fadePosition += ((timeIn == TimeSpan.Zero) ? 1 : (float)(elapsed.TotalMilliseconds / timeIn.TotalMilliseconds));
 
 					if (fadePosition >= 1)
 					{
@@ -149,8 +149,8 @@ namespace Elder.Core.Interface
 					if (OnHold != null)
 						OnHold(fadePosition, widget);
 
-					nowTime = gameTime.ElapsedGameTime;
-					fadePosition += ((timeHold == TimeSpan.Zero) ? 1 : (float)(nowTime.TotalMilliseconds / timeHold.TotalMilliseconds));
+					elapsed = gameTime.ElapsedGameTime;
+					fadePosition += ((timeHold == TimeSpan.Zero) ? 1 : (float)(elapsed.TotalMilliseconds / timeHold.TotalMilliseconds));
 
 					if (fadePosition >= 1)
 					{
@@ -162,8 +162,8 @@ namespace Elder.Core.Interface
 					if (OnFadeOut != null)
 						OnFadeOut(fadePosition, widget);
 
-					nowTime = gameTime.ElapsedGameTime;
-					fadePosition += ((timeOut == TimeSpan.Zero) ? 1 : (float)(nowTime.TotalMilliseconds / timeOut.TotalMilliseconds));
+					elapsed = gameTime.ElapsedGameTime;
+					fadePosition += ((timeOut == TimeSpan.Zero) ? 1 : (float)(elapsed.TotalMilliseconds / timeOut.TotalMilliseconds));
 
 					if (fadePosition >= 1)
 					{
