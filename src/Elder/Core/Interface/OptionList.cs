@@ -269,12 +269,12 @@ namespace Elder.Core.Interface
                         // Rows are separated by '|'. Each row is "name:values" and its values are
                         // separated by ';'. For example "a:x;y|b:z" gives row a with two values
                         // and row b with one. Pieces without a ':' pair are skipped.
-                        string[] array = value.Split('|');
+                        string[] rows = value.Split('|');
 
-                        for (int x = 0; x < array.Length; x++)
+                        for (int x = 0; x < rows.Length; x++)
                         {
                             string name, option;
-                            if (!Elder.Core.Helper.StringUtils.GetKeyValue(array[x], out name, out option, ':'))
+                            if (!Elder.Core.Helper.StringUtils.GetKeyValue(rows[x], out name, out option, ':'))
                             {
                                 continue;
                             }

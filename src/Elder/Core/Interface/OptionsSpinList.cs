@@ -291,7 +291,7 @@ namespace Elder.Core.Interface
 
         public override void LoadContent(ContentManager contentManager)
         {
-            string[] words;
+            string[] items;
 
             string key, value, name, choices;
 
@@ -315,11 +315,11 @@ namespace Elder.Core.Interface
                     // "Sound:On;Off|Music:On;Off" gives two items, each starting at choice 0.
                     if (key == StringDecryptor.DecryptString2(12092))
                     {
-                        words = value.Split('|');
+                        items = value.Split('|');
 
-                        for (int j = 0; j < words.Length; j++)
+                        for (int j = 0; j < items.Length; j++)
                         {
-                            if (!StringUtils.GetKeyValue(words[j], out name, out choices, ':'))
+                            if (!StringUtils.GetKeyValue(items[j], out name, out choices, ':'))
                                 continue;
 
                             itemsToShow.Add(name);

@@ -179,11 +179,11 @@ namespace Elder.Core.Interface
 
                             break;
                         case "Lines":
-                            string[] temp = value.Split('|');
-                            for (int loop = 0; loop < temp.Length; loop++)
+                            string[] lines = value.Split('|');
+                            for (int loop = 0; loop < lines.Length; loop++)
                             {
-                                if (string.IsNullOrEmpty(temp[loop]) && loop == temp.Length - 1) continue;
-                                AddLine(temp[loop]);
+                                if (string.IsNullOrEmpty(lines[loop]) && loop == lines.Length - 1) continue;
+                                AddLine(lines[loop]);
                             }
                             break;
                     }
