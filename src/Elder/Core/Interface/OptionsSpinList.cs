@@ -116,9 +116,7 @@ namespace Elder.Core.Interface
             if (selectedIndex[Selected] <= 0)
                 return;
 
-            // The prefix decrement already stores the new value; the assignment writes that same
-            // value back.
-            selectedIndex[Selected] = --selectedIndex[Selected];
+            selectedIndex[Selected]--;
 
             // Listeners hear the change before the sound plays; a listener that throws stops the
             // sound.
@@ -138,7 +136,7 @@ namespace Elder.Core.Interface
             if (options[Selected] == null || selectedIndex[Selected] >= options[Selected].Length - 1)
                 return;
 
-            selectedIndex[Selected] = ++selectedIndex[Selected];
+            selectedIndex[Selected]++;
 
             if (OnChange != null)
                 OnChange(Selected, selectedIndex[Selected]);
