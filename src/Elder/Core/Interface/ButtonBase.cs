@@ -1,7 +1,7 @@
 namespace Elder.Core.Interface
 {
     /// <summary>
-    /// A button of a ButtonList: highlighted while selected, pressed by ccg.
+    /// A button of a ButtonList: highlighted while selected; Press raises OnPressed.
     /// </summary>
     public class ButtonBase : WidgetBase
     {
@@ -32,13 +32,13 @@ namespace Elder.Core.Interface
 
         public override string TypeName
         {
-            get { return GetType().Name.ToString(); }
+            get { return GetType().Name; }
         }
 
         /// <summary>
         /// Presses the button.
         /// </summary>
-        public void ccg()
+        public void Press()
         {
             if (OnPressed != null)
                 OnPressed();

@@ -116,9 +116,7 @@ namespace Elder.Core.Interface
             if (selectedIndex[Selected] <= 0)
                 return;
 
-            // The prefix decrement already stores the new value; the assignment writes that same
-            // value back.
-            selectedIndex[Selected] = --selectedIndex[Selected];
+            selectedIndex[Selected]--;
 
             // Listeners hear the change before the sound plays; a listener that throws stops the
             // sound.
@@ -138,7 +136,7 @@ namespace Elder.Core.Interface
             if (options[Selected] == null || selectedIndex[Selected] >= options[Selected].Length - 1)
                 return;
 
-            selectedIndex[Selected] = ++selectedIndex[Selected];
+            selectedIndex[Selected]++;
 
             if (OnChange != null)
                 OnChange(Selected, selectedIndex[Selected]);
@@ -291,7 +289,7 @@ namespace Elder.Core.Interface
 
         public override void LoadContent(ContentManager contentManager)
         {
-            string[] words;
+            string[] items;
 
             string key, value, name, choices;
 
@@ -315,11 +313,11 @@ namespace Elder.Core.Interface
                     // "Sound:On;Off|Music:On;Off" gives two items, each starting at choice 0.
                     if (key == StringDecryptor.DecryptString2(12092))
                     {
-                        words = value.Split('|');
+                        items = value.Split('|');
 
-                        for (int j = 0; j < words.Length; j++)
+                        for (int j = 0; j < items.Length; j++)
                         {
-                            if (!StringUtils.GetKeyValue(words[j], out name, out choices, ':'))
+                            if (!StringUtils.GetKeyValue(items[j], out name, out choices, ':'))
                                 continue;
 
                             itemsToShow.Add(name);
@@ -483,7 +481,7 @@ namespace Elder.Core.Interface
             itemSize.Y = Font.LineHeight;
 
             for (int i = 0; i < itemsToShow.Count; ++i)
-                itemSize.X = Math.Max(itemSize.X, Font.MeasureString(itemsToShow[i], new object[0]));
+                itemSize.X = Math.Max(itemSize.X, Font.MeasureString(itemsToShow[i]));
         }
 
         #endregion
@@ -508,7 +506,7 @@ namespace Elder.Core.Interface
 
         public override string TypeName
         {
-            get { return GetType().Name.ToString(); }
+            get { return GetType().Name; }
         }
 
         #endregion

@@ -11,7 +11,7 @@ namespace Elder.Core.Interface
 {
     public class Text : WidgetBase
     {
-        private TextAlignmentFlags TextAlignmentFlags;
+        private TextAlignmentFlags textAlignment;
         private Font _mFont;
 
         private StringCollection TextLines;
@@ -57,8 +57,8 @@ namespace Elder.Core.Interface
 
         public TextAlignmentFlags TextAlignment
         {
-            get { return TextAlignmentFlags; }
-            set { TextAlignmentFlags = value; }
+            get { return textAlignment; }
+            set { textAlignment = value; }
         }
 
         public Font Font
@@ -179,11 +179,11 @@ namespace Elder.Core.Interface
 
                             break;
                         case "Lines":
-                            string[] temp = value.Split('|');
-                            for (int loop = 0; loop < temp.Length; loop++)
+                            string[] lines = value.Split('|');
+                            for (int loop = 0; loop < lines.Length; loop++)
                             {
-                                if (string.IsNullOrEmpty(temp[loop]) && loop == temp.Length - 1) continue;
-                                AddLine(temp[loop]);
+                                if (string.IsNullOrEmpty(lines[loop]) && loop == lines.Length - 1) continue;
+                                AddLine(lines[loop]);
                             }
                             break;
                     }
@@ -191,7 +191,7 @@ namespace Elder.Core.Interface
 
                 if (_mFont != null)
                 {
-                    TextAlignmentFlags = alignment;
+                    textAlignment = alignment;
                 }
             }
             
@@ -208,7 +208,7 @@ namespace Elder.Core.Interface
 
             if (_mFont != null)
             {
-                TextAlignmentFlags alignment = TextAlignmentFlags & (TextAlignmentFlags.Left | TextAlignmentFlags.Right | TextAlignmentFlags.CenterHorizontal);
+                TextAlignmentFlags alignment = textAlignment & (TextAlignmentFlags.Left | TextAlignmentFlags.Right | TextAlignmentFlags.CenterHorizontal);
                 Vector2 position = GetTextOrigin(alignment);
 
                 for (int i = 0; i < TextLines.Count; i++)

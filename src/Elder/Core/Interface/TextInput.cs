@@ -40,12 +40,12 @@ namespace Elder.Core.Interface
                 // back through OnTextStateUpdate.
                 if (this._IsSelected == true)
                 {
-                    TextState @object = TextState.Instance;
+                    TextState textState = TextState.Instance;
                     {
-                        @object.OnUpdate += this.OnTextStateUpdate;
+                        textState.OnUpdate += this.OnTextStateUpdate;
 
-                        @object.Value = _Value;
-                        @object.Length = this._Length;
+                        textState.Value = _Value;
+                        textState.Length = this._Length;
                     }
                 }
                 else
@@ -129,7 +129,7 @@ namespace Elder.Core.Interface
 
         private void OnTextStateUpdate()
         {
-            this.Value = (string)TextState.Instance.Value;
+            this.Value = TextState.Instance.Value;
         }
 
         public override int TypeId
@@ -139,7 +139,7 @@ namespace Elder.Core.Interface
 
         public override string TypeName
         {
-            get { return this.GetType().Name.ToString(); }
+            get { return this.GetType().Name; }
         }
 
         public override void LoadContent(ContentManager contentManager)
