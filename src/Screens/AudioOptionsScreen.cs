@@ -72,16 +72,16 @@ namespace Screens
                             this.m_listOptions.SetOptions(GetMediaSourceKey(), GetUnfilteredKey());
                             break;
                         case 2:
-                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.abw)));
+                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.FillArtists)));
                             break;
                         case 3:
-                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.abx)));
+                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.FillAlbums)));
                             break;
                         case 4:
-                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.aby)));
+                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.FillGenres)));
                             break;
                         case 5:
-                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.abz)));
+                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.FillPlaylists)));
                             break;
                     }
                     break;
@@ -140,22 +140,22 @@ namespace Screens
             this.m_usingMediaLibraryToggle = false;
         }
 
-        private void abw()
+        private void FillArtists()
         {
             this.FillMediaSource(MediaLibraryType.Artist);
         }
 
-        private void abx()
+        private void FillAlbums()
         {
             this.FillMediaSource(MediaLibraryType.Album);
         }
 
-        private void aby()
+        private void FillGenres()
         {
             this.FillMediaSource(MediaLibraryType.Genre);
         }
 
-        private void abz()
+        private void FillPlaylists()
         {
             this.FillMediaSource(MediaLibraryType.Playlist);
         }
