@@ -15,7 +15,7 @@ namespace Screens
     {
         /// <summary>
         /// Holds the OptionsSpinList used by the helpers below. It carries one entry keyed by
-        /// GetSpinListKey for the language and one keyed by GetSpinListValueKey for the extra
+        /// GetLanguageKey for the language and one keyed by GetSpinListValueKey for the extra
         /// setting.
         /// </summary>
         private object spinList;
@@ -32,8 +32,8 @@ namespace Screens
             SetTransitionTypeEnter(this, TransitionFlags.AlphaFade);
             SetTransitionTypeExit(this, TransitionFlags.AlphaFade);
             currentLanguage = ((Settings)GetGameSettings(GetGameSystem(game))).General_Language;
-            spinList = new OptionsSpinList("options", new string[] { "Position=10% 30%", "Size=80% 40%", "Orientation=Vertical", "font=Content/Fonts/Default", "Shader=Content/Shaders/List", App.Security.StringDecryptor.DecryptString2(12092) + "=" + GetSpinListKey() + ":" + string.Join(";", new string[] { (string)GetEnglishLabel(), (string)GetAlternateLabel(), (string)GetDefaultLanguageKey(), (string)GetOptionKeyB(), (string)GetOptionKeyC() }) + "|" + GetSpinListValueKey() + ":" + GetEnabledValue() + ";" + GetDisabledValue() }, OnAccept);
-            AddWidget5(this, spinList);
+            spinList = new OptionsSpinList("options", new string[] { "Position=10% 30%", "Size=80% 40%", "Orientation=Vertical", "font=Content/Fonts/Default", "Shader=Content/Shaders/List", App.Security.StringDecryptor.DecryptString2(12092) + "=" + GetLanguageKey() + ":" + string.Join(";", new string[] { (string)GetEnglishLabel(), (string)GetGermanLabel(), (string)GetItalianLabel(), (string)GetSpanishLabel(), (string)GetFrenchLabel() }) + "|" + GetSpinListValueKey() + ":" + GetEnabledValue() + ";" + GetDisabledValue() }, OnAccept);
+            AddWidgetToScreen(this, spinList);
             AddOnUpPressedHandler(this, new GuiScreen.ActionCallback(((OptionsSpinList)spinList).Decrement));
             AddOnDownPressedHandler(this, new GuiScreen.ActionCallback(((OptionsSpinList)spinList).Increment));
             AddOnLeftPressedHandler(this, new GuiScreen.ActionCallback(((OptionsSpinList)spinList).DecrementOption));
@@ -52,7 +52,7 @@ namespace Screens
             base.LoadContent();
             // The language list starts on the stored language's label; a language without a label
             // starts on English, as OnAccept maps an unknown label to English.
-            SetSpinListInitial(spinList, GetSpinListKey(), GetLanguageLabel(((Settings)GetGameSettings(GetGameSystem(GetGame(this)))).General_Language));
+            SetSpinListInitial(spinList, GetLanguageKey(), GetLanguageLabel(((Settings)GetGameSettings(GetGameSystem(GetGame(this)))).General_Language));
             // When art() is false, the toggle always starts on the disabled value, whatever arh
             // holds.
             if (App.Launcher.Config.apv.art())
@@ -75,13 +75,13 @@ namespace Screens
             switch (language)
             {
                 case Language.German:
-                    return GetAlternateLabel();
+                    return GetGermanLabel();
                 case Language.Italian:
-                    return GetDefaultLanguageKey();
+                    return GetItalianLabel();
                 case Language.Spanish:
-                    return GetOptionKeyB();
+                    return GetSpanishLabel();
                 case Language.French:
-                    return GetOptionKeyC();
+                    return GetFrenchLabel();
                 default:
                     return GetEnglishLabel();
             }
@@ -138,23 +138,23 @@ namespace Screens
                 App.Launcher.SessionFactory.ama(App.Launcher.Config.apw, ref App.Launcher.Config.apv);
                 FlushDatabase(App.Launcher.Config.apw);
             }
-            string value = (string)GetSpinListValue(spinList, GetSpinListKey());
+            string value = (string)GetSpinListValue(spinList, GetLanguageKey());
             Settings settings = (Settings)GetGameSettings(GetGameSystem(GetGame(this)));
             // Each spin list value maps to one language. A value matching none of the keys,
             // including null, falls through to English.
-            if (AreStringsEqual(value, GetAlternateLabel()))
+            if (AreStringsEqual(value, GetGermanLabel()))
             {
                 settings.General_Language = Language.German;
             }
-            else if (AreStringsEqual(value, GetDefaultLanguageKey()))
+            else if (AreStringsEqual(value, GetItalianLabel()))
             {
                 settings.General_Language = Language.Italian;
             }
-            else if (AreStringsEqual(value, GetOptionKeyB()))
+            else if (AreStringsEqual(value, GetSpanishLabel()))
             {
                 settings.General_Language = Language.Spanish;
             }
-            else if (AreStringsEqual(value, GetOptionKeyC()))
+            else if (AreStringsEqual(value, GetFrenchLabel()))
             {
                 settings.General_Language = Language.French;
             }
@@ -257,7 +257,7 @@ namespace Screens
             return string.Concat((string)a, (string)b);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetSpinListKey()
+        internal static object GetLanguageKey()
         {
             return App.Launcher.DataProvider.bao();
         }
@@ -267,22 +267,22 @@ namespace Screens
             return App.Launcher.DataProvider.azw();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetAlternateLabel()
+        internal static object GetGermanLabel()
         {
             return App.Launcher.DataProvider.baf();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetDefaultLanguageKey()
+        internal static object GetItalianLabel()
         {
             return App.Launcher.DataProvider.ban();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetOptionKeyB()
+        internal static object GetSpanishLabel()
         {
             return App.Launcher.DataProvider.bce();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetOptionKeyC()
+        internal static object GetFrenchLabel()
         {
             return App.Launcher.DataProvider.bab();
         }
@@ -302,7 +302,7 @@ namespace Screens
             return App.Launcher.DataProvider.bax();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void AddWidget5(object a, object b) => ((GuiScreen)a).AddWidget((WidgetBase)b);
+        internal static void AddWidgetToScreen(object a, object b) => ((GuiScreen)a).AddWidget((WidgetBase)b);
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddOnUpPressedHandler(object a, object b) => ((GuiScreen)a).OnUpPressed += (GuiScreen.ActionCallback)b;
         [MethodImpl(MethodImplOptions.NoInlining)]
