@@ -29,7 +29,7 @@ namespace Screens
             duration = SecondsToTimeSpan(2.0);
             SetTransitionTimeEnter(this, SecondsToTimeSpan(0.5));
             SetTransitionTimeExit(this, SecondsToTimeSpan(0.5));
-            AddWidgetToScreen(this, new Text("text", new string[] { "Position=10% 45%", "Size=80% 10%", "Font=Content/Fonts/Default", (string)ConcatStrings("Caption=", LoadSessionValue()) }));
+            AddWidgetToScreen(this, new Text("text", new string[] { "Position=10% 45%", "Size=80% 10%", "Font=Content/Fonts/Default", (string)ConcatStrings("Caption=", GetCaption()) }));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -74,7 +74,7 @@ namespace Screens
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object LoadSessionValue()
+        internal static object GetCaption()
         {
             return Config.aqh();
         }

@@ -44,7 +44,7 @@ namespace Screens
             OnBPressed += Exit;
             OnEscapePressed += Exit;
             OnBackPressed += Exit;
-            OnShow += LogReport;
+            OnShow += ShowHelp;
         }
 
         public override void LoadContent()
@@ -94,7 +94,7 @@ namespace Screens
         /// The seven parts are joined with no separator, so any spacing has to be part of the
         /// strings themselves.
         /// </summary>
-        private void LogReport(ScreenBase screen)
+        private void ShowHelp(ScreenBase screen)
         {
             string[] parts = new string[7];
             parts[0] = GetReportTitle();
@@ -104,7 +104,7 @@ namespace Screens
             parts[4] = GetReportFooter();
             parts[5] = StringDecryptor.DecryptString2(2768);
             parts[6] = GetReportDetailLow();
-            LogMessage(String.Concat(parts));
+            ShowNotice(String.Concat(parts));
         }
 
         private void ApplySettings(int playerIndex)
@@ -218,7 +218,7 @@ namespace Screens
             return (string)DataProvider.bda();
         }
 
-        internal static void LogMessage(object message)
+        internal static void ShowNotice(object message)
         {
             Config.aqp(message);
         }

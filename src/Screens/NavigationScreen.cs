@@ -48,7 +48,7 @@ namespace Screens {
 		}
 
 		/// <summary>
-		/// Builds the saved value from five pieces: three readings with a fixed separator between
+		/// Shows a notice made of five pieces: three readings with a fixed separator between
 		/// each pair. ReadValue03 reads the same source as ReadValue02 in OptionsScreen.
 		/// </summary>
 		void OnScreenShow(Elder.Core.Screen.ScreenBase screen) {
@@ -61,7 +61,7 @@ namespace Screens {
 			parts[3] = StringDecryptor.DecryptString2(2144);
 			parts[4] = (string)ReadValue03();
 			// A null piece becomes an empty string in the joined result.
-			SaveValue(ConcatLines(parts));
+			ShowNotice(ConcatLines(parts));
 		}
 
 		void OnSelectPressed(int playerIndex) {
@@ -149,7 +149,7 @@ namespace Screens {
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void SaveValue(object value) {
+		internal static void ShowNotice(object value) {
 			Config.aqp(value);
 		}
 

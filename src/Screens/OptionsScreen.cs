@@ -74,16 +74,16 @@ namespace Screens {
 			// The background texture path comes from Config and is loaded through this screen's
 			// ContentManager. The effect parameter is looked up by name on the list's shader; if
 			// no parameter has that name, the lookup yields null and the SetValue call fails.
-			SetTextureParameter(GetShaderParameter(GetShaderParameters(GetShader(optionList)), StringDecryptor.DecryptString2(2024)), ((Microsoft.Xna.Framework.Content.ContentManager)GetContentManager(this)).Load<Microsoft.Xna.Framework.Graphics.Texture2D>((string)ReadLocaleName()));
+			SetTextureParameter(GetShaderParameter(GetShaderParameters(GetShader(optionList)), StringDecryptor.DecryptString2(2024)), ((Microsoft.Xna.Framework.Content.ContentManager)GetContentManager(this)).Load<Microsoft.Xna.Framework.Graphics.Texture2D>((string)GetTexturePath()));
 			// The selection is reset to entry 0 even when that entry is disabled (bit 1 clear).
 			SetSelectedIndex(optionList, 0);
 		}
 
 		/// <summary>
-		/// Saves ReadValue01, a fixed separator and ReadValue02 joined as one string. Each value
+		/// Shows ReadValue01, a fixed separator and ReadValue02 joined as one string. Each value
 		/// must be a string or null, or the cast in ConcatThree throws; a null part adds nothing.
 		/// </summary>
-		void OnScreenShow(ScreenBase screen) => SaveValue(ConcatThree(ReadValue01(), StringDecryptor.DecryptString2(2028), ReadValue02()));
+		void OnScreenShow(ScreenBase screen) => ShowNotice(ConcatThree(ReadValue01(), StringDecryptor.DecryptString2(2028), ReadValue02()));
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void InitializeRuntime() {
@@ -143,7 +143,7 @@ namespace Screens {
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void SaveValue(object value) {
+		internal static void ShowNotice(object value) {
 			Config.aqp(value);
 		}
 
@@ -346,7 +346,7 @@ namespace Screens {
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetContentManager(object screen) => ((ScreenBase)screen).ContentManager;
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadLocaleName() => Config.aqf();
+		internal static object GetTexturePath() => Config.aqf();
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetTextureParameter(object parameter, object texture) => ((Microsoft.Xna.Framework.Graphics.EffectParameter)parameter).SetValue((Microsoft.Xna.Framework.Graphics.Texture)texture);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

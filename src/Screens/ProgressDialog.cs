@@ -8,7 +8,7 @@ using Elder.Core.Screen;
 namespace Screens
 {
     /// <summary>
-    /// Busy screen that resets the session and then closes itself when its work finishes.
+    /// Busy screen that closes itself when its work finishes and then saves the settings.
     /// </summary>
     internal class ProgressDialog : Elder.Core.Screen.BusyScreen
     {
@@ -17,7 +17,7 @@ namespace Screens
             IsPopup = true;
             SetTransitionTimeEnter(this, SecondsToTimeSpan(0.25));
             SetTransitionTimeExit(this, SecondsToTimeSpan(0.25));
-            AddWidgetToScreen(this, new Text("text", new string[] { "Position=10% 45%", "Size=80% 10%", "Font=Content/Fonts/Default", (string)ConcatStrings("Caption=", GetSessionToken()) }));
+            AddWidgetToScreen(this, new Text("text", new string[] { "Position=10% 45%", "Size=80% 10%", "Font=Content/Fonts/Default", (string)ConcatStrings("Caption=", GetCaption()) }));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -31,9 +31,9 @@ namespace Screens
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Finished(int result)
         {
-            // The base closes the screen; the session reset follows.
+            // The base closes the screen; the settings are saved after.
             base.Finished(result);
-            ResetSession();
+            SaveSettings();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -55,7 +55,7 @@ namespace Screens
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetSessionToken()
+        internal static object GetCaption()
         {
             return Config.aqk();
         }
@@ -79,7 +79,7 @@ namespace Screens
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ResetSession()
+        internal static void SaveSettings()
         {
             Config.aqs();
         }

@@ -104,7 +104,7 @@ namespace Screens {
             text[2] = (string) FetchThirdPart();
             text[3] = StringDecryptor.DecryptString2(3612);
             text[4] = (string) FetchFifthPart();
-            PushMessage(JoinParts(text));
+            ShowNotice(JoinParts(text));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -190,7 +190,7 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void PushMessage(object value)
+        internal static void ShowNotice(object value)
         {
             Config.aqp(value);
         }
