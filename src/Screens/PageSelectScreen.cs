@@ -16,7 +16,7 @@ namespace Screens
     class PageSelectScreen : GuiScreen
     {
         TextSpinList pageList;
-        Text titleText, scoreText;
+        Text authorText, timeText;
         Image previewImage, rankImage;
         bool lockPages;
 
@@ -62,13 +62,13 @@ namespace Screens
             }
             previewImage = new Image("preview", new string[] { "Position=55% 20%", "Size=40% 30%" });
             rankImage = new Image("rank", new string[] { "Position=55% 55%", "Size=64 64" });
-            titleText = new Text("author", new string[] { "Position=55% 65%", "Size=40% 5%", "Font=Content/Fonts/Default" });
-            scoreText = new Text("time", new string[] { "Position=55% 70%", "Size=40% 5%", "Font=Content/Fonts/Default" });
+            authorText = new Text("author", new string[] { "Position=55% 65%", "Size=40% 5%", "Font=Content/Fonts/Default" });
+            timeText = new Text("time", new string[] { "Position=55% 70%", "Size=40% 5%", "Font=Content/Fonts/Default" });
             AddWidget(pageList);
             AddWidget(previewImage);
             AddWidget(rankImage);
-            AddWidget(titleText);
-            AddWidget(scoreText);
+            AddWidget(authorText);
+            AddWidget(timeText);
             OnUpPressed += pageList.Decrement;
             OnDownPressed += pageList.Increment;
             OnAPressed += pageList.Select;
@@ -125,15 +125,15 @@ namespace Screens
 
         void OpenOptions(int a)
         {
-            ScoreTier instglevel;
+            ScoreTier level;
             Game.System.AudioManager.Play2D(StringDecryptor.DecryptString2(1412));
             // Assumes ItemObjects is a List<object> of ScoreTier values indexed like the visible
             // items. Any other type makes the cast throw.
-            instglevel = (ScoreTier)((List<object>)pageList.ItemObjects)[pageList.Selected];
+            level = (ScoreTier)((List<object>)pageList.ItemObjects)[pageList.Selected];
             ScreenNavigator navigator = new ScreenNavigator();
             navigator.screen = this;
-            navigator.isFirstCall = lockPages;
-            Game.System.ScreenManager.Add(new OptionsScreen2(Game, 0, ref instglevel, new OptionsScreen2.SelectionCallback(navigator.Navigate), false, lockPages));
+            navigator.lockPages = lockPages;
+            Game.System.ScreenManager.Add(new OptionsScreen2(Game, 0, ref level, new OptionsScreen2.SelectionCallback(navigator.Navigate), false, lockPages));
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace Screens
         /// <summary>
         /// Updates the state of this screen.
         /// </summary>
-        public override void Update(GameTime a)
+        public override void Update(GameTime gameTime)
         {
             if (Config.ProgressChanged)
             {
@@ -157,7 +157,7 @@ namespace Screens
                 Config.ProgressChanged = false;
             }
 
-            base.Update(a);
+            base.Update(gameTime);
         }
 
         void UpdateItemStates()
@@ -181,12 +181,12 @@ namespace Screens
 
         void OnSelectionChanged(int a)
         {
-            ScoreTier instglevel;
+            ScoreTier level;
             string path;
-            instglevel = (ScoreTier)((List<object>)pageList.ItemObjects)[pageList.Selected];
+            level = (ScoreTier)((List<object>)pageList.ItemObjects)[pageList.Selected];
             // The preview path is the level name up to its first dot, plus a fixed suffix. A
             // built-in texture is used when that file does not exist.
-            path = ((string)instglevel.Name).Split(new char[] { '.' })[0] + StringDecryptor.DecryptString2(1420);
+            path = level.Name.Split(new char[] { '.' })[0] + StringDecryptor.DecryptString2(1420);
             if (File.Exists(path) == false)
             {
                 previewImage.Texture = ContentManager.Load<Texture2D>(StringDecryptor.DecryptString2(1424));
@@ -197,34 +197,34 @@ namespace Screens
             }
 
             // Rank and best time are looked up by the Notes key, not by Name.
-            int lev = Config.Progress.GetRank((string)instglevel.Notes);
-            rankImage.Texture = ContentManager.Load<Texture2D>(StringDecryptor.DecryptString2(1428) + lev.ToString());
-            titleText.Caption = DataProvider.GetPlayerName() + StringDecryptor.DecryptString2(1432) + instglevel.Category;
-            double time = Config.Progress.GetBestTime((string)instglevel.Notes);
-            scoreText.Caption = DataProvider.GetCurrentProfile() + StringDecryptor.DecryptString2(1436) + time.ToString(StringDecryptor.DecryptString2(1440));
+            int rank = Config.Progress.GetRank(level.Notes);
+            rankImage.Texture = ContentManager.Load<Texture2D>(StringDecryptor.DecryptString2(1428) + rank.ToString());
+            authorText.Caption = DataProvider.GetPlayerName() + StringDecryptor.DecryptString2(1432) + level.Category;
+            double time = Config.Progress.GetBestTime(level.Notes);
+            timeText.Caption = DataProvider.GetCurrentProfile() + StringDecryptor.DecryptString2(1436) + time.ToString(StringDecryptor.DecryptString2(1440));
         }
 
         private sealed class ScreenNavigator
         {
             public PageSelectScreen screen;
-            public bool isFirstCall;
+            public bool lockPages;
 
-            public void Navigate(int a)
+            public void Navigate(int choice)
             {
                 // The third choice opens the editor on the selected level.
-                if (a == 2)
+                if (choice == 2)
                 {
                     screen.Game.System.ScreenManager.Add(new LevelScreen(screen.Game, (ScoreTier)((List<object>)screen.pageList.ItemObjects)[screen.pageList.Selected]));
                 }
                 // Only the first choice plays the level; the others close the popup.
-                if (a != 0)
+                if (choice != 0)
                 {
                     return;
                 }
 
-                // isFirstCall chooses between starting the page after the selected index, with
+                // lockPages chooses between starting the page after the selected index, with
                 // result tracking, and replaying the selected level by name with no callback.
-                if (isFirstCall)
+                if (lockPages)
                 {
                     screen.Game.System.ScreenManager.Add(new LoadingScreen(screen.Game, new Elder.Core.Thread.ExecuteCallback(StartNextPage)));
                 }
@@ -242,8 +242,8 @@ namespace Screens
 
             void StartSelectedPage()
             {
-                ScoreTier instglevel = (ScoreTier)((List<object>)screen.pageList.ItemObjects)[screen.pageList.Selected];
-                screen.Game.System.ScreenManager.Add(new GameScreen(screen.Game, (string)instglevel.Name, null, false, false));
+                ScoreTier level = (ScoreTier)((List<object>)screen.pageList.ItemObjects)[screen.pageList.Selected];
+                screen.Game.System.ScreenManager.Add(new GameScreen(screen.Game, level.Name, null, false, false));
             }
         }
 
