@@ -153,10 +153,10 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object JoinParts(object the_array)
+        internal static object JoinParts(object parts)
         {
             // Any null element is treated as an empty string, so a missing part does not throw.
-            return string.Concat((string[]) the_array);
+            return string.Concat((string[]) parts);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -49,11 +49,11 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ApplySession(bool noIP, string name, int port, int gameMode)
+        private void ApplySession(bool confirmed, string name, int port, int gameMode)
         {
             // Only a true flag writes the session settings. When the flag is false, Config.apv is
             // left exactly as it was.
-            if (!noIP)
+            if (!confirmed)
             {
                 return;
             }
@@ -183,10 +183,10 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object JoinParts(object the_array)
+        internal static object JoinParts(object parts)
         {
             // A null element in the array is treated as an empty string by string.Concat.
-            return string.Concat((string[]) the_array);
+            return string.Concat((string[]) parts);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -320,9 +320,9 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void InvokeTransition(object handler, bool noIP, object value, int selected, int mode)
+        internal static void InvokeTransition(object handler, bool confirmed, object value, int selected, int mode)
         {
-            ((TransitionHandler) handler).Invoke(noIP, (string) value, selected, mode);
+            ((TransitionHandler) handler).Invoke(confirmed, (string) value, selected, mode);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -370,9 +370,9 @@ namespace Screens {
         }
 
         /// <summary>
-        /// Raised with noIP true on accept and false on cancel. name is the text input value, port
-        /// is the spin-list index, and gameMode is always 0 from this screen.
+        /// Raised with confirmed true on accept and false on cancel. name is the text input value,
+        /// choice is the spin-list index, and gameMode is always 0 from this screen.
         /// </summary>
-        public delegate void TransitionHandler(bool noIP, string name, int port, int gameMode);
+        public delegate void TransitionHandler(bool confirmed, string name, int choice, int gameMode);
     }
 }
