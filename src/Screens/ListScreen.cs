@@ -28,7 +28,7 @@ namespace Screens {
             SetFadeBackBuffer(this, true);
             this.header = new Text("header", new string[] { "Position=30% 25%", "Size=40% 10%", "Font=Content/Fonts/Default", (string) JoinTwoParts("Caption=", FetchPrimaryValue()) });
             object hint = new Text("hint", new string[] { "Position=0 110%", "Size=40% 5%", "Font=Content/Fonts/Default", "Caption=" + (string) JoinParts(new string[] { (string) FetchPartFive(), (string) FetchPartSix(), (string) FetchPartSeven() }) });
-            this.list = new TextList("list", new string[] { "Position=30% 40%", "Size=40% 30%", "Font=Content/Fonts/Default", "Items=" + string.Join("|", new string[] { (string) FetchLabelOne(), (string) FetchLabelTwo(), (string) FetchLabelThree(), (string) FetchLabelFour() }) }, this.OnItemChosen);
+            this.list = new TextList("list", new string[] { "Position=30% 40%", "Size=40% 30%", "Font=Content/Fonts/Default", "Items=" + string.Join("|", new string[] { (string) GetResumeLabel(), (string) GetRestartLabel(), (string) GetSettingsLabel(), (string) GetLeaveLabel() }) }, this.OnItemChosen);
             AddChildWidget(this.list, hint);
             AddScreenWidget(this, this.header);
             AddScreenWidget(this, this.list);
@@ -129,25 +129,25 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchLabelOne()
+        internal static object GetResumeLabel()
         {
             return DataProvider.bbu();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchLabelTwo()
+        internal static object GetRestartLabel()
         {
             return DataProvider.bbq();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchLabelThree()
+        internal static object GetSettingsLabel()
         {
             return DataProvider.bbs();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchLabelFour()
+        internal static object GetLeaveLabel()
         {
             return DataProvider.azy();
         }

@@ -105,7 +105,7 @@ namespace Screens
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ExitScreen2(object screen)
+        internal static void ExitScreen(object screen)
         {
             ((ScreenBase)screen).Exit();
         }

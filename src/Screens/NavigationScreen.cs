@@ -19,7 +19,7 @@ namespace Screens {
 			SetTransitionExitTime(this, SecondsToSpanValue(0.5));
 			SetTransitionEnterType(this, TransitionFlags.AlphaFade | TransitionFlags.SlideLeft);
 			SetTransitionExitType(this, TransitionFlags.AlphaFade | TransitionFlags.SlideLeft);
-			menuList = new TextSpinList("menu", new string[] { "Position=10% 30%", "Size=40% 50%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", new string[] { (string)ReadValue04(), (string)ReadValue05(), (string)ReadValue06(), (string)ReadValue07(), (string)ReadValue08() }) }, OnSelectPressed);
+			menuList = new TextSpinList("menu", new string[] { "Position=10% 30%", "Size=40% 50%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", new string[] { (string)GetSettingsLabel(), (string)GetLanguageLabel(), (string)GetGraphicsLabel(), (string)GetAudioLabel(), (string)GetLicenseLabel() }) }, OnSelectPressed);
 			AttachWidgetToScreen(this, menuList);
 			AddOnUpPressedHandler(this, new Elder.Core.Screen.GuiScreen.ActionCallback(((SpinListBase)menuList).Decrement));
 			AddOnDownPressedHandler(this, new Elder.Core.Screen.GuiScreen.ActionCallback(((SpinListBase)menuList).Increment));
@@ -166,27 +166,27 @@ namespace Screens {
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue04() {
+		internal static object GetSettingsLabel() {
 			return DataProvider.bbk();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue05() {
+		internal static object GetLanguageLabel() {
 			return DataProvider.bad();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue06() {
+		internal static object GetGraphicsLabel() {
 			return DataProvider.baj();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue07() {
+		internal static object GetAudioLabel() {
 			return DataProvider.bcc();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue08() {
+		internal static object GetLicenseLabel() {
 			return DataProvider.bbw();
 		}
 

@@ -21,13 +21,13 @@ namespace Screens {
 			string[] names = new string[20];
 			string[] descriptions = new string[] { (string)ReadValue05(), (string)ReadValue06(), (string)ReadValue07(), (string)ReadValue08(), (string)ReadValue09(), (string)ReadValue10(), (string)ReadValue11(), (string)ReadValue12(), (string)ReadValue13(), (string)ReadValue14(), (string)ReadValue15(), (string)ReadValue16(), (string)ReadValue17(), (string)ReadValue18(), (string)ReadValue19(), (string)ReadValue20(), (string)ReadValue21(), (string)ReadValue22(), (string)ReadValue23(), (string)ReadValue24() };
 			for (int i = 0; i < 20; i++) {
-				names[i] = (string)FormatText(ReadValue04(), i + 1);
+				names[i] = (string)FormatText(GetNameFormat(), i + 1);
 			}
 			SetTransitionEnterTime(this, SecondsToSpan(0.5));
 			SetTransitionExitTime(this, SecondsToSpan(0.5));
 			SetTransitionEnterType(this, TransitionFlags.AlphaFade);
 			SetTransitionExitType(this, TransitionFlags.AlphaFade);
-			secondaryWidget = new Text("header", new string[] { "Position=10% 10%", "Size=80% 10%", "Font=Content/Fonts/Default", "Caption=" + (string)ReadValue03() });
+			secondaryWidget = new Text("header", new string[] { "Position=10% 10%", "Size=80% 10%", "Font=Content/Fonts/Default", "Caption=" + (string)GetHeaderCaption() });
 			optionList = new TextSpinList("achievements", new string[] { "Position=10% 30%", "Size=80% 30%", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", names), "Descriptions=" + string.Join("|", descriptions) });
 			tertiaryWidget = new Text("description", new string[] { "Position=0% 120%", "Size=100% 50%", "Font=Content/Fonts/Default" });
 			AttachWidgetToWidget(optionList, tertiaryWidget);
@@ -63,7 +63,7 @@ namespace Screens {
 					descriptions = (List<string>)GetItemDescriptions(optionList);
 					// Each locked entry's description gets the extra note appended. base.LoadContent
 					// reads the descriptions afresh on every load, so the note is there once.
-					descriptions[index - 1] = (string)ConcatTwo(descriptions[index - 1], ReadValue25());
+					descriptions[index - 1] = (string)ConcatTwo(descriptions[index - 1], GetLockedNote());
 				} else {
 					// An entry is explicitly re-enabled when its bit is set, so a reload clears
 					// any earlier disabled state.
@@ -153,7 +153,7 @@ namespace Screens {
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue03() {
+		internal static object GetHeaderCaption() {
 			return DataProvider.aze();
 		}
 
@@ -164,7 +164,7 @@ namespace Screens {
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue04() {
+		internal static object GetNameFormat() {
 			return DataProvider.azb();
 		}
 
@@ -336,7 +336,7 @@ namespace Screens {
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetItemDescriptions(object list) => ((SpinListBase)list).ItemDescriptions;
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue25() => DataProvider.bap();
+		internal static object GetLockedNote() => DataProvider.bap();
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetShader(object widget) => ((WidgetBase)widget).Shader;
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -85,7 +85,7 @@ namespace Screens
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ExitScreen3(object screen)
+        internal static void ExitScreen(object screen)
         {
             ((ScreenBase)screen).Exit();
         }
