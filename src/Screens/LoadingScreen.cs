@@ -11,8 +11,8 @@ namespace Screens
     /// </summary>
     internal class LoadingScreen : Elder.Core.Screen.BusyScreen
     {
-        private object primaryWidget;
-        private object secondaryWidget;
+        private object background;
+        private object spinner;
 
         public LoadingScreen(Elder.Core.GameBase game, Elder.Core.Thread.ExecuteCallback callback) : base(game, callback)
         {
@@ -20,13 +20,13 @@ namespace Screens
             SetTransitionTimeExit(this, SecondsToTimeSpan(0.25));
             SetTransitionTypeEnter(this, TransitionFlags.AlphaFade);
             SetTransitionTypeExit(this, TransitionFlags.AlphaFade);
-            primaryWidget = new Image("background", new string[] { "Position=0 0", "Size=100% 100%", "Texture=Content/Textures/Loading" });
-            secondaryWidget = new Image("spinner", new string[] { "Position=85% 80%", "Size=64 64", "Texture=Content/Textures/Spinner" });
+            background = new Image("background", new string[] { "Position=0 0", "Size=100% 100%", "Texture=Content/Textures/Loading" });
+            spinner = new Image("spinner", new string[] { "Position=85% 80%", "Size=64 64", "Texture=Content/Textures/Spinner" });
             RotationAnimation spin = new RotationAnimation();
             spin.DegreePerSeconds = 180f;
-            AddAnimationToWidget(secondaryWidget, "spin", spin);
-            AddWidgetToWidget(primaryWidget, secondaryWidget);
-            AddWidgetToScreen(this, primaryWidget);
+            AddAnimationToWidget(spinner, "spin", spin);
+            AddWidgetToWidget(background, spinner);
+            AddWidgetToScreen(this, background);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

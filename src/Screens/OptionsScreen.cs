@@ -14,8 +14,8 @@ namespace Screens {
 	/// </summary>
 	class OptionsScreen : GuiScreen {
 		object optionList;
-		object secondaryWidget;
-		object tertiaryWidget;
+		object headerText;
+		object descriptionText;
 
 		public OptionsScreen(Elder.Core.GameBase game) : base(game) {
 			string[] names = new string[20];
@@ -27,12 +27,12 @@ namespace Screens {
 			SetTransitionExitTime(this, SecondsToSpan(0.5));
 			SetTransitionEnterType(this, TransitionFlags.AlphaFade);
 			SetTransitionExitType(this, TransitionFlags.AlphaFade);
-			secondaryWidget = new Text("header", new string[] { "Position=10% 10%", "Size=80% 10%", "Font=Content/Fonts/Default", "Caption=" + (string)GetHeaderCaption() });
+			headerText = new Text("header", new string[] { "Position=10% 10%", "Size=80% 10%", "Font=Content/Fonts/Default", "Caption=" + (string)GetHeaderCaption() });
 			optionList = new TextSpinList("achievements", new string[] { "Position=10% 30%", "Size=80% 30%", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", names), "Descriptions=" + string.Join("|", descriptions) });
-			tertiaryWidget = new Text("description", new string[] { "Position=0% 120%", "Size=100% 50%", "Font=Content/Fonts/Default" });
-			AttachWidgetToWidget(optionList, tertiaryWidget);
-			SetDescription(optionList, tertiaryWidget);
-			AttachWidgetToScreen(this, secondaryWidget);
+			descriptionText = new Text("description", new string[] { "Position=0% 120%", "Size=100% 50%", "Font=Content/Fonts/Default" });
+			AttachWidgetToWidget(optionList, descriptionText);
+			SetDescription(optionList, descriptionText);
+			AttachWidgetToScreen(this, headerText);
 			AttachWidgetToScreen(this, optionList);
 			AddOnLeftPressedHandler(this, new GuiScreen.ActionCallback(((SpinListBase)optionList).Decrement));
 			AddOnRightPressedHandler(this, new GuiScreen.ActionCallback(((SpinListBase)optionList).Increment));

@@ -16,13 +16,13 @@ namespace Screens
 
 		private SelectionCallback selectionCallback;
 
-		private object firstOption;
+		private object titleText;
 
-		private object secondOption;
+		private object authorText;
 
-		private object thirdOption;
+		private object summaryText;
 
-		private object backOption;
+		private object background;
 
 		public OptionsScreen2(GameBase game, int state, ref ScoreTier level, SelectionCallback selectionCallback, bool isActive, bool lockPages) : base(game)
 		{
@@ -32,14 +32,14 @@ namespace Screens
 			this.state = state;
 			this.isActive = isActive;
 			this.selectionCallback = selectionCallback;
-			firstOption = new Text("title", new string[] { "Position=20% 30%", "Size=60% 10%", "Font=Content/Fonts/Default", "Caption=" + level.Title });
-			secondOption = new Text("author", new string[] { "Position=20% 40%", "Size=60% 10%", "Font=Content/Fonts/Default", "Caption=" + level.Category });
-			thirdOption = new Text("summary", new string[] { "Position=20% 50%", "Size=60% 10%", "Font=Content/Fonts/Default", "Caption=" + level.Summary });
-			backOption = new Image("background", new string[] { "Position=15% 25%", "Size=70% 40%", "Texture=Content/Textures/Dialog" });
-			AddWidget((WidgetBase)backOption);
-			AddWidget((WidgetBase)firstOption);
-			AddWidget((WidgetBase)secondOption);
-			AddWidget((WidgetBase)thirdOption);
+			titleText = new Text("title", new string[] { "Position=20% 30%", "Size=60% 10%", "Font=Content/Fonts/Default", "Caption=" + level.Title });
+			authorText = new Text("author", new string[] { "Position=20% 40%", "Size=60% 10%", "Font=Content/Fonts/Default", "Caption=" + level.Category });
+			summaryText = new Text("summary", new string[] { "Position=20% 50%", "Size=60% 10%", "Font=Content/Fonts/Default", "Caption=" + level.Summary });
+			background = new Image("background", new string[] { "Position=15% 25%", "Size=70% 40%", "Texture=Content/Textures/Dialog" });
+			AddWidget((WidgetBase)background);
+			AddWidget((WidgetBase)titleText);
+			AddWidget((WidgetBase)authorText);
+			AddWidget((WidgetBase)summaryText);
 			OnAPressed += HandleOption0A;
 			OnEnterPressed += HandleOption0B;
 			OnBPressed += HandleOption1A;

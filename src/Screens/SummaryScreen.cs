@@ -8,13 +8,13 @@ using Elder.Core.Screen;
 namespace Screens
 {
 	/// <summary>
-	/// Summary screen holding a header part and a content part.
+	/// Popup that shows a finished level's time and rank.
 	/// </summary>
 	internal class SummaryScreen : GuiScreen
 	{
-		private object headerWidget;
+		private object timeText;
 
-		private object contentWidget;
+		private object rankImage;
 
 		/// <summary>
 		/// Shows a finished level's time in the header and its rank icon as the content; any of
@@ -25,10 +25,10 @@ namespace Screens
 			IsPopup = true;
 			TransitionTimeEnter = TransitionTimeExit = TimeSpan.FromSeconds(0.25);
 			TransitionTypeEnter = TransitionTypeExit = TransitionFlags.AlphaFade;
-			headerWidget = new Text("time", new string[] { "Position=30% 30%", "Size=40% 10%", "Font=Content/Fonts/Default", "Caption=" + time.ToString("0.00", CultureInfo.InvariantCulture) });
-			contentWidget = new Image("rank", new string[] { "Position=30% 45%", "Size=64 64", "Texture=" + StringDecryptor.DecryptString2(1428) + rank.ToString() });
-			AddWidget((WidgetBase)headerWidget);
-			AddWidget((WidgetBase)contentWidget);
+			timeText = new Text("time", new string[] { "Position=30% 30%", "Size=40% 10%", "Font=Content/Fonts/Default", "Caption=" + time.ToString("0.00", CultureInfo.InvariantCulture) });
+			rankImage = new Image("rank", new string[] { "Position=30% 45%", "Size=64 64", "Texture=" + StringDecryptor.DecryptString2(1428) + rank.ToString() });
+			AddWidget((WidgetBase)timeText);
+			AddWidget((WidgetBase)rankImage);
 			OnAPressed += Exit;
 			OnEnterPressed += Exit;
 			OnBPressed += Exit;
