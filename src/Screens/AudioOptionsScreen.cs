@@ -211,7 +211,7 @@ namespace Screens
             this.Game.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2944), settings.Audio_VolumeSound);
             this.Game.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2948), settings.Audio_VolumeMusic);
             // Media playback gets the same integer music volume as a float, with no rescaling.
-            this.Game.System.MediaManager.Volume = (float)settings.Audio_VolumeMusic;
+            this.Game.System.MediaManager.Volume = settings.Audio_VolumeMusic;
             this.Game.System.MediaManager.UseRepeat = settings.Audio_UseMediaLibraryRepeat;
             this.Game.System.MediaManager.UseShuffle = settings.Audio_UseMediaLibraryShuffle;
             // SoundExit is cleared before Exit, so leaving through this path uses an empty exit

@@ -200,22 +200,22 @@ namespace Screens
 
         internal static string GetReportTitle()
         {
-            return (string)DataProvider.bcu();
+            return DataProvider.bcu();
         }
 
         internal static string GetReportDetailHigh()
         {
-            return (string)DataProvider.bcs();
+            return DataProvider.bcs();
         }
 
         internal static string GetReportFooter()
         {
-            return (string)DataProvider.bco();
+            return DataProvider.bco();
         }
 
         internal static string GetReportDetailLow()
         {
-            return (string)DataProvider.bda();
+            return DataProvider.bda();
         }
 
         internal static void ShowNotice(object message)
@@ -225,62 +225,62 @@ namespace Screens
 
         internal static string GetResolutionKey()
         {
-            return (string)DataProvider.bbr();
+            return DataProvider.bbr();
         }
 
         internal static string GetFullscreenKey()
         {
-            return (string)DataProvider.bac();
+            return DataProvider.bac();
         }
 
         internal static string GetFullscreenOnValue()
         {
-            return (string)DataProvider.bcl();
+            return DataProvider.bcl();
         }
 
         internal static string GetFullscreenOffValue()
         {
-            return (string)DataProvider.bax();
+            return DataProvider.bax();
         }
 
         internal static string GetVSyncKey()
         {
-            return (string)DataProvider.bck();
+            return DataProvider.bck();
         }
 
         internal static string GetOnValue()
         {
-            return (string)DataProvider.bbc();
+            return DataProvider.bbc();
         }
 
         internal static string GetOffValue()
         {
-            return (string)DataProvider.bbb();
+            return DataProvider.bbb();
         }
 
         internal static string GetMultiSampleKey()
         {
-            return (string)DataProvider.bau();
+            return DataProvider.bau();
         }
 
         internal static string GetDetailGlobalKey()
         {
-            return (string)DataProvider.azt();
+            return DataProvider.azt();
         }
 
         internal static string GetShadowsKey()
         {
-            return (string)DataProvider.bbz();
+            return DataProvider.bbz();
         }
 
         internal static string GetDetailShadowKey()
         {
-            return (string)DataProvider.bby();
+            return DataProvider.bby();
         }
 
         internal static string GetHighDynamicRangeKey()
         {
-            return (string)DataProvider.bal();
+            return DataProvider.bal();
         }
 
         internal static string GetTexturePath()
@@ -290,7 +290,7 @@ namespace Screens
 
         internal static string GetDialogTitle()
         {
-            return (string)DataProvider.bbt();
+            return DataProvider.bbt();
         }
 
         #endregion

@@ -40,10 +40,10 @@ internal class TitleScreen : GuiScreen {
   private void SetUpScreen() {
     Config.ResetProfile();
     ((WidgetBase)_logo).Animations[0].IsActive = true;
-    GameManager system = ((GameBase)Game).System;
-    system.AudioManager.Play2D((string)StringDecryptor.DecryptString2(1020));
+    GameManager system = Game.System;
+    system.AudioManager.Play2D(StringDecryptor.DecryptString2(1020));
     // Moves on by itself after four seconds if no key is pressed.
-    system.Scheduler.Add(Advance, (string)StringDecryptor.DecryptString2(1024), TimeSpan.FromSeconds(4.0));
+    system.Scheduler.Add(Advance, StringDecryptor.DecryptString2(1024), TimeSpan.FromSeconds(4.0));
     OnUpPressed += Advance;
     OnLeftPressed += Advance;
     OnDownPressed += Advance;
@@ -58,10 +58,10 @@ internal class TitleScreen : GuiScreen {
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   private void Advance() {
-    ((GameBase)Game).System.Scheduler.Clear((string)StringDecryptor.DecryptString2(1024));
+    Game.System.Scheduler.Clear(StringDecryptor.DecryptString2(1024));
     Exit();
-    ((GameBase)Game).System.ScreenManager.Add(new CaptionScreen((GameBase)Game));
-    ((GameBase)Game).System.ScreenManager.Add(new TitleScreen2((GameBase)Game));
+    Game.System.ScreenManager.Add(new CaptionScreen(Game));
+    Game.System.ScreenManager.Add(new TitleScreen2(Game));
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]

@@ -91,36 +91,36 @@ namespace Screens
                     if (Config.apv.art())
                         this.Game.System.ScreenManager.Add(new PageSelectScreen(this.Game, true));
                     else
-                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
+                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
                     break;
                 case 1:
                     if (Config.apv.art())
                         this.Game.System.ScreenManager.Add(new PageSelectScreen(this.Game, false));
                     else
-                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
+                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
                     break;
                 case 2:
                     if (Config.apv.art())
                         this.Game.System.ScreenManager.Add(new OptionsScreen(this.Game));
                     else
-                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
+                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
                     break;
                 case 3:
                     if (Config.apv.art())
                         this.Game.System.ScreenManager.Add(new ProgressDialog(this.Game));
                     else
-                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
+                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
                     break;
                 case 4:
                     if (Config.apv.art())
                         this.Game.System.ScreenManager.Add(new NavigationScreen(this.Game));
                     else
-                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, (string)DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
+                        this.Game.System.ScreenManager.Add(new RequestDialog(this.Game, DataProvider.baz(), new RequestDialog.ResultCallback(this.OnRequestResult)));
                     break;
                 case 5:
                     // Leaving the game goes through a confirmation. OnExitConfirmed runs only from
                     // that dialog's callback.
-                    this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, (string)DataProvider.azo(), new ExecuteCallback(this.OnExitConfirmed)));
+                    this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, DataProvider.azo(), new ExecuteCallback(this.OnExitConfirmed)));
                     break;
             }
         }
