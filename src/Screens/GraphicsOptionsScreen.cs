@@ -76,7 +76,7 @@ namespace Screens
         /// A true result exits the whole game, so the display changes take effect on the next
         /// start. A false result closes only this screen, and the new values stay stored.
         /// </summary>
-        private void CancelCallback(bool result)
+        private void OnRestartConfirmed(bool result)
         {
             if (result)
             {
@@ -97,13 +97,13 @@ namespace Screens
         private void ShowHelp(ScreenBase screen)
         {
             string[] parts = new string[7];
-            parts[0] = GetReportTitle();
+            parts[0] = GetTitleText();
             parts[1] = StringDecryptor.DecryptString2(2760);
-            parts[2] = GetReportDetailHigh();
+            parts[2] = GetSubtitleText();
             parts[3] = StringDecryptor.DecryptString2(2764);
-            parts[4] = GetReportFooter();
+            parts[4] = GetDescriptionText();
             parts[5] = StringDecryptor.DecryptString2(2768);
-            parts[6] = GetReportDetailLow();
+            parts[6] = GetFooterText();
             ShowNotice(String.Concat(parts));
         }
 
@@ -183,7 +183,7 @@ namespace Screens
             {
                 // The settings are already written at this point. The dialog only decides whether
                 // the game exits (true) or just this screen closes (false).
-                Game.System.ScreenManager.Add(new RequestDialog(Game, GetDialogTitle(), CancelCallback));
+                Game.System.ScreenManager.Add(new RequestDialog(Game, GetDialogTitle(), OnRestartConfirmed));
             }
             else
             {
@@ -198,22 +198,22 @@ namespace Screens
 
         #region Texts
 
-        internal static string GetReportTitle()
+        internal static string GetTitleText()
         {
             return DataProvider.bcu();
         }
 
-        internal static string GetReportDetailHigh()
+        internal static string GetSubtitleText()
         {
             return DataProvider.bcs();
         }
 
-        internal static string GetReportFooter()
+        internal static string GetDescriptionText()
         {
             return DataProvider.bco();
         }
 
-        internal static string GetReportDetailLow()
+        internal static string GetFooterText()
         {
             return DataProvider.bda();
         }

@@ -26,8 +26,8 @@ namespace Screens {
             SetExitTransitionTime(this, ToTimeSpan(0.25));
             SetIsPopup(this, true);
             SetFadeBackBuffer(this, true);
-            this.header = new Text("header", new string[] { "Position=30% 25%", "Size=40% 10%", "Font=Content/Fonts/Default", (string) JoinTwoParts("Caption=", FetchPrimaryValue()) });
-            object hint = new Text("hint", new string[] { "Position=0 110%", "Size=40% 5%", "Font=Content/Fonts/Default", "Caption=" + (string) JoinParts(new string[] { (string) FetchPartFive(), (string) FetchPartSix(), (string) FetchPartSeven() }) });
+            this.header = new Text("header", new string[] { "Position=30% 25%", "Size=40% 10%", "Font=Content/Fonts/Default", (string) JoinTwoParts("Caption=", GetHeaderCaption()) });
+            object hint = new Text("hint", new string[] { "Position=0 110%", "Size=40% 5%", "Font=Content/Fonts/Default", "Caption=" + (string) JoinParts(new string[] { (string) GetHintStart(), (string) GetHintMiddle(), (string) GetHintEnd() }) });
             this.list = new TextList("list", new string[] { "Position=30% 40%", "Size=40% 30%", "Font=Content/Fonts/Default", "Items=" + string.Join("|", new string[] { (string) GetResumeLabel(), (string) GetRestartLabel(), (string) GetSettingsLabel(), (string) GetLeaveLabel() }) }, this.OnItemChosen);
             AddChildWidget(this.list, hint);
             AddScreenWidget(this, this.header);
@@ -111,7 +111,7 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchPrimaryValue()
+        internal static object GetHeaderCaption()
         {
             return DataProvider.bbd();
         }
@@ -166,19 +166,19 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchPartFive()
+        internal static object GetHintStart()
         {
             return DataProvider.bcu();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchPartSix()
+        internal static object GetHintMiddle()
         {
             return DataProvider.bco();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchPartSeven()
+        internal static object GetHintEnd()
         {
             return DataProvider.bcr();
         }

@@ -30,8 +30,8 @@ namespace Screens {
             SetEnterTransitionType(this, TransitionFlags.AlphaFade);
             SetExitTransitionType(this, TransitionFlags.AlphaFade);
             this.TransitionRequested += handler;
-            this.header = new Text("header", new string[] { "Position=10% 20%", "Size=80% 10%", "Font=Content/Fonts/Default", "Caption=" + (string) FetchDefaultValue() });
-            this.input = new TextInput("input", new string[] { "Position=10% 40%", "Size=80% 10%", "Font=Content/Fonts/Default", "Value=", "Length=16", "IsSelected=true", "PreInput=" + (string) FetchNextValue() });
+            this.header = new Text("header", new string[] { "Position=10% 20%", "Size=80% 10%", "Font=Content/Fonts/Default", "Caption=" + (string) GetHeaderCaption() });
+            this.input = new TextInput("input", new string[] { "Position=10% 40%", "Size=80% 10%", "Font=Content/Fonts/Default", "Value=", "Length=16", "IsSelected=true", "PreInput=" + (string) GetInputPrompt() });
             this.spinList = new TextSpinList("choice", new string[] { "Position=10% 60%", "Size=80% 10%", "Font=Content/Fonts/Default", "Items=1|2|3" });
             AddScreenWidget(this, this.header);
             AddScreenWidget(this, this.input);
@@ -196,7 +196,7 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchDefaultValue()
+        internal static object GetHeaderCaption()
         {
             return DataProvider.azr();
         }
@@ -214,7 +214,7 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchNextValue()
+        internal static object GetInputPrompt()
         {
             return DataProvider.baw();
         }
