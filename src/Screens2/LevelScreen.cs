@@ -429,7 +429,7 @@ namespace Screens2
         /// Draws a 10-unit forward marker in the entity's own frame, lifted 1 unit above position.
         /// position is made relative to the world translation before the transform is applied.
         /// </summary>
-        public void DrawEntityBounds(Vector3 position, Matrix world)
+        public void DrawForwardMarker(Vector3 position, Matrix world)
         {
             Vector3 local = position - world.Translation;
             local.Y = local.Y + 1f;
@@ -438,7 +438,7 @@ namespace Screens2
             this.mDebugger.AddLine(start, Microsoft.Xna.Framework.Graphics.Color.White, end, Microsoft.Xna.Framework.Graphics.Color.Lime);
         }
 
-        public void RotateSceneNode(ref Vector3 position, float yaw, float pitch, float roll)
+        public void RotatePreview(ref Vector3 position, float yaw, float pitch, float roll)
         {
             this.mPreviewEntity.Rotate(MathHelper.ToRadians(pitch), MathHelper.ToRadians(yaw), MathHelper.ToRadians(roll));
         }
@@ -446,13 +446,13 @@ namespace Screens2
         private void RotatePreviewLeft()
         {
             Vector3 position = this.mPreviewEntity.WorldPosition;
-            this.RotateSceneNode(ref position, 90f, 0f, 0f);
+            this.RotatePreview(ref position, 90f, 0f, 0f);
         }
 
         private void RotatePreviewRight()
         {
             Vector3 position = this.mPreviewEntity.WorldPosition;
-            this.RotateSceneNode(ref position, -90f, 0f, 0f);
+            this.RotatePreview(ref position, -90f, 0f, 0f);
         }
 
         /// <summary>
@@ -548,24 +548,24 @@ namespace Screens2
             Vector3 previous = Vector3.Zero;
             if (this.mStartTrigger != null)
             {
-                this.DrawEntityBounds(this.mStartTrigger.GetPosition(), this.mStartTrigger.GetMatrix());
+                this.DrawForwardMarker(this.mStartTrigger.GetPosition(), this.mStartTrigger.GetMatrix());
                 previous = this.mStartTrigger.GetPosition();
             }
             for (int i = 0; i < this.mPickups.Count; i++)
             {
-                this.DrawEntityBounds(this.mPickups[i].GetPosition(), this.mPickups[i].GetMatrix());
+                this.DrawForwardMarker(this.mPickups[i].GetPosition(), this.mPickups[i].GetMatrix());
                 this.mDebugger.AddLine(previous, Microsoft.Xna.Framework.Graphics.Color.Red, this.mPickups[i].GetPosition(), Microsoft.Xna.Framework.Graphics.Color.Green);
                 previous = this.mPickups[i].GetPosition();
             }
             if (this.mFinishTrigger != null)
             {
-                this.DrawEntityBounds(this.mFinishTrigger.GetPosition(), this.mFinishTrigger.GetMatrix());
+                this.DrawForwardMarker(this.mFinishTrigger.GetPosition(), this.mFinishTrigger.GetMatrix());
                 this.mDebugger.AddLine(previous, Microsoft.Xna.Framework.Graphics.Color.Red, this.mFinishTrigger.GetPosition(), Microsoft.Xna.Framework.Graphics.Color.Green);
             }
             if (this.mPreviewEntity.IsModelEntityActive())
             {
                 // The preview marker is raised 6 units above the entity's position.
-                this.DrawEntityBounds(this.mPreviewEntity.WorldPosition + new Vector3(0f, 6f, 0f), this.mPreviewEntity.World);
+                this.DrawForwardMarker(this.mPreviewEntity.WorldPosition + new Vector3(0f, 6f, 0f), this.mPreviewEntity.World);
             }
             this.mScene.Draw(gameTime);
             this.mDebugger.Draw(Matrix.Identity);
