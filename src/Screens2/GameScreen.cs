@@ -45,13 +45,13 @@ namespace Screens2
         /// <summary>
         /// Plays the campaign level levelNumber (from 1).
         /// </summary>
-        public GameScreen(GameBase game, int levelNumber, ResultCallback onFinished, bool first, bool second)
-            : this(game, LevelFileLoader.GetCampaignLevel(levelNumber), onFinished, first, second)
+        public GameScreen(GameBase game, int levelNumber, ResultCallback onFinished, bool first, bool lockPages)
+            : this(game, LevelFileLoader.GetCampaignLevel(levelNumber), onFinished, first, lockPages)
         {
             mLevelNumber = levelNumber;
         }
 
-        public GameScreen(GameBase game, string levelFile, ResultCallback onFinished, bool first, bool second)
+        public GameScreen(GameBase game, string levelFile, ResultCallback onFinished, bool first, bool lockPages)
             : base(game)
         {
             mLevelInfo = ScoreTier.Default;
