@@ -49,17 +49,17 @@ namespace Screens {
 
 		/// <summary>
 		/// Shows a notice made of five pieces: three readings with a fixed separator between
-		/// each pair. ReadValue03 reads the same source as ReadValue02 in OptionsScreen.
+		/// each pair. GetNoticeEnd reads the same source as GetNoticeEnd in OptionsScreen.
 		/// </summary>
 		void OnScreenShow(Elder.Core.Screen.ScreenBase screen) {
 			string[] parts;
 
 			parts = new string[5];
-			parts[0] = (string)ReadValue01();
+			parts[0] = (string)GetNoticeStart();
 			parts[1] = StringDecryptor.DecryptString2(2140);
-			parts[2] = (string)ReadValue02();
+			parts[2] = (string)GetNoticeMiddle();
 			parts[3] = StringDecryptor.DecryptString2(2144);
-			parts[4] = (string)ReadValue03();
+			parts[4] = (string)GetNoticeEnd();
 			// A null piece becomes an empty string in the joined result.
 			ShowNotice(ConcatLines(parts));
 		}
@@ -128,17 +128,17 @@ namespace Screens {
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue01() {
+		internal static object GetNoticeStart() {
 			return DataProvider.bcu();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue02() {
+		internal static object GetNoticeMiddle() {
 			return DataProvider.bdc();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue03() {
+		internal static object GetNoticeEnd() {
 			return DataProvider.bcp();
 		}
 

@@ -19,7 +19,7 @@ namespace Screens {
 
 		public OptionsScreen(Elder.Core.GameBase game) : base(game) {
 			string[] names = new string[20];
-			string[] descriptions = new string[] { (string)ReadValue05(), (string)ReadValue06(), (string)ReadValue07(), (string)ReadValue08(), (string)ReadValue09(), (string)ReadValue10(), (string)ReadValue11(), (string)ReadValue12(), (string)ReadValue13(), (string)ReadValue14(), (string)ReadValue15(), (string)ReadValue16(), (string)ReadValue17(), (string)ReadValue18(), (string)ReadValue19(), (string)ReadValue20(), (string)ReadValue21(), (string)ReadValue22(), (string)ReadValue23(), (string)ReadValue24() };
+			string[] descriptions = new string[] { (string)GetDescription01(), (string)GetDescription02(), (string)GetDescription03(), (string)GetDescription04(), (string)GetDescription05(), (string)GetDescription06(), (string)GetDescription07(), (string)GetDescription08(), (string)GetDescription09(), (string)GetDescription10(), (string)GetDescription11(), (string)GetDescription12(), (string)GetDescription13(), (string)GetDescription14(), (string)GetDescription15(), (string)GetDescription16(), (string)GetDescription17(), (string)GetDescription18(), (string)GetDescription19(), (string)GetDescription20() };
 			for (int i = 0; i < 20; i++) {
 				names[i] = (string)FormatText(GetNameFormat(), i + 1);
 			}
@@ -80,10 +80,10 @@ namespace Screens {
 		}
 
 		/// <summary>
-		/// Shows ReadValue01, a fixed separator and ReadValue02 joined as one string. Each value
+		/// Shows GetNoticeStart, a fixed separator and GetNoticeEnd joined as one string. Each value
 		/// must be a string or null, or the cast in ConcatThree throws; a null part adds nothing.
 		/// </summary>
-		void OnScreenShow(ScreenBase screen) => ShowNotice(ConcatThree(ReadValue01(), StringDecryptor.DecryptString2(2028), ReadValue02()));
+		void OnScreenShow(ScreenBase screen) => ShowNotice(ConcatThree(GetNoticeStart(), StringDecryptor.DecryptString2(2028), GetNoticeEnd()));
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void InitializeRuntime() {
@@ -126,12 +126,12 @@ namespace Screens {
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue01() {
+		internal static object GetNoticeStart() {
 			return DataProvider.bcq();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue02() {
+		internal static object GetNoticeEnd() {
 			return DataProvider.bcp();
 		}
 
@@ -176,102 +176,102 @@ namespace Screens {
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue05() {
+		internal static object GetDescription01() {
 			return DataProvider.ayh();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue06() {
+		internal static object GetDescription02() {
 			return DataProvider.ayi();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue07() {
+		internal static object GetDescription03() {
 			return DataProvider.ayj();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue08() {
+		internal static object GetDescription04() {
 			return DataProvider.ayk();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue09() {
+		internal static object GetDescription05() {
 			return DataProvider.ayl();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue10() {
+		internal static object GetDescription06() {
 			return DataProvider.aym();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue11() {
+		internal static object GetDescription07() {
 			return DataProvider.ayn();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue12() {
+		internal static object GetDescription08() {
 			return DataProvider.ayo();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue13() {
+		internal static object GetDescription09() {
 			return DataProvider.ayp();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue14() {
+		internal static object GetDescription10() {
 			return DataProvider.ayq();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue15() {
+		internal static object GetDescription11() {
 			return DataProvider.ayr();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue16() {
+		internal static object GetDescription12() {
 			return DataProvider.ays();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue17() {
+		internal static object GetDescription13() {
 			return DataProvider.ayt();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue18() {
+		internal static object GetDescription14() {
 			return DataProvider.ayu();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue19() {
+		internal static object GetDescription15() {
 			return DataProvider.ayv();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue20() {
+		internal static object GetDescription16() {
 			return DataProvider.ayw();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue21() {
+		internal static object GetDescription17() {
 			return DataProvider.ayx();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue22() {
+		internal static object GetDescription18() {
 			return DataProvider.ayy();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue23() {
+		internal static object GetDescription19() {
 			return DataProvider.ayz();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue24() {
+		internal static object GetDescription20() {
 			return DataProvider.aza();
 		}
 
