@@ -72,16 +72,16 @@ namespace Screens
                             this.m_listOptions.SetOptions(GetMediaSourceKey(), GetUnfilteredKey());
                             break;
                         case 2:
-                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.FillArtists)));
+                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetSelectionDialogText(), new ExecuteCallback(this.FillArtists)));
                             break;
                         case 3:
-                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.FillAlbums)));
+                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetSelectionDialogText(), new ExecuteCallback(this.FillAlbums)));
                             break;
                         case 4:
-                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.FillGenres)));
+                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetSelectionDialogText(), new ExecuteCallback(this.FillGenres)));
                             break;
                         case 5:
-                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.FillPlaylists)));
+                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetSelectionDialogText(), new ExecuteCallback(this.FillPlaylists)));
                             break;
                     }
                     break;
@@ -310,7 +310,7 @@ namespace Screens
             return DataProvider.bca();
         }
 
-        private static string GetScreenKey()
+        private static string GetSelectionDialogText()
         {
             return DataProvider.bbg();
         }
