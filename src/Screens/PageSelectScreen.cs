@@ -117,13 +117,13 @@ namespace Screens
             Game.System.ScreenManager.Add(new LoadingScreen(Game, new Elder.Core.Thread.ExecuteCallback(stepper.StepToNextPage)));
         }
 
-        void OnScreenShown(ScreenBase a)
+        void OnScreenShown(ScreenBase screen)
         {
             string message = DataProvider.GetPageTitle() + StringDecryptor.DecryptString2(1400) + DataProvider.GetPageDescription() + StringDecryptor.DecryptString2(1404) + DataProvider.GetPageImagePath() + StringDecryptor.DecryptString2(1408) + DataProvider.GetPageFooter();
             Config.ShowNotice(message);
         }
 
-        void OpenOptions(int a)
+        void OpenOptions(int index)
         {
             ScoreTier level;
             Game.System.AudioManager.Play2D(StringDecryptor.DecryptString2(1412));
@@ -179,7 +179,7 @@ namespace Screens
             }
         }
 
-        void OnSelectionChanged(int a)
+        void OnSelectionChanged(int index)
         {
             ScoreTier level;
             string path;
