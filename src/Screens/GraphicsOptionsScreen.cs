@@ -13,7 +13,8 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Screens
 {
     /// <summary>
-    /// Screen/Options
+    /// Options screen for the display: resolution, full screen, vertical sync, multisampling,
+    /// detail, shadows and high dynamic range.
     /// </summary>
     internal class GraphicsOptionsScreen : GuiScreen
     {
