@@ -283,11 +283,11 @@ namespace Screens {
             // overwrite each other's result.
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             add {
-                this.selectionChanged = (SelectionChangedHandler) CombineSelectionHandlers(this.selectionChanged, (object) value);
+                this.selectionChanged = CombineSelectionHandlers(this.selectionChanged, value);
             }
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             remove {
-                this.selectionChanged = (SelectionChangedHandler) RemoveSelectionHandler(this.selectionChanged, (object) value);
+                this.selectionChanged = RemoveSelectionHandler(this.selectionChanged, value);
             }
         }
 

@@ -361,11 +361,11 @@ namespace Screens {
             // handler during the read-combine-write.
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             add {
-                this.transitionRequested = (TransitionHandler) CombineHandlers(this.transitionRequested, (object) value);
+                this.transitionRequested = CombineHandlers(this.transitionRequested, value);
             }
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             remove {
-                this.transitionRequested = (TransitionHandler) RemoveHandler(this.transitionRequested, (object) value);
+                this.transitionRequested = RemoveHandler(this.transitionRequested, value);
             }
         }
 
