@@ -72,16 +72,16 @@ namespace Screens
                             this.m_listOptions.SetOptions(GetMediaSourceKey(), GetUnfilteredKey());
                             break;
                         case 2:
-                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.abw)));
+                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetSelectionDialogText(), new ExecuteCallback(this.FillArtists)));
                             break;
                         case 3:
-                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.abx)));
+                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetSelectionDialogText(), new ExecuteCallback(this.FillAlbums)));
                             break;
                         case 4:
-                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.aby)));
+                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetSelectionDialogText(), new ExecuteCallback(this.FillGenres)));
                             break;
                         case 5:
-                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetScreenKey(), new ExecuteCallback(this.abz)));
+                            this.Game.System.ScreenManager.Add(new SelectionDialog(this.Game, GetSelectionDialogText(), new ExecuteCallback(this.FillPlaylists)));
                             break;
                     }
                     break;
@@ -140,22 +140,22 @@ namespace Screens
             this.m_usingMediaLibraryToggle = false;
         }
 
-        private void abw()
+        private void FillArtists()
         {
             this.FillMediaSource(MediaLibraryType.Artist);
         }
 
-        private void abx()
+        private void FillAlbums()
         {
             this.FillMediaSource(MediaLibraryType.Album);
         }
 
-        private void aby()
+        private void FillGenres()
         {
             this.FillMediaSource(MediaLibraryType.Genre);
         }
 
-        private void abz()
+        private void FillPlaylists()
         {
             this.FillMediaSource(MediaLibraryType.Playlist);
         }
@@ -211,7 +211,7 @@ namespace Screens
             this.Game.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2944), settings.Audio_VolumeSound);
             this.Game.System.AudioManager.SetVolume(StringDecryptor.DecryptString2(2948), settings.Audio_VolumeMusic);
             // Media playback gets the same integer music volume as a float, with no rescaling.
-            this.Game.System.MediaManager.Volume = (float)settings.Audio_VolumeMusic;
+            this.Game.System.MediaManager.Volume = settings.Audio_VolumeMusic;
             this.Game.System.MediaManager.UseRepeat = settings.Audio_UseMediaLibraryRepeat;
             this.Game.System.MediaManager.UseShuffle = settings.Audio_UseMediaLibraryShuffle;
             // SoundExit is cleared before Exit, so leaving through this path uses an empty exit
@@ -310,7 +310,7 @@ namespace Screens
             return DataProvider.bca();
         }
 
-        private static string GetScreenKey()
+        private static string GetSelectionDialogText()
         {
             return DataProvider.bbg();
         }

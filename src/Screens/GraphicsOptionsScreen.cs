@@ -13,7 +13,8 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Screens
 {
     /// <summary>
-    /// Screen/Options
+    /// Options screen for the display: resolution, full screen, vertical sync, multisampling,
+    /// detail, shadows and high dynamic range.
     /// </summary>
     internal class GraphicsOptionsScreen : GuiScreen
     {
@@ -44,7 +45,7 @@ namespace Screens
             OnBPressed += Exit;
             OnEscapePressed += Exit;
             OnBackPressed += Exit;
-            OnShow += LogReport;
+            OnShow += ShowHelp;
         }
 
         public override void LoadContent()
@@ -76,7 +77,7 @@ namespace Screens
         /// A true result exits the whole game, so the display changes take effect on the next
         /// start. A false result closes only this screen, and the new values stay stored.
         /// </summary>
-        private void CancelCallback(bool result)
+        private void OnRestartConfirmed(bool result)
         {
             if (result)
             {
@@ -94,17 +95,17 @@ namespace Screens
         /// The seven parts are joined with no separator, so any spacing has to be part of the
         /// strings themselves.
         /// </summary>
-        private void LogReport(ScreenBase screen)
+        private void ShowHelp(ScreenBase screen)
         {
             string[] parts = new string[7];
-            parts[0] = GetReportTitle();
+            parts[0] = GetTitleText();
             parts[1] = StringDecryptor.DecryptString2(2760);
-            parts[2] = GetReportDetailHigh();
+            parts[2] = GetSubtitleText();
             parts[3] = StringDecryptor.DecryptString2(2764);
-            parts[4] = GetReportFooter();
+            parts[4] = GetDescriptionText();
             parts[5] = StringDecryptor.DecryptString2(2768);
-            parts[6] = GetReportDetailLow();
-            LogMessage(String.Concat(parts));
+            parts[6] = GetFooterText();
+            ShowNotice(String.Concat(parts));
         }
 
         private void ApplySettings(int playerIndex)
@@ -183,7 +184,7 @@ namespace Screens
             {
                 // The settings are already written at this point. The dialog only decides whether
                 // the game exits (true) or just this screen closes (false).
-                Game.System.ScreenManager.Add(new RequestDialog(Game, GetDialogTitle(), CancelCallback));
+                Game.System.ScreenManager.Add(new RequestDialog(Game, GetDialogTitle(), OnRestartConfirmed));
             }
             else
             {
@@ -198,89 +199,89 @@ namespace Screens
 
         #region Texts
 
-        internal static string GetReportTitle()
+        internal static string GetTitleText()
         {
-            return (string)DataProvider.bcu();
+            return DataProvider.bcu();
         }
 
-        internal static string GetReportDetailHigh()
+        internal static string GetSubtitleText()
         {
-            return (string)DataProvider.bcs();
+            return DataProvider.bcs();
         }
 
-        internal static string GetReportFooter()
+        internal static string GetDescriptionText()
         {
-            return (string)DataProvider.bco();
+            return DataProvider.bco();
         }
 
-        internal static string GetReportDetailLow()
+        internal static string GetFooterText()
         {
-            return (string)DataProvider.bda();
+            return DataProvider.bda();
         }
 
-        internal static void LogMessage(object message)
+        internal static void ShowNotice(object message)
         {
             Config.ShowMessage(message);
         }
 
         internal static string GetResolutionKey()
         {
-            return (string)DataProvider.bbr();
+            return DataProvider.bbr();
         }
 
         internal static string GetFullscreenKey()
         {
-            return (string)DataProvider.bac();
+            return DataProvider.bac();
         }
 
         internal static string GetFullscreenOnValue()
         {
-            return (string)DataProvider.bcl();
+            return DataProvider.bcl();
         }
 
         internal static string GetFullscreenOffValue()
         {
-            return (string)DataProvider.bax();
+            return DataProvider.bax();
         }
 
         internal static string GetVSyncKey()
         {
-            return (string)DataProvider.bck();
+            return DataProvider.bck();
         }
 
         internal static string GetOnValue()
         {
-            return (string)DataProvider.bbc();
+            return DataProvider.bbc();
         }
 
         internal static string GetOffValue()
         {
-            return (string)DataProvider.bbb();
+            return DataProvider.bbb();
         }
 
         internal static string GetMultiSampleKey()
         {
-            return (string)DataProvider.bau();
+            return DataProvider.bau();
         }
 
         internal static string GetDetailGlobalKey()
         {
-            return (string)DataProvider.azt();
+            return DataProvider.azt();
         }
 
         internal static string GetShadowsKey()
         {
-            return (string)DataProvider.bbz();
+            return DataProvider.bbz();
         }
 
         internal static string GetDetailShadowKey()
         {
-            return (string)DataProvider.bby();
+            return DataProvider.bby();
         }
 
         internal static string GetHighDynamicRangeKey()
         {
-            return (string)DataProvider.bal();
+            return DataProvider.bal();
         }
 
         internal static string GetTexturePath()
@@ -290,7 +291,7 @@ namespace Screens
 
         internal static string GetDialogTitle()
         {
-            return (string)DataProvider.bbt();
+            return DataProvider.bbt();
         }
 
         #endregion

@@ -26,9 +26,9 @@ namespace Screens {
             SetExitTransitionTime(this, ToTimeSpan(0.25));
             SetIsPopup(this, true);
             SetFadeBackBuffer(this, true);
-            this.header = new Text("header", new string[] { "Position=30% 25%", "Size=40% 10%", "Font=Content/Fonts/Default", (string) JoinTwoParts("Caption=", FetchPrimaryValue()) });
-            object hint = new Text("hint", new string[] { "Position=0 110%", "Size=40% 5%", "Font=Content/Fonts/Default", "Caption=" + (string) JoinParts(new string[] { (string) FetchPartFive(), (string) FetchPartSix(), (string) FetchPartSeven() }) });
-            this.list = new TextList("list", new string[] { "Position=30% 40%", "Size=40% 30%", "Font=Content/Fonts/Default", "Items=" + string.Join("|", new string[] { (string) FetchLabelOne(), (string) FetchLabelTwo(), (string) FetchLabelThree(), (string) FetchLabelFour() }) }, this.OnItemChosen);
+            this.header = new Text("header", new string[] { "Position=30% 25%", "Size=40% 10%", "Font=Content/Fonts/Default", (string) JoinTwoParts("Caption=", GetHeaderCaption()) });
+            object hint = new Text("hint", new string[] { "Position=0 110%", "Size=40% 5%", "Font=Content/Fonts/Default", "Caption=" + (string) JoinParts(new string[] { (string) GetHintStart(), (string) GetHintMiddle(), (string) GetHintEnd() }) });
+            this.list = new TextList("list", new string[] { "Position=30% 40%", "Size=40% 30%", "Font=Content/Fonts/Default", "Items=" + string.Join("|", new string[] { (string) GetResumeLabel(), (string) GetRestartLabel(), (string) GetSettingsLabel(), (string) GetLeaveLabel() }) }, this.OnItemChosen);
             AddChildWidget(this.list, hint);
             AddScreenWidget(this, this.header);
             AddScreenWidget(this, this.list);
@@ -111,7 +111,7 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchPrimaryValue()
+        internal static object GetHeaderCaption()
         {
             return DataProvider.bbd();
         }
@@ -129,34 +129,34 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchLabelOne()
+        internal static object GetResumeLabel()
         {
             return DataProvider.bbu();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchLabelTwo()
+        internal static object GetRestartLabel()
         {
             return DataProvider.bbq();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchLabelThree()
+        internal static object GetSettingsLabel()
         {
             return DataProvider.bbs();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchLabelFour()
+        internal static object GetLeaveLabel()
         {
             return DataProvider.azy();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object JoinParts(object the_array)
+        internal static object JoinParts(object parts)
         {
             // Any null element is treated as an empty string, so a missing part does not throw.
-            return string.Concat((string[]) the_array);
+            return string.Concat((string[]) parts);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -166,19 +166,19 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchPartFive()
+        internal static object GetHintStart()
         {
             return DataProvider.bcu();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchPartSix()
+        internal static object GetHintMiddle()
         {
             return DataProvider.bco();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchPartSeven()
+        internal static object GetHintEnd()
         {
             return DataProvider.bcr();
         }
@@ -283,11 +283,11 @@ namespace Screens {
             // overwrite each other's result.
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             add {
-                this.selectionChanged = (SelectionChangedHandler) CombineSelectionHandlers(this.selectionChanged, (object) value);
+                this.selectionChanged = CombineSelectionHandlers(this.selectionChanged, value);
             }
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             remove {
-                this.selectionChanged = (SelectionChangedHandler) RemoveSelectionHandler(this.selectionChanged, (object) value);
+                this.selectionChanged = RemoveSelectionHandler(this.selectionChanged, value);
             }
         }
 

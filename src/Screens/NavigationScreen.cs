@@ -19,7 +19,7 @@ namespace Screens {
 			SetTransitionExitTime(this, SecondsToSpanValue(0.5));
 			SetTransitionEnterType(this, TransitionFlags.AlphaFade | TransitionFlags.SlideLeft);
 			SetTransitionExitType(this, TransitionFlags.AlphaFade | TransitionFlags.SlideLeft);
-			menuList = new TextSpinList("menu", new string[] { "Position=10% 30%", "Size=40% 50%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", new string[] { (string)ReadValue04(), (string)ReadValue05(), (string)ReadValue06(), (string)ReadValue07(), (string)ReadValue08() }) }, OnSelectPressed);
+			menuList = new TextSpinList("menu", new string[] { "Position=10% 30%", "Size=40% 50%", "Orientation=Vertical", "Font=Content/Fonts/Default", "Shader=Content/Shaders/List", "Items=" + string.Join("|", new string[] { (string)GetSettingsLabel(), (string)GetLanguageLabel(), (string)GetGraphicsLabel(), (string)GetAudioLabel(), (string)GetLicenseLabel() }) }, OnSelectPressed);
 			AttachWidgetToScreen(this, menuList);
 			AddOnUpPressedHandler(this, new Elder.Core.Screen.GuiScreen.ActionCallback(((SpinListBase)menuList).Decrement));
 			AddOnDownPressedHandler(this, new Elder.Core.Screen.GuiScreen.ActionCallback(((SpinListBase)menuList).Increment));
@@ -48,20 +48,20 @@ namespace Screens {
 		}
 
 		/// <summary>
-		/// Builds the saved value from five pieces: three readings with a fixed separator between
-		/// each pair. ReadValue03 reads the same source as ReadValue02 in OptionsScreen.
+		/// Shows a notice made of five pieces: three readings with a fixed separator between
+		/// each pair. GetNoticeEnd reads the same source as GetNoticeEnd in OptionsScreen.
 		/// </summary>
 		void OnScreenShow(Elder.Core.Screen.ScreenBase screen) {
 			string[] parts;
 
 			parts = new string[5];
-			parts[0] = (string)ReadValue01();
+			parts[0] = (string)GetNoticeStart();
 			parts[1] = StringDecryptor.DecryptString2(2140);
-			parts[2] = (string)ReadValue02();
+			parts[2] = (string)GetNoticeMiddle();
 			parts[3] = StringDecryptor.DecryptString2(2144);
-			parts[4] = (string)ReadValue03();
+			parts[4] = (string)GetNoticeEnd();
 			// A null piece becomes an empty string in the joined result.
-			SaveValue(ConcatLines(parts));
+			ShowNotice(ConcatLines(parts));
 		}
 
 		void OnSelectPressed(int playerIndex) {
@@ -128,17 +128,17 @@ namespace Screens {
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue01() {
+		internal static object GetNoticeStart() {
 			return DataProvider.bcu();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue02() {
+		internal static object GetNoticeMiddle() {
 			return DataProvider.bdc();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue03() {
+		internal static object GetNoticeEnd() {
 			return DataProvider.bcp();
 		}
 
@@ -149,7 +149,7 @@ namespace Screens {
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void SaveValue(object value) {
+		internal static void ShowNotice(object value) {
 			Config.ShowMessage(value);
 		}
 
@@ -166,27 +166,27 @@ namespace Screens {
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue04() {
+		internal static object GetSettingsLabel() {
 			return DataProvider.bbk();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue05() {
+		internal static object GetLanguageLabel() {
 			return DataProvider.bad();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue06() {
+		internal static object GetGraphicsLabel() {
 			return DataProvider.baj();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue07() {
+		internal static object GetAudioLabel() {
 			return DataProvider.bcc();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadValue08() {
+		internal static object GetLicenseLabel() {
 			return DataProvider.bbw();
 		}
 

@@ -30,8 +30,8 @@ namespace Screens {
             SetEnterTransitionType(this, TransitionFlags.AlphaFade);
             SetExitTransitionType(this, TransitionFlags.AlphaFade);
             this.TransitionRequested += handler;
-            this.header = new Text("header", new string[] { "Position=10% 20%", "Size=80% 10%", "Font=Content/Fonts/Default", "Caption=" + (string) FetchDefaultValue() });
-            this.input = new TextInput("input", new string[] { "Position=10% 40%", "Size=80% 10%", "Font=Content/Fonts/Default", "Value=", "Length=16", "IsSelected=true", "PreInput=" + (string) FetchNextValue() });
+            this.header = new Text("header", new string[] { "Position=10% 20%", "Size=80% 10%", "Font=Content/Fonts/Default", "Caption=" + (string) GetHeaderCaption() });
+            this.input = new TextInput("input", new string[] { "Position=10% 40%", "Size=80% 10%", "Font=Content/Fonts/Default", "Value=", "Length=16", "IsSelected=true", "PreInput=" + (string) GetInputPrompt() });
             this.spinList = new TextSpinList("choice", new string[] { "Position=10% 60%", "Size=80% 10%", "Font=Content/Fonts/Default", "Items=1|2|3" });
             AddScreenWidget(this, this.header);
             AddScreenWidget(this, this.input);
@@ -49,11 +49,11 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ApplySession(bool noIP, string name, int port, int gameMode)
+        private void ApplySession(bool confirmed, string name, int port, int gameMode)
         {
             // Only a true flag writes the session settings. When the flag is false, Config.Profile is
             // left exactly as it was.
-            if (!noIP)
+            if (!confirmed)
             {
                 return;
             }
@@ -104,7 +104,7 @@ namespace Screens {
             text[2] = (string) FetchThirdPart();
             text[3] = StringDecryptor.DecryptString2(3612);
             text[4] = (string) FetchFifthPart();
-            PushMessage(JoinParts(text));
+            ShowNotice(JoinParts(text));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -183,20 +183,20 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object JoinParts(object the_array)
+        internal static object JoinParts(object parts)
         {
             // A null element in the array is treated as an empty string by string.Concat.
-            return string.Concat((string[]) the_array);
+            return string.Concat((string[]) parts);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void PushMessage(object value)
+        internal static void ShowNotice(object value)
         {
             Config.ShowMessage(value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchDefaultValue()
+        internal static object GetHeaderCaption()
         {
             return DataProvider.azr();
         }
@@ -214,7 +214,7 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchNextValue()
+        internal static object GetInputPrompt()
         {
             return DataProvider.baw();
         }
@@ -320,9 +320,9 @@ namespace Screens {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void InvokeTransition(object handler, bool noIP, object value, int selected, int mode)
+        internal static void InvokeTransition(object handler, bool confirmed, object value, int selected, int mode)
         {
-            ((TransitionHandler) handler).Invoke(noIP, (string) value, selected, mode);
+            ((TransitionHandler) handler).Invoke(confirmed, (string) value, selected, mode);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -361,18 +361,18 @@ namespace Screens {
             // handler during the read-combine-write.
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             add {
-                this.transitionRequested = (TransitionHandler) CombineHandlers(this.transitionRequested, (object) value);
+                this.transitionRequested = CombineHandlers(this.transitionRequested, value);
             }
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             remove {
-                this.transitionRequested = (TransitionHandler) RemoveHandler(this.transitionRequested, (object) value);
+                this.transitionRequested = RemoveHandler(this.transitionRequested, value);
             }
         }
 
         /// <summary>
-        /// Raised with noIP true on accept and false on cancel. name is the text input value, port
-        /// is the spin-list index, and gameMode is always 0 from this screen.
+        /// Raised with confirmed true on accept and false on cancel. name is the text input value,
+        /// choice is the spin-list index, and gameMode is always 0 from this screen.
         /// </summary>
-        public delegate void TransitionHandler(bool noIP, string name, int port, int gameMode);
+        public delegate void TransitionHandler(bool confirmed, string name, int choice, int gameMode);
     }
 }
