@@ -74,7 +74,7 @@ namespace Screens {
 			// The background texture path comes from Config and is loaded through this screen's
 			// ContentManager. The effect parameter is looked up by name on the list's shader; if
 			// no parameter has that name, the lookup yields null and the SetValue call fails.
-			SetTextureParameter(GetShaderParameter(GetShaderParameters(GetShader(optionList)), StringDecryptor.DecryptString2(2024)), ((Microsoft.Xna.Framework.Content.ContentManager)GetContentManager(this)).Load<Microsoft.Xna.Framework.Graphics.Texture2D>((string)ReadLocaleName()));
+			SetTextureParameter(GetShaderParameter(GetShaderParameters(GetShader(optionList)), StringDecryptor.DecryptString2(2024)), ((Microsoft.Xna.Framework.Content.ContentManager)GetContentManager(this)).Load<Microsoft.Xna.Framework.Graphics.Texture2D>((string)GetAchievementTexturePath()));
 			// The selection is reset to entry 0 even when that entry is disabled (bit 1 clear).
 			SetSelectedIndex(optionList, 0);
 		}
@@ -346,7 +346,7 @@ namespace Screens {
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetContentManager(object screen) => ((ScreenBase)screen).ContentManager;
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadLocaleName() => Config.GetAchievementTexturePath();
+		internal static object GetAchievementTexturePath() => Config.GetAchievementTexturePath();
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetTextureParameter(object parameter, object texture) => ((Microsoft.Xna.Framework.Graphics.EffectParameter)parameter).SetValue((Microsoft.Xna.Framework.Graphics.Texture)texture);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
