@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 
 namespace Elder.Core.Geometry
 {
@@ -15,7 +14,6 @@ namespace Elder.Core.Geometry
         public float Left;
         public float Right;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Margin(float distance)
         {
             this.Bottom = this.Left = this.Right = this.Top = distance;
@@ -24,7 +22,6 @@ namespace Elder.Core.Geometry
         /// <summary>
         /// vertical sets Top and Bottom; horizontal sets Left and Right.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Margin(float vertical, float horizontal)
         {
             Top = vertical;
@@ -37,7 +34,6 @@ namespace Elder.Core.Geometry
         /// The argument order is left, right, top, bottom. Swapping the middle pair silently moves
         /// distances between edges.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Margin(float left, float right, float top, float bottom)
         {
             this.Bottom = bottom;
@@ -48,7 +44,6 @@ namespace Elder.Core.Geometry
         static Margin zero;
         static Margin one;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         static Margin()
         {
             zero = new Margin(0);
@@ -58,13 +53,12 @@ namespace Elder.Core.Geometry
         /// <summary>
         /// Returns copies, so the shared Zero and One cannot be changed through them.
         /// </summary>
-        public static Margin Zero { [MethodImpl(MethodImplOptions.NoInlining)] get { return zero; } }
-        public static Margin One { [MethodImpl(MethodImplOptions.NoInlining)] get { return one; } }
+        public static Margin Zero { get { return zero; } }
+        public static Margin One { get { return one; } }
 
         /// <summary>
         /// The Create overloads match their constructor counterparts field for field.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Margin Create(float distance)
         {
             Margin result;
@@ -72,7 +66,6 @@ namespace Elder.Core.Geometry
             return result;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Margin Create(float vertical, float horizontal)
         {
             Margin result;
@@ -81,7 +74,6 @@ namespace Elder.Core.Geometry
             return result;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Margin Create(float left, float right, float top, float bottom)
         {
             var result = new Margin();

@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using System.Runtime.CompilerServices;
 namespace Elder.Core.Geometry
 {
     /// <summary>
@@ -30,7 +29,6 @@ namespace Elder.Core.Geometry
             Height = 8,
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public RectangleFP(float x, float y, float width, float height)
         {
             this.X = x;
@@ -43,7 +41,6 @@ namespace Elder.Core.Geometry
         /// Adds all four fields, so the size grows as well as the position: (1,1,2,2) + (3,3,4,4)
         /// gives (4,4,6,6).
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static RectangleFP operator +(RectangleFP lhs, RectangleFP rhs)
         {
             return new RectangleFP(lhs.X + rhs.X, lhs.Y + rhs.Y, lhs.Width + rhs.Width, lhs.Height + rhs.Height);
@@ -52,7 +49,6 @@ namespace Elder.Core.Geometry
         static RectangleFP zero;
         static RectangleFP one;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         static RectangleFP()
         {
             zero = new RectangleFP(0, 0, 0, 0);
@@ -63,14 +59,13 @@ namespace Elder.Core.Geometry
         /// Returns a copy of the shared value, so callers cannot change Zero or One through it. One
         /// is a unit square at the origin.
         /// </summary>
-        public static RectangleFP Zero { [MethodImpl(MethodImplOptions.NoInlining)] get { return RectangleFP.zero; } }
-        public static RectangleFP One { [MethodImpl(MethodImplOptions.NoInlining)] get { return RectangleFP.one; } }
+        public static RectangleFP Zero { get { return RectangleFP.zero; } }
+        public static RectangleFP One { get { return RectangleFP.one; } }
 
         /// <summary>
         /// Half-open: the left and top edges are inside, the right and bottom edges are outside.
         /// With X=0 and Width=10, x=0 is inside and x=10 is not.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Contains(float x, float y)
         {
             if (x < X)
@@ -92,14 +87,12 @@ namespace Elder.Core.Geometry
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Contains(Vector2 point) { return Contains(point.X, point.Y); }
 
         /// <summary>
         /// Rectangles whose edges only touch do not intersect: (0,0,10,10) and (10,0,5,5) give
         /// false.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Intersects(RectangleFP other)
         {
             if (X >= other.X + other.Width)
@@ -121,14 +114,12 @@ namespace Elder.Core.Geometry
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool Intersects(RectangleFP lhs, RectangleFP rhs) { return lhs.Intersects(rhs); }
 
 
         /// <summary>
         /// Gives the same result as the four-argument constructor.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static RectangleFP Create(float x, float y, float width, float height)
         {
             var result = new RectangleFP();

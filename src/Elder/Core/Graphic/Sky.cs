@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -37,7 +36,6 @@ namespace Elder.Core.Graphic {
 		#endregion
 
 		#region Construction
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Sky() {
 			m_flags = SkyFlags.Default;
 			// The sun starts facing forward with white diffuse and specular at full intensity.
@@ -57,9 +55,7 @@ namespace Elder.Core.Graphic {
 		/// When set to true, alpha values will constrainted to the range [0.0, 1.0].
 		/// </summary>
 		public bool ClampAlpha { 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return m_clampAlpha; }
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
 				m_clampAlpha = value;
 				// This dereferences the effect, so setting the value before an effect is assigned
@@ -73,9 +69,7 @@ namespace Elder.Core.Graphic {
 		public Color AmbientColor {
 			// Ambient and fog values are stored in the shared render context, so every sky changes
 			// the same global state.
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return GameManager.Instance.RenderContext.AmbientColor; }
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set { GameManager.Instance.RenderContext.AmbientColor = value; }
 		}
 
@@ -84,9 +78,7 @@ namespace Elder.Core.Graphic {
         /// <seealso cref="SkyFlags"/> for more information on this enumeration
 		/// </summary>
 		public SkyFlags Flags {
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return m_flags; }
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set { m_flags = value; }
 		}
 
@@ -95,18 +87,14 @@ namespace Elder.Core.Graphic {
 		/// Gets or sets the fog color.
 		/// </summary>
         public Color FogColor {
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return GameManager.Instance.RenderContext.FogColor; }
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set { GameManager.Instance.RenderContext.FogColor = value; }
 		}
 		/// <summary>
 		/// Gets or sets the fog density.
 		/// </summary>
 		public float FogDensity {
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return GameManager.Instance.RenderContext.FogDensity; }
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set { GameManager.Instance.RenderContext.FogDensity = value; }
 		}
 
@@ -114,9 +102,7 @@ namespace Elder.Core.Graphic {
 		/// Gets or sets our directional light (Sun).
 		/// </summary>
 		public DirectionalLightEntity Sun {
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return m_sun; }
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set { m_sun = value; }
 		}
 
@@ -125,9 +111,7 @@ namespace Elder.Core.Graphic {
         /// </summary>
         public Color SunDiffuse
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_sun.Diffuse; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_sun.Diffuse = value; }
         }
 
@@ -135,9 +119,7 @@ namespace Elder.Core.Graphic {
 		/// Gets or sets our suns direction.
 		/// </summary>
 		public Vector3 SunDirection {
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return m_sun.Direction; }
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
 				// The flare is optional; when present it is kept pointing the same way as the sun.
 				if(m_flare != null)
@@ -150,9 +132,7 @@ namespace Elder.Core.Graphic {
 		/// Gets or sets our suns intensity
 		/// </summary>
 		public float SunIntensity {
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return m_sun.Intensity; }
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set { m_sun.Intensity = value; }
 		}
 
@@ -161,9 +141,7 @@ namespace Elder.Core.Graphic {
         /// </summary>
         public Color SunSpecular
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_sun.Specular; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_sun.Specular = value; }
         }
 
@@ -173,9 +151,7 @@ namespace Elder.Core.Graphic {
 		/// fog completely.
 		/// </summary>
 		public bool UseFog {
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return (m_flags & SkyFlags.UseFog) != SkyFlags.None; }
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
 				// Clearing the bit is harmless when it is already clear, so only setting is
 				// guarded.
@@ -189,9 +165,7 @@ namespace Elder.Core.Graphic {
 		/// Gets or sets a value indicating whether we use light flares
 		/// </summary>
 		public bool UseFlares {
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return (m_flags & SkyFlags.UseFlares) != SkyFlags.None; }
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
 				// Each branch changes the flags only when the state actually differs, so assigning
 				// the current value is a no-op.
@@ -205,9 +179,7 @@ namespace Elder.Core.Graphic {
 		/// Gets or sets our real-time mode.
 		/// </summary>
 		public bool UseRealTime {
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return (m_flags & SkyFlags.UseRealTime) != SkyFlags.None; }
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set {
 				if(value == false)
 					m_flags &= ~SkyFlags.UseRealTime;
@@ -221,9 +193,7 @@ namespace Elder.Core.Graphic {
 		/// </summary>
 		public Texture Texture
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return m_texCube; }
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set { m_texCube = value; }
 		}
 		#endregion
@@ -232,7 +202,6 @@ namespace Elder.Core.Graphic {
 		/// <summary>
 		/// Called before any sky rendering occurs.
 		/// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
 		public void Begin() {
 			//render out the sky box!
 			if(m_type == SkyType.Scatter)
@@ -281,7 +250,6 @@ namespace Elder.Core.Graphic {
 		/// <summary>
 		/// Called after all sky rendering occurs.
 		/// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
 		public void End() {
 			// Flares draw only when both enabled and created, so enabling them without a flare
 			// object does nothing.
@@ -293,7 +261,6 @@ namespace Elder.Core.Graphic {
 		/// <summary>
 		/// Runs the occlusion test of the sun flare.
 		/// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
 		public void Query() {
 			// The occlusion test follows the same enablement rule as flare drawing.
 			if(UseFlares)
@@ -303,7 +270,6 @@ namespace Elder.Core.Graphic {
 		/// <summary>
 		/// Updates the sky.
 		/// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
 		public void Update(GameTime gameTime)
 		{
 		}
@@ -316,13 +282,11 @@ namespace Elder.Core.Graphic {
         /// </summary>
         public bool IsDisposed
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_disposed; }
         }
         /// <summary>
         /// Disposes of my object instance.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
 		public void Dispose() {
 			if(!m_disposed) {
                 // Disposal is recorded only when Disposing reports success, so a false return lets
@@ -338,7 +302,6 @@ namespace Elder.Core.Graphic {
         /// <summary>
         /// Overridable - Disposing method called when my objects is about to be disposed.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual bool Disposing()
         {
             // The effect is cleared even when it was already null, so a second pass through here

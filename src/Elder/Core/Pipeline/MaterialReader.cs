@@ -2,14 +2,12 @@ namespace Elder.Core.Pipeline
 {
   using Elder.Core.Graphic;
   using Microsoft.Xna.Framework.Content;
-  using System.Runtime.CompilerServices;
 
   /// <summary>
   /// Content reader that builds Material objects from compiled content data.
   /// </summary>
   public class MaterialReader : ContentTypeReader<Material>
   {
-    [MethodImpl(MethodImplOptions.NoInlining)]
     protected override Material Read(ContentReader reader, Material instance)
     {
       Material material;
@@ -18,7 +16,6 @@ namespace Elder.Core.Pipeline
       return material;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public MaterialReader()
     {
     }

@@ -3,7 +3,6 @@ namespace Elder.Core.PostProcessor
   using Elder.Core.Properties;
   using Microsoft.Xna.Framework;
   using Microsoft.Xna.Framework.Graphics;
-  using System.Runtime.CompilerServices;
 
   /// <summary>
   /// Bloom stage that renders four effect passes in order: the first three into downscaled targets,
@@ -41,43 +40,35 @@ namespace Elder.Core.PostProcessor
 
     public bool UseAlphaBlend
     {
-      [MethodImpl(MethodImplOptions.NoInlining)]
       get => useAlphaBlend;
-      [MethodImpl(MethodImplOptions.NoInlining)]
       set => useAlphaBlend = value;
     }
 
     public float GlowIntensity
     {
-      [MethodImpl(MethodImplOptions.NoInlining)]
       set => glowIntensityParam.SetValue(value);
     }
 
     public float HighlightIntensity
     {
-      [MethodImpl(MethodImplOptions.NoInlining)]
       set => highlightIntensityParam.SetValue(value);
     }
 
     public float HighlightThreshold
     {
-      [MethodImpl(MethodImplOptions.NoInlining)]
       set => highlightThresholdParam.SetValue(value);
     }
 
     public float BlurWidth
     {
-      [MethodImpl(MethodImplOptions.NoInlining)]
       set => blurWidthParam.SetValue(value);
     }
 
     public bool BlueShift
     {
-      [MethodImpl(MethodImplOptions.NoInlining)]
       set => blueShiftParam.SetValue(value);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Draw(Texture2D texture, RenderTarget2D target)
     {
       Vector2 texelSize;
@@ -118,7 +109,6 @@ namespace Elder.Core.PostProcessor
       GameManager.Instance.RenderContext.GraphicDevice.SetRenderTarget(0, null);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public override void LoadContent(
       int width,
       int height,
@@ -172,7 +162,6 @@ namespace Elder.Core.PostProcessor
       this.ResetToDefault();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public override void ResetToDefault()
     {
       this.blurBlendParam.SetValue((float) this.defaultParameters["BlurBlend"]);
@@ -183,7 +172,6 @@ namespace Elder.Core.PostProcessor
       this.blueShiftParam.SetValue((bool) this.defaultParameters["BlueShift"]);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public override void UnloadContent()
     {
       // The parameter handles are cleared so that setters called after unload hit null instead of

@@ -1,7 +1,6 @@
 namespace Elder.Core.PostProcessor
 {
     using System;
-    using System.Runtime.CompilerServices;
 
     using App.Security;
 
@@ -72,9 +71,7 @@ namespace Elder.Core.PostProcessor
         /// </summary>
         public float GaussianIntensity
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get => this.gaussianBlurDistribution;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // Exact float comparison skips the rebuild only when the value is identical.
@@ -95,9 +92,7 @@ namespace Elder.Core.PostProcessor
         /// </summary>
         public float LinearIntensity
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get => this.linearBlurDistribution;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 if (this.linearBlurDistribution == value)
@@ -117,7 +112,6 @@ namespace Elder.Core.PostProcessor
         /// </summary>
         public float FocalDistance
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set => SetEffectValue(this.focalDistance, value);
         }
 
@@ -126,11 +120,9 @@ namespace Elder.Core.PostProcessor
         /// </summary>
         public float FocalRange
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set => SetEffectValue(this.focalRange, value);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CreateBlurWeights()
         {
             // Integer division sets the centre. An even steps value puts it right of the middle
@@ -169,7 +161,6 @@ namespace Elder.Core.PostProcessor
         }
 
         /// <inheritdoc/>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Draw(Texture2D texture, RenderTarget2D target)
         {
             var device = (GraphicsDevice)GetGraphicDevice(GetRenderContext(GetGameInstance()));
@@ -203,7 +194,6 @@ namespace Elder.Core.PostProcessor
         }
 
         /// <inheritdoc/>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void LoadContent(int width, int height, ResourceContentManager contentManager)
         {
             // A detail level outside the cases below keeps this default of 4.
@@ -247,7 +237,6 @@ namespace Elder.Core.PostProcessor
         }
 
         /// <inheritdoc/>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void ResetToDefault()
         {
             // Focus values go to the effect directly, while the intensities below go through their
@@ -261,7 +250,6 @@ namespace Elder.Core.PostProcessor
         }
 
         /// <inheritdoc/>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void UnloadContent()
         {
             // Dropping the parameter handles means FocalDistance and FocalRange cannot be used
@@ -291,46 +279,36 @@ namespace Elder.Core.PostProcessor
             base.UnloadContent();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetEffectValue(object a, float b) => ((EffectParameter)a).SetValue(b);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static double SquareRoot(double a)
         {
             return Math.Sqrt(a);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static double Power(double a, double b)
         {
             return Math.Pow(a, b);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Vector2 ScaleVector(Vector2 a, float b)
         {
             return a * b;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetGameInstance()
         {
             return GameManager.Instance;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSettings(object a) => ((GameManager)a).Settings;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetRenderContext(object a) => ((GameManager)a).RenderContext;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetGraphicDevice(object a) => ((RenderContext)a).GraphicDevice;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void InvokeResetToDefault(object a) => ((ProcessorBase)a).ResetToDefault();
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void DisposeRenderTarget(object a) => ((RenderTarget)a).Dispose();
     }
 }

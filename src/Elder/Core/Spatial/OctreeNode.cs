@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 
 namespace Elder.Core.Spatial
@@ -14,16 +13,11 @@ internal class OctreeNode<T>
     protected OctreeNode<T>[] children;
     protected List<T> items;
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
         private OctreeNode() { }
-    [MethodImpl(MethodImplOptions.NoInlining)]
         public Vector3 GetCenter() { return bounds.Min + (bounds.Max - bounds.Min) * .5f; }
-    [MethodImpl(MethodImplOptions.NoInlining)]
         public Vector3 GetSize() { return bounds.Max - bounds.Min; }
-    [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsEmpty() { return items == null || items.Count == 0; }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
         public void Insert(ref Vector3 position, ref T item, float minSize)
     {
         // Octant index bits are 1 for +X, 2 for +Y and 4 for +Z. Comparisons are strict, so a
@@ -90,7 +84,6 @@ internal class OctreeNode<T>
         items.Add(item);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void Query(ref BoundingBox box, List<T> result)
     {
         if (bounds.Intersects(box))
@@ -112,7 +105,6 @@ internal class OctreeNode<T>
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void Query(ref BoundingFrustum frustum, List<T> result)
     {
         if (bounds.Intersects(frustum))
@@ -136,7 +128,6 @@ internal class OctreeNode<T>
 
 
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void Query(ref BoundingSphere sphere, List<T> result)
     {
         if (bounds.Intersects(sphere))
@@ -158,7 +149,6 @@ internal class OctreeNode<T>
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     protected virtual void Rebuild()
     {
     }
