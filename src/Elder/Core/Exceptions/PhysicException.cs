@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 
 namespace Elder.Core.Exceptions
 {
@@ -11,16 +10,13 @@ namespace Elder.Core.Exceptions
         /// The three standard constructors, so a physics error can carry a message and wrap an
         /// inner cause.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public PhysicException()
         {
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public PhysicException(string message)
             : base(message)
         {
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public PhysicException(string message, Exception inner)
             : base(message, inner)
         {

@@ -2,7 +2,6 @@ using Elder.Core.Exceptions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace Elder.Core.Input
 {
@@ -52,7 +51,6 @@ namespace Elder.Core.Input
         {
             // Reads the pads in order from One to Four and stops at the first one that is
             // connected.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 // check each controller in turn
@@ -70,7 +68,6 @@ namespace Elder.Core.Input
         #region Public Methods
 
         // Adds user input to the manager that can be customized. Ignores the call if the playerIndex and string already exist.
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Add(PlayerIndex playerIndex, string name, SignalType type)
         {
             // store the current index
@@ -85,7 +82,6 @@ namespace Elder.Core.Input
         }
 
         // Adds user input to the manager that can be customized and if it is persistent or not. Ignores the call if the playerIndex and string already exist.
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Add(PlayerIndex playerIndex, string name, SignalType type, bool persistent)
         {
             // store the current index
@@ -100,7 +96,6 @@ namespace Elder.Core.Input
         }
 
         // Assigns user input with a GamePadSignal and throws exception if the call is not valid
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Assign(PlayerIndex playerIndex, string name, SignalType type, GamePadSignal signal)
         {
             // store the current index
@@ -173,7 +168,6 @@ namespace Elder.Core.Input
         }
 
         // Assigns user input with an Keys and throws exception if the call is not valid
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Assign(PlayerIndex playerIndex, string name, SignalType type, Keys signal)
         {
             // store the current index
@@ -223,7 +217,6 @@ namespace Elder.Core.Input
         }
 
         // Assigns user input with an MouseSignal and throws exception if the call is not valid
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Assign(PlayerIndex playerIndex, string name, SignalType type, MouseSignal signal)
         {
             // store the current index
@@ -302,7 +295,6 @@ namespace Elder.Core.Input
         }
 
         // A combination of Add and Assign with a GamePadSignal defined
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AutoAssign(PlayerIndex playerIndex, string name, SignalType type, GamePadSignal signal)
         {
             // Add does nothing if the name already exists, so calling AutoAssign again only
@@ -312,7 +304,6 @@ namespace Elder.Core.Input
         }
 
         // A combination of Add and Assign with a KeyboardSignal defined
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AutoAssign(PlayerIndex playerIndex, string name, SignalType type, Keys signal)
         {
             Add(playerIndex, name, type);
@@ -320,7 +311,6 @@ namespace Elder.Core.Input
         }
 
         // A combination of Add and Assign with a MouseSignal
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AutoAssign(PlayerIndex playerIndex, string name, SignalType type, MouseSignal signal)
         {
             Add(playerIndex, name, type);
@@ -328,7 +318,6 @@ namespace Elder.Core.Input
         }
 
         // Gets the Gamepad capabilities by PlayerIndex
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public GamePadCapabilities GetCapabilities(PlayerIndex playerIndex)
         {
             // Returns a default, empty capabilities value for a pad that is absent, so callers
@@ -340,7 +329,6 @@ namespace Elder.Core.Input
         }
 
         // Gets the state of a user defined input
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public float GetState(PlayerIndex playerIndex, string name)
         {
             // store the current index
@@ -668,7 +656,6 @@ namespace Elder.Core.Input
         // Gets the state of a user defined input, ignoring it if it is not the first press, read more for info
         // e.g. a bullet is fired, if the input is pressed again then another bullet will appear.
         // using the "GetStateOnce" will prevent another bullet from appearing unless the button/key was completely released and pressed again.
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public float GetStateOnce(PlayerIndex playerIndex, string name)
         {
             // store the current index
@@ -1013,7 +1000,6 @@ namespace Elder.Core.Input
         }
 
         // Checks to see if the controller is connected.
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsConnected(PlayerIndex playerIndex)
         {
             // Uses the state cached by the last Update, so this reads false until Update has run
@@ -1022,7 +1008,6 @@ namespace Elder.Core.Input
         }
 
         // Removes user input by name from every controller
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Remove(string name)
         {
             // traverse through the indexes and remove from each
@@ -1033,7 +1018,6 @@ namespace Elder.Core.Input
         }
 
         // Removes user input from the manager by playerIndex and string
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Remove(PlayerIndex playerIndex, string name)
         {
             // store the current index
@@ -1048,14 +1032,12 @@ namespace Elder.Core.Input
         }
 
         // Forces all inputs to be removed regardless of them being persistent or not.
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void RemoveAll()
         {
             RemoveAll(true);
         }
 
         // Optionally forces ALL inputs to be removed, passing false will only remove non-persistent entries.
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void RemoveAll(bool persistent)
         {
             RemoveAll(PlayerIndex.One, persistent);
@@ -1065,14 +1047,12 @@ namespace Elder.Core.Input
         }
 
         // Forces all input of the controller to be removed regardless of them being persistent or not.
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void RemoveAll(PlayerIndex playerIndex)
         {
             RemoveAll(playerIndex, true);
         }
 
         // Optionally forces ALL input for the controller to be removed, passing false will only remove non-persistent entries.
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void RemoveAll(PlayerIndex playerIndex, bool persistent)
         {
             // store the current index, which picks this player's bindings
@@ -1115,7 +1095,6 @@ namespace Elder.Core.Input
 
         // Resets all controller inputs to default, this should ideally be called if you want to start afresh
         // The call will remove ALL current input assignment and place it back to default parameters
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Reset()
         {
             // go through each collection in the array [NOTE: Order does not matter]
@@ -1128,7 +1107,6 @@ namespace Elder.Core.Input
         }
 
         // Sets the dead zone activity of the Gamepad, the default is DeadZone.IndependentAxes
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetDeadZone(PlayerIndex playerIndex, GamePadDeadZone deadZone)
         {
             // Applied the next time Update polls this pad.
@@ -1136,7 +1114,6 @@ namespace Elder.Core.Input
         }
 
         // Updates the input manager
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Update(GameTime gameTime)
         {
             // transfer the current state into the last state
@@ -1172,7 +1149,6 @@ namespace Elder.Core.Input
         #region Private Methods
 
         // Returns true if connected and the button is held down.
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool CheckButtonPressed(PlayerIndex playerIndex, ButtonState currentButtonState)
         {
             // Every button helper returns false when this player's pad is disconnected.
@@ -1187,7 +1163,6 @@ namespace Elder.Core.Input
         }
 
         // Returns true if connected and the button has just been pressed.
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool CheckButtonPressed(PlayerIndex playerIndex, ButtonState currentButtonState, ButtonState lastButtonState)
         {
             if (IsConnected(playerIndex) == true)
@@ -1209,7 +1184,6 @@ namespace Elder.Core.Input
         }
 
         // Returns true if connected and the trigger is held down.
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool CheckTriggerButtonPressed(PlayerIndex playerIndex, float axisPosition)
         {
             if (IsConnected(playerIndex) == true)
@@ -1225,7 +1199,6 @@ namespace Elder.Core.Input
         }
 
         // Returns true if connected and the trigger has just been pressed.
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool CheckTriggerButtonPressed(PlayerIndex playerIndex, float currentAxisPosition, float lastAxisPosition)
         {
             if (IsConnected(playerIndex) == true)
@@ -1248,7 +1221,6 @@ namespace Elder.Core.Input
         }
 
         // Returns 1 or -1 when the stick has just moved past the tolerance, otherwise 0
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private float CheckStickPosition(PlayerIndex playerIndex, float currentAxisPosition, float lastAxisPosition, float tolerance)
         {
             // A disconnected pad falls through and returns 0.
@@ -1292,7 +1264,6 @@ namespace Elder.Core.Input
             /// Every field has to be set before a struct constructor returns; the device starts as
             /// Unknown, which GetState rejects until Assign has run.
             /// </summary>
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public SignalBinding(SignalType type, bool persistent)
             {
                 BindingType = type;

@@ -322,7 +322,6 @@ namespace Elder.Core.Screen
             remove { onEnter = (ScreenEventHandler)Delegate.Remove(onEnter, value); }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnEnterRaiseEvent()
         {
             // The first UpdateTransition call raises this event, and IsEntered then blocks it from
@@ -340,7 +339,6 @@ namespace Elder.Core.Screen
             remove { onExit = (ScreenEventHandler)Delegate.Remove(onExit, value); }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnExitRaiseEvent()
         {
             if (onExit != null)
@@ -355,7 +353,6 @@ namespace Elder.Core.Screen
             remove { onFocusLost = (ScreenEventHandler)Delegate.Remove(onFocusLost, value); }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnFocusLostRaiseEvent()
         {
             if (onFocusLost != null)
@@ -371,7 +368,6 @@ namespace Elder.Core.Screen
             remove { onFocusGained = (ScreenEventHandler)Delegate.Remove(onFocusGained, value); }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnFocusGainedRaiseEvent()
         {
             if (onFocusGained != null)
@@ -387,7 +383,6 @@ namespace Elder.Core.Screen
             remove { onShow = (ScreenEventHandler)Delegate.Remove(onShow, value); }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnShowRaiseEvent()
         {
             if (onShow != null)
@@ -403,7 +398,6 @@ namespace Elder.Core.Screen
             remove { onHide = (ScreenEventHandler)Delegate.Remove(onHide, value); }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnHideRaiseEvent()
         {
             if (onHide != null)
@@ -429,7 +423,6 @@ namespace Elder.Core.Screen
             ownContentManager.Unload();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void Update(GameTime gameTime, bool otherHasFocus, bool otherCovers)
         {
             // A NeverCovered screen ignores screens above it and keeps running its enter
@@ -534,7 +527,6 @@ namespace Elder.Core.Screen
             get { return isDisposed; }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
             // Only a true result from Disposing marks the screen disposed. An override returning

@@ -28,7 +28,6 @@ namespace Elder.Core.Services
             public NotificationType NotificationType;
 
             #region Constructor
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public NotificationEntry(string caption, string line1, string line2, NotificationType type)
             {
                 Caption = caption;
@@ -78,9 +77,7 @@ namespace Elder.Core.Services
         #region NotificationPosition
         public NotificationPosition NotificationPosition
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get => _notificationPos;
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set => _notificationPos = value;
         }
         #endregion
@@ -88,7 +85,6 @@ namespace Elder.Core.Services
 
         #region Public Methods
         #region Draw
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Draw()
         {
             float alpha = default;
@@ -158,7 +154,6 @@ namespace Elder.Core.Services
         #endregion
 
         #region ShowNotification
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ShowNotification(string caption, NotificationType type)
         {
             // Entries wait in arrival order; each is shown for its full time before the next one
@@ -168,13 +163,11 @@ namespace Elder.Core.Services
 
         #region string, string, NotificationType
         #region string, string, string, NotificationType
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ShowNotification(string caption, string line1, NotificationType type)
         {
             _notifications.Enqueue(new NotificationEntry(caption, line1, String.Empty, type));
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ShowNotification(string caption, string line1, string line2, NotificationType type)
         {
             _notifications.Enqueue(new NotificationEntry(caption, line1, line2, type));
@@ -186,7 +179,6 @@ namespace Elder.Core.Services
 
         #region Internal Methods
         #region LoadContent
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal void LoadContent()
         {
             // Both objects are created only when absent, so LoadContent can run again after
@@ -224,7 +216,6 @@ namespace Elder.Core.Services
         #endregion
 
         #region UnloadContent
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal void UnloadContent()
         {
             if (_spriteBatch != null)
@@ -245,7 +236,6 @@ namespace Elder.Core.Services
         #endregion
 
         #region SetPositionAndRectangle
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         void SetPositionAndRectangle()
         {
             int marginX = default,
@@ -347,7 +337,6 @@ namespace Elder.Core.Services
         #endregion
 
         #region ProcessText
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         void ProcessText(int mode, string text)
         {
             Vector2 measure = default;
@@ -375,7 +364,6 @@ namespace Elder.Core.Services
         #endregion
 
         #region Update
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void Update(GameTime gameTime)
         {
             // With an empty queue the timer and flag are left alone.
@@ -411,7 +399,6 @@ namespace Elder.Core.Services
         #endregion
 
         #region Dispose
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing) => base.Dispose(disposing);
         #endregion
         #endregion
