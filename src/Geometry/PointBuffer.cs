@@ -12,11 +12,9 @@ namespace Geometry
         [NonSerialized]
         private bool disposed;
 
-        [System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public PointBuffer () : this (DefaultCapacity) {
         }
 
-        [System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public PointBuffer (int capacity)
         {
             // Preallocates and fills with Vector3.Zero, so the indexer in AddPoint can write any
@@ -27,7 +25,6 @@ namespace Geometry
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Vector3 AddPoint (Vector3 point)
         {
             int index = this.nextIndex;
@@ -48,13 +45,11 @@ namespace Geometry
             return sum / this.points.Count;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool IsDisposed ()
         {
             return this.disposed;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Dispose ()
         {
             // Disposing runs at most once, even across repeated Dispose calls.
@@ -63,7 +58,6 @@ namespace Geometry
             GC.SuppressFinalize (this);
         }
 
-        [System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected virtual bool Disposing ()
         {
             // Drops the list so a disposed buffer can no longer be read or written.

@@ -1,7 +1,6 @@
 using Elder.Core;
 using Elder.Core.Interface;
 using Elder.Core.Screen;
-using System.Runtime.CompilerServices;
 
 namespace Screens;
 
@@ -19,7 +18,6 @@ internal class CaptionScreen : GuiScreen {
     _captionText = caption;
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   internal void SetCaption(string caption) {
     ((Text)_captionText).Caption = caption;
   }

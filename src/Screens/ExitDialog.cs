@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using App.Launcher;
 using Elder.Core.Interface;
 using Elder.Core.Screen;
@@ -32,7 +31,6 @@ namespace Screens
             AddWidgetToScreen(this, new Text("text", new string[] { "Position=10% 45%", "Size=80% 10%", "Font=Content/Fonts/Default", (string)ConcatStrings("Caption=", GetCaption()) }));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Update(GameTime gameTime)
         {
             // Adding ElapsedGameTime ties the count to game time, not the wall clock. For example,
@@ -55,122 +53,102 @@ namespace Screens
         /// These helpers take object and cast it; passing the wrong type throws
         /// InvalidCastException.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static TimeSpan SecondsToTimeSpan(double seconds)
         {
             return TimeSpan.FromSeconds(seconds);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTransitionTimeEnter(object screen, TimeSpan time)
         {
             ((ScreenBase)screen).TransitionTimeEnter = time;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTransitionTimeExit(object screen, TimeSpan time)
         {
             ((ScreenBase)screen).TransitionTimeExit = time;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetCaption()
         {
             return Config.GetExitCaption();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ConcatStrings(object first, object second)
         {
             // A null string concatenates as empty, but a non-string argument throws on the cast.
             return (string)first + (string)second;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddWidgetToScreen(object screen, object widget)
         {
             ((GuiScreen)screen).AddWidget((WidgetBase)widget);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetScreenGame(object screen)
         {
             return ((ScreenBase)screen).Game;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeUpPressed(object screen, object callback)
         {
             ((GuiScreen)screen).OnUpPressed += (GuiScreen.ActionCallback)callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeLeftPressed(object screen, object callback)
         {
             ((GuiScreen)screen).OnLeftPressed += (GuiScreen.ActionCallback)callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeDownPressed(object screen, object callback)
         {
             ((GuiScreen)screen).OnDownPressed += (GuiScreen.ActionCallback)callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeRightPressed(object screen, object callback)
         {
             ((GuiScreen)screen).OnRightPressed += (GuiScreen.ActionCallback)callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeEnterPressed(object screen, object callback)
         {
             ((GuiScreen)screen).OnEnterPressed += (GuiScreen.ActionCallback)callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeBPressed(object screen, object callback)
         {
             ((GuiScreen)screen).OnBPressed += (GuiScreen.ActionCallback)callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeBackPressed(object screen, object callback)
         {
             ((GuiScreen)screen).OnBackPressed += (GuiScreen.ActionCallback)callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeEscapePressed(object screen, object callback)
         {
             ((GuiScreen)screen).OnEscapePressed += (GuiScreen.ActionCallback)callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeAPressed(object screen, object callback)
         {
             ((GuiScreen)screen).OnAPressed += (GuiScreen.ActionCallback)callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeSpacePressed(object screen, object callback)
         {
             ((GuiScreen)screen).OnSpacePressed += (GuiScreen.ActionCallback)callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static TimeSpan GetElapsedGameTime(object gameTime)
         {
             return ((GameTime)gameTime).ElapsedGameTime;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ExitGame(object game)
         {
             ((Game)game).Exit();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void UpdateScreen(object screen, object gameTime)
         {
             ((GuiScreen)screen).Update((GameTime)gameTime);

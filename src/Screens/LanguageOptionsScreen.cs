@@ -10,7 +10,6 @@ namespace Screens
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
     using System;
-    using System.Runtime.CompilerServices;
     partial class LanguageOptionsScreen : GuiScreen
     {
         /// <summary>
@@ -46,7 +45,6 @@ namespace Screens
             AddOnShowHandler(this, new ScreenBase.ScreenEventHandler(OnScreenShown));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void LoadContent()
         {
             base.LoadContent();
@@ -94,7 +92,6 @@ namespace Screens
         {
             System.Threading.Thread.CurrentThread.CurrentUICulture = (System.Globalization.CultureInfo)culture;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnRestartConfirmed(bool confirmed)
         {
             ((Settings)GetGameSettings(GetGameSystem(GetGame(this)))).General_Language = currentLanguage;
@@ -108,7 +105,6 @@ namespace Screens
             SetSoundExit(this, string.Empty);
             ExitScreen(this);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnScreenShown(ScreenBase screen)
         {
             // The notice is built from seven pieces in a fixed order, with provider text and
@@ -123,7 +119,6 @@ namespace Screens
             parts[6] = (string)GetNoticeClosing();
             ShowNotice(JoinNoticeParts(parts));
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnAccept(int index)
         {
             // The extra setting is saved and flushed before the language is handled. A confirmed
@@ -179,197 +174,143 @@ namespace Screens
             SetSoundExit(this, string.Empty);
             ExitScreen(this);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void RunStartupChecks() => Platform.Bootstrap.SLV0fFIsptsZtjvFft17();
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetGame(object a)
         {
             return ((ScreenBase)a).Game;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetGameSystem(object a)
         {
             return ((GameBase)a).System;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetGameSettings(object a)
         {
             return ((GameManager)a).Settings;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static TimeSpan ToTimeSpan(double a)
         {
             // The argument is in seconds, so 0.5 gives a 500 ms transition.
             return TimeSpan.FromSeconds(a);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTransitionTimeEnter(object a, TimeSpan b) => ((ScreenBase)a).TransitionTimeEnter = b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTransitionTimeExit(object a, TimeSpan b) => ((ScreenBase)a).TransitionTimeExit = b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTransitionTypeEnter(object a, TransitionFlags b) => ((ScreenBase)a).TransitionTypeEnter = b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTransitionTypeExit(object a, TransitionFlags b) => ((ScreenBase)a).TransitionTypeExit = b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetSoundExit(object a, object b) => ((GuiScreen)a).SoundExit = (string)b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddOnShowHandler(object a, object b) => ((ScreenBase)a).OnShow += (ScreenBase.ScreenEventHandler)b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetNoticeHeader()
         {
             return App.Launcher.DataProvider.bcu();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetNoticeBody()
         {
             return App.Launcher.DataProvider.bcs();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetNoticeFooter()
         {
             return App.Launcher.DataProvider.bco();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetNoticeClosing()
         {
             return App.Launcher.DataProvider.bda();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object JoinNoticeParts(object a)
         {
             // Null elements are treated as empty strings by string.Concat, so a missing provider
             // text shortens the notice instead of failing.
             return string.Concat((string[])a);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ShowNotice(object a)
         {
             App.Launcher.Config.ShowMessage(a);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSessionSnapshot()
         {
             return App.Launcher.Config.aqn();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ConcatStrings(object a, object b)
         {
             return string.Concat((string)a, (string)b);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetLanguageKey()
         {
             return App.Launcher.DataProvider.bao();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetEnglishLabel()
         {
             return App.Launcher.DataProvider.azw();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetGermanLabel()
         {
             return App.Launcher.DataProvider.baf();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetItalianLabel()
         {
             return App.Launcher.DataProvider.ban();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSpanishLabel()
         {
             return App.Launcher.DataProvider.bce();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetFrenchLabel()
         {
             return App.Launcher.DataProvider.bab();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSpinListValueKey()
         {
             return App.Launcher.DataProvider.bam();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetEnabledValue()
         {
             return App.Launcher.DataProvider.bcl();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetDisabledValue()
         {
             return App.Launcher.DataProvider.bax();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddWidgetToScreen(object a, object b) => ((GuiScreen)a).AddWidget((WidgetBase)b);
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddOnUpPressedHandler(object a, object b) => ((GuiScreen)a).OnUpPressed += (GuiScreen.ActionCallback)b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddOnDownPressedHandler(object a, object b) => ((GuiScreen)a).OnDownPressed += (GuiScreen.ActionCallback)b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddOnLeftPressedHandler(object a, object b) => ((GuiScreen)a).OnLeftPressed += (GuiScreen.ActionCallback)b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddOnRightPressedHandler(object a, object b) => ((GuiScreen)a).OnRightPressed += (GuiScreen.ActionCallback)b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddOnBPressedHandler(object a, object b) => ((GuiScreen)a).OnBPressed += (GuiScreen.ActionCallback)b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddOnEscapePressedHandler(object a, object b) => ((GuiScreen)a).OnEscapePressed += (GuiScreen.ActionCallback)b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddOnBackPressedHandler(object a, object b) => ((GuiScreen)a).OnBackPressed += (GuiScreen.ActionCallback)b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddOnAPressedHandler(object a, object b) => ((GuiScreen)a).OnAPressed += (GuiScreen.ActionCallback)b;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddOnEnterPressedHandler(object a, object b) => ((GuiScreen)a).OnEnterPressed += (GuiScreen.ActionCallback)b;
         /// <summary>
         /// SetInitial returns a bool that LoadContent ignores.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool SetSpinListInitial(object a, object b, object c) => ((OptionsSpinList)a).SetInitial((string)b, (string)c);
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetShader(object a) => ((WidgetBase)a).Shader;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetEffectParameters(object a) => ((Effect)a).Parameters;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetEffectParameter(object a, object b) => ((EffectParameterCollection)a)[(string)b];
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetContentManager(object a) => ((ScreenBase)a).ContentManager;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetTexturePath()
         {
             return App.Launcher.Config.GetTexturePath();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTextureValue(object a, object b) => ((EffectParameter)a).SetValue((Texture)b);
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ExitGame(object a) => ((Microsoft.Xna.Framework.Game)a).Exit();
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ExitScreen(object a) => ((ScreenBase)a).Exit();
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSpinListValue(object a, object b) => ((OptionsSpinList)a).GetValue((string)b);
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool AreStringsEqual(object a, object b)
         {
             // This is string value equality. It is case-sensitive and ordinal, and two nulls
             // compare equal.
             return (string)a == (string)b;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void FlushDatabase(object a) => ((Database)a).Flush();
         /// <summary>
         /// The culture is read from settings after General_Language has been assigned, so it
         /// reflects the new choice.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetCulture(object a) => ((Settings)a).Culture;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetScreenManager(object a) => ((GameManager)a).ScreenManager;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetRequestDialogText()
         {
             return App.Launcher.DataProvider.bbt();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddScreen(object a, object b) => ((ScreenManager)a).Add((ScreenBase)b);
     }
 }

@@ -41,7 +41,6 @@ namespace Screens {
             SubscribeBackPressed(this, new GuiScreen.ActionCallback(this.CloseWithSound));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CloseWithSound()
         {
             // Exit is requested before the sound starts, so the sound plays during the exit
@@ -50,7 +49,6 @@ namespace Screens {
             this.Game.System.AudioManager.Play2D(StringDecryptor.DecryptString2(3740));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override bool Disposing()
         {
             // Adds no cleanup of its own, so the subscribers in selectionChanged are left in
@@ -58,7 +56,6 @@ namespace Screens {
             return base.Disposing();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnItemChosen(int selected)
         {
             // The argument is ignored. The value sent is read again from the list at this moment.
@@ -72,37 +69,31 @@ namespace Screens {
             this.Exit();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static TimeSpan ToTimeSpan(double seconds)
         {
             return TimeSpan.FromSeconds(seconds);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetEnterTransitionTime(object screen, TimeSpan time)
         {
             ((ScreenBase) screen).TransitionTimeEnter = time;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetExitTransitionTime(object screen, TimeSpan time)
         {
             ((ScreenBase) screen).TransitionTimeExit = time;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetIsPopup(object screen, bool value)
         {
             ((ScreenBase) screen).IsPopup = value;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetFadeBackBuffer(object screen, bool value)
         {
             ((GuiScreen) screen).FadeBackBuffer = value;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object CombineSelectionHandlers(object first, object second)
         {
             // Returns the other delegate when either side is null, so adding to an empty event
@@ -110,160 +101,134 @@ namespace Screens {
             return Delegate.Combine((Delegate) first, (Delegate) second);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetHeaderCaption()
         {
             return DataProvider.bbd();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object JoinTwoParts(object a, object b)
         {
             return string.Concat((string) a, (string) b);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddChildWidget(object parent, object widgetBase)
         {
             ((WidgetBase) parent).AddWidget((WidgetBase) widgetBase);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetResumeLabel()
         {
             return DataProvider.bbu();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetRestartLabel()
         {
             return DataProvider.bbq();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSettingsLabel()
         {
             return DataProvider.bbs();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetLeaveLabel()
         {
             return DataProvider.azy();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object JoinParts(object parts)
         {
             // Any null element is treated as an empty string, so a missing part does not throw.
             return string.Concat((string[]) parts);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddScreenWidget(object screen, object widgetBase)
         {
             ((GuiScreen) screen).AddWidget((WidgetBase) widgetBase);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetHintStart()
         {
             return DataProvider.bcu();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetHintMiddle()
         {
             return DataProvider.bco();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetHintEnd()
         {
             return DataProvider.bcr();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeUpPressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnUpPressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeDownPressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnDownPressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeAPressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnAPressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeEnterPressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnEnterPressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeBPressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnBPressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeEscapePressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnEscapePressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeBackPressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnBackPressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object RemoveSelectionHandler(object source, object value)
         {
             // Returns null after the last handler is removed. OnItemChosen then skips the call.
             return Delegate.Remove((Delegate) source, (Delegate) value);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ExitScreen(object screen)
         {
             ((ScreenBase) screen).Exit();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetGame(object screen)
         {
             return ((ScreenBase) screen).Game;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSystem(object game)
         {
             return ((GameBase) game).System;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetAudioManager(object manager)
         {
             return ((GameManager) manager).AudioManager;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object PlaySound2D(object audioManager, object file)
         {
             // The return value of Play2D is passed straight through to the caller unchanged.
             return ((AudioManager) audioManager).Play2D((string) file);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetSelectedIndex(object listBase)
         {
             // This value is what SelectionChanged receives, whatever argument OnItemChosen was
@@ -271,7 +236,6 @@ namespace Screens {
             return ((ListBase) listBase).Selected;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void InvokeSelectionChanged(object handler, int selected)
         {
             ((SelectionChangedHandler) handler).Invoke(selected);
@@ -281,11 +245,11 @@ namespace Screens {
         {
             // Locks on the instance, so concurrent subscribe and unsubscribe calls do not
             // overwrite each other's result.
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             add {
                 this.selectionChanged = CombineSelectionHandlers(this.selectionChanged, value);
             }
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             remove {
                 this.selectionChanged = RemoveSelectionHandler(this.selectionChanged, value);
             }

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using App.Security;
 using Elder.Core.Interface;
 using Elder.Core.Screen;
@@ -29,7 +28,6 @@ namespace Screens
             AddWidgetToScreen(this, background);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Evaluate(string first, string second)
         {
             // Every call to this override ends in an exception whose message comes from
@@ -37,26 +35,22 @@ namespace Screens
             throw new Exception(StringDecryptor.DecryptString2(3160));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Finished(int result)
         {
             // The base closes only this screen and leaves the game running, unlike ExitDialog.
             base.Finished(result);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static TimeSpan SecondsToTimeSpan(double seconds)
         {
             return TimeSpan.FromSeconds(seconds);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTransitionTimeEnter(object screen, TimeSpan time)
         {
             ((ScreenBase)screen).TransitionTimeEnter = time;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTransitionTimeExit(object screen, TimeSpan time)
         {
             ((ScreenBase)screen).TransitionTimeExit = time;
@@ -65,25 +59,21 @@ namespace Screens
         /// <summary>
         /// The enter and exit transition types are set separately, so each can differ.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTransitionTypeEnter(object screen, TransitionFlags flags)
         {
             ((ScreenBase)screen).TransitionTypeEnter = flags;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTransitionTypeExit(object screen, TransitionFlags flags)
         {
             ((ScreenBase)screen).TransitionTypeExit = flags;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ConcatStrings(object first, object second)
         {
             return (string)first + (string)second;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddWidgetToWidget(object parent, object child)
         {
             ((WidgetBase)parent).AddWidget((WidgetBase)child);
@@ -92,19 +82,16 @@ namespace Screens
         /// <summary>
         /// The name is the key the animation is stored under on the widget.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddAnimationToWidget(object widget, object name, object animation)
         {
             ((WidgetBase)widget).AddAnimation((string)name, (AnimationBase)animation);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddWidgetToScreen(object screen, object widget)
         {
             ((GuiScreen)screen).AddWidget((WidgetBase)widget);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ExitScreen(object screen)
         {
             ((ScreenBase)screen).Exit();

@@ -87,184 +87,141 @@ namespace Screens {
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void ResetRuntimeState() {
 			Platform.Bootstrap.SLV0fFIsptsZtjvFft17();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static TimeSpan SecondsToSpanValue(double seconds) {
 			return TimeSpan.FromSeconds(seconds);
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetTransitionEnterTime(object screen, TimeSpan time) {
 			((ScreenBase)screen).TransitionTimeEnter = time;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetTransitionExitTime(object screen, TimeSpan time) {
 			((ScreenBase)screen).TransitionTimeExit = time;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetTransitionEnterType(object screen, TransitionFlags flags) {
 			((ScreenBase)screen).TransitionTypeEnter = flags;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetTransitionExitType(object screen, TransitionFlags flags) {
 			((ScreenBase)screen).TransitionTypeExit = flags;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetExitSound(object screen, object sound) {
 			((Elder.Core.Screen.GuiScreen)screen).SoundExit = (string)sound;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddShowHandler(object screen, object handler) {
 			((ScreenBase)screen).OnShow += (ScreenBase.ScreenEventHandler)handler;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetNoticeStart() {
 			return DataProvider.bcu();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetNoticeMiddle() {
 			return DataProvider.bdc();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetNoticeEnd() {
 			return DataProvider.bcp();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object ConcatLines(object parts) {
 			// The argument must be a string[]. A null array throws ArgumentNullException.
 			return string.Concat((string[])parts);
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void ShowNotice(object value) {
 			Config.ShowMessage(value);
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetConfigValue() {
 			return Config.aqn();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object ConcatPair(object first, object second) {
 			// A null part is treated as an empty string, and a non-string part throws
 			// InvalidCastException.
 			return string.Concat((string)first, (string)second);
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetSettingsLabel() {
 			return DataProvider.bbk();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetLanguageLabel() {
 			return DataProvider.bad();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetGraphicsLabel() {
 			return DataProvider.baj();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetAudioLabel() {
 			return DataProvider.bcc();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetLicenseLabel() {
 			return DataProvider.bbw();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AttachWidgetToScreen(object screen, object widget) {
 			((Elder.Core.Screen.GuiScreen)screen).AddWidget((WidgetBase)widget);
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnUpPressedHandler(object screen, object callback) {
 			((Elder.Core.Screen.GuiScreen)screen).OnUpPressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnDownPressedHandler(object screen, object callback) {
 			((Elder.Core.Screen.GuiScreen)screen).OnDownPressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnBPressedHandler(object screen, object callback) {
 			((Elder.Core.Screen.GuiScreen)screen).OnBPressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnEscapePressedHandler(object screen, object callback) {
 			((Elder.Core.Screen.GuiScreen)screen).OnEscapePressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnBackPressedHandler(object screen, object callback) {
 			((Elder.Core.Screen.GuiScreen)screen).OnBackPressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnAPressedHandler(object screen, object callback) {
 			((Elder.Core.Screen.GuiScreen)screen).OnAPressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnEnterPressedHandler(object screen, object callback) {
 			((Elder.Core.Screen.GuiScreen)screen).OnEnterPressed += (Elder.Core.Screen.GuiScreen.ActionCallback)callback;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static bool IsEnabled() => true;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static bool IsDisabled() => false;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void LoadBaseContent(object screen) => ((Elder.Core.Screen.GuiScreen)screen).LoadContent();
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetShader(object widget) => ((WidgetBase)widget).Shader;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetShaderParameters(object effect) => ((Microsoft.Xna.Framework.Graphics.Effect)effect).Parameters;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetShaderParameter(object parameters, object name) => ((Microsoft.Xna.Framework.Graphics.EffectParameterCollection)parameters)[(string)name];
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetContentManager(object screen) => ((ScreenBase)screen).ContentManager;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetTexturePath() => Config.GetTexturePath();
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetTextureParameter(object parameter, object texture) => ((Microsoft.Xna.Framework.Graphics.EffectParameter)parameter).SetValue((Microsoft.Xna.Framework.Graphics.Texture)texture);
 		/// <summary>
 		/// Returns the Config flag that decides whether the licence entry is disabled.
 		/// </summary>
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static bool CheckReady() => Config.aqq();
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static int GetSelectedIndex(object list) => ((SpinListBase)list).Selected;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetGame(object screen) => ((ScreenBase)screen).Game;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetGameSystem(object game) => ((Elder.Core.GameBase)game).System;
 		/// <summary>
 		/// The parameter is the GameManager returned by GetGameSystem, not a ScreenManager.
 		/// </summary>
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetScreenManager(object manager) => ((Elder.Core.GameManager)manager).ScreenManager;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddScreen(object manager, object screen) => ((Elder.Core.Screen.ScreenManager)manager).Add((ScreenBase)screen);
 	}
 }

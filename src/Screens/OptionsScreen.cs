@@ -85,271 +85,211 @@ namespace Screens {
 		/// </summary>
 		void OnScreenShow(ScreenBase screen) => ShowNotice(ConcatThree(GetNoticeStart(), StringDecryptor.DecryptString2(2028), GetNoticeEnd()));
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void InitializeRuntime() {
 			Platform.Bootstrap.SLV0fFIsptsZtjvFft17();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static TimeSpan SecondsToSpan(double seconds) {
 			return TimeSpan.FromSeconds(seconds);
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetTransitionEnterTime(object screen, TimeSpan time) {
 			((ScreenBase)screen).TransitionTimeEnter = time;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetTransitionExitTime(object screen, TimeSpan time) {
 			((ScreenBase)screen).TransitionTimeExit = time;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetTransitionEnterType(object screen, TransitionFlags flags) {
 			((ScreenBase)screen).TransitionTypeEnter = flags;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetTransitionExitType(object screen, TransitionFlags flags) {
 			((ScreenBase)screen).TransitionTypeExit = flags;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetExitSound(object screen, object sound) {
 			((GuiScreen)screen).SoundExit = (string)sound;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddShowHandler(object screen, object handler) {
 			((ScreenBase)screen).OnShow += (ScreenBase.ScreenEventHandler)handler;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetNoticeStart() {
 			return DataProvider.bcq();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetNoticeEnd() {
 			return DataProvider.bcp();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object ConcatThree(object first, object second, object third) {
 			// A null part is treated as an empty string, and a non-string part throws
 			// InvalidCastException.
 			return (string)first + (string)second + (string)third;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void ShowNotice(object value) {
 			Config.ShowMessage(value);
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AttachWidgetToWidget(object parent, object child) {
 			((WidgetBase)parent).AddWidget((WidgetBase)child);
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetHeaderCaption() {
 			return DataProvider.aze();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object ConcatTwo(object first, object second) {
 			// A null part is treated as an empty string.
 			return (string)first + (string)second;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetNameFormat() {
 			return DataProvider.azb();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object FormatText(object format, object argument) {
 			// The format string must be a string. A placeholder index above {0} throws
 			// FormatException, because only one argument is passed.
 			return string.Format((string)format, argument);
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription01() {
 			return DataProvider.ayh();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription02() {
 			return DataProvider.ayi();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription03() {
 			return DataProvider.ayj();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription04() {
 			return DataProvider.ayk();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription05() {
 			return DataProvider.ayl();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription06() {
 			return DataProvider.aym();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription07() {
 			return DataProvider.ayn();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription08() {
 			return DataProvider.ayo();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription09() {
 			return DataProvider.ayp();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription10() {
 			return DataProvider.ayq();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription11() {
 			return DataProvider.ayr();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription12() {
 			return DataProvider.ays();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription13() {
 			return DataProvider.ayt();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription14() {
 			return DataProvider.ayu();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription15() {
 			return DataProvider.ayv();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription16() {
 			return DataProvider.ayw();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription17() {
 			return DataProvider.ayx();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription18() {
 			return DataProvider.ayy();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription19() {
 			return DataProvider.ayz();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetDescription20() {
 			return DataProvider.aza();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object ConcatStrings(object parts) {
 			// The argument must be a string[]. A null array throws ArgumentNullException, and null
 			// elements are treated as empty.
 			return string.Concat((string[])parts);
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetDescription(object list, object description) {
 			((SpinListBase)list).Description = (Text)description;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AttachWidgetToScreen(object screen, object widget) {
 			((GuiScreen)screen).AddWidget((WidgetBase)widget);
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnAPressedHandler(object screen, object callback) {
 			((GuiScreen)screen).OnAPressed += (GuiScreen.ActionCallback)callback;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnEnterPressedHandler(object screen, object callback) {
 			((GuiScreen)screen).OnEnterPressed += (GuiScreen.ActionCallback)callback;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnBPressedHandler(object screen, object callback) {
 			((GuiScreen)screen).OnBPressed += (GuiScreen.ActionCallback)callback;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnEscapePressedHandler(object screen, object callback) {
 			((GuiScreen)screen).OnEscapePressed += (GuiScreen.ActionCallback)callback;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnBackPressedHandler(object screen, object callback) {
 			((GuiScreen)screen).OnBackPressed += (GuiScreen.ActionCallback)callback;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnLeftPressedHandler(object screen, object callback) {
 			((GuiScreen)screen).OnLeftPressed += (GuiScreen.ActionCallback)callback;
 		}
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void AddOnRightPressedHandler(object screen, object callback) {
 			((GuiScreen)screen).OnRightPressed += (GuiScreen.ActionCallback)callback;
 		}
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static bool IsEnabled() => true;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static bool IsDisabled() => false;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void LoadBaseContent(object screen) => ((GuiScreen)screen).LoadContent();
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetItemDisabled(object list, int index, bool disabled) => ((SpinListBase)list).DisableItem(index, disabled);
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetItemDescriptions(object list) => ((SpinListBase)list).ItemDescriptions;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetLockedNote() => DataProvider.bap();
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetShader(object widget) => ((WidgetBase)widget).Shader;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetShaderParameters(object effect) => ((Microsoft.Xna.Framework.Graphics.Effect)effect).Parameters;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetShaderParameter(object parameters, object name) => ((Microsoft.Xna.Framework.Graphics.EffectParameterCollection)parameters)[(string)name];
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetContentManager(object screen) => ((ScreenBase)screen).ContentManager;
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetAchievementTexturePath() => Config.GetAchievementTexturePath();
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetTextureParameter(object parameter, object texture) => ((Microsoft.Xna.Framework.Graphics.EffectParameter)parameter).SetValue((Microsoft.Xna.Framework.Graphics.Texture)texture);
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void SetSelectedIndex(object list, int index) => ((SpinListBase)list).Selected = index;
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using App.Launcher;
 using App.Security;
 using Elder.Core.Interface;
@@ -20,7 +19,6 @@ namespace Screens
             AddWidgetToScreen(this, new Text("text", new string[] { "Position=10% 45%", "Size=80% 10%", "Font=Content/Fonts/Default", (string)ConcatStrings("Caption=", GetCaption()) }));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Evaluate(string first, string second)
         {
             // Every call to this override ends in an exception whose message comes from
@@ -28,7 +26,6 @@ namespace Screens
             throw new Exception(StringDecryptor.DecryptString2(3244));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Finished(int result)
         {
             // The base closes the screen; the settings are saved after.
@@ -36,55 +33,46 @@ namespace Screens
             SaveSettings();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static TimeSpan SecondsToTimeSpan(double seconds)
         {
             return TimeSpan.FromSeconds(seconds);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTransitionTimeEnter(object screen, TimeSpan time)
         {
             ((ScreenBase)screen).TransitionTimeEnter = time;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTransitionTimeExit(object screen, TimeSpan time)
         {
             ((ScreenBase)screen).TransitionTimeExit = time;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetCaption()
         {
             return Config.GetProgressCaption();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ConcatStrings(object first, object second)
         {
             return (string)first + (string)second;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddWidgetToScreen(object screen, object widget)
         {
             ((GuiScreen)screen).AddWidget((WidgetBase)widget);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsSessionReady()
         {
             return Config.aqq();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SaveSettings()
         {
             Config.SaveSettings();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ExitScreen(object screen)
         {
             ((ScreenBase)screen).Exit();

@@ -5,7 +5,6 @@ using Elder.Core.Interface;
 using Elder.Core.Screen;
 using Microsoft.Xna.Framework;
 using System;
-using System.Runtime.CompilerServices;
 
 namespace Screens;
 
@@ -36,7 +35,6 @@ internal class TitleScreen : GuiScreen {
     OnEnter += delegate { SetUpScreen(); };
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private void SetUpScreen() {
     Config.ResetProfile();
     ((WidgetBase)_logo).Animations[0].IsActive = true;
@@ -56,7 +54,6 @@ internal class TitleScreen : GuiScreen {
     OnSpacePressed += Advance;
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private void Advance() {
     Game.System.Scheduler.Clear(StringDecryptor.DecryptString2(1024));
     Exit();
@@ -64,7 +61,6 @@ internal class TitleScreen : GuiScreen {
     Game.System.ScreenManager.Add(new TitleScreen2(Game));
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public override void Update(GameTime gameTime) {
     base.Update(gameTime);
   }

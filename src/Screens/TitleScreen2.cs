@@ -7,7 +7,6 @@ using Elder.Core.Thread;
 using HiZenlafen.Gui;
 using Microsoft.Xna.Framework.Graphics;
 using System;
-using System.Runtime.CompilerServices;
 
 namespace Screens
 {
@@ -31,7 +30,6 @@ namespace Screens
             this.OnShow += this.OnShown;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnSessionCreated(bool confirmed, string name, int firstOption, int secondOption)
         {
             // A cancelled transition leaves Config.Profile as it was and flushes nothing.
@@ -44,7 +42,6 @@ namespace Screens
             Config.Database.Flush();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnRequestResult(bool accepted)
         {
             if (accepted)
@@ -55,7 +52,6 @@ namespace Screens
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void LoadContent()
         {
             base.LoadContent();
@@ -71,13 +67,11 @@ namespace Screens
             this.menuList.ItemStates[3] = ItemFlags.Disabled;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnShown(ScreenBase screen)
         {
             Config.ShowMessage(string.Concat((string)DataProvider.bcu(), StringDecryptor.DecryptString2(1180), (string)DataProvider.bdc()));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnMenuSelect(int index)
         {
             int selected = this.menuList.Selected;
@@ -125,7 +119,6 @@ namespace Screens
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnExitConfirmed()
         {
             // The two Config calls complete before ExitDialog is added.

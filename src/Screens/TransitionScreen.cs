@@ -48,7 +48,6 @@ namespace Screens {
             SubscribeExit(this, new ScreenBase.ScreenEventHandler(this.EnableKeys));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ApplySession(bool confirmed, string name, int port, int gameMode)
         {
             // Only a true flag writes the session settings. When the flag is false, Config.Profile is
@@ -67,7 +66,6 @@ namespace Screens {
             Config.Profile.are = 0;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnCancel()
         {
             // The listener runs before Exit, so it still sees the current input value and
@@ -81,7 +79,6 @@ namespace Screens {
             this.Exit();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnAccept()
         {
             if (this.transitionRequested != null)
@@ -93,7 +90,6 @@ namespace Screens {
             this.Exit();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void PostStatusMessage(ScreenBase screenBase)
         {
             // Five parts are joined with no separator. Parts 1 and 3 are fixed strings between the
@@ -107,7 +103,6 @@ namespace Screens {
             ShowNotice(JoinParts(text));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnableKeys(ScreenBase screenBase)
         {
             // Clears all four ignore flags. DisableKeys sets the same four, so the two methods
@@ -118,7 +113,6 @@ namespace Screens {
             this.IgnoreAKey = false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DisableKeys(ScreenBase screenBase)
         {
             // Blocks Y, X, B and A input on this screen until EnableKeys runs.
@@ -128,152 +122,127 @@ namespace Screens {
             this.IgnoreAKey = true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static TimeSpan ToTimeSpan(double seconds)
         {
             return TimeSpan.FromSeconds(seconds);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetEnterTransitionTime(object screen, TimeSpan time)
         {
             ((ScreenBase) screen).TransitionTimeEnter = time;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetExitTransitionTime(object screen, TimeSpan time)
         {
             ((ScreenBase) screen).TransitionTimeExit = time;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetEnterTransitionType(object screen, TransitionFlags flags)
         {
             ((ScreenBase) screen).TransitionTypeEnter = flags;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetExitTransitionType(object screen, TransitionFlags flags)
         {
             ((ScreenBase) screen).TransitionTypeExit = flags;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetSoundExit(object screen, object sound)
         {
             ((GuiScreen) screen).SoundExit = (string) sound;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object FetchFirstPart()
         {
             return DataProvider.bct();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object FetchThirdPart()
         {
             return DataProvider.bco();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object FetchFifthPart()
         {
             return DataProvider.bcr();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object JoinParts(object parts)
         {
             // A null element in the array is treated as an empty string by string.Concat.
             return string.Concat((string[]) parts);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ShowNotice(object value)
         {
             Config.ShowMessage(value);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetHeaderCaption()
         {
             return DataProvider.azr();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object JoinTwoParts(object a, object b)
         {
             return string.Concat((string) a, (string) b);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddChildWidget(object parent, object widgetBase)
         {
             ((WidgetBase) parent).AddWidget((WidgetBase) widgetBase);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetInputPrompt()
         {
             return DataProvider.baw();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object JoinThreeParts(object a, object b, object c)
         {
             return string.Concat((string) a, (string) b, (string) c);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddScreenWidget(object screen, object widgetBase)
         {
             ((GuiScreen) screen).AddWidget((WidgetBase) widgetBase);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeLeftPressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnLeftPressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeRightPressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnRightPressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeEnterPressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnEnterPressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeAPressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnAPressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeEscapePressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnEscapePressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeBPressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnBPressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeBackPressed(object screen, object callback)
         {
             ((GuiScreen) screen).OnBackPressed += (GuiScreen.ActionCallback) callback;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object CombineHandlers(object first, object second)
         {
             // Delegate.Combine returns the other argument when one side is null, so the first
@@ -281,19 +250,16 @@ namespace Screens {
             return Delegate.Combine((Delegate) first, (Delegate) second);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeEnter(object screen, object value)
         {
             ((ScreenBase) screen).OnEnter += (ScreenBase.ScreenEventHandler) value;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SubscribeExit(object screen, object value)
         {
             ((ScreenBase) screen).OnExit += (ScreenBase.ScreenEventHandler) value;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object RemoveHandler(object source, object value)
         {
             // Delegate.Remove returns null once the last handler is gone, which makes the null
@@ -301,55 +267,46 @@ namespace Screens {
             return Delegate.Remove((Delegate) source, (Delegate) value);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Guid CreateId()
         {
             return Guid.NewGuid();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetInputValue(object textInput)
         {
             return ((TextInput) textInput).Value;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetSelectedIndex(object spin)
         {
             return ((SpinListBase) spin).Selected;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void InvokeTransition(object handler, bool confirmed, object value, int selected, int mode)
         {
             ((TransitionHandler) handler).Invoke(confirmed, (string) value, selected, mode);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ExitScreen(object screen)
         {
             ((ScreenBase) screen).Exit();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetIgnoreYKey(object screen, bool value)
         {
             ((GuiScreen) screen).IgnoreYKey = value;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetIgnoreXKey(object screen, bool value)
         {
             ((GuiScreen) screen).IgnoreXKey = value;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetIgnoreBKey(object screen, bool value)
         {
             ((GuiScreen) screen).IgnoreBKey = value;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetIgnoreAKey(object screen, bool value)
         {
             ((GuiScreen) screen).IgnoreAKey = value;
@@ -359,11 +316,11 @@ namespace Screens {
         {
             // Synchronized locks on this instance, so concurrent add and remove cannot lose a
             // handler during the read-combine-write.
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             add {
                 this.transitionRequested = CombineHandlers(this.transitionRequested, value);
             }
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             remove {
                 this.transitionRequested = RemoveHandler(this.transitionRequested, value);
             }

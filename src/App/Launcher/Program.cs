@@ -24,7 +24,6 @@ namespace App.Launcher
         /// <summary>
         /// Game Entry Point
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void ProcessArguments(string[] args)
         {
             bool showLocalId = false;
@@ -76,10 +75,8 @@ namespace App.Launcher
             using (Config game = new Config(showLocalId)) game.Run();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool ReturnsTrue() { return true; }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool ReturnsFalse() { return false; }
     }
 }
